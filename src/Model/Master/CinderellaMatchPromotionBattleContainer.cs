@@ -1,0 +1,7 @@
+namespace Minerel.Model.Master
+{
+    /// <summary>
+    /// Typed array container for CinderellaMatchPromotionBattle master rows.
+    /// </summary>
+    public class CinderellaMatchPromotionBattleContainer : ArrayContainer<CinderellaMatchPromotionBattle> { }
+}

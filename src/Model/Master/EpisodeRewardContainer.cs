@@ -1,0 +1,7 @@
+namespace Minerel.Model.Master
+{
+    /// <summary>
+    /// Typed array container for EpisodeReward master rows.
+    /// </summary>
+    public class EpisodeRewardContainer : ArrayContainer<EpisodeReward> { }
+}

@@ -1,0 +1,9 @@
+namespace Minerel.Model.Master
+{
+    /// <summary>
+    /// Adds no members. The loaded SuccessStory rows are held by ArrayContainer.
+    /// </summary>
+    public class SuccessStoryContainer : ArrayContainer<SuccessStory>
+    {
+    }
+}

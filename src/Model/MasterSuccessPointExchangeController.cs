@@ -1,0 +1,31 @@
+using Minerel.Model.Master;
+
+namespace Minerel.Model
+{
+    /// <summary>
+    /// Singleton lookup for the SuccessPointExchange table, loaded once from the resource path
+    /// below; it adds no searches of its own.
+    /// </summary>
+    public class MasterSuccessPointExchangeController : SOTableController<SuccessPointExchange, SuccessPointExchangeContainer>
+    {
+        MasterSuccessPointExchangeController()
+        {
+        }
+
+        private static readonly MasterSuccessPointExchangeController instance = new MasterSuccessPointExchangeController();
+
+        protected override string ResourcePath
+        {
+            get
+            {
+                return "Master/SuccessPointExchange";
+            }
+        }
+
+        public static MasterSuccessPointExchangeController GetInstance()
+        {
+            return instance;
+        }
+    }
+
+}

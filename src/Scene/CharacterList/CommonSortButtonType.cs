@@ -1,0 +1,9 @@
+namespace Minerel.Scene.CharacterList
+{
+	public class CommonSortButtonType : ButtonType<SortByCommon>
+	{
+		public CommonSortButtonType()
+		{
+		}
+	}
+}

@@ -1,0 +1,50 @@
+using Minerel.CuttIn;
+using Minerel.Effect.Scripts;
+using UnityEngine;
+using UnityEngine.UI;
+
+using Minerel.Packet;
+using ZDatabase;
+using DG.Tweening;
+using Minerel.Sound;
+using Minerel.Charageki;
+using Minerel.Master;
+
+namespace Minerel.Tutorial
+{
+	/// <summary>
+	/// Forwards opening-movie cues to the player; each call does nothing if no player is assigned.
+	/// </summary>
+	public class OpeningMovieEvent : MonoBehaviour
+	{
+		[SerializeField] private OpeningMoviePlayer moviePlayer;
+
+		public OpeningMovieEvent()
+		{
+		}
+
+		public void Show( int moviePart )
+		{
+			if ( moviePlayer != null )
+			{
+				moviePlayer.Show( moviePart );
+			}
+		}
+
+		public void Hide( int moviePart )
+		{
+			if ( moviePlayer != null )
+			{
+				moviePlayer.Hide( moviePart );
+			}
+		}
+
+		public void Finish()
+		{
+			if ( moviePlayer != null )
+			{
+				moviePlayer.Finish();
+			}
+		}
+	}
+}
