@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using CustomUnityEditor;
-using PP;
 using Minerel;
 using Minerel.Scene;
 using Star = StarManager;

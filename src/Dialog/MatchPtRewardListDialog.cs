@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using CustomUnityEditor;
-using PP;
 using Minerel;
 using Minerel.Scene;
 using Star = StarManager;

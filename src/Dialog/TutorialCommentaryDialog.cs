@@ -6,7 +6,6 @@ using System.Linq;
 using Minerel.GUI;
 using Minerel.Manager;
 using Minerel.Supports;
-using UI.Paint;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;

@@ -6,7 +6,6 @@ using UniRx.Triggers;
 using UniRx;
 using Minerel.Manager;
 using Minerel.Dialog;
-using P31RestKit;
 
 namespace Minerel.GUI
 {

@@ -1,4 +1,3 @@
-using P31RestKit;
 using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Scene;

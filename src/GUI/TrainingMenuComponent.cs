@@ -5,7 +5,6 @@ using Minerel.Model.Master;
 using Minerel.Supports;
 using Minerel.Manager;
 
-using UI.Paint;
 using UnityEngine;
 using UnityEngine.UI;
 using Minerel;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using ZDatabase;
 
 using Minerel;
 using Minerel.Model;

@@ -1,4 +1,3 @@
-using Jobs;
 using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Model.Master;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using P31RestKit;
 
 using Minerel.Match.UI;
 using Minerel.Extensions;

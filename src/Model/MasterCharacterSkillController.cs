@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using ZDBWebServices;
-using ZDMaster;
 using Minerel.Model.Master;
 
 namespace Minerel.Model

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using ZDMaster;
-using ZDBWebServices;
 using Minerel.Model.Master;
 
 namespace Minerel.Model

@@ -1,5 +1,3 @@
-using ZDBWebServices;
-using ZDMaster;
 using Minerel.Model.Master;
 
 namespace Minerel.Model

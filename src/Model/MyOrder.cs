@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Cute;
 using Pathfinding.Serialization.JsonFx;
 using Minerel.Manager.Player;
 using Minerel.Master.Game.Model;

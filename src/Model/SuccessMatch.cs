@@ -5,7 +5,6 @@ namespace Minerel.Model
     using Scene;
     using SuccessCardGame;
     using System.Linq;
-    using TeamSports;
     using Manager;
 
     /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Timer = P31RestKit.Timer;
 using Minerel.Tutorial;
 using Minerel.Manager;
 using Minerel.Manager.Master;

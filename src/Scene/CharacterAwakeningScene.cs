@@ -1,5 +1,4 @@
 using System;
-using CommonRuleset;
 using System.Linq;
 using Minerel.Dialog;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using P31RestKit;
 using Minerel.Manager;
 using Minerel.Manager.Master;
 using Minerel.Resource;

@@ -18,7 +18,6 @@ using Minerel.Network;
 using Minerel.Network.API;
 using Minerel.Tutorial;
 using Minerel.User;
-using ZDatabase;
 
 namespace Minerel.Scene
 {

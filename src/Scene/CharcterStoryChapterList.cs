@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Assertions;
-using P31RestKit;
 using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Model.Master;

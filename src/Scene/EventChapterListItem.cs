@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using P31RestKit;
 using Minerel.Model.Master;
 using Minerel.Model;
 using Minerel.Manager;

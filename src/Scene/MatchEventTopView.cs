@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using p31.Rx;
 using Minerel.Dialog;
 using Minerel.GUI;
 using Minerel.Manager;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using p31.Rx;
 using Minerel.Dialog;
 using Minerel.GUI;
 using Minerel.Manager;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DG.Tweening;
-using p31.Rx;
 using Minerel.Dialog;
 using Minerel.GUI;
 using Minerel.Manager;

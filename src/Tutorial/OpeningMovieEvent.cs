@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Minerel.Packet;
-using ZDatabase;
 using DG.Tweening;
 using Minerel.Sound;
 using Minerel.Charageki;

@@ -1,5 +1,3 @@
-using ZDatabase;
-using ZDatabase.Manager;
 using UniRx;
 
 
