@@ -135,7 +135,7 @@ namespace Minerel.Scene
 					});
 				}
 			});
-			((UniRx.IObservable<SortByCommon>)((UniRx.IObservable<SortByCommon>)(from _ in ((Component)this).UpdateAsObservable()
+			((IObservable<SortByCommon>)((IObservable<SortByCommon>)(from _ in ((Component)this).UpdateAsObservable()
 			select currentCondition.SortCommon)).DistinctUntilChanged<SortByCommon>()).Subscribe(delegate(SortByCommon _)
 			{
 				Debug.Log((object)(string.Concat("[CharacterSortView] CommonSort Selected => ", _)), (UnityEngine.Object)null);
@@ -167,7 +167,7 @@ namespace Minerel.Scene
 					});
 				}
 			});
-			((UniRx.IObservable<SortByOption>)((UniRx.IObservable<SortByOption>)(from a in ((Component)this).UpdateAsObservable()
+			((IObservable<SortByOption>)((IObservable<SortByOption>)(from a in ((Component)this).UpdateAsObservable()
 			select currentCondition.SortOption)).DistinctUntilChanged<SortByOption>()).Subscribe(delegate(SortByOption _)
 			{
 				Debug.Log((object)(string.Concat("[CharacterSortView] OptionSort Selected => ", _)), (UnityEngine.Object)null);
