@@ -6,7 +6,7 @@ using System.Reflection;
 using Minerel.Asset;
 using Minerel.Dialog;
 using Minerel.GUI;
-using Minerel.GUI.LoadingScreen;
+using static Minerel.GUI.LoadingScreen;
 using Minerel.Model;
 using Minerel.Model.Master;
 using UniRx;

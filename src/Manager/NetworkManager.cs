@@ -7,7 +7,7 @@ using SafetyNet.Android;
 using Minerel.Asset;
 using Minerel.Dialog;
 using Minerel.GUI;
-using Minerel.GUI.LoadingScreen;
+using static Minerel.GUI.LoadingScreen;
 using Minerel.Model;
 using Minerel.Model.Constants;
 using Minerel.Network;
