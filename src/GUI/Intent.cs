@@ -26,7 +26,7 @@ namespace Minerel.GUI
 
 		public Type SceneType { get; private set; }
 		public SceneOption Option { get; private set; }
-		public Scene Scene { get; private set; }
+		public UnityEngine.SceneManagement.Scene Scene { get; private set; }
 
 		public string SceneName {
 			get { return this.manifest.SceneName;	}
@@ -90,7 +90,7 @@ namespace Minerel.GUI
 			SceneManager.UnloadScene(this.Scene);
 		}
 
-		private void OnLoadScene(Scene scene, LoadSceneMode mode)
+		private void OnLoadScene(UnityEngine.SceneManagement.Scene scene, LoadSceneMode mode)
 		{
 			this.Scene = scene;
 			SceneManager.sceneLoaded -= this.OnLoadScene;
