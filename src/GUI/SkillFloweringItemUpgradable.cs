@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Minerel.Dialog;
 using Minerel.Manager;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -2,6 +2,7 @@ using Minerel.SuccessCardGame.UI;
 
 using Minerel.Model;
 using Minerel.Model.Master;
+using SuccessPlanningCard = Minerel.Model.SuccessPlanningCard;
 using Minerel.Supports;
 using Minerel.Manager;
 

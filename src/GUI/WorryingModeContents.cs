@@ -10,7 +10,7 @@ using Minerel.Dialog;
 using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Model.Master;
-using Minerel.Model.Type;
+using Skill = Minerel.Model.Master.Skill;
 using Minerel.Network;
 using Minerel.Scene;
 

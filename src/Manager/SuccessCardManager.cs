@@ -4,6 +4,7 @@ using System.Linq;
 using Minerel.Charageki.Data;
 using Minerel.Model;
 using Minerel.Model.Master;
+using SuccessPlanningCard = Minerel.Model.SuccessPlanningCard;
 using Minerel.Success.Data;
 using Minerel.SuccessCardGame;
 
