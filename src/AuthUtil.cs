@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Minerel.GlobalSetting;
 using OAuth2MacRails;
 using UnityNativeDeviceInfo;
 

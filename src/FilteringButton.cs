@@ -1,4 +1,3 @@
-using Minerel.Common;
 using Minerel.GUI;
 using UnityEngine;
 using UnityEngine.UI;

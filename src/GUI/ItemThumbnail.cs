@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Minerel.Data;
 using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Model.Master;

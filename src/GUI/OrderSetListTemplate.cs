@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using Minerel.Dialog;
 using Minerel.Manager;
 using Minerel.Scene;
-using Minerel.Serialize;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Minerel.Utility;
 
 namespace Minerel.GUI
 {

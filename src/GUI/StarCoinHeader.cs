@@ -1,5 +1,4 @@
 using Minerel.Model;
-using Minerel.Data;
 using Minerel.Manager;
 using UniRx;
 using UniRx.Triggers;

@@ -3,13 +3,11 @@ using Minerel.SuccessCardGame.UI;
 using Minerel.Model;
 using Minerel.Model.Master;
 using SuccessPlanningCard = Minerel.Model.SuccessPlanningCard;
-using Minerel.Supports;
 using Minerel.Manager;
 
 using UnityEngine;
 using UnityEngine.UI;
 using Minerel;
-using Minerel.Data;
 using Minerel.GUI;
 using DG.Tweening;
 

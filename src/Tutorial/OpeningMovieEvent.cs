@@ -1,13 +1,8 @@
-using Minerel.CuttIn;
-using Minerel.Effect.Scripts;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Minerel.Packet;
 using DG.Tweening;
-using Minerel.Sound;
 using Minerel.Charageki;
-using Minerel.Master;
 
 namespace Minerel.Tutorial
 {
