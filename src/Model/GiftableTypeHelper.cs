@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using Minerel.Manager.Master;
 using Minerel.Model.Master;
 
 namespace Minerel.Model
@@ -21,7 +20,7 @@ namespace Minerel.Model
 			// Names not in the enum become UnknownType instead of making Enum.Parse throw.
 			var giftableTypeWork = System.Enum.IsDefined(typeof(GiftableType), typ)
 				? (GiftableType) Enum.Parse(typeof(GiftableType), typ)
-				: GiftableType.UnknownType;
+				: GiftableType.Unknown;
 
 			type = giftableTypeWork;
 			// specific stays 0 for Character and for unknown types; it holds an enum value only
@@ -32,13 +31,13 @@ namespace Minerel.Model
 				case GiftableType.Character:
 					break;
 				case GiftableType.Item:
-					var itemTypeWork = System.Enum.IsDefined(typeof(ItemType), specificString) ? (ItemType) Enum.Parse(typeof(ItemType), specificString) : ItemType.UnknownType;
+					var itemTypeWork = System.Enum.IsDefined(typeof(ItemType), specificString) ? (ItemType) Enum.Parse(typeof(ItemType), specificString) : ItemType.Unknown;
 					specific = itemTypeWork;
 					break;
 				case GiftableType.PointResource:
 					var type2Work = System.Enum.IsDefined(typeof(PointResourceType), specificString)
 						? (PointResourceType) Enum.Parse(typeof(PointResourceType), specificString)
-						: PointResourceType.UnknownType;
+						: PointResourceType.Unknown;
 					specific = type2Work;
 					break;
 				default:

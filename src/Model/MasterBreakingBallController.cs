@@ -7,7 +7,7 @@ namespace Minerel.Model
     /// Single shared reader for the BreakingBall master table. The private constructor keeps this
     /// instance the only one.
     /// </summary>
-    public class MasterBreakingBallController : SOTableController<BreakingBall, BreakingBallContainer>
+    public class MasterBreakingBallController : SOTableController<Master.BreakingBall, BreakingBallContainer>
     {
         private MasterBreakingBallController() { }
 

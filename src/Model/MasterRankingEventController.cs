@@ -5,7 +5,7 @@ namespace Minerel.Model
 	/// <summary>
 	/// Singleton lookup for the RankingEvent table; it adds no searches beyond the base controller.
 	/// </summary>
-	public class MasterRankingEventController : SOTableController<RankingEvent, RankingEventContainer>
+	public class MasterRankingEventController : SOTableController<Master.RankingEvent, RankingEventContainer>
 	{
 		MasterRankingEventController()
 		{

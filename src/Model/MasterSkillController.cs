@@ -5,7 +5,7 @@ namespace Minerel.Model
 	/// <summary>
 	/// Singleton lookup for the Skill table; it adds no searches beyond the base controller.
 	/// </summary>
-	public class MasterSkillController : SOTableController<Skill, SkillContainer>
+	public class MasterSkillController : SOTableController<Master.Skill, SkillContainer>
 	{
 		MasterSkillController()
 		{

@@ -5,7 +5,7 @@ namespace Minerel.Model
 	/// <summary>
 	/// Singleton lookup for SuccessMatch rows, which are searched by section.
 	/// </summary>
-	public class MasterSuccessMatchController : SOTableController<SuccessMatch, SuccessMatchContainer>
+	public class MasterSuccessMatchController : SOTableController<Master.SuccessMatch, SuccessMatchContainer>
 	{
 		MasterSuccessMatchController()
 		{
@@ -30,7 +30,7 @@ namespace Minerel.Model
 		/// Returns only the first row for the section, or null when none matches; any further rows
 		/// for that section are not returned.
 		/// </summary>
-		public SuccessMatch GetBySectionId(int sectionId)
+		public Master.SuccessMatch GetBySectionId(int sectionId)
 		{
 			return ObjectList.Find(a => a.sectionId == sectionId);
 		}

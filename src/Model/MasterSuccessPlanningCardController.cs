@@ -6,7 +6,7 @@ namespace Minerel.Model
 	/// Singleton lookup for the SuccessPlanningCard table; it adds no searches beyond the base
 	/// controller.
 	/// </summary>
-	public class MasterSuccessPlanningCardController : SOTableController<SuccessPlanningCard, SuccessPlanningCardContainer>
+	public class MasterSuccessPlanningCardController : SOTableController<Master.SuccessPlanningCard, SuccessPlanningCardContainer>
 	{
 		MasterSuccessPlanningCardController()
 		{

@@ -1,0 +1,12 @@
+namespace Minerel
+{
+    /// <summary>
+    /// Which character image a thumbnail shows.
+    /// </summary>
+    public enum CharacterImageType
+    {
+        Large,
+        Small,
+        Sd,
+    }
+}

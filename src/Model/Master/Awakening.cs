@@ -1,0 +1,12 @@
+using System;
+
+namespace Minerel.Model.Master
+{
+    [Serializable]
+    public class Awakening : IMasterRecordKey
+    {
+        public int id;
+
+        public int RecordKey { get { return this.id; } }
+    }
+}
