@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using Minerel.Helper;
 using Minerel.Manager;
 
 namespace Minerel.Charageki

@@ -15,13 +15,13 @@ public class LineParser
 		public LineParser(string line)
 		{
 				this.line = line;
-				Match match;
+				System.Text.RegularExpressions.Match match;
 				// Leaves index after the leading whitespace, so later queries start at the first
 				// non-space character.
 				Query(indentPattern, out match);
 		}
 		
-		public bool Query(Regex regex, out Match match)
+		public bool Query(Regex regex, out System.Text.RegularExpressions.Match match)
 		{
 				// Regex.Match(line, index) does not treat index as the start of input, so a '^'
 				// anchor in later patterns still refers to the start of the whole line.

@@ -6,6 +6,8 @@ using System.Text.RegularExpressions;
 
 namespace Minerel.Charageki
 {
+    using Match = System.Text.RegularExpressions.Match;
+
     /// <summary>
     /// Loaded scripts: the programs in line order, the labels that index into them and the names
     /// of the scripts they depend on. Each Load appends to the same lists.

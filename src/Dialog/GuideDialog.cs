@@ -1,4 +1,3 @@
-using Minerel.Cache;
 using Minerel.GUI;
 using UnityEngine;
 using UnityEngine.UI;

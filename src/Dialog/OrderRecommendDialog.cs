@@ -7,7 +7,6 @@ using Minerel.GUI;
 using Minerel.Model;
 using Minerel.Model.Master;
 using Minerel.Network;
-using Minerel.Network.Dto;
 using Minerel.Manager;
 using Minerel.Tutorial;
 

@@ -1,6 +1,5 @@
 using Minerel.GUI;
 using Minerel.GUI.WebView;
-using Minerel.Htlm5Plugins;
 using Minerel.Manager;
 using UniRx;
 using UnityEngine;

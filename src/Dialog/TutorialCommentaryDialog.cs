@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.Supports;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;

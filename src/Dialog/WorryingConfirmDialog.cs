@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using Minerel.GUI;
 using Minerel.Model.Master;
 using Minerel.Model;
+using Skill = Minerel.Model.Master.Skill;
 
 namespace Minerel.Dialog
 {

@@ -5,7 +5,6 @@ using Minerel.Manager;
 using Minerel.Model;
 using UnityEngine;
 using UnityEngine.UI;
-using Minerel.Resource;
 
 namespace Minerel.Scene
 {

@@ -1,6 +1,6 @@
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using UnityEngine;
 using UnityEngine.UI;
 

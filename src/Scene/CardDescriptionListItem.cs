@@ -4,7 +4,6 @@ using Minerel.Model;
 using Minerel.Manager;
 using Minerel.GUI;
 using Minerel.Model.Master;
-using Minerel.Utility;
 using Minerel.SuccessCardGame.UI;
 
 namespace Minerel.Scene

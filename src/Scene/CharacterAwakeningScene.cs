@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using Minerel.Network;
 using Minerel.Manager;
 using Minerel.GUI;
-using Minerel.Extensions;
 using UniRx;
 
 namespace Minerel.Scene

@@ -2,7 +2,6 @@ using UnityEngine;
 using Minerel.Model;
 using Minerel.GUI;
 using Minerel.Model.Master;
-using Minerel.API.Response;
 
 namespace Minerel.Scene
 {

@@ -3,7 +3,6 @@ using Minerel.GUI;
 using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Network;
-using TutorialLockedPlayerData = Minerel.Tutorial.TutorialLockedPlayerData;
 using UnityEngine.UI;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.Master;
 using Minerel.Model;
 using Minerel.Network;
 using DG.Tweening;

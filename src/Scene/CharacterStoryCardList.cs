@@ -1,7 +1,5 @@
 using UnityEngine;
 using Minerel.Manager;
-using Minerel.Manager.Master;
-using Minerel.Resource;
 
 namespace Minerel.Scene
 {

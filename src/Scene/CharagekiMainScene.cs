@@ -5,19 +5,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using Minerel.Charageki;
 using Minerel.Charageki.Data;
-using Minerel.Charageki.Episode;
-using Minerel.Charageki.Event;
 using Minerel.Dialog;
-using Minerel.Environment;
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.Mission;
 using Minerel.Model;
 using Minerel.Model.Master;
 using Minerel.Network;
-using Minerel.Network.API;
 using Minerel.Tutorial;
-using Minerel.User;
 
 namespace Minerel.Scene
 {

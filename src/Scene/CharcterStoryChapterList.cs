@@ -4,15 +4,11 @@ using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Model.Master;
 using Minerel.Network;
-using Minerel.Network.Extension;
-using Minerel.Resource;
-using Minerel.Manager.Master;
 using Minerel.Scene;
 using UniRx;
 using Minerel.GUI;
 using Minerel.Tutorial;
 using UnityEngine.UI;
-using Minerel.Network.ResponseData;
 
 namespace Minerel.Scene
 {

@@ -9,7 +9,6 @@ using Minerel.GUI;
 using Minerel.Manager;
 using Minerel.Dialog;
 using Minerel.Tutorial;
-using Minerel.ApplicationCommon;
 
 
 namespace Minerel.Scene

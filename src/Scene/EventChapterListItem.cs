@@ -3,9 +3,6 @@ using UnityEngine.UI;
 using Minerel.Model.Master;
 using Minerel.Model;
 using Minerel.Manager;
-using Minerel.Resource;
-using Minerel.Network.RequestModel;
-using Minerel.Network.ResponseData;
 using Minerel.Network;
 
 namespace Minerel.Scene

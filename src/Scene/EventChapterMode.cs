@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UniRx;
 using UniRx.Triggers;
-using Minerel.Extension;
 using Minerel.GUI;
 
 namespace Minerel.Scene

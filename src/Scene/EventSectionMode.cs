@@ -8,7 +8,7 @@ using System.Linq;
 using Minerel.Charageki;
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.Manager.Master;
+using static Minerel.Manager.Master;
 using Minerel.Network;
 using Object = UnityEngine.Object;
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using Minerel.Model;
 using Minerel.Network;
 using UnityEngine;

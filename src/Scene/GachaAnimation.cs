@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UniRx;
 using Minerel.Manager;
 using Minerel.Model;
-using Minerel.Sound;
 
 namespace Minerel.Scene
 {

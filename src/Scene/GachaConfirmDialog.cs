@@ -5,11 +5,9 @@ using UnityEngine.UI;
 using Minerel.GUI;
 using Minerel.Network;
 using Minerel.Model;
-using Minerel.Model.UI;
 using UniRx;
 using UniRx.Triggers;
 using Minerel.Model.Master;
-using Minerel.Model.AuthedView;
 
 namespace Minerel.Scene
 {

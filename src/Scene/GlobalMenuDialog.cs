@@ -3,7 +3,6 @@ using UnityEngine;
 
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.Manager.Player;
 using Minerel.Tutorial;
 using UnityEngine.UI;
 using UniRx;

@@ -1,3 +1,5 @@
+using Minerel.GUI;
+
 namespace Minerel.Scene
 {
 	/// <summary>

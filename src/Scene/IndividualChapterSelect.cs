@@ -5,7 +5,7 @@ using Minerel.Charageki;
 using Minerel.Charageki.Data;
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.Manager.Master;
+using static Minerel.Manager.Master;
 using Minerel.Model;
 using Minerel.Network;
 using UniRx;

@@ -1,15 +1,8 @@
 using UnityEngine;
 using Minerel.Tutorial;
 using Minerel.Manager;
-using Minerel.Manager.Master;
-using Minerel.Model.App;
-using Minerel.Resource;
 using Minerel.Scene;
 using Minerel.Network;
-using Minerel.Network.RequestModel;
-using Minerel.Property;
-using Minerel.Network.Extension;
-using Minerel.Network.ResponseData;
 using Minerel.GUI;
 using UnityEngine.UI;
 using UniRx;

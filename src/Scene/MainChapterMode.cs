@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using Minerel.GUI;
-using Minerel.Manager.Master;
+using static Minerel.Manager.Master;
 using UniRx;
 using UniRx.Triggers;
 using Minerel.Model;

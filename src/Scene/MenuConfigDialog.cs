@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using Minerel.GUI;
 using Minerel.Model;
-using Minerel.Network.Dto;
 using Minerel.Manager;
 
 namespace Minerel.Scene

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Minerel.Dialog;
 using Minerel.GUI;
-using Minerel.GUI.ImageAnim;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

@@ -9,7 +9,6 @@ using Minerel.Manager;
 using Minerel.Network;
 using Minerel.Tutorial;
 using UnityEngine.UI;
-using WebRequest = Minerel.Network.Server.WebRequest;
 
 namespace Minerel.Scene
 {

@@ -5,11 +5,9 @@ using UniRx;
 using UniRx.Triggers;
 using UnityEngine;
 using Minerel.Manager;
-using Minerel.Network.Share.Data;
 using Minerel.Network;
 using Minerel.Tutorial;
 using UnityEngine.Serialization;
-using Minerel.LargeGacha;
 
 namespace Minerel.Scene
 {

@@ -8,7 +8,6 @@ using UniRx.Triggers;
 using Minerel.Manager;
 using Minerel.Tutorial;
 using Minerel.Dialog;
-using Highlighter = Minerel.GUI.Highlighter;
 
 namespace Minerel.Scene
 {

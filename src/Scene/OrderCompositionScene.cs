@@ -7,9 +7,7 @@ using Minerel.Dialog;
 using Minerel.GUI;
 using Minerel.Manager;
 using Minerel.Model;
-using Minerel.Model.Position;
 using Minerel.Network;
-using Minerel.Team;
 using Minerel.Tutorial;
 
 namespace Minerel.Scene

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Minerel.Manager;
 using Minerel.GUI;
 using Minerel.Model;
-using Minerel.Utility;
 using UniRx;
 using System;
 

@@ -1,5 +1,5 @@
 using System.Linq;
-using Minerel.Manager.Master;
+using static Minerel.Manager.Master;
 using Minerel.Model;
 using UnityEngine;
 using UnityEngine.UI;

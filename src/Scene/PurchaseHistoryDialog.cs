@@ -4,7 +4,7 @@ using System.Linq;
 using Minerel.GUI;
 using Minerel.Iap;
 using Minerel.Manager;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using Minerel.Network;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Minerel.GUI;
-using Minerel.Sound;
 using Minerel.Model;
 using Minerel.Manager;
 

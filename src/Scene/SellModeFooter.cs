@@ -6,10 +6,8 @@ using UnityEngine.SceneManagement;
 using Minerel.GUI;
 using Minerel.Dialog;
 using Minerel.Manager;
-using Minerel.Master;
 using Minerel.Model;
 using Minerel.Network;
-using Minerel.SceneManagers;
 using UniRx;
 
 namespace Minerel.Scene

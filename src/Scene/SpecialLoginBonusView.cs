@@ -4,7 +4,6 @@ namespace Minerel.Scene
     using System.Linq;
     using DG.Tweening;
     using Minerel.GUI;
-    using Minerel.GUI.Exchanger;
     using Minerel.Manager;
     using Minerel.Model;
     using Minerel.Model.Master;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Minerel.Model;
 using UnityEngine;
 using Minerel.Manager;
-using Minerel.Master;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System;

@@ -5,7 +5,6 @@ using Minerel.Scene;
 using Minerel.Manager;
 using Minerel.Network;
 using Minerel.GUI;
-using Minerel.Data;
 using Minerel.Dialog;
 using Minerel.Model;
 namespace Minerel.Scene.MainStory
