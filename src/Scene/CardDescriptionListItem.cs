@@ -5,6 +5,7 @@ using Minerel.Manager;
 using Minerel.GUI;
 using Minerel.Model.Master;
 using Minerel.SuccessCardGame.UI;
+using SuccessPlanningCard = Minerel.Model.SuccessPlanningCard;
 
 namespace Minerel.Scene
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Minerel.GUI;
 using Minerel.Model;
 using Minerel.Model.Master;
+using Skill = Minerel.Model.Skill;
 using UnityEngine;
 using UnityEngine.UI;
 
