@@ -2,6 +2,7 @@ using UnityEngine;
 using Minerel.Model;
 using Minerel.GUI;
 using Minerel.Model.Master;
+using Character = Minerel.Model.Character;
 
 namespace Minerel.Scene
 {

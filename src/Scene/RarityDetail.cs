@@ -4,6 +4,7 @@ using Minerel.Model;
 using Minerel.Model.Master;
 using UnityEngine;
 using UnityEngine.UI;
+using Character = Minerel.Model.Character;
 
 namespace Minerel.Scene
 {

@@ -6,6 +6,7 @@ using Minerel.Model.Master;
 using Skill = Minerel.Model.Skill;
 using UnityEngine;
 using UnityEngine.UI;
+using Character = Minerel.Model.Character;
 
 namespace Minerel.Scene
 {

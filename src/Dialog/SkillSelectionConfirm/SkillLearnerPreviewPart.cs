@@ -6,6 +6,7 @@ using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Model.Master;
 using Skill = Minerel.Model.Master.Skill;
+using Character = Minerel.Model.Character;
 
 namespace Minerel.Dialog.SkillSelectionConfirm
 {
