@@ -1,7 +1,7 @@
 using DG.Tweening;
 using Minerel;
 using Minerel.Manager;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using Minerel.Model.Master;
 using Minerel.GUI;
 using UnityEngine;

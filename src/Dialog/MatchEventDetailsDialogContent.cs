@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Minerel.Format;
 using DG.Tweening;
 using Minerel.GUI;
 namespace Minerel.Dialog

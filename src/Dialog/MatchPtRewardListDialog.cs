@@ -4,17 +4,13 @@ using UnityEngine.UI;
 using System;
 using Minerel;
 using Minerel.Scene;
-using Star = StarManager;
 using Minerel.GUI;
-using Minerel.Player;
 using Minerel.Model;
-using Minerel.Data;
 using Minerel.Match;
 using Object = UnityEngine.Object;
 using Minerel.Manager;
-using Minerel.Country;
 using DG.Tweening;
-using Minerel.Scene.MatchTopScene;
+using static Minerel.Scene.MatchTopScene;
 namespace Minerel.Dialog
 {
     /// <summary>

@@ -8,7 +8,6 @@ using Minerel.Scene.MatchResult;
 using Minerel.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
-using AudioController = Minerel.Manager.AudioController;
 using Character = Minerel.Model.Master.Character;
 using CinderellaMatchPointReward = Minerel.Model.Master.CinderellaMatchPointReward;
 using EventPointReward = Minerel.Model.Master.EventPointReward;

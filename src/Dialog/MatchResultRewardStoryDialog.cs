@@ -2,7 +2,7 @@ using Minerel.GUI;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using Minerel.Scene.MatchResult;
 
 namespace Minerel.Dialog

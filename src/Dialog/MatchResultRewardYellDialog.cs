@@ -7,13 +7,11 @@ using Minerel.Scene.MatchResult;
 using Minerel.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
-using AudioController = Minerel.Manager.AudioController;
 using Character = Minerel.Model.Master.Character;
 using CinderellaMatchPointReward = Minerel.Model.Master.CinderellaMatchPointReward;
 using EventPointReward = Minerel.Model.Master.EventPointReward;
 using UniRx;
-using Tutorial;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 
 namespace Minerel.Dialog
 {

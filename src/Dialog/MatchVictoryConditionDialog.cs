@@ -1,8 +1,8 @@
 using Minerel.GUI;
 using Minerel.Match.VictoryCondition;
+using VictoryCondition = Minerel.Match.VictoryCondition;
 using UnityEngine;
 using UnityEngine.UI;
-using AudioController = Minerel.Manager.AudioController;
 using Character = Minerel.Model.Master.Character;
 
 namespace Minerel.Dialog

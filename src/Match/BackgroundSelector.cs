@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Minerel.Master;
 using Minerel.Manager;
 namespace Minerel.Match {
 

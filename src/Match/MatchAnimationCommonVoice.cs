@@ -1,7 +1,6 @@
 namespace Minerel.Match {
   using UnityEngine;
   using System;
-  using Minerel.Master;
   using Minerel.Model;
 
   /// <summary>

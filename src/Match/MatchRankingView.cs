@@ -1,5 +1,4 @@
 using Minerel.Dialog;
-using Minerel.Domain;
 using Minerel.GUI;
 using Minerel.Manager;
 using Minerel.Model;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Minerel.Resource.Data;
 using Minerel.Manager;
-using Minerel.Constants;
 using System;
 
 namespace Minerel.Match

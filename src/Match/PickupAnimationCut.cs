@@ -3,7 +3,6 @@ namespace Minerel.Match {
   using System.Linq;
   using System.Collections.Generic;
   using UnityEngine;
-  using Minerel.Master;
   using Minerel.Model;
 
   /// <summary>

@@ -2,14 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Minerel.Match.UI;
-using Minerel.Extensions;
-using Minerel.SocialSystem;
-using Minerel.User;
 using Minerel.Model;
-using Minerel.Data;
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.Sound;
 using Minerel.Network;
 using Minerel.Match.Data;
 

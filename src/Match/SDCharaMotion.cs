@@ -2,12 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Minerel.Extensions;
-using Minerel.Tool;
 using Minerel.Asset;
 using Minerel.Model;
 using Minerel.GUI;
-using Minerel.Data;
 using Minerel.Match.Data;
 using Minerel.Manager;
 

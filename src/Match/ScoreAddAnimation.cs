@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Minerel.Extensions;
-using Minerel.Tool;
 using Minerel.Asset;
 
 namespace Minerel.Match

@@ -1,4 +1,3 @@
-using Minerel.Constants;
 using Minerel.Manager;
 using Minerel.Match.Data;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Const = Minerel.Manager.SharedConstants;
-using Game = Minerel.Manager.Game;
 using Player = Minerel.Manager.Player;
 
 namespace Minerel.Match

@@ -6,7 +6,6 @@ using System.Linq;
 using UniRx;
 using UnityEngine;
 
-using Minerel.Definition;
 using Minerel.GUI;
 using Minerel.Manager;
 using Minerel.Match;

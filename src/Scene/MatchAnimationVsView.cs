@@ -5,11 +5,9 @@ using Minerel.Match;
 using Minerel.Manager;
 using UniRx;
 using Minerel.Model;
-using Minerel.Match.Embattle;
 using Minerel.Model.Master;
 using Minerel.Network;
-using Minerel.Storage;
-using Minerel.Match.Context;
+using static Minerel.Match.Context;
 
 namespace Minerel.Scene {
     /// <summary>

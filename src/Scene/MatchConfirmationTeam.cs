@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using Minerel.Match;
 using Minerel.Model;
 using Minerel.Network;

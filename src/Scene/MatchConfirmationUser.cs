@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Minerel.Manager;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using Minerel.Model;
 
 namespace Minerel.Scene

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using Minerel.Manager;
 using Minerel.GUI;
 using Minerel.Match;
+using VictoryCondition = Minerel.Match.VictoryCondition;
 
 namespace Minerel.Scene
 {

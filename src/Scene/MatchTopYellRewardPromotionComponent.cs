@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Minerel.GUI;
 using Minerel.Match;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Model.Master;

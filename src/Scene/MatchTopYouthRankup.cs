@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Minerel.Match;
 using Minerel.Manager;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using Minerel.Model.Master;
 using UnityEngine;
 using UnityEngine.UI;

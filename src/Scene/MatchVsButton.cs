@@ -2,7 +2,7 @@ using Minerel.Model;
 using Minerel.Model.Master;
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using UnityEngine;
 using UnityEngine.UI;
 

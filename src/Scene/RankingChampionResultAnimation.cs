@@ -2,7 +2,7 @@ using UnityEngine;
 using Minerel.GUI;
 using Minerel.Model;
 using Minerel.Manager;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using System.Linq;
 using UniRx;
 using UniRx.Triggers;

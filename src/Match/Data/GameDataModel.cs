@@ -4,7 +4,6 @@ namespace Minerel.Match.Data {
   using System.Linq;
   using System.Collections.Generic;
   using Minerel.Model;
-  using Minerel.Model.DeckManager;
 
   /// <summary>
   /// Match-side copy of one team; isPlayer marks the user's side, and members is filled either

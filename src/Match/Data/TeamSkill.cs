@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MasterTeamSkill = Minerel.Model.Master.TeamSkill;
-using Game = Minerel.Manager.Game;
 using Player = Minerel.Manager.Player;
 using Data = Minerel.Model;
 using Minerel.Model;

@@ -13,8 +13,7 @@ using UniRx.Triggers;
 
 using Minerel.Match.Data;
 using Minerel.Manager;
-using Minerel.Manager.Player;
-using Minerel.Match.View;
+using static Minerel.Manager.Player;
 
 namespace Minerel.Match.UI
 {

@@ -3,9 +3,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Minerel.Match.Data;
 using Minerel.Model.Master;
-using Minerel.Common;
-using Minerel.Extension;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using Minerel.GUI;
 using Minerel.Model;
 

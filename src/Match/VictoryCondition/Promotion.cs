@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Minerel.UI;
 
 using Type = Minerel.Match.VictoryCondition.Common.Type;
 using Minerel.Manager;

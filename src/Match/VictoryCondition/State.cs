@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Minerel.UI;
 
 
 namespace Minerel.Match.VictoryCondition

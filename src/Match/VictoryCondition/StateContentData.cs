@@ -1,5 +1,4 @@
 using UnityEngine;
-using Minerel.UI;
 using Type = Minerel.Match.VictoryCondition.Common.Type;
 
 namespace Minerel.Match.VictoryCondition

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Minerel.UI;
 
 using Type = Minerel.Match.VictoryCondition.Common.Type;
 
