@@ -527,6 +527,7 @@ namespace Minerel.Scene
 			game.SetPlayerTeam (matchConfirmationMyTeam.team);
 			game.SetRivalTeam (matchConfirmationOpponentTeam.team);
 			game.SetMatchResult (data.match);
+			result.characterRecord = new RecordCalculator (game, Player.Team.Get.order);
 			game.stadiumId = arg.stadiumId;
 			game.weather = arg.weather;
 			// This uses the Cinderella skip setting for every match type. Whether the next scene

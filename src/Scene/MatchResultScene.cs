@@ -212,6 +212,10 @@ namespace Minerel.Scene
             /// 勝利条件の達成状態
             /// </summary>
             public StateContentData victoryConditionState { get; set; }
+            /// <summary>
+            /// 個別戦績
+            /// </summary>
+            public Match.Data.RecordCalculator characterRecord { get; set; }
         }
 
         /// <summary>

@@ -1,0 +1,9 @@
+namespace Minerel.Model
+{
+    public class CinderellaMatches
+    {
+    }
+    public class CinderellaMatch
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Minerel.Model
+{
+    public class EventMatchDetail
+    {
+    }
+    public class EventMatchMatch
+    {
+    }
+}

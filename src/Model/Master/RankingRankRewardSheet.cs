@@ -1,0 +1,6 @@
+namespace Minerel.Model.Master
+{
+    public class RankingRankRewardSheet
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Minerel.Model
+{
+    public class MatchEnemyOrder
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Minerel.Model
+{
+    public class RankingMatches
+    {
+    }
+    public class RankingMatch
+    {
+    }
+}
