@@ -8,7 +8,7 @@ namespace Minerel.Match {
     public class FamiliarTypeStatus : MonoBehaviour {
         [SerializeField]
         private Image typeImg;
-        public void SetStatus(Data.Character character) {
+        public void SetStatus(Model.Character character) {
             
         }
 

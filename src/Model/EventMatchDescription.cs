@@ -1,6 +1,10 @@
 namespace Minerel.Model
 {
+    /// <summary>
+    /// イベントの説明
+    /// </summary>
     public class EventMatchDescription
     {
+        public string content;
     }
 }

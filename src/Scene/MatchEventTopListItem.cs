@@ -433,7 +433,7 @@ namespace Minerel.Scene {
             } else {
                 // The captain is found by matching order entry ids against captainId; 0 is
                 // returned when none matches or any part of the order is missing.
-                EventMatchDetailCharactor eventMatchDetailCharactor = ((IEnumerable<EventMatchDetailCharactor>)detail.order.characters).FirstOrDefault((Func<EventMatchDetailCharactor, bool>)(chara => chara.id == detail.order.captainId));
+                EnemyCharacter eventMatchDetailCharactor = ((IEnumerable<EnemyCharacter>)detail.order.characters).FirstOrDefault((Func<EnemyCharacter, bool>)(chara => chara.id == detail.order.captainId));
                 if (eventMatchDetailCharactor == null) {
                     Debug.LogError((object)("character is null. キャプテンキャラクターが存在しない？ captainId: " + detail.order.captainId));
                 } else {

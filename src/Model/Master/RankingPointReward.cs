@@ -1,6 +1,25 @@
+using System;
+
 namespace Minerel.Model.Master
 {
-    public class RankingPointReward
+    /// <summary>
+    /// ランキングの累計ポイント報酬
+    /// </summary>
+    [Serializable]
+    public class RankingPointReward : IMasterRecordKey
     {
+        public int id;
+        public int rankingId;
+        public string title;
+        public int requireTotalRankingPoint;
+        public string giftableType;
+        public int giftableId;
+        public int quantity;
+
+        public RankingPointReward()
+        {
+        }
+
+        public int RecordKey => this.id;
     }
 }

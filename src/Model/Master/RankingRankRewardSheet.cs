@@ -1,6 +1,21 @@
+using System;
+
 namespace Minerel.Model.Master
 {
-    public class RankingRankRewardSheet
+    /// <summary>
+    /// ランキングの順位報酬の段。rankingNumber 位からが対象
+    /// </summary>
+    [Serializable]
+    public class RankingRankRewardSheet : IMasterRecordKey
     {
+        public int id;
+        public int rankingId;
+        public int rankingNumber;
+
+        public RankingRankRewardSheet()
+        {
+        }
+
+        public int RecordKey => this.id;
     }
 }

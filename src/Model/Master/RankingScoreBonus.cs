@@ -1,6 +1,20 @@
+using System;
+
 namespace Minerel.Model.Master
 {
-    public class RankingScoreBonus
+    /// <summary>
+    /// ランキングのスコアボーナス
+    /// </summary>
+    [Serializable]
+    public class RankingScoreBonus : IMasterRecordKey
     {
+        public int id;
+        public int rankingId;
+
+        public RankingScoreBonus()
+        {
+        }
+
+        public int RecordKey => this.id;
     }
 }
