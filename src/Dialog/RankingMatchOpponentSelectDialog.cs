@@ -240,9 +240,7 @@ namespace Minerel.Dialog
                     victoryConditionType = Common.Type.OneWin,
                     victoryConditionState = null,
                     matchType = MatchCommon.MatchType.RankingMatch,
-                    argEvent = null,
                     argRanking = matchConfirmationRanking,
-                    argCinderella = null,
                 };
                 SceneBase<MatchConfirmationScene, MatchConfirmationScene.Argument>.ChangeScene(matchArgument);
             });

@@ -85,6 +85,22 @@ namespace Minerel.Match
         }
 
         /// <summary>
+        /// ランキングマッチのチケットの種類
+        /// </summary>
+        public enum RankingTicketType
+        {
+            /// <summary>
+            /// 通常
+            /// </summary>
+            Normal = 0,
+
+            /// <summary>
+            /// SP
+            /// </summary>
+            Special = 1,
+        }
+
+        /// <summary>
         /// 決着回
         /// </summary>
         private const int settlementInning = 8;

@@ -39,6 +39,21 @@ namespace Minerel.Scene
             public uint ? eventId;
 			public uint eventMatchId;
 			public uint eventTotalEvaluationPoint;
+			public ArgRanking argRanking;
+
+			/// <summary>
+			/// ランキングマッチの情報
+			/// </summary>
+			public class ArgRanking
+			{
+				public uint rankingId;
+				public CinderellaMatch.Slot slot;
+				public MatchCommon.RankingTicketType ticketType;
+				public int rankingTopDisplayedRank;
+				public List<int> bestScores;
+				public MatchEnemyOrder detailEnemyOrder;
+				public int rankingTotalPoint;
+			}
 		}
 
 		private const float TutorialDelay = 2f;

@@ -25,6 +25,9 @@ namespace Minerel.Scene
         public class Argument
         {
             public uint? backEventId = null;
+            public MatchCommon.MatchType matchType;
+            public uint? eventId;
+            public uint rankingId;
         }
 
         /// <summary>
@@ -245,7 +248,7 @@ namespace Minerel.Scene
                         loadingScreenHandler = null;
                     }
 
-                    var viewType = MatchViewType.Top;
+                    var viewType = arg != null && arg.matchType == MatchCommon.MatchType.RankingMatch ? MatchViewType.Ranking : MatchViewType.Top;
                     //イベントの情報をSceneStartに渡してきていた場合の処理
                     if (eventTask.Events != null)
                     {

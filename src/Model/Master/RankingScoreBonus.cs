@@ -9,7 +9,6 @@ namespace Minerel.Model.Master
     public class RankingScoreBonus : IMasterRecordKey
     {
         public int id;
-        public int rankingId;
 
         public RankingScoreBonus()
         {
