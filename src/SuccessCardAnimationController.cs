@@ -18,7 +18,7 @@ public class SuccessCardAnimationController : MonoBehaviour
         yield return new WaitUntil(() => _animator.GetCurrentAnimatorStateInfo(0).IsName(stateName));
     }
 
-    public bool IsNomalizedTimeOver(float time)
+    public bool IsNomalizedTimeOver(float time = 1f)
     {
         // Above 1 means the current state has passed one full play; a looping state keeps rising
         // past it.

@@ -2,7 +2,7 @@ using System;
 using Minerel;
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.Scene.SuccessCardScene;
+using static Minerel.Scene.SuccessCardScene;
 using Minerel.SuccessCardGame.UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,9 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Minerel.Master;
 using Minerel.Model;
 using Minerel.Model.Master;
+using SuccessPlanningCard = Minerel.Model.SuccessPlanningCard;
 using Minerel.SuccessCardGame;
 using Minerel.SuccessCardGame.UI;
 using UnityEngine;

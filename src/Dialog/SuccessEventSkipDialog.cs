@@ -1,5 +1,4 @@
 using System;
-using Minerel.Data;
 using Minerel.GUI;
 using Minerel.Manager;
 using Minerel.Model.Master;

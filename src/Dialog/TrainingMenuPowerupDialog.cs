@@ -3,10 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using Minerel.Data;
 using Minerel.GUI;
 using Minerel.Model;
 using Minerel.Model.Master;
+using Character = Minerel.Model.Character;
+using SuccessPlanningCard = Minerel.Model.SuccessPlanningCard;
 
 namespace Minerel.Dialog
 {

@@ -385,11 +385,11 @@ namespace Minerel.Scene
                 _newGame = false;
             }
 
-            // Any result other than Playing means the game is already over, so the scene goes
+            // Any result other than Unfinished means the game is already over, so the scene goes
             // straight to the section clear scene and never initializes its own UI.
             switch (PersistentSingleton<SuccessCardManager>.I.GameResult)
             {
-                case GameResult.Playing:
+                case StoryResultStatus.Unfinished:
                     StartCoroutine(SceneInitialize());
                     break;
                 default:

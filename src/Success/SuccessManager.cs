@@ -4,7 +4,7 @@ using System.Linq;
 using Minerel.Charageki.Data;
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using Minerel.Model;
 using Minerel.Network;
 using Minerel.Scene;

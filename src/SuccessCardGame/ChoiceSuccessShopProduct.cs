@@ -1,4 +1,4 @@
-using SuccessCardGameShop;
+using static Minerel.SuccessCardGame.SuccessCardGameShop;
 using Minerel.GUI;
 using Minerel.Manager;
 using Minerel.Model;

@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Linq;
 
 using Minerel.GUI;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Player;
 using Minerel.Model;
 
 namespace Minerel.Scene.SuccessPreparation

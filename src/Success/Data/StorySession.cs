@@ -8,6 +8,7 @@ using Minerel.SuccessCardGame;
 using Minerel.Success.Utility;
 using Character = Minerel.Model.Character;
 using SuccessPlanningCard = Minerel.Model.SuccessPlanningCard;
+using SuccessMatch = Minerel.Model.SuccessMatch;
 
 namespace Minerel.Success.Data {
 	// 一時保存データ

@@ -3,6 +3,7 @@ using Minerel.Model;
 using Minerel.Model.Master;
 using Minerel.Success.Data;
 using Minerel.Success.Utility;
+using Character = Minerel.Model.Character;
 using UniRx;
 
 namespace Minerel.Success.SkillSelection

@@ -135,7 +135,7 @@ namespace Minerel.SuccessCardGame.UI
             if (maxPartners.Count > 0)
             {
                 var maxPartner = maxPartners.First();
-                    _practicePartnerImage.material = maxPartner.Model.ImageId.GetCharacterMaterialInstance();
+                    _practicePartnerImage.material = CharacterImageExtension.GetCharacterMaterialInstance(maxPartner.Model.ImageId);
                     var rect = _practicePartnerImage.GetComponent<RectTransform>();
                     // The image starts 1700 units to the right and slides back to its own place.
                     rect.anchoredPosition = new Vector2(rect.anchoredPosition.x + 1700f, rect.anchoredPosition.y);

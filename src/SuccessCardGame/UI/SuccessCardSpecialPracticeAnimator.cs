@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.SuccessCardGame.UI.Model;
 
 namespace Minerel.SuccessCardGame.UI
 {

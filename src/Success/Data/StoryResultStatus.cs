@@ -1,0 +1,10 @@
+namespace Minerel.Success.Data
+{
+	/// <summary>育成の結果</summary>
+	public enum StoryResultStatus
+	{
+		Unfinished,
+		Clear,
+		Gameover,
+	}
+}
