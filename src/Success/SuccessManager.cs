@@ -70,7 +70,7 @@ namespace Minerel.Success
                 var profileIds = startTask.ResponseData.partnerCharacterEncounters.Select(e => e.characterProfileId);
 
                 var partnerClearImageIds = new List<int>();
-                startTask.ResponseData.partnerCharacterEncounters.ForEach(a => partnerClearImageIds.AddRange(a.GetAllLevelImageId()));
+                startTask.ResponseData.partnerCharacterEncounters.ToList().ForEach(a => partnerClearImageIds.AddRange(a.GetAllLevelImageId()));
                 PredownloadAssets(profileIds, partnerClearImageIds, () => {
 
                     // ストーリー準備
@@ -185,7 +185,7 @@ namespace Minerel.Success
                 .Select(e => e.characterProfileId);
 
             var partnerClearImageIds = new List<int>();
-            session.ResponseData.partnerCharacterEncounters.ForEach(a => partnerClearImageIds.AddRange(a.GetAllLevelImageId()));
+            session.ResponseData.partnerCharacterEncounters.ToList().ForEach(a => partnerClearImageIds.AddRange(a.GetAllLevelImageId()));
             PredownloadAssets(profileIds, partnerClearImageIds, () => {
                 using (ModalScreenManager.I.GetLoadingHandler(LoadingScreen.ScreenType.Opaque)) {
                     SelectedStory.Value = session.Story;

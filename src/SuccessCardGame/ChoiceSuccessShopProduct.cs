@@ -33,7 +33,7 @@ namespace Minerel.SuccessCardGame
         public void Init(SuccessCardGameShopProduct product, int index, UnityAction<ChoiceSuccessShopProduct> onClickAction)
         {
             _product = product;
-            _cardPrefabPresenter.GetContent<UI.SuccessCardImage>().Init(_product.CardModel, isUniqueCard: false);
+            _cardPrefabPresenter.GetContent<UI.SuccessCardImage>().Init(_product.CardModel, false);
             _cardPrefabPresenter.GetContent<UI.SuccessCardImage>().SetCategoryLabelActive(false);
             Index = index;
             _unSelectableMask.enabled = PersistentSingleton<SuccessCardManager>.I.GameScore.CardScore.IsEnoughOf(_product.CardModel.GetPrice());

@@ -136,9 +136,9 @@ namespace Minerel.SuccessCardGame
             Intimacy = 0;
         }
 
-        public SpecialPractice Copy()
+        public ISpecialPractice Copy()
         {
-            return (SpecialPractice)MemberwiseClone();
+            return (ISpecialPractice)MemberwiseClone();
         }
     }
 }

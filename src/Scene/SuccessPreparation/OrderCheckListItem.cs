@@ -165,8 +165,8 @@ namespace Minerel.Scene.SuccessPreparation
 			}
 
 			// Order number 0 or less marks the supporter row, whose cards are shown as the
-			// rival's.
-			var ownerType = orderNumber <= 0 ? PlanningCardSummary.OwnerType.Rival : PlanningCardSummary.OwnerType.Own;
+			// supporter's.
+			var ownerType = orderNumber <= 0 ? PlanningCardSummary.OwnerType.Supporter : PlanningCardSummary.OwnerType.Player;
 			
 			var deckCard = character.GetSuccessDeckCard();
 			deckCardSummaryPresenter.gameObject.SetActive(deckCard != null);

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Linq;
 
 using Minerel.GUI;
-using static Minerel.Manager.Player;
 using Minerel.Model;
 
 namespace Minerel.Scene.SuccessPreparation
@@ -44,7 +43,7 @@ namespace Minerel.Scene.SuccessPreparation
             header.ActInfo.gameObject.SetActive(false);
 
             characters = (
-                from t in Team.Get.order.characters
+                from t in Manager.Player.Team.Get.order.characters
                 select t.Character
             ).ToArray();
 
