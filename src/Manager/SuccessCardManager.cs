@@ -6,7 +6,6 @@ using Minerel.Model;
 using Minerel.Model.Master;
 using Minerel.Success.Data;
 using Minerel.SuccessCardGame;
-using SuccessPlanningCard = Minerel.Model.SuccessPlanningCard;
 
 namespace Minerel.Manager
 {

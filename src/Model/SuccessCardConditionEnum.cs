@@ -1,8 +1,5 @@
 namespace Minerel.Model
 {
-    /// <summary>
-    /// サクセス企画カードの発動条件
-    /// </summary>
     public enum SuccessCardConditionEnum
     {
         BatchLowerCount,

@@ -1,8 +1,5 @@
 namespace Minerel.Model
 {
-    /// <summary>
-    /// サクセス企画カードの効果
-    /// </summary>
     public enum SuccessCardEffectEnum
     {
         GetPointPower,
