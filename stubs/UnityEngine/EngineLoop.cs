@@ -20,6 +20,9 @@ namespace UnityEngine
         public static event Action FrameStarted;
         public static event Action FrameEnded;
 
+        /// <summary>After Reset: the other stand-ins drop what they keep (timers, tweens, sounds).</summary>
+        public static event Action WasReset;
+
         /// <summary>Scene name to the component class that the scene is built from.</summary>
         public static readonly Dictionary<string, Type> SceneTypes = new Dictionary<string, Type>();
 
@@ -168,6 +171,7 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.Reload();
             QuitRequested = false;
+            Raise(WasReset);
         }
 
         static void Raise(Action hooks)

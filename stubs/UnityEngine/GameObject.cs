@@ -540,6 +540,18 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Calls the method after time seconds (a coroutine of this behaviour).</summary>
+        public void Invoke(string methodName, float time)
+        {
+            StartCoroutine(InvokeLater(methodName, time));
+        }
+
+        System.Collections.IEnumerator InvokeLater(string methodName, float time)
+        {
+            yield return new WaitForSeconds(time);
+            EngineLoop.Send(this, Messages.FindMethod(GetType(), methodName));
+        }
+
         public void StopAllCoroutines()
         {
             foreach (var coroutine in coroutines.ToArray())

@@ -173,6 +173,7 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
+        public float pressure { get; set; }
     }
 
     /// <summary>No device input but the keys that the host presses (EngineLoop.PressKey).</summary>

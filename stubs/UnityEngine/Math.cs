@@ -67,6 +67,12 @@ namespace UnityEngine
         public float sqrMagnitude => x * x + y * y;
         public Vector2 normalized => magnitude > 1E-05f ? this / magnitude : zero;
 
+        public void Set(float newX, float newY)
+        {
+            x = newX;
+            y = newY;
+        }
+
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
@@ -161,6 +167,9 @@ namespace UnityEngine
 
         public static Vector4 zero => new Vector4(0f, 0f, 0f, 0f);
         public static Vector4 one => new Vector4(1f, 1f, 1f, 1f);
+
+        public float magnitude => Mathf.Sqrt(x * x + y * y + z * z + w * w);
+        public Vector4 normalized => magnitude > 1E-05f ? this * (1f / magnitude) : zero;
 
         public static Vector4 operator +(Vector4 a, Vector4 b) => new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
         public static Vector4 operator -(Vector4 a, Vector4 b) => new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
@@ -380,5 +389,95 @@ namespace UnityEngine
         }
 
         public Vector3 extents => size * 0.5f;
+    }
+}
+
+namespace UnityEngine
+{
+    public struct Matrix4x4
+    {
+        readonly float[] m;
+
+        float this[int row, int column] => m == null ? (row == column ? 1f : 0f) : m[row * 4 + column];
+
+        public static Matrix4x4 identity => default;
+
+        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+        {
+            var product = new float[16];
+            for (int row = 0; row < 4; row++)
+            {
+                for (int column = 0; column < 4; column++)
+                {
+                    for (int k = 0; k < 4; k++)
+                    {
+                        product[row * 4 + column] += a[row, k] * b[k, column];
+                    }
+                }
+            }
+            return new Matrix4x4(product);
+        }
+
+        Matrix4x4(float[] values)
+        {
+            m = values;
+        }
+    }
+
+    public struct Keyframe
+    {
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f)
+        {
+        }
+
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            this.time = time;
+            this.value = value;
+            this.inTangent = inTangent;
+            this.outTangent = outTangent;
+        }
+
+        public float time { get; set; }
+        public float value { get; set; }
+        public float inTangent { get; set; }
+        public float outTangent { get; set; }
+    }
+
+    /// <summary>Keys joined by cubic Hermite segments; held at the ends.</summary>
+    [Serializable]
+    public class AnimationCurve
+    {
+        public AnimationCurve(params Keyframe[] keys)
+        {
+            this.keys = keys;
+        }
+
+        public Keyframe[] keys { get; set; }
+
+        public float Evaluate(float time)
+        {
+            if (keys == null || keys.Length == 0)
+            {
+                return 0f;
+            }
+            if (time <= keys[0].time)
+            {
+                return keys[0].value;
+            }
+            for (int i = 1; i < keys.Length; i++)
+            {
+                Keyframe a = keys[i - 1], b = keys[i];
+                if (time <= b.time)
+                {
+                    float span = b.time - a.time;
+                    float t = span > 0f ? (time - a.time) / span : 1f;
+                    float t2 = t * t, t3 = t2 * t;
+                    return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * span * a.outTangent
+                        + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * span * b.inTangent;
+                }
+            }
+            return keys[keys.Length - 1].value;
+        }
     }
 }
