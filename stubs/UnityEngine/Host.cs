@@ -97,6 +97,12 @@ namespace UnityEngine
             get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
         }
 
+        /// <summary>The host program's name.</summary>
+        public static string identifier
+        {
+            get { return System.Reflection.Assembly.GetEntryAssembly()?.GetName().Name ?? ""; }
+        }
+
         public static string version
         {
             get { return EngineLoop.Version; }

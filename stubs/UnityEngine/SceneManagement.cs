@@ -161,7 +161,7 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene()
         {
-            return active.scene;
+            return active?.scene ?? default;
         }
 
         public static bool SetActiveScene(Scene scene)
