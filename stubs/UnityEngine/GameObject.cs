@@ -113,9 +113,10 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            return AddComponent(componentType, placeholder);
+            return AddComponent(componentType, false);
         }
 
+        /// <summary>fill: the stand-in builds it, so its empty serialized fields get placeholders.</summary>
         internal Component AddComponent(Type componentType, bool fill)
         {
             if (!typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
