@@ -2,7 +2,6 @@ using Minerel.Model;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace Minerel.GUI

@@ -2,7 +2,6 @@ using System;
 using Minerel.Manager;
 using UniRx;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace Minerel.GUI

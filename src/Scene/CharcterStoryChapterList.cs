@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Model.Master;

@@ -1,7 +1,6 @@
 using Minerel.GUI;
 using Minerel.Iap;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace Minerel.Scene

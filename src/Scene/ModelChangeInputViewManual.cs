@@ -7,7 +7,6 @@ using UnityEngine;
 using Minerel.Model;
 using Minerel.Model.Auth;
 using Minerel.Network;
-using UnityEngine.AddressableAssets;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 using Minerel.Manager;

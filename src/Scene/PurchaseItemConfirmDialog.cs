@@ -5,7 +5,6 @@ using Minerel.GUI;
 using Minerel.Manager;
 using Minerel.Model;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace Minerel.Scene

@@ -12,7 +12,6 @@ namespace Minerel.Scene.SuccessPreparation
 	using Minerel.Model.Master;
 	using Minerel.Scene.SuccessSkillSelection;
 	using UnityEngine;
-	using UnityEngine.Assertions;
 	using UnityEngine.UI;
 	
 	/// <summary>
