@@ -148,10 +148,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     /// <summary>A wait that the routine polls once a frame until keepWaiting is false.</summary>
     public abstract class CustomYieldInstruction : IEnumerator
     {

@@ -270,19 +270,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var found = new List<T>();
-            for (var t = transform; t != null; t = t.parent)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                {
-                    found.AddRange(t.gameObject.components.OfType<T>());
-                }
-            }
-            return found.ToArray();
-        }
-
         /// <summary>This object and everything below it, depth first.</summary>
         internal IEnumerable<GameObject> Descendants()
         {
@@ -335,10 +322,6 @@ namespace UnityEngine
                 .ToArray();
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
     }
 
     public partial class Component : Object
@@ -423,11 +406,6 @@ namespace UnityEngine
         public Component GetComponentInParent(Type type, bool includeInactive = false)
         {
             return owner.GetComponentInParent(type, includeInactive);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return owner.GetComponentsInParent<T>(includeInactive);
         }
 
         /// <summary>Behaviours that are switched off receive no OnEnable/Update.</summary>
@@ -735,14 +713,6 @@ namespace UnityEngine
             return Find(n);
         }
 
-        public void DetachChildren()
-        {
-            foreach (var child in children.ToArray())
-            {
-                child.SetParent(null);
-            }
-        }
-
         public System.Collections.IEnumerator GetEnumerator()
         {
             for (int i = 0; i < children.Count; i++)
@@ -761,12 +731,6 @@ namespace UnityEngine
         {
             get { return parentTransform == null ? localRotation : parentTransform.rotation * localRotation; }
             set { localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 localEulerAngles
@@ -790,11 +754,6 @@ namespace UnityEngine
             return InverseTransformVector(point - position);
         }
 
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            return rotation * Vector3.Scale(lossyScale, vector);
-        }
-
         public Vector3 InverseTransformVector(Vector3 vector)
         {
             var local = Quaternion.Inverse(rotation) * vector;
@@ -802,29 +761,5 @@ namespace UnityEngine
             return new Vector3(Divide(local.x, scale.x), Divide(local.y, scale.y), Divide(local.z, scale.z));
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += rotation * translation;
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            localRotation = localRotation * Quaternion.Euler(eulers);
-        }
     }
 }

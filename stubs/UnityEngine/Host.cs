@@ -118,11 +118,6 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
         public static int targetFrameRate { get; set; } = -1;
 
         public static NetworkReachability internetReachability
@@ -165,20 +160,9 @@ namespace UnityEngine
         KeypadEnter = 271,
     }
 
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled,
-    }
-
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
         public float pressure { get; set; }
     }
 
@@ -211,11 +195,6 @@ namespace UnityEngine
             return down.Contains(key);
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return down.Contains(key);
-        }
-
         public static bool GetMouseButtonDown(int button)
         {
             return false;
@@ -236,10 +215,6 @@ namespace UnityEngine
             get { return new Touch[0]; }
         }
 
-        public static int touchCount
-        {
-            get { return 0; }
-        }
     }
 
     public static partial class EngineLoop
@@ -426,12 +401,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random random = new System.Random(0);
-
-        public static void InitState(int seed)
-        {
-            random = new System.Random(seed);
-        }
+        static readonly System.Random random = new System.Random(0);
 
         /// <summary>min inclusive, max exclusive.</summary>
         public static int Range(int min, int max)
@@ -445,10 +415,6 @@ namespace UnityEngine
             return min + (float)random.NextDouble() * (max - min);
         }
 
-        public static float value
-        {
-            get { return (float)random.NextDouble(); }
-        }
     }
 
     public static class SystemInfo

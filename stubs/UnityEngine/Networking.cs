@@ -125,11 +125,6 @@ namespace UnityEngine.Networking
             requestHeaders[name] = value;
         }
 
-        public string GetRequestHeader(string name)
-        {
-            return requestHeaders.TryGetValue(name, out var value) ? value : null;
-        }
-
         public string GetResponseHeader(string name)
         {
             return responseHeaders?.FirstOrDefault(h => string.Equals(h.Key, name, StringComparison.OrdinalIgnoreCase)).Value;
