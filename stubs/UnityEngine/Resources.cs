@@ -217,3 +217,38 @@ namespace UnityEngine
         }
     }
 }
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Asset bundles: the server stand-in serves none and this engine reads no bundle format, so a
+    /// bundle file fails to load (logged, null), as an unreadable one does in the engine.
+    /// </summary>
+    public class AssetBundle : Object
+    {
+        AssetBundle()
+        {
+        }
+
+        public static AssetBundle LoadFromFile(string path)
+        {
+            Debug.LogError("Unable to read header from archive file: " + path);
+            return null;
+        }
+
+        public T LoadAsset<T>(string name) where T : Object
+        {
+            return null;
+        }
+
+        public T[] LoadAssetWithSubAssets<T>(string name) where T : Object
+        {
+            return new T[0];
+        }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            destroyed = true;
+        }
+    }
+}
