@@ -143,6 +143,18 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>The immediate-mode GUI: nothing is drawn here.</summary>
+    public static class GUI
+    {
+        public static void Box(Rect position, string text)
+        {
+        }
+
+        public static void Label(Rect position, string text)
+        {
+        }
+    }
+
     public static class Screen
     {
         public static int width { get; set; } = 1280;

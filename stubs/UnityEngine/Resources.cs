@@ -77,7 +77,9 @@ namespace UnityEngine
             {
                 return null;
             }
-            var blank = (Object)Activator.CreateInstance(type, true);
+            var blank = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? (Object)Activator.CreateInstance(type, true)
+                : (Object)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
             blank.name = name;
             return blank;
         }
