@@ -181,7 +181,7 @@ namespace UnityEngine
                 : RuntimeHelpers.GetUninitializedObject(type);
         }
 
-        /// <summary>The fields the engine serializes: public or [SerializeField], not static, readonly or [NonSerialized].</summary>
+        /// <summary>The fields the engine serializes (public or [SerializeField], not static, readonly or [NonSerialized]), base class first.</summary>
         internal static FieldInfo[] SerializedFields(Type type)
         {
             if (!serializedFields.TryGetValue(type, out var fields))
@@ -189,7 +189,7 @@ namespace UnityEngine
                 var list = new List<FieldInfo>();
                 for (var t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 {
-                    list.AddRange(t.GetFields(Declared).Where(IsSerialized));
+                    list.InsertRange(0, t.GetFields(Declared).Where(IsSerialized));
                 }
                 fields = list.ToArray();
                 serializedFields[type] = fields;
