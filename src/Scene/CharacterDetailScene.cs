@@ -12,7 +12,6 @@ using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Network;
 using DG.Tweening;
-using TouchScript.Gestures;
 using UnityEngine;
 using UnityEngine.UI;
 

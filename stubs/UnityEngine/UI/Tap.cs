@@ -1,0 +1,123 @@
+// Stand-in for the Unity engine's touch input on the UI (UnityEngine.UI): a tap on an object, sent as the
+// event system sends a touch that goes down and up on it. The player and the tests tap through here.
+using System;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public static class Tap
+    {
+        // Whether a touch could reach the object: it is active, no CanvasGroup above it stops raycasts, and the
+        // raycaster of the canvas it lies in (if it has one) is enabled.
+        public static bool Reachable(GameObject target)
+        {
+            if (target == null || !target.activeInHierarchy)
+            {
+                return false;
+            }
+            bool groupsDone = false;
+            bool raycasterFound = false;
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                if (!groupsDone)
+                {
+                    foreach (var group in t.GetComponents<CanvasGroup>())
+                    {
+                        if (!group.enabled)
+                        {
+                            continue;
+                        }
+                        if (!group.blocksRaycasts)
+                        {
+                            return false;
+                        }
+                        if (group.ignoreParentGroups)
+                        {
+                            groupsDone = true;
+                        }
+                    }
+                }
+                if (!raycasterFound && t.GetComponents<Canvas>().Length > 0)
+                {
+                    foreach (var raycaster in t.GetComponents<GraphicRaycaster>())
+                    {
+                        if (!raycaster.enabled)
+                        {
+                            return false;
+                        }
+                        raycasterFound = true;
+                    }
+                }
+            }
+            return true;
+        }
+
+        // A tap on the object: pointer enter, down, up, click and exit, each to the handlers that the event
+        // system would pick. The click reaches a Button (its onClick, if it can be used), a Toggle (it flips),
+        // an InputField (it takes focus) or any other IPointerClickHandler on the object or above it.
+        // Returns whether the click was delivered.
+        public static bool Click(GameObject target)
+        {
+            if (!Reachable(target))
+            {
+                return false;
+            }
+            var eventData = new PointerEventData(EventSystem.current)
+            {
+                button = PointerEventData.InputButton.Left,
+                eligibleForClick = true,
+                clickCount = 1,
+                clickTime = Time.realtimeSinceStartup,
+                pointerEnter = target,
+                rawPointerPress = target,
+            };
+
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                ExecuteEvents.Execute<IPointerEnterHandler>(t.gameObject, eventData, (h, d) => h.OnPointerEnter((PointerEventData)d));
+            }
+
+            GameObject pressed = ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(target, eventData, (h, d) => h.OnPointerDown((PointerEventData)d));
+            GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
+            if (pressed == null)
+            {
+                pressed = clickHandler;
+            }
+            eventData.pointerPress = pressed;
+
+            ExecuteEvents.Execute<IPointerUpHandler>(pressed, eventData, (h, d) => h.OnPointerUp((PointerEventData)d));
+            bool clicked = false;
+            if (pressed != null && pressed == clickHandler)
+            {
+                clicked = ExecuteEvents.Execute<IPointerClickHandler>(pressed, eventData, (h, d) => h.OnPointerClick((PointerEventData)d));
+            }
+            eventData.pointerPress = null;
+
+            for (Transform t = target != null ? target.transform : null; t != null; t = t.parent)
+            {
+                ExecuteEvents.Execute<IPointerExitHandler>(t.gameObject, eventData, (h, d) => h.OnPointerExit((PointerEventData)d));
+            }
+            return clicked;
+        }
+
+        // Typing into an input field as a person does: a tap gives it the focus, the text is entered
+        // (onValueChanged), and closing the keyboard ends the edit (onEndEdit). Returns whether it took the text.
+        public static bool Type(GameObject target, string text)
+        {
+            if (!Reachable(target))
+            {
+                return false;
+            }
+            var fields = target.GetComponents<InputField>();
+            if (fields.Length == 0 || !fields[0].IsActive() || !fields[0].IsInteractable())
+            {
+                return false;
+            }
+            var field = fields[0];
+            Click(target);
+            field.text = text;
+            field.DeactivateInputField();
+            return true;
+        }
+    }
+}
