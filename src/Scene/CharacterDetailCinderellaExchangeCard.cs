@@ -2,7 +2,7 @@ using UnityEngine;
 using Minerel.Model;
 using Minerel.GUI;
 using Minerel.Model.Master;
-using Minerel.API.Response;
+using Character = Minerel.Model.Character;
 
 namespace Minerel.Scene
 {

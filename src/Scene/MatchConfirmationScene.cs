@@ -6,13 +6,10 @@ using DG.Tweening.Plugins;
 using UniRx;
 using UnityEngine.UI;
 using Minerel;
-using Minerel.Button;
-using Minerel.DataPacket;
 using Minerel.Network;
 using Minerel.Model;
 using Minerel.Manager;
 using Minerel.Tutorial;
-using Minerel.Sound;
 using Minerel.Match;
 using Minerel.Match.Data;
 using Minerel.Match.VictoryCondition;
@@ -42,6 +39,21 @@ namespace Minerel.Scene
             public uint ? eventId;
 			public uint eventMatchId;
 			public uint eventTotalEvaluationPoint;
+			public ArgRanking argRanking;
+
+			/// <summary>
+			/// ランキングマッチの情報
+			/// </summary>
+			public class ArgRanking
+			{
+				public uint rankingId;
+				public CinderellaMatch.Slot slot;
+				public MatchCommon.RankingTicketType ticketType;
+				public int rankingTopDisplayedRank;
+				public List<int> bestScores;
+				public MatchEnemyOrder detailEnemyOrder;
+				public int rankingTotalPoint;
+			}
 		}
 
 		private const float TutorialDelay = 2f;
@@ -530,6 +542,7 @@ namespace Minerel.Scene
 			game.SetPlayerTeam (matchConfirmationMyTeam.team);
 			game.SetRivalTeam (matchConfirmationOpponentTeam.team);
 			game.SetMatchResult (data.match);
+			result.characterRecord = new RecordCalculator (game, Player.Team.Get.order);
 			game.stadiumId = arg.stadiumId;
 			game.weather = arg.weather;
 			// This uses the Cinderella skip setting for every match type. Whether the next scene
