@@ -300,8 +300,15 @@ namespace DG.Tweening
 
         internal static List<Tween> All() { return new List<Tween>(tweens); }
 
+        static int frame;
+
         static void Update()
         {
+            if (UnityEngine.Time.frameCount < frame) {
+                // The engine started over: the old tweens are dropped.
+                tweens.Clear();
+            }
+            frame = UnityEngine.Time.frameCount;
             var deltaTime = UnityEngine.Time.deltaTime;
             foreach (var tween in tweens.ToArray()) {
                 if (!tween.active)

@@ -20,7 +20,7 @@ namespace UniRx
     /// <summary>The frame loop as UniRx sees it: callbacks as a frame starts and as it ends, and the game clock.</summary>
     static class FrameLoop
     {
-        static readonly HistoricalScheduler gameTime = new HistoricalScheduler(DateTimeOffset.UnixEpoch);
+        static HistoricalScheduler gameTime = new HistoricalScheduler(DateTimeOffset.UnixEpoch);
         static readonly List<Action> started = new List<Action>();
         static readonly List<Action> ended = new List<Action>();
 
@@ -37,7 +37,13 @@ namespace UniRx
 
         static void OnFrameStarted()
         {
-            FrameCount++;
+            if (UnityEngine.Time.frameCount < FrameCount) {
+                // The engine started over: what waited on the old game clock or frames is dropped.
+                gameTime = new HistoricalScheduler(DateTimeOffset.UnixEpoch);
+                started.Clear();
+                ended.Clear();
+            }
+            FrameCount = UnityEngine.Time.frameCount;
             var now = DateTimeOffset.UnixEpoch + TimeSpan.FromSeconds(UnityEngine.Time.time);
             if (now > gameTime.Clock) {
                 try {
