@@ -14,9 +14,12 @@ namespace SafetyNet.Android
         public static string Nonce { get; private set; }
         public static string Jws { get; private set; }
 
+        static bool attestFailed;
+
+        /// <summary>Whether the last attestation failed; none has failed before the first.</summary>
         public static bool IsAttestFailed()
         {
-            return !IsAttesting && string.IsNullOrEmpty(Jws);
+            return attestFailed;
         }
 
         public static void Attest()
@@ -28,6 +31,7 @@ namespace SafetyNet.Android
                 Nonce, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()));
             var signature = Base64Url(SHA256.HashData(Encoding.ASCII.GetBytes(header + "." + payload)));
             Jws = header + "." + payload + "." + signature;
+            attestFailed = string.IsNullOrEmpty(Jws);
             IsAttesting = false;
         }
 
