@@ -2,7 +2,6 @@ using Minerel.Manager;
 using Minerel.Model;
 using UnityEngine;
 using UnityEngine.UI;
-using Time = Minerel.Manager.Time;
 
 namespace Minerel.GUI
 {

@@ -11,6 +11,7 @@ using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Model.Master;
 using Skill = Minerel.Model.Master.Skill;
+using Character = Minerel.Model.Character;
 using Minerel.Network;
 using Minerel.Scene;
 

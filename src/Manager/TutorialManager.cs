@@ -10,7 +10,6 @@ using UnityEngine;
 using Minerel.Util;
 using System;
 using Minerel.Match;
-using ParameterMaster = Minerel.Model.Master.Parameter;
 using Minerel.GUI;
 using Minerel.Asset;
 
