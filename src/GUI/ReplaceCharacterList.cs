@@ -7,7 +7,6 @@ using Minerel.Model;
 using Minerel.Scene.CharacterList;
 using Minerel.Manager;
 using Minerel.Scene;
-using Minerel.Utility;
 using UniRx;
 using DG.Tweening;
 
