@@ -42,6 +42,15 @@ namespace Minerel
                 contactUrl = "https://support.example/faq",
                 signaturePort = 3001,
             },
+            new EnvironmentSet
+            {
+                preset = PresetType.Local,
+                gameServerUrl = "http://127.0.0.1:8080",
+                assetServerUrl = "http://127.0.0.1:8080/assets",
+                webServerUrl = "http://127.0.0.1:8080/web",
+                contactUrl = "http://127.0.0.1:8080/contact",
+                signaturePort = 8080,
+            },
         };
 
         static EnvironmentSetting()
