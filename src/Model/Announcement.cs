@@ -1,4 +1,3 @@
-using Date = Minerel.TimeUtil;
 using System;
 using System.Collections.Generic;
 using Const = Minerel.Manager.SharedConstants;

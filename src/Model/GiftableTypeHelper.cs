@@ -17,9 +17,9 @@ namespace Minerel.Model
 			{
 				specificString = param[1];
 			}
-			// Names not in the enum become UnknownType instead of making Enum.Parse throw.
+			// Names not in the enum become Unknown instead of making Enum.Parse throw.
 			var giftableTypeWork = System.Enum.IsDefined(typeof(GiftableType), typ)
-				? (GiftableType) Enum.Parse(typeof(GiftableType), typ)
+				? (GiftableType) System.Enum.Parse(typeof(GiftableType), typ)
 				: GiftableType.Unknown;
 
 			type = giftableTypeWork;
@@ -31,12 +31,12 @@ namespace Minerel.Model
 				case GiftableType.Character:
 					break;
 				case GiftableType.Item:
-					var itemTypeWork = System.Enum.IsDefined(typeof(ItemType), specificString) ? (ItemType) Enum.Parse(typeof(ItemType), specificString) : ItemType.Unknown;
+					var itemTypeWork = System.Enum.IsDefined(typeof(ItemType), specificString) ? (ItemType) System.Enum.Parse(typeof(ItemType), specificString) : ItemType.Unknown;
 					specific = itemTypeWork;
 					break;
 				case GiftableType.PointResource:
 					var type2Work = System.Enum.IsDefined(typeof(PointResourceType), specificString)
-						? (PointResourceType) Enum.Parse(typeof(PointResourceType), specificString)
+						? (PointResourceType) System.Enum.Parse(typeof(PointResourceType), specificString)
 						: PointResourceType.Unknown;
 					specific = type2Work;
 					break;

@@ -1,4 +1,3 @@
-using Minerel.Framework.Loader;
 using Minerel.Model.Master;
 
 namespace Minerel.Model

@@ -6,7 +6,7 @@ namespace Minerel.Model
 	/// Singleton lookup for the TotalLoginBonus table; it adds no searches beyond the base
 	/// controller.
 	/// </summary>
-	public class MasterTotalLoginBonusController : SOTableController<TotalLoginBonus, TotalLoginBonusContainer>
+	public class MasterTotalLoginBonusController : SOTableController<Master.TotalLoginBonus, TotalLoginBonusContainer>
 	{
 		MasterTotalLoginBonusController()
 		{

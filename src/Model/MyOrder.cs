@@ -3,12 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Pathfinding.Serialization.JsonFx;
-using Minerel.Manager.Player;
-using Minerel.Master.Game.Model;
 using UIWidgets;
 using UniRx;
 using UnityEngine;
-using Character = Minerel.Master.Game.Model.Character;
 
 namespace Minerel.Model
 {

@@ -1,6 +1,5 @@
 using Minerel.Model;
 using UnityEngine;
-using Minerel.Manager.Master;
 
 namespace Minerel.Model
 {

@@ -1,5 +1,4 @@
 using Minerel.Model;
-using Minerel.Manager.Player;
 
 namespace Minerel.Model
 {

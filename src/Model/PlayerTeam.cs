@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using System.Linq;
-using Minerel.Manager.Player;
 
 namespace Minerel.Model
 {

@@ -1,6 +1,5 @@
 using System;
 using Minerel.Manager;
-using Minerel.Manager.Player;
 using Minerel.Model;
 using Minerel.Model.Master;
 using Pathfinding.Serialization.JsonFx;

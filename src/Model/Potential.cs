@@ -290,7 +290,7 @@ namespace Minerel.Model
         {
             // Takes an enum name and is case-sensitive. An unknown name throws ArgumentException,
             // and a numeric string is accepted as it is, skipping the 0–7 clamp.
-            return new PotentialRank { rank = (RankEnum)Enum.Parse(typeof(RankEnum), rankString) };
+            return new PotentialRank { rank = (RankEnum)System.Enum.Parse(typeof(RankEnum), rankString) };
         }
 
         static RankEnum IntToRank(int value)

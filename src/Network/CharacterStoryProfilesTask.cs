@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Minerel.Model;
 using UnityEngine;
 using Minerel.Manager;
-using Minerel.Model.Event;
 
 namespace Minerel.Network
 {

@@ -1,8 +1,6 @@
 using Minerel.Model;
 using UnityEngine;
 using Minerel.Manager;
-using Minerel.Model.Event;
-using Minerel.Model.Section;
 
 namespace Minerel.Network
 {

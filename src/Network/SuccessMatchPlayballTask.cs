@@ -32,17 +32,17 @@ namespace Minerel.Network
 
         public override bool Parse()
         {
-            return Parse<Match>();
+            return Parse<Model.Match>();
         }
 
         public override void UpdateModel()
         {
-            SuccessMatchResults = GetDeserialized<Match>();
+            SuccessMatchResults = GetDeserialized<Model.Match>();
         }
 
         /// <summary>
         /// Null until UpdateModel has run.
         /// </summary>
-        public Match SuccessMatchResults { get; private set; }
+        public Model.Match SuccessMatchResults { get; private set; }
     }
 }

@@ -19,6 +19,7 @@ namespace Minerel.Model.Constants
 
             public class LevelMax
             {
+                public int n;
                 public int r;
                 public int sr;
                 public int ssr;

@@ -1,6 +1,5 @@
 using System;
 
-using Minerel.Manager.Master;
 
 
 namespace Minerel.Model.Master

@@ -1,5 +1,4 @@
 using System;
-using Minerel.Manager.Master;
 
 namespace Minerel.Model.Master
 {

@@ -1,4 +1,3 @@
-using Minerel.Data.Extensions;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 

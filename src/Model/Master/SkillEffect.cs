@@ -1,5 +1,3 @@
-using Minerel.Manager.Master;
-using Minerel.Validate;
 
 
 namespace Minerel.Model.Master

@@ -1,6 +1,5 @@
 using System;
 using Minerel.Manager;
-using Minerel.Manager.Master;
 using UnityEngine;
 
 namespace Minerel.Model.Master

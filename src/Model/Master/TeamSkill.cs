@@ -1,4 +1,3 @@
-using Minerel.Manager.Master;
 
 
 

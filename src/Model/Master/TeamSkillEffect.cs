@@ -1,6 +1,3 @@
-using Minerel.Manager.Master;
-using Minerel.Validate;
-using static Const.Enum;
 
 
 namespace Minerel.Model.Master
