@@ -2,11 +2,16 @@ using System;
 
 namespace Minerel.Model.Master
 {
+    /// <summary>
+    /// A character an awakening consumes.
+    /// </summary>
     [Serializable]
     public class AwakeningCharacterRequirement : IMasterRecordKey
     {
         public int id;
+        public int awakeningId;
+        public int characterId;
 
-        public int RecordKey { get { return this.id; } }
+        public int RecordKey => id;
     }
 }
