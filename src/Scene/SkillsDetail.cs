@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using Minerel.GUI;
 using Minerel.Model;
 using Minerel.Model.Master;
+using Skill = Minerel.Model.Skill;
 using UnityEngine;
 using UnityEngine.UI;
+using Character = Minerel.Model.Character;
 
 namespace Minerel.Scene
 {
