@@ -699,6 +699,15 @@ namespace Minerel.Manager
 		}
 
 
+		public static MasterSuccessStoryController SuccessStory
+		{
+			get
+			{
+				return MasterSuccessStoryController.GetInstance();
+			}
+		}
+
+
 		public static MasterTeamGradeScoreController TeamGradeScore
 		{
 			get

@@ -176,6 +176,22 @@ namespace Minerel.Manager
             get { return TitleModelController.GetInstance(); }
         }
 
+        /// <summary>
+        /// ランキングでのプレイヤーの状況.
+        /// </summary>
+        public static PlayerUserRankingController UserRanking
+        {
+            get { return PlayerUserRankingController.GetInstance(); }
+        }
+
+        /// <summary>
+        /// ランキングボード.
+        /// </summary>
+        public static PlayerRankingRecordController RankingRecord
+        {
+            get { return PlayerRankingRecordController.GetInstance(); }
+        }
+
 
         /// <summary>
         /// Resets every controller, for example before a new login. Because both gift properties
@@ -205,6 +221,8 @@ namespace Minerel.Manager
             SuccessChapterFinish.Clear();
             PaymentOrder.Clear();
             TitleBanner.Clear();
+            UserRanking.Clear();
+            RankingRecord.Clear();
         }
     }
 }

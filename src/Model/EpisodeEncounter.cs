@@ -1,13 +1,12 @@
 namespace Minerel.Model
 {
-    /// <summary>
-    /// An episode that a training run meets at a month and turn.
-    /// </summary>
-    public class EpisodeEncounter
-    {
-        public int id;
-        public int monthId;
-        public int turn;
-        public int episodeId;
-    }
+	/// <summary>
+	/// 育成中、指定の月とターンに起こるエピソード
+	/// </summary>
+	public class EpisodeEncounter
+	{
+		public int monthId;
+		public int turn;
+		public int episodeId;
+	}
 }

@@ -5,7 +5,7 @@ namespace Minerel.Model
     /// <summary>
     /// ランキングボード: 上位と、プレイヤーの前後の順位
     /// </summary>
-    public class RankingRecord
+    public class RankingRecord : PlayerModel
     {
         public class UserInfo
         {

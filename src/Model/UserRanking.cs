@@ -5,7 +5,7 @@ namespace Minerel.Model
     /// <summary>
     /// ランキングでのプレイヤーの状況
     /// </summary>
-    public class UserRanking
+    public class UserRanking : PlayerModel
     {
         public uint rankingId;
 
