@@ -12,7 +12,7 @@ namespace Minerel.Scene
     /// <summary>
     /// MatchAnimation。マッチのアニメーションのシーン
     /// </summary>
-    [SceneManifest("MatchAnimation", IgnoreHistory = true, LoadingScreenType = Minerel.GUI.LoadingScreen.ScreenType.OpaqueWithTips)]
+    [GUI.SceneManifest("MatchAnimation", IgnoreHistory = true, LoadingScreenType = Minerel.GUI.LoadingScreen.ScreenType.OpaqueWithTips)]
     public class MatchAnimationScene : GUI.SceneBase<MatchAnimationScene, MatchAnimationScene.Argument>
     {
         /// <summary>

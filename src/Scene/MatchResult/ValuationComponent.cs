@@ -146,7 +146,7 @@ namespace Minerel.Scene.MatchResult
 				return false;
 			}
 			return (
-				this.argument.matchType == MatchResultScene.MatchType.Cinderella &&
+				this.argument.matchType == Match.MatchCommon.MatchType.CinderellaMatch &&
 				(this.argument.isPromotionOccurring == false || this.argument.preYouthRank != this.argument.afterUser.youthRank)
 			);
 		}
@@ -162,7 +162,7 @@ namespace Minerel.Scene.MatchResult
 			{
 				return false;
 			}
-			return (this.argument.matchType == MatchResultScene.MatchType.Cinderella && !argument.isYouthRankUpperLimit );
+			return (this.argument.matchType == Match.MatchCommon.MatchType.CinderellaMatch && !argument.isYouthRankUpperLimit );
 		}
 
 		/// <summary>

@@ -37,7 +37,7 @@ namespace Minerel.Scene.MatchResult
 			else
 			{
 				// Every match type other than Cinderella uses the event title.
-				if ( argument.matchType == MatchResultScene.MatchType.Cinderella )
+				if ( argument.matchType == Match.MatchCommon.MatchType.CinderellaMatch )
 				{
 					this.textTitle.text = Localize.I.Get( "MatchPromotionTextCinderella" );
 				}
