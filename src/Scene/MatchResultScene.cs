@@ -216,6 +216,26 @@ namespace Minerel.Scene
             /// 個別戦績
             /// </summary>
             public Match.Data.RecordCalculator characterRecord { get; set; }
+            /// <summary>
+            /// ランキング ID
+            /// </summary>
+            public uint rankingId { get; set; }
+            /// <summary>
+            /// 試合前のハイスコアの記録
+            /// </summary>
+            public List<int> rankingPreBestScores { get; set; }
+            /// <summary>
+            /// 試合前にランキングトップで表示していた順位
+            /// </summary>
+            public int rankingTopDisplayedRank { get; set; }
+            /// <summary>
+            /// 試合後の順位
+            /// </summary>
+            public int afterRank { get; set; }
+            /// <summary>
+            /// 得点によるボーナス％
+            /// </summary>
+            public int totalScoreBonus { get; set; }
         }
 
         /// <summary>

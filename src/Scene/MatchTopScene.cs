@@ -26,8 +26,12 @@ namespace Minerel.Scene
         {
             public uint? backEventId = null;
             public MatchCommon.MatchType matchType;
-            public uint? eventId;
             public uint rankingId;
+
+            /// <summary>
+            /// 戻り先のイベント (backEventId と同じ)
+            /// </summary>
+            public uint? eventId { get { return backEventId; } set { backEventId = value; } }
         }
 
         /// <summary>

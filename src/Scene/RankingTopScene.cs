@@ -313,7 +313,7 @@ namespace Minerel.Scene
             var status = RankingCommon.GetRankingStatus(rankingData.rankingId);
             // The reward request is skipped when the player never entered or the result has
             // already been verified, so each result is claimed only once.
-            if (status == RankingCommon.RankingStatusType.NotEntry || status == RankingCommon.RankingStatusType.ResultVerified)
+            if (status == RankingCommon.RankingStatusType.NoEntry || status == RankingCommon.RankingStatusType.ResultVerified)
             {
                 return;
             }

@@ -27,6 +27,8 @@ namespace Minerel.Match.VictoryCondition
             Loss,           // 失点（TOP）
             Gain,           // 得点（TOP）
             GainLoss,       // 得失点（TOP）
+
+            None,           // 勝利条件なし
         }
         private enum MatchWinConditionId
         {

@@ -14,6 +14,16 @@ namespace Minerel.Scene.MatchResult
 	/// </summary>
 	public class ScoreComponent : MonoBehaviour
 	{
+		/// <summary>
+		/// 勝敗 (ShowScore の winOrLose の値)
+		/// </summary>
+		public enum ResultType
+		{
+			Win = 0,
+			Lose = 1,
+			Draw = 2,
+		}
+
 		#region #serialize
 
 		[SerializeField]	private Text		textScoreWinUser;
@@ -61,7 +71,7 @@ namespace Minerel.Scene.MatchResult
 			// on bat1st.
 			int topScore    = inningScores.top.Sum();
 			int bottomScore = inningScores.bottom.Sum();
-			if( bat1st == MatchResultScene.Bat1st.First )
+			if( bat1st == MatchResultScene.Bat1st.Left )
 			{
 				scoreUser  = topScore;
 				scoreEnemy = bottomScore;

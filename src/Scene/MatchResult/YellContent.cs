@@ -21,6 +21,29 @@ namespace Minerel.Scene.MatchResult
 
 		#region #method
 		/// <summary>
+		/// 闘志の内訳のうち勝利ボーナスの％ (ButtonYellDetail で内訳に出さない行)
+		/// </summary>
+		public static int GetWinBonusPoint( System.Collections.Generic.List<Model.MatchYellDetail> details )
+		{
+			int bonus = 0;
+			if( details == null )
+			{
+				return bonus;
+			}
+			foreach( var detail in details )
+			{
+				var record = Manager.Master.MatchGradeEvaluate.GetById( detail.id );
+				if( record != null
+					&& ButtonYellDetail.IsPlayTypeWin( record.playType )
+					&& (MatchYellDetailUnitType)record.unitType == MatchYellDetailUnitType.Percent )
+				{
+					bonus += detail.count * record.coefficient;
+				}
+			}
+			return bonus;
+		}
+
+		/// <summary>
 		/// セット
 		/// </summary>
 		public void Set( MatchResultScene.Argument argument )
