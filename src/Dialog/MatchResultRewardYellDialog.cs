@@ -198,7 +198,7 @@ namespace Minerel.Dialog
 			string cinderellaMesssage = "MatchResultYellRewardMessageCinderella";
 			string eventMessage = "MatchResultYellRewardMessageEvent";
 			// Every match type other than Cinderella uses the event message.
-			string message = argument.matchType == MatchType.Cinderella ? cinderellaMesssage : eventMessage;
+			string message = argument.matchType == Match.MatchCommon.MatchType.CinderellaMatch ? cinderellaMesssage : eventMessage;
 
 			if (yellRewardMessage == null)
 			{

@@ -57,16 +57,16 @@ namespace Minerel.GUI
             Reflesh();
         }
 
-        public void Reflesh()
+        public void Reflesh(bool clear = true)
         {
-            if (scrollRect)
+            if (clear && scrollRect)
             {
                 // Resets the scroll to the start and clears the bindings so that every visible row
                 // is bound again.
                 scrollRect.content.anchoredPosition = Vector2.zero;
             }
 
-            if (showingItems != null)
+            if (clear && showingItems != null)
             {
                 for (int i = 0; i < showingItems.Length; i++)
                 {
