@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace Minerel.Model.Master
 {
@@ -21,5 +22,20 @@ namespace Minerel.Model.Master
         }
 
         public int RecordKey => this.id;
+
+        /// <summary>
+        /// Picks one comment at random among those of this type and condition; empty when none.
+        /// </summary>
+        public static string SelectCommentRandom(string conditionType, int conditionId)
+        {
+            var comments = Manager.Master.MatchLiveComment
+                .Where(a => a.conditionType == conditionType && a.conditionId == conditionId)
+                .ToList();
+            if (comments.Count == 0)
+            {
+                return string.Empty;
+            }
+            return comments[UnityEngine.Random.Range(0, comments.Count)].comment;
+        }
     }
 }

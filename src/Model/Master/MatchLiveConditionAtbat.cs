@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Minerel.Manager;
 
 namespace Minerel.Model.Master
@@ -25,5 +26,18 @@ namespace Minerel.Model.Master
         }
 
         public int RecordKey => this.id;
+
+        /// <summary>
+        /// Id of the first condition for this inning, out count and runner count whose band holds
+        /// the point difference, both bounds included, or 0 when none matches.
+        /// </summary>
+        public static int SelectConditionId(int inning, int outCount, int runnerCount, int pointDiff)
+        {
+            return Manager.Master.MatchLiveConditionAtbat
+                .Where(a => a.inning == inning && a.outCount == outCount && a.runnerCount == runnerCount
+                    && a.pointDiffFrom <= pointDiff && pointDiff <= a.pointDiffTo)
+                .Select(a => a.id)
+                .FirstOrDefault();
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Minerel.Manager;
 
 namespace Minerel.Model.Master
@@ -21,5 +22,17 @@ namespace Minerel.Model.Master
         }
 
         public int RecordKey => this.id;
+
+        /// <summary>
+        /// Id of the condition for this side (1 offence, 0 defence) and result, or 0 when none
+        /// matches.
+        /// </summary>
+        public static int SelectConditionId(int offenceFlag, int atbatResult)
+        {
+            return Manager.Master.MatchLiveConditionAtbatResult
+                .Where(a => a.offenceFlag == offenceFlag && a.atbatResult == atbatResult)
+                .Select(a => a.id)
+                .FirstOrDefault();
+        }
     }
 }

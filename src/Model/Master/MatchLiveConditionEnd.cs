@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Minerel.Manager;
 
 namespace Minerel.Model.Master
@@ -19,5 +20,17 @@ namespace Minerel.Model.Master
         }
 
         public int RecordKey => this.id;
+
+        /// <summary>
+        /// Id of the first condition for this result whose band holds the point difference, both
+        /// bounds included, or 0 when none matches.
+        /// </summary>
+        public static int SelectConditionId(int result, int pointDiff)
+        {
+            return Manager.Master.MatchLiveConditionEnd
+                .Where(a => a.result == result && a.pointDiffFrom <= pointDiff && pointDiff <= a.pointDiffTo)
+                .Select(a => a.id)
+                .FirstOrDefault();
+        }
     }
 }

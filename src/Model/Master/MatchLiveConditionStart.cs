@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Minerel.Manager;
 
 namespace Minerel.Model.Master
@@ -20,5 +21,16 @@ namespace Minerel.Model.Master
         }
 
         public int RecordKey => this.id;
+
+        /// <summary>
+        /// Id of the first condition with this flag, or 0 when none matches.
+        /// </summary>
+        public static int SelectConditionId(int promotionFlag)
+        {
+            return Manager.Master.MatchLiveConditionStart
+                .Where(a => a.promotionFlag == promotionFlag)
+                .Select(a => a.id)
+                .FirstOrDefault();
+        }
     }
 }
