@@ -4,8 +4,8 @@ using Minerel.Model;
 using Minerel.Manager;
 using Minerel.GUI;
 using Minerel.Model.Master;
-using Minerel.Utility;
 using Minerel.SuccessCardGame.UI;
+using SuccessPlanningCard = Minerel.Model.SuccessPlanningCard;
 
 namespace Minerel.Scene
 {
