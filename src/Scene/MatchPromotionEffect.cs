@@ -6,6 +6,7 @@ using Minerel.Manager;
 using static Minerel.Manager.Player;
 using Minerel.Model;
 using Minerel.Model.Master;
+using Character = Minerel.Model.Master.Character;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

@@ -7,6 +7,7 @@ using UniRx.Triggers;
 using Minerel.GUI;
 using Minerel.Model;
 using Minerel.Model.Master;
+using Character = Minerel.Model.Master.Character;
 using Minerel.Manager;
 using Minerel.Match;
 using Minerel.Match.VictoryCondition;

@@ -5,6 +5,7 @@ using Minerel.GUI;
 using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Model.Master;
+using Character = Minerel.Model.Character;
 
 namespace Minerel.Scene.MatchResult
 {
