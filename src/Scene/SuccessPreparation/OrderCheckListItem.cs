@@ -10,6 +10,7 @@ namespace Minerel.Scene.SuccessPreparation
 
 	using Minerel.Manager;
 	using Minerel.Model.Master;
+	using Character = Minerel.Model.Character;
 	using Minerel.Scene.SuccessSkillSelection;
 	using UnityEngine;
 	using UnityEngine.Assertions;
