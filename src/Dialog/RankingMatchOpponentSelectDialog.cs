@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Minerel.GUI;
-using Minerel.Htlm5Plugins;
 using Minerel.Manager;
 using Minerel.Match;
 using Minerel.Match.VictoryCondition;
 using Minerel.Model;
-using Minerel.Model.CinderellaMatch;
+using static Minerel.Model.CinderellaMatch;
 using Minerel.Network;
 using Minerel.Scene;
 using UniRx;
@@ -241,9 +240,7 @@ namespace Minerel.Dialog
                     victoryConditionType = Common.Type.OneWin,
                     victoryConditionState = null,
                     matchType = MatchCommon.MatchType.RankingMatch,
-                    argEvent = null,
                     argRanking = matchConfirmationRanking,
-                    argCinderella = null,
                 };
                 SceneBase<MatchConfirmationScene, MatchConfirmationScene.Argument>.ChangeScene(matchArgument);
             });

@@ -2,13 +2,12 @@ using Minerel.SuccessCardGame.UI;
 
 using Minerel.Model;
 using Minerel.Model.Master;
-using Minerel.Supports;
+using SuccessPlanningCard = Minerel.Model.SuccessPlanningCard;
 using Minerel.Manager;
 
 using UnityEngine;
 using UnityEngine.UI;
 using Minerel;
-using Minerel.Data;
 using Minerel.GUI;
 using DG.Tweening;
 

@@ -5,12 +5,12 @@ using System.Linq;
 using Minerel.Dialog;
 using Minerel.GUI;
 using Minerel.Manager;
-using Minerel.Manager.Master;
-using Minerel.Manager.Player;
+using static Minerel.Manager.Master;
+using static Minerel.Manager.Player;
 using Minerel.Match;
 using VictoryCondition = Minerel.Match.VictoryCondition;
 using Minerel.Model;
-using Minerel.Model.CinderellaMatch;
+using static Minerel.Model.CinderellaMatch;
 using Minerel.Network;
 using UniRx;
 using UniRx.Triggers;
@@ -433,7 +433,7 @@ namespace Minerel.Scene {
             } else {
                 // The captain is found by matching order entry ids against captainId; 0 is
                 // returned when none matches or any part of the order is missing.
-                EventMatchDetailCharactor eventMatchDetailCharactor = ((IEnumerable<EventMatchDetailCharactor>)detail.order.characters).FirstOrDefault((Func<EventMatchDetailCharactor, bool>)(chara => chara.id == detail.order.captainId));
+                EnemyCharacter eventMatchDetailCharactor = ((IEnumerable<EnemyCharacter>)detail.order.characters).FirstOrDefault((Func<EnemyCharacter, bool>)(chara => chara.id == detail.order.captainId));
                 if (eventMatchDetailCharactor == null) {
                     Debug.LogError((object)("character is null. キャプテンキャラクターが存在しない？ captainId: " + detail.order.captainId));
                 } else {
