@@ -79,6 +79,15 @@ namespace UniRx
         public void Dispose() { inner.Dispose(); }
     }
 
+    /// <summary>Progress that its observers hear of as it is reported.</summary>
+    public class ScheduledNotifier<T> : IObservable<T>, IProgress<T>
+    {
+        readonly Subject<T> trigger = new Subject<T>();
+
+        public void Report(T value) { trigger.OnNext(value); }
+        public IDisposable Subscribe(IObserver<T> observer) { return trigger.Subscribe(observer); }
+    }
+
     public interface IReadOnlyReactiveProperty<T> : IObservable<T>
     {
         T Value { get; }
