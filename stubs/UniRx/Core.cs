@@ -1,4 +1,4 @@
-// Replacement of UniRx (namespace UniRx): Unit, Disposable, the subjects and ReactiveProperty, handing
+// Replacement of UniRx (namespace UniRx): Unit, Disposable, Subject, ScheduledNotifier and ReactiveProperty, handing
 // on to System.Reactive. IObservable<T> and IObserver<T> are the System ones.
 using System;
 using System.Collections.Generic;
@@ -40,37 +40,6 @@ namespace UniRx
         readonly Rx.Subjects.Subject<T> inner = new Rx.Subjects.Subject<T>();
 
         public bool HasObservers { get { return inner.HasObservers; } }
-
-        public void OnNext(T value) { inner.OnNext(value); }
-        public void OnError(Exception error) { inner.OnError(error); }
-        public void OnCompleted() { inner.OnCompleted(); }
-        public IDisposable Subscribe(IObserver<T> observer) { return inner.Subscribe(observer); }
-        public void Dispose() { inner.Dispose(); }
-    }
-
-    /// <summary>Keeps the last value and hands it on once the source completes.</summary>
-    public class AsyncSubject<T> : ISubject<T>, IDisposable
-    {
-        readonly Rx.Subjects.AsyncSubject<T> inner = new Rx.Subjects.AsyncSubject<T>();
-
-        public bool IsCompleted { get; private set; }
-        public T Value { get { return inner.GetResult(); } }
-
-        public void OnNext(T value) { inner.OnNext(value); }
-        public void OnError(Exception error) { IsCompleted = true; inner.OnError(error); }
-        public void OnCompleted() { IsCompleted = true; inner.OnCompleted(); }
-        public IDisposable Subscribe(IObserver<T> observer) { return inner.Subscribe(observer); }
-        public void Dispose() { inner.Dispose(); }
-    }
-
-    /// <summary>Keeps the latest value and hands it to each new observer.</summary>
-    public class BehaviorSubject<T> : ISubject<T>, IDisposable
-    {
-        readonly Rx.Subjects.BehaviorSubject<T> inner;
-
-        public BehaviorSubject(T defaultValue) { inner = new Rx.Subjects.BehaviorSubject<T>(defaultValue); }
-
-        public T Value { get { return inner.Value; } }
 
         public void OnNext(T value) { inner.OnNext(value); }
         public void OnError(Exception error) { inner.OnError(error); }

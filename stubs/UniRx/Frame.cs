@@ -1,5 +1,5 @@
-// Replacement of UniRx's time and frame operators (Timer, Interval, Delay, ThrottleFirst, Sample, NextFrame,
-// TimerFrame, DelayFrame, EveryUpdate, EveryLateUpdate, ObserveEveryValueChanged): they run on the engine
+// Replacement of UniRx's time and frame operators (Timer, Interval, Delay, ThrottleFirst, NextFrame, TimerFrame,
+// DelayFrame, EveryUpdate, ObserveEveryValueChanged): they run on the engine
 // stand-in's frame loop (UnityEngine.EngineLoop) and its game time (UnityEngine.Time.time). The time
 // operators hand on to System.Reactive over a scheduler whose clock is moved to the game time as each
 // frame starts.
@@ -87,11 +87,6 @@ namespace UniRx
             return Rx.Timer(dueTime, FrameLoop.GameTime);
         }
 
-        public static IObservable<long> Timer(TimeSpan dueTime, TimeSpan period)
-        {
-            return Rx.Timer(dueTime, period, FrameLoop.GameTime);
-        }
-
         public static IObservable<long> Interval(TimeSpan period)
         {
             return Rx.Interval(period, FrameLoop.GameTime);
@@ -100,16 +95,6 @@ namespace UniRx
         public static IObservable<T> Delay<T>(this IObservable<T> source, TimeSpan dueTime)
         {
             return Rx.Delay(source, dueTime, FrameLoop.GameTime);
-        }
-
-        public static IObservable<T> Sample<T>(this IObservable<T> source, TimeSpan interval)
-        {
-            return Rx.Sample(source, interval, FrameLoop.GameTime);
-        }
-
-        public static IObservable<T> Throttle<T>(this IObservable<T> source, TimeSpan dueTime)
-        {
-            return Rx.Throttle(source, dueTime, FrameLoop.GameTime);
         }
 
         /// <summary>Passes a value on, then lets none through until the time has passed.</summary>
@@ -131,20 +116,10 @@ namespace UniRx
 
         // Frames
 
-        /// <summary>The frame count, as each frame starts (or ends, for EveryLateUpdate).</summary>
+        /// <summary>The frame count, as each frame starts.</summary>
         public static IObservable<long> EveryUpdate()
         {
-            return EveryFrame(FrameCountType.Update);
-        }
-
-        public static IObservable<long> EveryLateUpdate()
-        {
-            return EveryFrame(FrameCountType.EndOfFrame);
-        }
-
-        static IObservable<long> EveryFrame(FrameCountType timing)
-        {
-            return Rx.Create<long>(observer => FrameLoop.Each(timing, () => observer.OnNext(FrameLoop.FrameCount)));
+            return Rx.Create<long>(observer => FrameLoop.Each(FrameCountType.Update, () => observer.OnNext(FrameLoop.FrameCount)));
         }
 
         public static IObservable<Unit> NextFrame(FrameCountType frameCountType = FrameCountType.Update)

@@ -68,21 +68,6 @@ namespace UniRx
             return Rx.Empty<T>();
         }
 
-        public static IObservable<T> Never<T>()
-        {
-            return Rx.Never<T>();
-        }
-
-        public static IObservable<T> Throw<T>(Exception error)
-        {
-            return Rx.Throw<T>(error);
-        }
-
-        public static IObservable<T> Defer<T>(Func<IObservable<T>> observableFactory)
-        {
-            return Rx.Defer(observableFactory);
-        }
-
         public static IObservable<Unit> FromEvent(Action<Action> addHandler, Action<Action> removeHandler)
         {
             return AsUniRxUnit(Rx.FromEvent(addHandler, removeHandler));
@@ -128,19 +113,6 @@ namespace UniRx
             return Rx.Select(WhenAll<Unit>(sources), _ => Unit.Default);
         }
 
-        public static IObservable<T> Merge<T>(params IObservable<T>[] sources)
-        {
-            return Rx.Merge(sources);
-        }
-
-        public static IObservable<T> Merge<T>(this IObservable<T> first, params IObservable<T>[] seconds)
-        {
-            var all = new IObservable<T>[seconds.Length + 1];
-            all[0] = first;
-            seconds.CopyTo(all, 1);
-            return Rx.Merge(all);
-        }
-
         public static IObservable<T> Concat<T>(params IObservable<T>[] sources)
         {
             return Rx.Concat(sources);
@@ -152,16 +124,6 @@ namespace UniRx
             all[0] = first;
             seconds.CopyTo(all, 1);
             return Rx.Concat(all);
-        }
-
-        public static IObservable<TResult> CombineLatest<TLeft, TRight, TResult>(this IObservable<TLeft> left, IObservable<TRight> right, Func<TLeft, TRight, TResult> selector)
-        {
-            return Rx.CombineLatest(left, right, selector);
-        }
-
-        public static IObservable<TResult> Zip<TLeft, TRight, TResult>(this IObservable<TLeft> left, IObservable<TRight> right, Func<TLeft, TRight, TResult> selector)
-        {
-            return Rx.Zip(left, right, selector);
         }
 
         // Filtering and projection
@@ -181,11 +143,6 @@ namespace UniRx
             return Rx.Select(source, selector);
         }
 
-        public static IObservable<TR> Select<T, TR>(this IObservable<T> source, Func<T, int, TR> selector)
-        {
-            return Rx.Select(source, selector);
-        }
-
         public static IObservable<TR> SelectMany<T, TR>(this IObservable<T> source, Func<T, IObservable<TR>> selector)
         {
             return Rx.SelectMany(source, selector);
@@ -201,11 +158,6 @@ namespace UniRx
             return Rx.SelectMany(source, collectionSelector, resultSelector);
         }
 
-        public static IObservable<TR> SelectMany<T, TR>(this IObservable<T> source, Func<T, IEnumerable<TR>> selector)
-        {
-            return Rx.SelectMany(source, selector);
-        }
-
         public static IObservable<T> DistinctUntilChanged<T>(this IObservable<T> source)
         {
             return Rx.DistinctUntilChanged(source);
@@ -216,29 +168,9 @@ namespace UniRx
             return Rx.DistinctUntilChanged(source, keySelector);
         }
 
-        public static IObservable<T> Distinct<T>(this IObservable<T> source)
-        {
-            return Rx.Distinct(source);
-        }
-
         public static IObservable<T> Take<T>(this IObservable<T> source, int count)
         {
             return Rx.Take(source, count);
-        }
-
-        public static IObservable<T> Skip<T>(this IObservable<T> source, int count)
-        {
-            return Rx.Skip(source, count);
-        }
-
-        public static IObservable<T> TakeWhile<T>(this IObservable<T> source, Func<T, bool> predicate)
-        {
-            return Rx.TakeWhile(source, predicate);
-        }
-
-        public static IObservable<T> SkipWhile<T>(this IObservable<T> source, Func<T, bool> predicate)
-        {
-            return Rx.SkipWhile(source, predicate);
         }
 
         public static IObservable<T> TakeUntil<T, TOther>(this IObservable<T> source, IObservable<TOther> other)
@@ -266,24 +198,9 @@ namespace UniRx
             return Rx.FirstOrDefaultAsync(source, predicate);
         }
 
-        public static IObservable<T> Last<T>(this IObservable<T> source)
-        {
-            return Rx.LastAsync(source);
-        }
-
-        public static IObservable<T> LastOrDefault<T>(this IObservable<T> source)
-        {
-            return Rx.LastOrDefaultAsync(source);
-        }
-
         public static IObservable<T> DefaultIfEmpty<T>(this IObservable<T> source, T defaultValue)
         {
             return Rx.DefaultIfEmpty(source, defaultValue);
-        }
-
-        public static IObservable<T> StartWith<T>(this IObservable<T> source, T value)
-        {
-            return Rx.StartWith(source, value);
         }
 
         public static IObservable<T> AsObservable<T>(this IObservable<T> source)
@@ -303,16 +220,6 @@ namespace UniRx
             return Rx.Do(source, onNext);
         }
 
-        public static IObservable<T> Do<T>(this IObservable<T> source, Action<T> onNext, Action<Exception> onError)
-        {
-            return Rx.Do(source, onNext, onError);
-        }
-
-        public static IObservable<T> Do<T>(this IObservable<T> source, Action<T> onNext, Action onCompleted)
-        {
-            return Rx.Do(source, onNext, onCompleted);
-        }
-
         public static IObservable<T> DoOnError<T>(this IObservable<T> source, Action<Exception> onError)
         {
             return Rx.Do(source, _ => { }, onError);
@@ -329,28 +236,6 @@ namespace UniRx
             return Rx.Do(source, _ => { }, _ => onTerminate(), onTerminate);
         }
 
-        public static IObservable<T> DoOnSubscribe<T>(this IObservable<T> source, Action onSubscribe)
-        {
-            return Rx.Defer(() => { onSubscribe(); return source; });
-        }
-
-        public static IObservable<T> Finally<T>(this IObservable<T> source, Action finallyAction)
-        {
-            return Rx.Finally(source, finallyAction);
-        }
-
-        public static IObservable<T> Catch<T, TException>(this IObservable<T> source, Func<TException, IObservable<T>> errorHandler)
-            where TException : Exception
-        {
-            return Rx.Catch(source, errorHandler);
-        }
-
-        /// <summary>Ends quietly on an error.</summary>
-        public static IObservable<T> CatchIgnore<T>(this IObservable<T> source)
-        {
-            return Rx.Catch(source, Rx.Empty<T>());
-        }
-
         /// <summary>Once the source completes, goes on with the observable made from its last value (none if it was empty).</summary>
         public static IObservable<TR> ContinueWith<T, TR>(this IObservable<T> source, Func<T, IObservable<TR>> selector)
         {
@@ -362,9 +247,5 @@ namespace UniRx
             return ContinueWith(source, _ => other);
         }
 
-        public static IObservable<T[]> ToArray<T>(this IObservable<T> source)
-        {
-            return Rx.ToArray(source);
-        }
     }
 }
