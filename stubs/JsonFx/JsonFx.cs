@@ -11,12 +11,11 @@ using Newtonsoft.Json.Serialization;
 
 namespace Pathfinding.Serialization.JsonFx
 {
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Enum | AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class JsonNameAttribute : Attribute
     {
-        public string Name { get; set; }
+        public string Name { get; private set; }
 
-        public JsonNameAttribute() { }
         public JsonNameAttribute(string jsonName) { Name = jsonName; }
     }
 
@@ -28,11 +27,6 @@ namespace Pathfinding.Serialization.JsonFx
     {
         void ReadJson(JsonReader reader);
         void WriteJson(JsonWriter writer);
-    }
-
-    public class JsonDeserializationException : Exception
-    {
-        public JsonDeserializationException(string message, Exception inner) : base(message, inner) { }
     }
 
     public class JsonReader
@@ -54,23 +48,13 @@ namespace Pathfinding.Serialization.JsonFx
             return (T)Deserialize(value, typeof(T));
         }
 
-        public static object Deserialize(string value)
-        {
-            return Deserialize(value, typeof(object));
-        }
-
         public static object Deserialize(string value, Type type)
         {
             if (string.IsNullOrEmpty(value))
                 return null;
-            try {
-                using (var text = new System.IO.StringReader(value))
-                using (var reader = new JsonTextReader(text)) {
-                    return JsonFxContract.Serializer.Deserialize(reader, type);
-                }
-            }
-            catch (Newtonsoft.Json.JsonException e) {
-                throw new JsonDeserializationException(e.Message, e);
+            using (var text = new System.IO.StringReader(value))
+            using (var reader = new JsonTextReader(text)) {
+                return JsonFxContract.Serializer.Deserialize(reader, type);
             }
         }
 
