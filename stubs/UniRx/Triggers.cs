@@ -8,14 +8,14 @@ namespace UniRx.Triggers
 {
     public abstract class ObservableTriggerBase : MonoBehaviour
     {
-        bool destroyed;
+        bool calledDestroy;
         Subject<Unit> onDestroy;
         List<IDisposable> disposeOnDestroy;
 
         /// <summary>A stream of this trigger, completed when the object is destroyed.</summary>
         protected IObservable<T> Stream<T>(ref Subject<T> subject)
         {
-            if (destroyed)
+            if (calledDestroy)
                 return Observable.Empty<T>();
             return subject ?? (subject = new Subject<T>());
         }
@@ -28,14 +28,14 @@ namespace UniRx.Triggers
 
         public IObservable<Unit> OnDestroyAsObservable()
         {
-            if (destroyed)
+            if (calledDestroy)
                 return Observable.ReturnUnit();
             return onDestroy ?? (onDestroy = new Subject<Unit>());
         }
 
         internal void AddDisposableOnDestroy(IDisposable disposable)
         {
-            if (destroyed) {
+            if (calledDestroy) {
                 disposable.Dispose();
                 return;
             }
@@ -52,9 +52,9 @@ namespace UniRx.Triggers
 
         protected void OnDestroy()
         {
-            if (destroyed)
+            if (calledDestroy)
                 return;
-            destroyed = true;
+            calledDestroy = true;
             if (onDestroy != null) {
                 onDestroy.OnNext(Unit.Default);
                 onDestroy.OnCompleted();
