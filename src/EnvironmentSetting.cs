@@ -71,6 +71,19 @@ namespace Minerel
                 index = Array.FindIndex(environments, e => e.preset == PresetType.Production);
             Environment = index >= 0 ? environments[index] : environments[0];
         }
+
+        /// <summary>
+        /// Points the Local preset at the given server, e.g. "http://127.0.0.1:8080", and selects it.
+        /// </summary>
+        public static void SetLocalServer(string baseUrl)
+        {
+            int index = Array.FindIndex(environments, e => e.preset == PresetType.Local);
+            environments[index].gameServerUrl = baseUrl;
+            environments[index].assetServerUrl = baseUrl + "/assets";
+            environments[index].webServerUrl = baseUrl + "/web";
+            environments[index].contactUrl = baseUrl + "/contact";
+            SetPreset(PresetType.Local);
+        }
     }
 
 } // namespace Minerel

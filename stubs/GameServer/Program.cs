@@ -1,0 +1,44 @@
+// Stand-in for the game server: an ASP.NET Core minimal app on 127.0.0.1 that answers the paths that the
+// client's Network tasks call, from an in-memory state of its players seeded from seed.json beside it.
+// Settings (command line `--name value` or environment): port (default 8080), maintenance (when set, every
+// API call answers 503 with this message), seed (another data file).
+using System.Text;
+using System.Text.Json.Nodes;
+using GameServer;
+
+var builder = WebApplication.CreateBuilder(args);
+var port = builder.Configuration.GetValue("port", 8080);
+builder.WebHost.UseUrls("http://127.0.0.1:" + port);
+builder.Logging.SetMinimumLevel(LogLevel.Warning);
+var app = builder.Build();
+
+var seedPath = app.Configuration["seed"] ?? Path.Combine(AppContext.BaseDirectory, "seed.json");
+Api.Store = new Store(JsonNode.Parse(File.ReadAllText(seedPath)).AsObject());
+Api.Config = app.Configuration;
+
+AuthRoutes.Map(app);
+HomeRoutes.Map(app);
+CharacterRoutes.Map(app);
+ShopRoutes.Map(app);
+StoryRoutes.Map(app);
+MatchRoutes.Map(app);
+SuccessRoutes.Map(app);
+
+// The asset manifest lists no bundles, so every resource comes from the client's Resources/.
+app.MapGet("/assets/{**path}", (string path) =>
+{
+    if (!path.EndsWith("manifest"))
+        return Results.NotFound();
+    using var buffer = new MemoryStream();
+    using (var gzip = new System.IO.Compression.GZipStream(buffer, System.IO.Compression.CompressionLevel.Fastest, true))
+        gzip.Write(Encoding.UTF8.GetBytes("{\"categories\":{}}"));
+    return Results.Bytes(buffer.ToArray(), "application/octet-stream");
+});
+// Banners and web pages: a blank image and a plain page.
+app.MapGet("/web/banner/{**path}", () => Results.Bytes(Convert.FromBase64String(
+    "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8DwHwAFBQIAX8jx0gAAAABJRU5ErkJggg=="), "image/png"));
+app.MapGet("/web/{**path}", (string path) => Results.Content(
+    "<html><body><p>" + System.Net.WebUtility.HtmlEncode(path) + "</p></body></html>", "text/html"));
+app.MapGet("/contact", () => Results.Content("<html><body><p>contact</p></body></html>", "text/html"));
+
+app.Run();
