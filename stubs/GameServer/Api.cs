@@ -91,10 +91,15 @@ namespace GameServer
             await Write(ctx, result);
         }
 
+        static readonly System.Text.Json.JsonSerializerOptions Options = new System.Text.Json.JsonSerializerOptions
+        {
+            Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+        };
+
         static Task Write(HttpContext ctx, JsonNode node)
         {
             ctx.Response.ContentType = "application/json; charset=utf-8";
-            return ctx.Response.WriteAsync(node.ToJsonString());
+            return ctx.Response.WriteAsync(node.ToJsonString(Options));
         }
 
         /// <summary>
@@ -139,6 +144,7 @@ namespace GameServer
             {
                 if (value.TryGetValue<int>(out var i)) return i;
                 if (value.TryGetValue<long>(out var l)) return (int)l;
+                if (value.TryGetValue<ulong>(out var u)) return (int)u;
                 if (value.TryGetValue<double>(out var d)) return (int)d;
                 if (value.TryGetValue<string>(out var s) && int.TryParse(s, out i)) return i;
             }
@@ -150,7 +156,9 @@ namespace GameServer
             if (node is JsonValue value)
             {
                 if (value.TryGetValue<long>(out var l)) return l;
+                if (value.TryGetValue<int>(out var i)) return i;
                 if (value.TryGetValue<ulong>(out var u)) return (long)u;
+                if (value.TryGetValue<uint>(out var ui)) return ui;
                 if (value.TryGetValue<double>(out var d)) return (long)d;
                 if (value.TryGetValue<string>(out var s) && long.TryParse(s, out l)) return l;
             }

@@ -84,7 +84,7 @@ namespace GameServer
                 {
                     var items = new JsonArray();
                     c.Store.SpendItem(c.Player, "RecoverItem", c.Int("resource_id"), 1, items);
-                    item = items[0].AsObject();
+                    item = items[0].DeepClone().AsObject();
                 }
                 else
                     c.Store.Spend(c.Player, "Star", Json.Int(c.Store.Constants["user"]["starForRecoverAct"]));
