@@ -105,7 +105,8 @@ namespace GameServer
         /// <summary>
         /// The client's header is `MAC id="token", nonce="ts:random", ts="ts", mac="base64"`, the MAC an
         /// HMAC-SHA256 with the token's secret over ts, nonce, method, path and query, host and the
-        /// signature port, each ending in a newline, and one newline more.
+        /// signature port, each ending in a newline, and one newline more. The port is the client's
+        /// setting (3001 once NetworkManager is up, 0 before), the server's own or one of the seed's.
         /// </summary>
         static Player Authenticate(HttpContext ctx)
         {
@@ -123,7 +124,7 @@ namespace GameServer
                 || token.ExpiresAt < DateTimeOffset.UtcNow.ToUnixTimeSeconds())
                 throw new ApiError(401, 180001, "token expired");
             var request = ctx.Request;
-            var ports = new[] { 3001, request.Host.Port ?? 80 }.Concat(Store.Seed["signaturePorts"].AsArray().Select(n => (int)n));
+            var ports = new[] { 3001, 0, request.Host.Port ?? 80 }.Concat(Store.Seed["signaturePorts"].AsArray().Select(n => (int)n));
             foreach (var port in ports.Distinct())
             {
                 var signed = string.Join("\n", fields.GetValueOrDefault("ts"), fields.GetValueOrDefault("nonce"), request.Method,

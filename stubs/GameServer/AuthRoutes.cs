@@ -47,9 +47,11 @@ namespace GameServer
             Api.Map(app, "POST", "/auth/transfers/email", c =>
             {
                 var p = Find(c);
-                // The account moves: the devices that held it lose it.
+                // The account moves: the devices that held it, and their tokens, lose it.
                 foreach (var key in c.Store.Devices.Where(d => d.Value.PlayerId == p.Id).Select(d => d.Key).ToList())
                     c.Store.Devices.Remove(key);
+                foreach (var key in c.Store.Tokens.Where(t => t.Value.PlayerId == p.Id).Select(t => t.Key).ToList())
+                    c.Store.Tokens.Remove(key);
                 return new JsonObject { ["userId"] = p.Id, ["identifier"] = NewDevice(c.Store, p) };
             }, false);
             Api.Map(app, "POST", "/auth/reissue_tokens", c =>

@@ -18,6 +18,7 @@ namespace GameServer
                 foreach (var stuff in stuffs)
                     c.Player.Add("clubBudget", Json.Int(c.Store.Master(Json.Int(stuff["characterId"]))["sellPrice"]) * Json.Int(stuff["level"]));
                 c.Player.Characters.RemoveAll(stuffs.Contains);
+                RemoveFromOrder(c.Player, stuffs);
                 return null;
             });
             Api.Map(app, "PUT", "/characters/{id}/skills/{skill}", Skill);
@@ -83,6 +84,10 @@ namespace GameServer
             var stuffs = Stuffs(c, c.Ids("stuffs"), (ulong)Json.Long(character["id"]));
             if (stuffs.Count == 0)
                 throw new ApiError(400, 400505, "no materials");
+            var excesses = c.Body["excesses"] as JsonObject ?? new JsonObject();
+            var mine = character["excesses"].AsObject();
+            if (mine.Sum(pair => Json.Int(pair.Value)) + excesses.Sum(pair => Json.Int(pair.Value)) > 8 || excesses.Any(pair => !mine.ContainsKey(pair.Key)))
+                throw new ApiError(400, 400506, "too many excesses");
             var combine = s.Constants["character"]["combine"];
             s.Spend(c.Player, "ClubBudget", Json.Int(character["level"]) * Json.Int(combine["clubBudgetPerLevel"]) * stuffs.Count);
             var campaign = Json.Int(s.Seed["levelupCampaign"]?["expBonus"]);
@@ -99,14 +104,8 @@ namespace GameServer
             var roll = c.Random("levelup").NextDouble();
             var quality = roll < 0.05 ? "Super" : roll < 0.2 ? "Great" : "Normal";
             exp *= quality == "Super" ? 2 : quality == "Great" ? 1.5 : 1;
-            if (c.Body["excesses"] is JsonObject excesses)
-            {
-                var mine = character["excesses"].AsObject();
-                foreach (var pair in excesses)
-                    mine[pair.Key] = Json.Int(mine[pair.Key]) + Json.Int(pair.Value);
-                if (mine.Sum(pair => Json.Int(pair.Value)) > 8)
-                    throw new ApiError(400, 400506, "too many excesses");
-            }
+            foreach (var pair in excesses)
+                mine[pair.Key] = Json.Int(mine[pair.Key]) + Json.Int(pair.Value);
             c.Player.Characters.RemoveAll(stuffs.Contains);
             RemoveFromOrder(c.Player, stuffs);
             s.AddExp(character, (int)exp);
