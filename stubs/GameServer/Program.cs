@@ -16,6 +16,14 @@ var seedPath = app.Configuration["seed"] ?? Path.Combine(AppContext.BaseDirector
 Api.Store = new Store(JsonNode.Parse(File.ReadAllText(seedPath)).AsObject());
 Api.Config = app.Configuration;
 
+// The gacha detail page is opened as the game server's URL + "/" + "/gachas/{id}/detail".
+app.Use((ctx, next) =>
+{
+    if (ctx.Request.Path.Value.StartsWith("//"))
+        ctx.Request.Path = ctx.Request.Path.Value.Substring(1);
+    return next();
+});
+
 AuthRoutes.Map(app);
 HomeRoutes.Map(app);
 CharacterRoutes.Map(app);

@@ -50,6 +50,16 @@ namespace GameServer
                 }).ToArray()),
             });
             Api.Map(app, "POST", "/gachas/{id}/variations", Draw);
+            // The page that the gacha's detail dialog shows in its web view.
+            app.MapGet("/gachas/{id}/detail", (int id) =>
+            {
+                var gacha = Json.Objects(Api.Store.Seed["gachas"]).FirstOrDefault(g => Json.Int(g["id"]) == id);
+                if (gacha == null)
+                    return Results.NotFound();
+                var rates = string.Join("", Rarities.Select(r => "<li>" + r.ToUpperInvariant() + " " + gacha["rarities"][r] + "%</li>"));
+                return Results.Content("<html><body><h1>" + System.Net.WebUtility.HtmlEncode(gacha["title"].ToString()) + "</h1><p>"
+                    + System.Net.WebUtility.HtmlEncode(gacha["description"].ToString()) + "</p><ul>" + rates + "</ul></body></html>", "text/html; charset=utf-8");
+            });
 
             Api.Map(app, "GET", "/shop/products", c => new JsonObject
             {
