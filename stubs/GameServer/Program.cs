@@ -23,6 +23,7 @@ app.Use((ctx, next) =>
         ctx.Request.Path = ctx.Request.Path.Value.Substring(1);
     return next();
 });
+app.UseRouting();
 
 AuthRoutes.Map(app);
 HomeRoutes.Map(app);
