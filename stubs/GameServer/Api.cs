@@ -66,29 +66,41 @@ namespace GameServer
                 if (!string.IsNullOrWhiteSpace(text))
                     body = JsonNode.Parse(text) as JsonObject;
             }
+            int status;
             JsonNode result;
-            try
+            lock (Store)
             {
-                lock (Store)
+                // A retried change (same X-RequestVersion) gets the first answer again instead of running twice.
+                var version = ctx.Request.Headers["X-RequestVersion"].ToString();
+                var key = auth && ctx.Request.Method != "GET" && version != "" ? ctx.Request.Method + " " + ctx.Request.Path + " " + version : null;
+                try
                 {
                     var call = new Call { Ctx = ctx, Body = body ?? new JsonObject(), Store = Store };
                     if (auth)
                         call.Player = Authenticate(ctx);
-                    result = handler(call);
+                    if (key != null && call.Player.Answers.TryGetValue(key, out var answer))
+                        (status, result) = answer;
+                    else
+                    {
+                        result = handler(call);
+                        status = result == null ? 204 : 200;
+                        if (key != null)
+                        {
+                            if (call.Player.Answers.Count >= 100)
+                                call.Player.Answers.Clear();
+                            call.Player.Answers[key] = (status, result?.DeepClone());
+                        }
+                    }
+                }
+                catch (ApiError e)
+                {
+                    status = e.Status;
+                    result = new JsonObject { ["error"] = new JsonObject { ["code"] = e.Code, ["message"] = e.Message } };
                 }
             }
-            catch (ApiError e)
-            {
-                ctx.Response.StatusCode = e.Status;
-                await Write(ctx, new JsonObject { ["error"] = new JsonObject { ["code"] = e.Code, ["message"] = e.Message } });
-                return;
-            }
-            if (result == null)
-            {
-                ctx.Response.StatusCode = 204;
-                return;
-            }
-            await Write(ctx, result);
+            ctx.Response.StatusCode = status;
+            if (result != null)
+                await Write(ctx, result);
         }
 
         static readonly System.Text.Json.JsonSerializerOptions Options = new System.Text.Json.JsonSerializerOptions

@@ -22,6 +22,8 @@ namespace GameServer
         public JsonObject SuccessProgress;
         /// <summary>Counters by name: draws, purchases, story and match states, random sources.</summary>
         public Dictionary<string, int> Counts = new Dictionary<string, int>();
+        /// <summary>The answers to the player's changes, by method, path and X-RequestVersion.</summary>
+        public Dictionary<string, (int, JsonNode)> Answers = new Dictionary<string, (int, JsonNode)>();
 
         public int Count(string key) { return Counts.GetValueOrDefault(key); }
         public int Bump(string key, int by = 1) { var n = Count(key); Counts[key] = n + by; return n; }
