@@ -33,7 +33,7 @@ namespace GameServer
                 var supporters = c.Store.Others(c.Player).Take(5).Select(p => (JsonNode)new JsonObject
                 {
                     ["id"] = p.Id, ["fullName"] = p.User["fullName"].DeepClone(),
-                    ["captainCharacter"] = p.Character((ulong)Json.Long(p.Order["captainId"])).DeepClone(),
+                    ["captainCharacter"] = (p.Characters.Find(x => Json.Long(x["id"]) == Json.Long(p.Order["captainId"])) ?? p.Characters[0]).DeepClone(),
                 }).ToList();
                 var stranger = new Player();
                 foreach (var npc in Json.Objects(c.Store.Seed["success"]["supporters"]))
