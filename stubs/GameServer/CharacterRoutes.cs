@@ -56,10 +56,11 @@ namespace GameServer
             });
         }
 
-        /// <summary>The material characters: owned, not the base, and not in the starting order.</summary>
+        /// <summary>The material characters: owned, not the base, not the captain and not in the starting order.</summary>
         static List<JsonObject> Stuffs(Call c, IEnumerable<ulong> ids, ulong baseId)
         {
             var starting = Json.Objects(c.Player.Order["characters"]).Where(m => Json.Int(m["position"]) > 0).Select(m => (ulong)Json.Long(m["id"])).ToHashSet();
+            starting.Add((ulong)Json.Long(c.Player.Order["captainId"]));
             var stuffs = new List<JsonObject>();
             foreach (var id in ids.Distinct())
             {
