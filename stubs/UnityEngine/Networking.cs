@@ -375,6 +375,53 @@ namespace UnityEngine
             get { return request.GetResponseHeaders() ?? new Dictionary<string, string>(); }
         }
 
+        /// <summary>Nothing is drawn here: a blank texture of the image's size (8x8 when it is no PNG or JPEG).</summary>
+        public Texture2D texture
+        {
+            get
+            {
+                var (width, height) = ImageSize(bytes);
+                return new Texture2D(width, height) { name = url };
+            }
+        }
+
+        public Texture2D textureNonReadable
+        {
+            get { return texture; }
+        }
+
+        static (int, int) ImageSize(byte[] data)
+        {
+            if (data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P' && data[2] == (byte)'N' && data[3] == (byte)'G')
+            {
+                return (BigEndian(data, 16, 4), BigEndian(data, 20, 4));
+            }
+            if (data.Length >= 4 && data[0] == 0xFF && data[1] == 0xD8)
+            {
+                // The first start-of-frame segment holds height then width.
+                for (int i = 2; i + 9 < data.Length && data[i] == 0xFF;)
+                {
+                    int marker = data[i + 1];
+                    if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+                    {
+                        return (BigEndian(data, i + 7, 2), BigEndian(data, i + 5, 2));
+                    }
+                    i += 2 + BigEndian(data, i + 2, 2);
+                }
+            }
+            return (8, 8);
+        }
+
+        static int BigEndian(byte[] data, int offset, int count)
+        {
+            int value = 0;
+            for (int i = 0; i < count; i++)
+            {
+                value = (value << 8) | data[offset + i];
+            }
+            return value;
+        }
+
         public void Dispose()
         {
             request.Dispose();
