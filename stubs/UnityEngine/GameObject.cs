@@ -142,7 +142,16 @@ namespace UnityEngine
                 }
                 return ownTransform;
             }
-            var component = (Component)Activator.CreateInstance(componentType, true);
+            Component component;
+            try
+            {
+                component = (Component)Activator.CreateInstance(componentType, true);
+            }
+            catch (System.Reflection.TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+                return null;
+            }
             component.gameObject = this;
             components.Add(component);
             if (fill)
