@@ -50,9 +50,6 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        IPhonePlayer = 8,
         Android = 11,
         LinuxPlayer = 13,
     }
@@ -171,11 +168,8 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Tab = 9,
         Return = 13,
         Escape = 27,
-        Space = 32,
         KeypadEnter = 271,
     }
 
