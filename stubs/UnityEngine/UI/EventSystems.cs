@@ -38,11 +38,6 @@ namespace UnityEngine.EventSystems
         {
             return isActiveAndEnabled;
         }
-
-        public bool IsDestroyed()
-        {
-            return this == null;
-        }
     }
 
     public abstract class AbstractEventData
@@ -82,14 +77,6 @@ namespace UnityEngine.EventSystems
     {
         public GameObject gameObject;
         public BaseRaycaster module;
-        public float distance;
-        public int depth;
-        public int sortingLayer;
-        public int sortingOrder;
-        public Vector3 worldPosition;
-        public Vector2 screenPosition;
-
-        public bool isValid { get { return module != null && gameObject != null; } }
     }
 
     public class PointerEventData : BaseEventData
@@ -98,32 +85,19 @@ namespace UnityEngine.EventSystems
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
-            eligibleForClick = false;
             pointerId = -1;
-            clickCount = 0;
         }
 
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject rawPointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
         public bool eligibleForClick { get; set; }
         public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public float clickTime { get; set; }
         public int clickCount { get; set; }
-        public Vector2 scrollDelta { get; set; }
-        public bool useDragThreshold { get; set; }
-        public bool dragging { get; set; }
         public InputButton button { get; set; }
-
-        public GameObject enterEventCamera { get { return null; } }
-        public Camera pressEventCamera { get { return null; } }
-        public bool IsPointerMoving() { return delta.x != 0f || delta.y != 0f; }
     }
 
     public class EventSystem : UIBehaviour
@@ -132,6 +106,7 @@ namespace UnityEngine.EventSystems
         private GameObject m_CurrentSelected;
         private bool m_SelectionGuard;
 
+        // The first enabled event system; setting one that is enabled puts it first.
         public static EventSystem current
         {
             get { return systems.Count > 0 ? systems[0] : null; }
@@ -147,8 +122,6 @@ namespace UnityEngine.EventSystems
         }
 
         public int pixelDragThreshold { get; set; } = 10;
-        public bool sendNavigationEvents { get; set; } = true;
-        public GameObject firstSelectedGameObject { get; set; }
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
         public bool alreadySelecting { get { return m_SelectionGuard; } }
 
@@ -192,29 +165,13 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public abstract class BaseInputModule : UIBehaviour
-    {
-        public virtual void Process() { }
-    }
+    public abstract class BaseInputModule : UIBehaviour { }
 
     public abstract class PointerInputModule : BaseInputModule { }
 
-    public class StandaloneInputModule : PointerInputModule
-    {
-        public bool forceModuleActive { get; set; }
-    }
+    public class StandaloneInputModule : PointerInputModule { }
 
-    public abstract class BaseRaycaster : UIBehaviour
-    {
-        public abstract Camera eventCamera { get; }
-        public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
-    }
-
-    public class PhysicsRaycaster : BaseRaycaster
-    {
-        public override Camera eventCamera { get { return GetComponent<Camera>(); } }
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
-    }
+    public abstract class BaseRaycaster : UIBehaviour { }
 
     public static class ExecuteEvents
     {
@@ -275,14 +232,12 @@ namespace UnityEngine.EventSystems
             {
                 return null;
             }
-            Transform t = root.transform;
-            while (t != null)
+            for (Transform t = root.transform; t != null; t = t.parent)
             {
                 if (CanHandleEvent<T>(t.gameObject))
                 {
                     return t.gameObject;
                 }
-                t = t.parent;
             }
             return null;
         }

@@ -7,7 +7,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -17,11 +16,6 @@ namespace UnityEngine.Events
         public void RemoveAllListeners()
         {
             listeners.Clear();
-        }
-
-        public int GetListenerCount()
-        {
-            return listeners.Count;
         }
 
         // A copy, so that a listener may add or remove listeners while the event runs.

@@ -6,14 +6,6 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public interface ICanvasElement
-    {
-        void Rebuild(CanvasUpdate executing);
-        Transform transform { get; }
-    }
-
-    public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender }
-
     public interface IMeshModifier
     {
         void ModifyMesh(Mesh mesh);
@@ -25,13 +17,8 @@ namespace UnityEngine.UI
         Material GetModifiedMaterial(Material baseMaterial);
     }
 
-    public interface IMaskable
-    {
-        void RecalculateMasking();
-    }
-
     [RequireComponent(typeof(RectTransform))]
-    public abstract class Graphic : UIBehaviour, ICanvasElement
+    public abstract class Graphic : UIBehaviour
     {
         private static Material s_DefaultUI;
 
@@ -39,18 +26,6 @@ namespace UnityEngine.UI
         private Color m_Color = Color.white;
         private bool m_RaycastTarget = true;
 
-        public static Material defaultGraphicMaterial
-        {
-            get
-            {
-                if (s_DefaultUI == null)
-                {
-                    s_DefaultUI = new Material(Shader.Find("UI/Default"));
-                    s_DefaultUI.name = "Default UI Material";
-                }
-                return s_DefaultUI;
-            }
-        }
 
         public virtual Color color
         {
@@ -97,7 +72,14 @@ namespace UnityEngine.UI
 
         public virtual Material defaultMaterial
         {
-            get { return defaultGraphicMaterial; }
+            get
+            {
+                if (s_DefaultUI == null)
+                {
+                    s_DefaultUI = new Material(Shader.Find("UI/Default"));
+                }
+                return s_DefaultUI;
+            }
         }
 
         public virtual Material material
@@ -106,29 +88,10 @@ namespace UnityEngine.UI
             set { m_Material = value; SetMaterialDirty(); }
         }
 
-        public virtual Material materialForRendering
-        {
-            get
-            {
-                var current = material;
-                foreach (var modifier in GetComponents<IMaterialModifier>())
-                {
-                    var behaviour = modifier as Behaviour;
-                    if (behaviour == null || behaviour.isActiveAndEnabled)
-                    {
-                        current = modifier.GetModifiedMaterial(current);
-                    }
-                }
-                return current;
-            }
-        }
-
         public virtual Texture mainTexture
         {
             get { return material != null ? material.mainTexture : null; }
         }
-
-        public int depth { get { return -1; } }
 
         public virtual void SetAllDirty()
         {
@@ -141,35 +104,16 @@ namespace UnityEngine.UI
         public virtual void SetVerticesDirty() { }
         public virtual void SetMaterialDirty() { }
 
-        public virtual void Rebuild(CanvasUpdate update) { }
-
+        // No mesh is built for a screen; a graphic that fills one does so here.
         protected virtual void OnPopulateMesh(VertexHelper vh)
         {
-            Rect r = rectTransform != null ? rectTransform.rect : new Rect();
-            Color32 c = color;
             vh.Clear();
-            vh.AddVert(new Vector3(r.xMin, r.yMin), c, new Vector2(0f, 0f));
-            vh.AddVert(new Vector3(r.xMin, r.yMax), c, new Vector2(0f, 1f));
-            vh.AddVert(new Vector3(r.xMax, r.yMax), c, new Vector2(1f, 1f));
-            vh.AddVert(new Vector3(r.xMax, r.yMin), c, new Vector2(1f, 0f));
-            vh.AddTriangle(0, 1, 2);
-            vh.AddTriangle(2, 3, 0);
         }
 
         public virtual void SetNativeSize() { }
 
-        public virtual bool Raycast(Vector2 sp, Camera eventCamera)
-        {
-            return isActiveAndEnabled && raycastTarget;
-        }
-
         // Nothing is drawn: a cross-fade lands on its target at once.
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            canvasRenderer.SetColor(targetColor);
-        }
-
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
         {
             canvasRenderer.SetColor(targetColor);
         }
@@ -180,7 +124,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic, IMaskable
+    public abstract class MaskableGraphic : Graphic
     {
         private bool m_Maskable = true;
 
@@ -189,28 +133,19 @@ namespace UnityEngine.UI
             get { return m_Maskable; }
             set { m_Maskable = value; }
         }
-
-        public virtual void RecalculateMasking() { }
     }
 
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public enum OriginHorizontal { Left, Right }
-        public enum OriginVertical { Bottom, Top }
-        public enum Origin90 { BottomLeft, TopLeft, TopRight, BottomRight }
-        public enum Origin180 { Bottom, Left, Top, Right }
-        public enum Origin360 { Bottom, Right, Top, Left }
 
         private Sprite m_Sprite;
         private Sprite m_OverrideSprite;
         private Type m_Type = Type.Simple;
         private bool m_PreserveAspect = false;
-        private bool m_FillCenter = true;
         private FillMethod m_FillMethod = FillMethod.Radial360;
         private float m_FillAmount = 1f;
-        private bool m_FillClockwise = true;
         private int m_FillOrigin;
 
         public Sprite sprite
@@ -227,16 +162,9 @@ namespace UnityEngine.UI
 
         public Type type { get { return m_Type; } set { m_Type = value; } }
         public bool preserveAspect { get { return m_PreserveAspect; } set { m_PreserveAspect = value; } }
-        public bool fillCenter { get { return m_FillCenter; } set { m_FillCenter = value; } }
         public FillMethod fillMethod { get { return m_FillMethod; } set { m_FillMethod = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public bool fillClockwise { get { return m_FillClockwise; } set { m_FillClockwise = value; } }
         public int fillOrigin { get { return m_FillOrigin; } set { m_FillOrigin = value; } }
-
-        public bool hasBorder
-        {
-            get { return overrideSprite != null && (overrideSprite.border.x != 0f || overrideSprite.border.y != 0f || overrideSprite.border.z != 0f || overrideSprite.border.w != 0f); }
-        }
 
         public override Texture mainTexture
         {
@@ -295,11 +223,6 @@ namespace UnityEngine.UI
     [Serializable]
     public class FontData
     {
-        public static FontData defaultFontData
-        {
-            get { return new FontData(); }
-        }
-
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
         public FontStyle fontStyle { get; set; } = FontStyle.Normal;
@@ -315,7 +238,7 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        private FontData m_FontData = FontData.defaultFontData;
+        private FontData m_FontData = new FontData();
         protected string m_Text = string.Empty;
 
         public virtual string text

@@ -6,41 +6,17 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class VertexHelper : IDisposable
+    public class VertexHelper
     {
         private readonly List<UIVertex> m_Vertices = new List<UIVertex>();
         private readonly List<int> m_Indices = new List<int>();
 
-        public VertexHelper() { }
-
-        public VertexHelper(Mesh m)
-        {
-            var vertices = m.vertices;
-            var colors = m.colors32;
-            var uv = m.uv;
-            for (int i = 0; i < vertices.Length; i++)
-            {
-                var v = UIVertex.simpleVert;
-                v.position = vertices[i];
-                if (colors != null && i < colors.Length) v.color = colors[i];
-                if (uv != null && i < uv.Length) v.uv0 = uv[i];
-                m_Vertices.Add(v);
-            }
-            m_Indices.AddRange(m.triangles);
-        }
-
         public int currentVertCount { get { return m_Vertices.Count; } }
-        public int currentIndexCount { get { return m_Indices.Count; } }
 
         public void Clear()
         {
             m_Vertices.Clear();
             m_Indices.Clear();
-        }
-
-        public void Dispose()
-        {
-            Clear();
         }
 
         public void PopulateUIVertex(ref UIVertex vertex, int i)
@@ -74,17 +50,6 @@ namespace UnityEngine.UI
             m_Indices.Add(idx2);
         }
 
-        public void AddUIVertexQuad(UIVertex[] verts)
-        {
-            int start = currentVertCount;
-            for (int i = 0; i < 4; i++)
-            {
-                AddVert(verts[i]);
-            }
-            AddTriangle(start, start + 1, start + 2);
-            AddTriangle(start + 2, start + 3, start);
-        }
-
         public void AddUIVertexTriangleStream(List<UIVertex> verts)
         {
             if (verts == null)
@@ -107,24 +72,6 @@ namespace UnityEngine.UI
             {
                 stream.Add(m_Vertices[index]);
             }
-        }
-
-        public void FillMesh(Mesh mesh)
-        {
-            var vertices = new Vector3[m_Vertices.Count];
-            var colors = new Color32[m_Vertices.Count];
-            var uv = new Vector2[m_Vertices.Count];
-            for (int i = 0; i < m_Vertices.Count; i++)
-            {
-                vertices[i] = m_Vertices[i].position;
-                colors[i] = m_Vertices[i].color;
-                uv[i] = m_Vertices[i].uv0;
-            }
-            mesh.Clear();
-            mesh.vertices = vertices;
-            mesh.colors32 = colors;
-            mesh.uv = uv;
-            mesh.triangles = m_Indices.ToArray();
         }
     }
 
@@ -156,14 +103,8 @@ namespace UnityEngine.UI
             base.OnDisable();
         }
 
-        public virtual void ModifyMesh(Mesh mesh)
-        {
-            using (var vh = new VertexHelper(mesh))
-            {
-                ModifyMesh(vh);
-                vh.FillMesh(mesh);
-            }
-        }
+        // Graphics here build their vertices in a VertexHelper only.
+        public virtual void ModifyMesh(Mesh mesh) { }
 
         public abstract void ModifyMesh(VertexHelper vh);
     }
@@ -175,19 +116,12 @@ namespace UnityEngine
     public struct UIVertex
     {
         public Vector3 position;
-        public Vector3 normal;
-        public Vector4 tangent;
         public Color32 color;
         public Vector2 uv0;
-        public Vector2 uv1;
-        public Vector2 uv2;
-        public Vector2 uv3;
 
         public static UIVertex simpleVert = new UIVertex
         {
             position = Vector3.zero,
-            normal = new Vector3(0f, 0f, -1f),
-            tangent = new Vector4(1f, 0f, 0f, -1f),
             color = new Color32(255, 255, 255, 255),
         };
     }

@@ -7,9 +7,6 @@ namespace UnityEngine
 {
     public partial class RectTransform
     {
-        public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
-
         private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
@@ -125,19 +122,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Rect p = parentRect;
-            if (axis == Axis.Horizontal)
-            {
-                m_SizeDelta.x = size - p.width * (m_AnchorMax.x - m_AnchorMin.x);
-            }
-            else
-            {
-                m_SizeDelta.y = size - p.height * (m_AnchorMax.y - m_AnchorMin.y);
-            }
-        }
-
         // Corners clockwise from the lower left, in this object's space.
         public void GetLocalCorners(Vector3[] fourCornersArray)
         {
@@ -156,8 +140,6 @@ namespace UnityEngine
                 fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
             }
         }
-
-        public void ForceUpdateRectTransforms() { }
     }
 
     public static class RectTransformUtility

@@ -13,11 +13,8 @@ namespace UnityEngine
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum HorizontalWrapMode { Wrap, Overflow }
     public enum VerticalWrapMode { Truncate, Overflow }
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum SpriteMeshType { FullRect, Tight }
 
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
@@ -31,7 +28,6 @@ namespace UnityEngine
         public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public float scaleFactor { get; set; } = 1f;
-        public float referencePixelsPerUnit { get; set; } = 100f;
 
         public bool isRootCanvas
         {
@@ -60,8 +56,6 @@ namespace UnityEngine
         {
             get { return new Rect(0f, 0f, Screen.width, Screen.height); }
         }
-
-        public static void ForceUpdateCanvases() { }
     }
 
     public struct SortingLayer
@@ -99,7 +93,6 @@ namespace UnityEngine
         public Color GetColor() { return m_Color; }
         public void SetAlpha(float alpha) { m_Color.a = alpha; }
         public float GetAlpha() { return m_Color.a; }
-        public bool cull { get; set; }
     }
 
     public class Camera : Behaviour
@@ -119,8 +112,6 @@ namespace UnityEngine
             }
         }
 
-        public static Camera current { get { return null; } }
-
         // The enabled cameras of active objects.
         public static Camera[] allCameras
         {
@@ -138,15 +129,12 @@ namespace UnityEngine
             }
         }
 
-        public static int allCamerasCount { get { return allCameras.Length; } }
-
         public float depth { get; set; }
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public int cullingMask { get; set; } = -1;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
         public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
@@ -154,11 +142,9 @@ namespace UnityEngine
         public bool allowHDR { get; set; }
         public bool hdr { get { return allowHDR; } set { allowHDR = value; } }
         public RenderTexture targetTexture { get; set; }
-        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
-        public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
-        public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
-        public float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
+        private int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
+        private int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 
         // Nothing is drawn.
         public void Render() { }
@@ -201,8 +187,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Transform transform { get; set; }
-        public Vector3 point { get; set; }
-        public float distance { get; set; }
     }
 
     public static class Physics
@@ -225,25 +209,15 @@ namespace UnityEngine
     public sealed class LensFlare : Behaviour
     {
         public float brightness { get; set; } = 1f;
-        public float fadeSpeed { get; set; } = 3f;
-        public Color color { get; set; } = Color.white;
     }
 
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
+    public sealed class AudioListener : Behaviour { }
 
     public class Renderer : Component
     {
         private Material[] m_Materials = new Material[0];
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-        public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
 
         public Material sharedMaterial
         {
@@ -300,8 +274,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public class MeshRenderer : Renderer { }
@@ -331,13 +303,8 @@ namespace UnityEngine
     public sealed class ParticleSystem : Component
     {
         private bool m_Playing;
-        private bool m_Paused;
 
-        public bool isPlaying { get { return m_Playing && !m_Paused; } }
-        public bool isPaused { get { return m_Paused; } }
-        public bool isStopped { get { return !m_Playing; } }
-        public bool isEmitting { get { return isPlaying; } }
-        public int particleCount { get { return 0; } }
+        public bool isPlaying { get { return m_Playing; } }
         public float time { get; set; }
         public bool loop { get; set; } = true;
 
@@ -348,7 +315,6 @@ namespace UnityEngine
             foreach (var system in Systems(withChildren))
             {
                 system.m_Playing = true;
-                system.m_Paused = false;
             }
         }
 
@@ -359,27 +325,11 @@ namespace UnityEngine
             foreach (var system in Systems(withChildren))
             {
                 system.m_Playing = false;
-                system.m_Paused = false;
             }
         }
 
-        public void Pause() { Pause(true); }
-
-        public void Pause(bool withChildren)
-        {
-            foreach (var system in Systems(withChildren))
-            {
-                if (system.m_Playing)
-                {
-                    system.m_Paused = true;
-                }
-            }
-        }
-
-        public void Clear() { Clear(true); }
-        public void Clear(bool withChildren) { }
-
-        public bool IsAlive() { return IsAlive(true); }
+        // No particle is made, so none is left alive.
+        public bool IsAlive() { return false; }
         public bool IsAlive(bool withChildren) { return false; }
 
         private IEnumerable<ParticleSystem> Systems(bool withChildren)
@@ -393,7 +343,6 @@ namespace UnityEngine
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 
         public Vector2 texelSize
         {
@@ -403,7 +352,8 @@ namespace UnityEngine
 
     public sealed class Texture2D : Texture
     {
-        private Color[] m_Pixels;
+        // A blank texture loaded for missing art.
+        private Texture2D() { }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 
@@ -412,98 +362,44 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             format = textureFormat;
-            m_Pixels = new Color[width * height];
         }
 
         public TextureFormat format { get; private set; }
 
-        public Color GetPixel(int x, int y)
-        {
-            return m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        }
+        // Nothing is drawn, so what is read from the screen or a render texture is blank.
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true) { }
 
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < width && y < height)
-            {
-                m_Pixels[y * width + x] = color;
-            }
-        }
-
-        public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
-
-        public void SetPixels(Color[] colors)
-        {
-            Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length));
-        }
-
-        // What is read from the screen or the active render texture is blank, as nothing is drawn.
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
-        {
-            for (int y = 0; y < (int)source.height; y++)
-            {
-                for (int x = 0; x < (int)source.width; x++)
-                {
-                    SetPixel(destX + x, destY + y, new Color(0f, 0f, 0f, 0f));
-                }
-            }
-        }
-
-        public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-        public byte[] EncodeToPNG() { return new byte[0]; }
+        public void Apply(bool updateMipmaps = true) { }
     }
 
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
-
-        public RenderTexture(int width, int height, int depth)
-        {
-            this.width = width;
-            this.height = height;
-            this.depth = depth;
-        }
-
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth)
-        {
-            this.format = format;
-        }
-
-        public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
-        public bool IsCreated() { return true; }
-        public bool Create() { return true; }
-        public void Release() { }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0)
-        {
-            return new RenderTexture(width, height, depthBuffer);
-        }
-
-        public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
     public sealed class Sprite : Object
     {
+        private Texture2D m_Texture;
+
         public Sprite() { }
 
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Rect textureRect { get { return rect; } }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        public Vector4 border { get; private set; }
-
-        public Bounds bounds
+        // A sprite of missing art shows a blank texture of its own name.
+        public Texture2D texture
         {
             get
             {
-                Vector3 size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f);
-                Vector3 center = new Vector3((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit, 0f);
-                return new Bounds(center, size);
+                if (m_Texture == null)
+                {
+                    m_Texture = new Texture2D(0, 0) { name = name };
+                }
+                return m_Texture;
             }
+            private set { m_Texture = value; }
         }
+
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; } = 100f;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
@@ -513,11 +409,6 @@ namespace UnityEngine
         // pivot is given as a share of the rect, and kept in pixels.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return Create(texture, rect, pivot, pixelsPerUnit, 0u, SpriteMeshType.Tight, new Vector4(0f, 0f, 0f, 0f));
-        }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
-        {
             return new Sprite
             {
                 name = texture != null ? texture.name : string.Empty,
@@ -525,7 +416,6 @@ namespace UnityEngine
                 rect = rect,
                 pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
                 pixelsPerUnit = pixelsPerUnit,
-                border = border,
             };
         }
     }
@@ -547,17 +437,15 @@ namespace UnityEngine
             }
             return shader;
         }
-
-        public static int PropertyToID(string name)
-        {
-            return Animator.StringToHash(name);
-        }
     }
 
     public class Material : Object
     {
         private readonly Dictionary<string, object> properties = new Dictionary<string, object>();
         private readonly HashSet<string> keywords = new HashSet<string>();
+
+        // A blank material loaded for missing art.
+        private Material() : this(Shader.Find("Standard")) { }
 
         public Material(Shader shader)
         {
@@ -569,7 +457,6 @@ namespace UnityEngine
         {
             shader = source.shader;
             name = source.name;
-            renderQueue = source.renderQueue;
             foreach (var pair in source.properties)
             {
                 properties[pair.Key] = pair.Value;
@@ -578,34 +465,20 @@ namespace UnityEngine
         }
 
         public Shader shader { get; set; }
-        public int renderQueue { get; set; } = -1;
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
-        public string[] shaderKeywords
-        {
-            get { return new List<string>(keywords).ToArray(); }
-            set { keywords.Clear(); keywords.UnionWith(value); }
-        }
-
-        public bool HasProperty(string name) { return properties.ContainsKey(name); }
-
         public void SetColor(string name, Color value) { properties[name] = value; }
         public void SetVector(string name, Vector4 value) { properties[name] = value; }
         public void SetFloat(string name, float value) { properties[name] = value; }
-        public void SetInt(string name, int value) { properties[name] = (float)value; }
         public void SetTexture(string name, Texture value) { properties[name] = value; }
 
         public Color GetColor(string name) { return Get(name, Color.white); }
-        public Vector4 GetVector(string name) { return Get(name, new Vector4(0f, 0f, 0f, 0f)); }
-        public float GetFloat(string name) { return Get(name, 0f); }
-        public int GetInt(string name) { return (int)Get(name, 0f); }
         public Texture GetTexture(string name) { return Get<Texture>(name, null); }
 
         public void EnableKeyword(string keyword) { keywords.Add(keyword); }
         public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
 
         private T Get<T>(string name, T fallback)
         {
@@ -616,12 +489,7 @@ namespace UnityEngine
 
     public sealed class Font : Object
     {
-        public Font() { }
-        public Font(string name) { this.name = name; }
-
         public Material material { get; set; }
-        public int fontSize { get { return 0; } }
-        public bool dynamic { get { return true; } }
     }
 
     public sealed class Mesh : Object
@@ -647,17 +515,14 @@ namespace UnityEngine
         }
 
         public Color[] colors { get; set; } = new Color[0];
-        public Color32[] colors32 { get; set; } = new Color32[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Bounds bounds { get; set; }
-        public int vertexCount { get { return m_Vertices.Length; } }
 
         public void Clear()
         {
             m_Vertices = new Vector3[0];
             m_Triangles = new int[0];
             colors = new Color[0];
-            colors32 = new Color32[0];
             uv = new Vector2[0];
             bounds = new Bounds(Vector3.zero, Vector3.zero);
         }

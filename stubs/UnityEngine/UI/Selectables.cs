@@ -40,8 +40,6 @@ namespace UnityEngine.UI
 
         protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
 
-        private static readonly List<Selectable> s_List = new List<Selectable>();
-
         private Transition m_Transition = Transition.ColorTint;
         private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         private bool m_Interactable = true;
@@ -49,8 +47,6 @@ namespace UnityEngine.UI
         private bool isPointerInside;
         private bool isPointerDown;
         private bool hasSelection;
-
-        public static List<Selectable> allSelectables { get { return s_List; } }
 
         public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
         public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
@@ -137,14 +133,12 @@ namespace UnityEngine.UI
         protected override void OnEnable()
         {
             base.OnEnable();
-            s_List.Add(this);
             isPointerDown = false;
             DoStateTransition(currentSelectionState, true);
         }
 
         protected override void OnDisable()
         {
-            s_List.Remove(this);
             InstantClearState();
             base.OnDisable();
         }
@@ -197,11 +191,6 @@ namespace UnityEngine.UI
                 default: tint = m_Colors.normalColor; break;
             }
             m_TargetGraphic.CrossFadeColor(tint, instant ? 0f : m_Colors.fadeDuration, true, true);
-        }
-
-        protected bool IsHighlighted()
-        {
-            return IsActive() && IsInteractable() && (isPointerInside || hasSelection) && !isPointerDown;
         }
 
         protected bool IsPressed()
@@ -309,13 +298,9 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ToggleTransition { None, Fade }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
-        public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
 
         private ToggleGroup m_Group;
@@ -393,10 +378,6 @@ namespace UnityEngine.UI
                     m_Group.NotifyToggleOn(this, sendCallback);
                 }
             }
-            if (graphic != null)
-            {
-                graphic.CrossFadeAlpha(m_IsOn ? 1f : 0f, 0f, true);
-            }
             if (sendCallback && m_IsOn == value)
             {
                 onValueChanged.Invoke(m_IsOn);
@@ -470,28 +451,11 @@ namespace UnityEngine.UI
         {
             return m_Toggles.Exists(t => t.isOn);
         }
-
-        public IEnumerable<Toggle> ActiveToggles()
-        {
-            return m_Toggles.FindAll(t => t.isOn);
-        }
-
-        public void SetAllTogglesOff()
-        {
-            bool oldAllowSwitchOff = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var toggle in m_Toggles.ToArray())
-            {
-                toggle.isOn = false;
-            }
-            m_AllowSwitchOff = oldAllowSwitchOff;
-        }
     }
 
     public class InputField : Selectable, IPointerClickHandler, ISubmitHandler
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
 
         [Serializable]
         public class SubmitEvent : UnityEvent<string> { }
@@ -505,11 +469,7 @@ namespace UnityEngine.UI
         private bool m_HasFocus;
 
         public Text textComponent;
-        public Graphic placeholder;
-        public int characterLimit;
         public ContentType contentType = ContentType.Standard;
-        public LineType lineType = LineType.SingleLine;
-        public bool readOnly;
 
         protected InputField() { }
 
@@ -521,21 +481,12 @@ namespace UnityEngine.UI
         public string text
         {
             get { return m_Text; }
-            set { SetText(value, true); }
+            set { SetText(value); }
         }
 
-        public void SetTextWithoutNotify(string value)
-        {
-            SetText(value, false);
-        }
-
-        private void SetText(string value, bool sendCallback)
+        private void SetText(string value)
         {
             value = value ?? string.Empty;
-            if (characterLimit > 0 && value.Length > characterLimit)
-            {
-                value = value.Substring(0, characterLimit);
-            }
             if (m_Text == value)
             {
                 return;
@@ -545,14 +496,7 @@ namespace UnityEngine.UI
             {
                 textComponent.text = m_Text;
             }
-            if (placeholder != null)
-            {
-                placeholder.enabled = m_Text.Length == 0;
-            }
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(m_Text);
-            }
+            m_OnValueChanged.Invoke(m_Text);
         }
 
         public void ActivateInputField()
@@ -592,36 +536,54 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
-
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
 
         private float m_MinValue;
         private float m_MaxValue = 1f;
-        private bool m_WholeNumbers;
         private float m_Value;
         private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public Direction direction = Direction.LeftToRight;
-
         protected Slider() { }
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
+        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
+        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         public virtual float value
         {
-            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
-            set { Set(value, true); }
+            get { return m_Value; }
+            set { Set(value); }
         }
 
-        public float normalizedValue
+        private void Set(float input)
         {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
+            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            if (m_Value == newValue)
+            {
+                return;
+            }
+            m_Value = newValue;
+            m_OnValueChanged.Invoke(newValue);
+        }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        [Serializable]
+        public class ScrollEvent : UnityEvent<float> { }
+
+        private float m_Value;
+        private ScrollEvent m_OnValueChanged = new ScrollEvent();
+
+        protected Scrollbar() { }
+
+        public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+        public float value
+        {
+            get { return m_Value; }
+            set { Set(value, true); }
         }
 
         public virtual void SetValueWithoutNotify(float input)
@@ -631,11 +593,7 @@ namespace UnityEngine.UI
 
         private void Set(float input, bool sendCallback)
         {
-            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers)
-            {
-                newValue = Mathf.Round(newValue);
-            }
+            float newValue = Mathf.Clamp01(input);
             if (m_Value == newValue)
             {
                 return;
@@ -644,59 +602,6 @@ namespace UnityEngine.UI
             if (sendCallback)
             {
                 m_OnValueChanged.Invoke(newValue);
-            }
-        }
-    }
-
-    public class Scrollbar : Selectable
-    {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
-
-        [Serializable]
-        public class ScrollEvent : UnityEvent<float> { }
-
-        private float m_Value;
-        private float m_Size = 0.2f;
-        private ScrollEvent m_OnValueChanged = new ScrollEvent();
-
-        public Direction direction = Direction.LeftToRight;
-        public int numberOfSteps;
-
-        protected Scrollbar() { }
-
-        public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
-        public ScrollEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-        public float value
-        {
-            get
-            {
-                float val = m_Value;
-                if (numberOfSteps > 1)
-                {
-                    val = Mathf.Round(val * (numberOfSteps - 1)) / (numberOfSteps - 1);
-                }
-                return val;
-            }
-            set { Set(value, true); }
-        }
-
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
-        private void Set(float input, bool sendCallback)
-        {
-            float currentValue = m_Value;
-            m_Value = Mathf.Clamp01(input);
-            if (currentValue == value)
-            {
-                return;
-            }
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(value);
             }
         }
     }

@@ -4,13 +4,7 @@ using System;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
-    {
-        string userName { get; }
-        string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
+    public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
@@ -24,8 +18,6 @@ namespace UnityEngine.SocialPlatforms
     internal class LocalPlatform : ISocialPlatform, ILocalUser
     {
         public ILocalUser localUser { get { return this; } }
-        public string userName { get { return string.Empty; } }
-        public string id { get { return string.Empty; } }
         public bool authenticated { get { return false; } }
 
         public void Authenticate(Action<bool> callback)
