@@ -18,10 +18,16 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
-        /// <summary>Unscaled: counts on while timeScale is 0.</summary>
+        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+
+        /// <summary>
+        /// Counts on while timeScale is 0; it runs ahead of neither the frames (1/60 s each) nor
+        /// the wall clock, so a host that steps frames faster than real time still waits real
+        /// seconds for a network timeout.
+        /// </summary>
         public static float realtimeSinceStartup
         {
-            get { return unscaledTime; }
+            get { return Math.Min(unscaledTime, (float)clock.Elapsed.TotalSeconds); }
         }
 
         internal static void Advance()
@@ -38,6 +44,7 @@ namespace UnityEngine
             time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
             timeScale = 1f;
             frameCount = 0;
+            clock.Restart();
         }
     }
 
@@ -97,6 +104,12 @@ namespace UnityEngine
             get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); }
         }
 
+        /// <summary>The host program's name.</summary>
+        public static string identifier
+        {
+            get { return System.Reflection.Assembly.GetEntryAssembly()?.GetName().Name ?? ""; }
+        }
+
         public static string version
         {
             get { return EngineLoop.Version; }
@@ -110,11 +123,6 @@ namespace UnityEngine
         public static bool isPlaying
         {
             get { return true; }
-        }
-
-        public static bool isEditor
-        {
-            get { return false; }
         }
 
         public static int targetFrameRate { get; set; } = -1;
@@ -142,6 +150,18 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>The immediate-mode GUI: nothing is drawn here.</summary>
+    public static class GUI
+    {
+        public static void Box(Rect position, string text)
+        {
+        }
+
+        public static void Label(Rect position, string text)
+        {
+        }
+    }
+
     public static class Screen
     {
         public static int width { get; set; } = 1280;
@@ -159,20 +179,10 @@ namespace UnityEngine
         KeypadEnter = 271,
     }
 
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled,
-    }
-
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
+        public float pressure { get; set; }
     }
 
     /// <summary>No device input but the keys that the host presses (EngineLoop.PressKey).</summary>
@@ -204,11 +214,6 @@ namespace UnityEngine
             return down.Contains(key);
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return down.Contains(key);
-        }
-
         public static bool GetMouseButtonDown(int button)
         {
             return false;
@@ -229,10 +234,6 @@ namespace UnityEngine
             get { return new Touch[0]; }
         }
 
-        public static int touchCount
-        {
-            get { return 0; }
-        }
     }
 
     public static partial class EngineLoop
@@ -419,12 +420,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random random = new System.Random(0);
-
-        public static void InitState(int seed)
-        {
-            random = new System.Random(seed);
-        }
+        static readonly System.Random random = new System.Random(0);
 
         /// <summary>min inclusive, max exclusive.</summary>
         public static int Range(int min, int max)
@@ -438,10 +434,6 @@ namespace UnityEngine
             return min + (float)random.NextDouble() * (max - min);
         }
 
-        public static float value
-        {
-            get { return (float)random.NextDouble(); }
-        }
     }
 
     public static class SystemInfo
