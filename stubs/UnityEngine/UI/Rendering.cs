@@ -473,6 +473,7 @@ namespace UnityEngine
         public void SetVector(string name, Vector4 value) { properties[name] = value; }
         public void SetFloat(string name, float value) { properties[name] = value; }
         public void SetTexture(string name, Texture value) { properties[name] = value; }
+        public void SetMatrix(string name, Matrix4x4 value) { properties[name] = value; }
 
         public Color GetColor(string name) { return Get(name, Color.white); }
         public Texture GetTexture(string name) { return Get<Texture>(name, null); }
