@@ -97,18 +97,25 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
+        // The enabled camera tagged MainCamera; scene files (where the tag is set) are not written, so a
+        // blank camera of a scene stands for it when none is tagged.
         public static Camera main
         {
             get
             {
+                Camera blank = null;
                 foreach (var camera in allCameras)
                 {
                     if (camera.CompareTag("MainCamera"))
                     {
                         return camera;
                     }
+                    if (blank == null && camera.gameObject.placeholder)
+                    {
+                        blank = camera;
+                    }
                 }
-                return null;
+                return blank;
             }
         }
 
