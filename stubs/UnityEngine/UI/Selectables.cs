@@ -14,7 +14,6 @@ namespace UnityEngine.UI
         public Color highlightedColor;
         public Color pressedColor;
         public Color disabledColor;
-        public float colorMultiplier;
         public float fadeDuration;
 
         public static ColorBlock defaultColorBlock
@@ -27,7 +26,6 @@ namespace UnityEngine.UI
                     highlightedColor = new Color32(245, 245, 245, 255),
                     pressedColor = new Color32(200, 200, 200, 255),
                     disabledColor = new Color32(200, 200, 200, 128),
-                    colorMultiplier = 1f,
                     fadeDuration = 0.1f,
                 };
             }
@@ -69,8 +67,6 @@ namespace UnityEngine.UI
             }
             set { m_TargetGraphic = value; }
         }
-
-        public Animator animator { get { return GetComponent<Animator>(); } }
 
         public bool interactable
         {
