@@ -26,7 +26,6 @@ namespace UnityEngine.UI
         private Color m_Color = Color.white;
         private bool m_RaycastTarget = true;
 
-
         public virtual Color color
         {
             get { return m_Color; }
@@ -124,16 +123,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        private bool m_Maskable = true;
-
-        public bool maskable
-        {
-            get { return m_Maskable; }
-            set { m_Maskable = value; }
-        }
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
@@ -191,18 +181,11 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         private Texture m_Texture;
-        private Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
 
         public Texture texture
         {
             get { return m_Texture; }
             set { m_Texture = value; SetAllDirty(); }
-        }
-
-        public Rect uvRect
-        {
-            get { return m_UVRect; }
-            set { m_UVRect = value; }
         }
 
         public override Texture mainTexture
@@ -215,7 +198,7 @@ namespace UnityEngine.UI
             if (m_Texture != null && rectTransform != null)
             {
                 rectTransform.anchorMax = rectTransform.anchorMin;
-                rectTransform.sizeDelta = new Vector2(m_Texture.width * m_UVRect.width, m_Texture.height * m_UVRect.height);
+                rectTransform.sizeDelta = new Vector2(m_Texture.width, m_Texture.height);
             }
         }
     }
@@ -226,13 +209,8 @@ namespace UnityEngine.UI
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
         public FontStyle fontStyle { get; set; } = FontStyle.Normal;
-        public bool bestFit { get; set; }
         public int minSize { get; set; } = 10;
-        public int maxSize { get; set; } = 40;
         public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
-        public bool richText { get; set; } = true;
-        public HorizontalWrapMode horizontalOverflow { get; set; } = HorizontalWrapMode.Wrap;
-        public VerticalWrapMode verticalOverflow { get; set; } = VerticalWrapMode.Truncate;
         public float lineSpacing { get; set; } = 1f;
     }
 
@@ -261,12 +239,7 @@ namespace UnityEngine.UI
         public FontStyle fontStyle { get { return m_FontData.fontStyle; } set { m_FontData.fontStyle = value; } }
         public float lineSpacing { get { return m_FontData.lineSpacing; } set { m_FontData.lineSpacing = value; } }
         public TextAnchor alignment { get { return m_FontData.alignment; } set { m_FontData.alignment = value; } }
-        public bool supportRichText { get { return m_FontData.richText; } set { m_FontData.richText = value; } }
-        public bool resizeTextForBestFit { get { return m_FontData.bestFit; } set { m_FontData.bestFit = value; } }
         public int resizeTextMinSize { get { return m_FontData.minSize; } set { m_FontData.minSize = value; } }
-        public int resizeTextMaxSize { get { return m_FontData.maxSize; } set { m_FontData.maxSize = value; } }
-        public HorizontalWrapMode horizontalOverflow { get { return m_FontData.horizontalOverflow; } set { m_FontData.horizontalOverflow = value; } }
-        public VerticalWrapMode verticalOverflow { get { return m_FontData.verticalOverflow; } set { m_FontData.verticalOverflow = value; } }
 
         public override Texture mainTexture
         {
