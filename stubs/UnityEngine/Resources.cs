@@ -77,7 +77,9 @@ namespace UnityEngine
             {
                 return null;
             }
-            var blank = (Object)Activator.CreateInstance(type, true);
+            var blank = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? (Object)Activator.CreateInstance(type, true)
+                : (Object)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
             blank.name = name;
             return blank;
         }
@@ -214,6 +216,41 @@ namespace UnityEngine
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             JsonConvert.PopulateObject(json, objectToOverwrite, settings);
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// Asset bundles: the server stand-in serves none and this engine reads no bundle format, so a
+    /// bundle file fails to load (logged, null), as an unreadable one does in the engine.
+    /// </summary>
+    public class AssetBundle : Object
+    {
+        AssetBundle()
+        {
+        }
+
+        public static AssetBundle LoadFromFile(string path)
+        {
+            Debug.LogError("Unable to read header from archive file: " + path);
+            return null;
+        }
+
+        public T LoadAsset<T>(string name) where T : Object
+        {
+            return null;
+        }
+
+        public T[] LoadAssetWithSubAssets<T>(string name) where T : Object
+        {
+            return new T[0];
+        }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            destroyed = true;
         }
     }
 }
