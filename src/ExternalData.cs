@@ -145,13 +145,13 @@ namespace Minerel
 					// rather than the raw file line.
 					line = TextFormater.FormatLine(line);
 					var lp = new LineParser(line);
-					Match mCom;
+					System.Text.RegularExpressions.Match mCom;
 					if (lp.Query(reCom, out mCom))
 					{
 						string commandName = mCom.Groups[1].Value;
 						// arguments
 						List<string> slArg = new List<string>();
-						Match mArg;
+						System.Text.RegularExpressions.Match mArg;
 						while (lp.Query(reArg, out mArg))
 						{
 							slArg.Add(mArg.Groups[1].Value);

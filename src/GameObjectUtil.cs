@@ -9,7 +9,7 @@ namespace Minerel
         /// Instantiates the prefab under parent, keeping its local layout. A name replaces the
         /// "(Clone)" one that the copy gets otherwise.
         /// </summary>
-        public static GameObject Instantiate(GameObject prefab, Transform parent = null, string name = null)
+        public static GameObject Instantiate(this GameObject prefab, Transform parent = null, string name = null)
         {
             if (prefab == null)
             {
@@ -98,7 +98,7 @@ namespace Minerel
         /// <summary>
         /// Sizes the image's rect to its sprite times scale.
         /// </summary>
-        public static void ScalingRectTransformForImage(Image image, float scale, bool preserveAspect)
+        public static void ScalingRectTransformForImage(this Image image, float scale, bool preserveAspect)
         {
             if (image == null || image.sprite == null)
             {

@@ -122,7 +122,7 @@ namespace Minerel
 						MatchCollection mc = GetTagText(element);
 						string voiceTag = string.Empty;
 						string linkTag = string.Empty;
-						foreach (Match m in mc)
+						foreach (System.Text.RegularExpressions.Match m in mc)
 						{
 							SetAttributeText(text, m.Value);
 							if (m.Value.StartsWith("voice="))
@@ -152,7 +152,7 @@ namespace Minerel
 						string scaleTag = string.Empty;
 						string voiceTag = string.Empty;
 						string linkTag = string.Empty;
-						foreach (Match m in resultMatches)
+						foreach (System.Text.RegularExpressions.Match m in resultMatches)
 						{
 							if (m.Value.StartsWith("imageweb="))
 							{
@@ -195,7 +195,7 @@ namespace Minerel
 						var originSize = Vector2.one;
 						string voiceTag = string.Empty;
 						string linkTag = string.Empty;
-						foreach (Match m in resultMatches)
+						foreach (System.Text.RegularExpressions.Match m in resultMatches)
 						{
 							if (m.Value.StartsWith("imagelocal="))
 							{
@@ -236,7 +236,7 @@ namespace Minerel
 						MatchCollection mc = GetTagText(element);
 						string voiceTag = string.Empty;
 						string linkTag = string.Empty;
-						foreach (Match m in mc)
+						foreach (System.Text.RegularExpressions.Match m in mc)
 						{
 							SetAttributeText(text, m.Value);
 							if (m.Value.StartsWith("voice="))
@@ -269,7 +269,7 @@ namespace Minerel
 						textLoopCounter++;
 						Text text = textComponent.GetComponentInChildren<Text>();
 						MatchCollection mc = GetTagText(element);
-						foreach (Match m in mc)
+						foreach (System.Text.RegularExpressions.Match m in mc)
 						{
 							SetAttributeText(text, m.Value);
 						}
@@ -281,7 +281,7 @@ namespace Minerel
 					if (element.Contains("[move"))
 					{
 						MatchCollection mc = GetTagText(element);
-						foreach (Match m in mc)
+						foreach (System.Text.RegularExpressions.Match m in mc)
 						{
 							if (m.Value.StartsWith("id="))
 							{
@@ -636,6 +636,28 @@ namespace Minerel
 			layout.preferredHeight = image.sprite.texture.height;
 			OnCompleted(new Vector2(sprite.texture.width, sprite.texture.height));
 
+		}
+
+		private void GetImageFromLocal(string imagePath, Image image, out Vector2 originSize)
+		{
+			// A missing sprite leaves the image as it is and the size at one pixel.
+			originSize = Vector2.one;
+			var sprite = PersistentSingleton<ResourceManager>.I.LoadObject<Sprite>(imagePath);
+			if (sprite == null)
+			{
+				return;
+			}
+
+			image.sprite = sprite;
+			image.SetNativeSize();
+			var layout = image.gameObject.GetComponent<LayoutElement>();
+			if (layout == null)
+			{
+				layout = image.gameObject.AddComponent<LayoutElement>();
+			}
+			layout.preferredWidth = sprite.texture.width;
+			layout.preferredHeight = sprite.texture.height;
+			originSize = new Vector2(sprite.texture.width, sprite.texture.height);
 		}
 
 		private void SetImageScale(string element, GameObject imageObj, Vector2 originSize)

@@ -208,7 +208,7 @@ namespace Minerel.GUI
                 GameObject.Destroy(conditionIcon);
             }
 
-            conditionIcon = GameObjectUtil.Instantiate(characterModel.GetConditionPrefab(characterModel), condition.transform);
+            conditionIcon = GameObjectUtil.Instantiate(characterModel.GetConditionPrefab(), condition.transform);
         }
 
         public void SetConditionActive(bool isActive)

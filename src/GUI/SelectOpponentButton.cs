@@ -2,6 +2,7 @@ using System;
 using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Model.Master;
+using Character = Minerel.Model.Master.Character;
 using UnityEngine;
 using UnityEngine.UI;
 

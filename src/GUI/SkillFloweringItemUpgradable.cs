@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Minerel.Dialog;
 using Minerel.Manager;
-using static Minerel.Manager.Player;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Serialization;
@@ -55,8 +54,8 @@ namespace Minerel.GUI
                 {
                     targetSkill = skill,
                     currentSkill = currentSkill,
-                    currentStones = User.Get.user.skillPoints,
-                    currentStar = User.Get.user.Star
+                    currentStones = Player.User.Get.user.skillPoints,
+                    currentStar = Player.User.Get.user.Star
                 };
 
                 AudioManager.I.PlayVoiceProfile(Character.CharacterProfileId, "voice_056", false);
@@ -167,7 +166,7 @@ namespace Minerel.GUI
                     {
                         isFlowering = true,
                         useStarNum = requireStarAmount,
-                        userStarNum = User.Get.user.Star
+                        userStarNum = Player.User.Get.user.Star
                     }, false);
 
                     star.Subscribe(

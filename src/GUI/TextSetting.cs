@@ -48,6 +48,9 @@ namespace Minerel.GUI
             Blue,
             Yellow,
             DisableButtonBlue,
+            Green,
+            Enabled,
+            Disabled,
         }
 
         public enum EffectColor

@@ -48,12 +48,12 @@ namespace Minerel.Manager
         [RuntimeInitializeOnLoadMethod]
         static void InitializeLoading()
         {
-            if (SceneManager.GetActiveScene().name == "LoadingScreen")
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "LoadingScreen")
             {
                 return;
             }
 
-            SceneManager.LoadScene("LoadingScreen", LoadSceneMode.Additive);
+            UnityEngine.SceneManagement.SceneManager.LoadScene("LoadingScreen", LoadSceneMode.Additive);
         }
 	}
 }

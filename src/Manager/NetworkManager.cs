@@ -767,7 +767,7 @@ namespace Minerel.Manager
             {
                 OkCancelDialog.ShowSimpleDialog(
                     title: Localize.I.Get("Error"),
-                    message: errorResponse.errorMessage).Subscribe();
+                    description: errorResponse.errorMessage).Subscribe();
             }
             else
             {
