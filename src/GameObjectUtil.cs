@@ -98,7 +98,7 @@ namespace Minerel
         /// <summary>
         /// Sizes the image's rect to its sprite times scale.
         /// </summary>
-        public static void ScalingRectTransformForImage(this Image image, float scale, bool preserveAspect)
+        public static void ScalingRectTransformForImage(this Image image, float scale, bool preserveAspect = false)
         {
             if (image == null || image.sprite == null)
             {

@@ -97,7 +97,7 @@ namespace Minerel.GUI
 
 			overWriteButton.OnOneClick( () =>
 			{
-				DialogBase<OkCancelDialog, OkCancelDialog.Argument>.OpenAsObservable( new OkCancelDialog.Argument
+				OkCancelDialog.OpenAsObservable( new OkCancelDialog.Argument
 				{
 					title = NonMonoSingleton<Localize>.I.Get( "OrderSetOverWriteTitle" ),
 					description = NonMonoSingleton<Localize>.I.Get( "OrderSetOverWriteConfirmBody" ),
@@ -134,7 +134,7 @@ namespace Minerel.GUI
 
 			var createdOrderSetTitle = !string.IsNullOrEmpty( orderSetTitle.text ) ? orderSetTitle.text : "オーダー" + Regex.Match( OrderSetKey, @"\d+" );
 
-			DialogBase<OkCancelDialog, OkCancelDialog.Argument>.OpenAsObservable( new OkCancelDialog.Argument
+			OkCancelDialog.OpenAsObservable( new OkCancelDialog.Argument
 			{
 				title = NonMonoSingleton<Localize>.I.Get( "OrderSetRecordTitle" ),
 				description = string.Format( NonMonoSingleton<Localize>.I.Get( "OrderSetRecordBody" ), createdOrderSetTitle ),

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Minerel.Model;
 using Minerel.Manager;
+using Minerel.Scene;
 
 namespace Minerel.GUI
 {

@@ -76,7 +76,7 @@ namespace Minerel.GUI
 				}
 				setContent.orderSetTitle = orderName.text;
 
-				DialogBase<OkCancelDialog, OkCancelDialog.Argument>.OpenAsObservable( new OkCancelDialog.Argument
+				OkCancelDialog.OpenAsObservable( new OkCancelDialog.Argument
 				{
 					title = NonMonoSingleton<Localize>.I.Get( "OrderSetRenameTitle" ),
 					description = NonMonoSingleton<Localize>.I.Get( "OrderSetRenameBody" ),

@@ -71,7 +71,7 @@ namespace Minerel.GUI
 
 			overWriteButton.OnOneClick( () =>
 			{
-				DialogBase<OkCancelDialog, OkCancelDialog.Argument>.OpenAsObservable( new OkCancelDialog.Argument
+				OkCancelDialog.OpenAsObservable( new OkCancelDialog.Argument
 				{
 					title = NonMonoSingleton<Localize>.I.Get( "OrderSetOverWriteTitle" ),
 					description = NonMonoSingleton<Localize>.I.Get( "OrderSetOverWriteConfirmBody" ),
@@ -122,7 +122,7 @@ namespace Minerel.GUI
 			PrefUtil.SetString( orderSetKey, Pathfinding.Serialization.JsonFx.JsonWriter.Serialize( overriteOrderSet ) );
 			var orderSetTitleText = !string.IsNullOrEmpty( orderSetTitle.text ) ? orderSetTitle.text : "オーダー" + Regex.Match( OrderSetKey, @"\d+" );
 
-			DialogBase<OkCancelDialog, OkCancelDialog.Argument>.OpenAsObservable( new OkCancelDialog.Argument
+			OkCancelDialog.OpenAsObservable( new OkCancelDialog.Argument
 			{
 				title = NonMonoSingleton<Localize>.I.Get( "OrderSetOverWriteTitle" ),
 				description = string.Format( NonMonoSingleton<Localize>.I.Get( "OrderSetOverWriteBody" ), orderSetTitleText ),

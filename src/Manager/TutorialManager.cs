@@ -182,7 +182,7 @@ namespace Minerel.Manager {
                             preYouthRank = response.user.youthRank,
                             preActMax = response.user.actMax,
                             actAfterPaid = Player.User.Get.user.act,
-                            bat1st = cinderellaMatch.batFirst ? MatchResultScene.Bat1st.Player : MatchResultScene.Bat1st.Rival,
+                            bat1st = cinderellaMatch.batFirst ? MatchResultScene.Bat1st.Left : MatchResultScene.Bat1st.Right,
                             matchType = Match.MatchCommon.MatchType.CinderellaMatch,
                             rivalSchoolNameFull = "RIVAL",
                             stadiumId = cinderellaMatch.stadiumId,
@@ -190,7 +190,7 @@ namespace Minerel.Manager {
                             isPromotionOccurring = false,
                             isPromotionMatch = false,
                             isYouthRankUpperLimit = false,
-                            victoryConditionType = VictoryCondition.Common.Type.OneWin,
+                            victoryConditionType = Match.VictoryCondition.Common.Type.OneWin,
                             isVictoryPerMatch = false,
                             victoryConditionState = null,
                         };

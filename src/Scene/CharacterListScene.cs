@@ -61,6 +61,7 @@ namespace Minerel.Scene
 			AwakeningCharacterSelect,
 			AwakeningMaterialSelect,
 			Talent,
+			None,
 		}
 
 		[SerializeField] private ToggleButton allButton;
