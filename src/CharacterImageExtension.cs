@@ -139,13 +139,13 @@ namespace Minerel
 		{
 			// Below Rare no frame is drawn, and an empty Sprite is returned rather than null so
 			// callers can assign it directly.
-			if (character.Rarity < RarityEnum.Rare)
+			if (character.Rarity < RarityEnum.R)
 			{
 				return new UnityEngine.Sprite();
 			}
 			// Only two frame tiers exist: exactly Rare gives suffix 1, and anything above Rare
 			// gives suffix 2.
-			int num = (character.Rarity > RarityEnum.Rare) ? 2 : 1;
+			int num = (character.Rarity > RarityEnum.R) ? 2 : 1;
 			string text;
 			switch (type)
 			{

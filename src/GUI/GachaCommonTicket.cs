@@ -33,7 +33,7 @@ namespace Minerel.GUI
 			ticketName.text = ticketMaster.title;
 
 			// プレイヤーのチケット量表示
-			Item item = Manager.Player.Item.Get.GetByItemId(ItemType.ItemGachaTicket, variation.resourceId.Value);
+			Item item = Manager.Player.Item.Get.GetByItemId(ItemType.GachaTicket, variation.resourceId.Value);
 			// A player who owns no such ticket has no item, so zero is shown instead.
 			if(item == null)
 			{

@@ -80,7 +80,7 @@ namespace Minerel.GUI
 			// disappears.
 			if(variation != null && variation.resourceId.HasValue)
 			{
-				Item item = Manager.Player.Item.Get.GetByItemId(ItemType.ItemGachaTicket, variation.resourceId.Value);
+				Item item = Manager.Player.Item.Get.GetByItemId(ItemType.GachaTicket, variation.resourceId.Value);
 				numText.text = GetTicketNumText((item != null) ? item.amount : 0);
 			}
 			else
