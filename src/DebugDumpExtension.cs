@@ -1,36 +1,41 @@
-using System.Collections.Generic;
-using System.Text;
+using System.Collections;
+using System.Linq;
 
 namespace Minerel
 {
     /// <summary>
-    /// Collections written out for the debug log.
+    /// Values written out for the debug log.
     /// </summary>
     public static class DebugDumpExtension
     {
         /// <summary>
-        /// One "key: value" line per entry; null gives "null".
+        /// A collection as "[a, b, c]", any other object as "Type { field: value, ... }" over its
+        /// public fields, and a value with no public field by its ToString; null gives "null".
+        /// The items and field values are written by their ToString.
         /// </summary>
-        public static string DebugDump(this Dictionary<string, string> dictionary)
+        public static string DebugDump(this object obj)
         {
-            if (dictionary == null)
-                return "null";
+            if (obj == null || obj is string || obj is IEnumerable)
+                return Value(obj);
 
-            var builder = new StringBuilder();
-            foreach (var pair in dictionary)
-                builder.AppendLine(pair.Key + ": " + pair.Value);
-            return builder.ToString();
+            var type = obj.GetType();
+            var fields = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
+            if (fields.Length == 0)
+                return obj.ToString();
+
+            return type.Name + " { " + string.Join(", ", fields.Select(f => f.Name + ": " + Value(f.GetValue(obj)))) + " }";
         }
 
-        /// <summary>
-        /// The items separated by commas, e.g. "1, 2, 3"; null gives "null".
-        /// </summary>
-        public static string DebugDump<T>(this IEnumerable<T> list)
+        private static string Value(object obj)
         {
-            if (list == null)
+            if (obj == null)
                 return "null";
 
-            return string.Join(", ", list);
+            var enumerable = obj as IEnumerable;
+            if (enumerable != null && !(obj is string))
+                return "[" + string.Join(", ", enumerable.Cast<object>().Select(a => a == null ? "null" : a.ToString())) + "]";
+
+            return obj.ToString();
         }
     }
 }
