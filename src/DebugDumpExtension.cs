@@ -20,7 +20,7 @@ namespace Minerel
 
             var type = obj.GetType();
             var fields = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
-            if (fields.Length == 0)
+            if (type.IsPrimitive || type.IsEnum || fields.Length == 0)
                 return obj.ToString();
 
             return type.Name + " { " + string.Join(", ", fields.Select(f => f.Name + ": " + Value(f.GetValue(obj)))) + " }";
