@@ -12,6 +12,8 @@ namespace Minerel.Model
         public const int BREAKING_BALL_SLOT_MAX = 4;
         public const int DEFAULT_CHARACTER_PROFILE_ID = 1;
         public const int DEFAULT_CHARACTER_ID = 1;
+        /// <summary> レアリティで増えるスロット数の最大 (SkillSlots adds (int)Rarity to the base) </summary>
+        public const int BorrowableMaxSkillCount = (int)RarityEnum.Ultimate_I;
 
         /// <summary> ユーザ固有のID </summary>
         public ulong id;

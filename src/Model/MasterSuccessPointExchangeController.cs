@@ -26,6 +26,14 @@ namespace Minerel.Model
         {
             return instance;
         }
+
+        /// <summary>
+        /// Every story's row for the skill, in table order.
+        /// </summary>
+        public System.Collections.Generic.List<SuccessPointExchange> GetBySkillId(int skillId)
+        {
+            return ObjectList.FindAll(a => a.skillId == skillId);
+        }
     }
 
 }
