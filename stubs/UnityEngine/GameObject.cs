@@ -113,9 +113,10 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
-            return AddComponent(componentType, placeholder);
+            return AddComponent(componentType, false);
         }
 
+        /// <summary>fill: the stand-in builds it, so its empty serialized fields get placeholders.</summary>
         internal Component AddComponent(Type componentType, bool fill)
         {
             if (!typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
@@ -269,19 +270,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var found = new List<T>();
-            for (var t = transform; t != null; t = t.parent)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                {
-                    found.AddRange(t.gameObject.components.OfType<T>());
-                }
-            }
-            return found.ToArray();
-        }
-
         /// <summary>This object and everything below it, depth first.</summary>
         internal IEnumerable<GameObject> Descendants()
         {
@@ -334,10 +322,6 @@ namespace UnityEngine
                 .ToArray();
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectsWithTag(tag).FirstOrDefault();
-        }
     }
 
     public partial class Component : Object
@@ -422,11 +406,6 @@ namespace UnityEngine
         public Component GetComponentInParent(Type type, bool includeInactive = false)
         {
             return owner.GetComponentInParent(type, includeInactive);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return owner.GetComponentsInParent<T>(includeInactive);
         }
 
         /// <summary>Behaviours that are switched off receive no OnEnable/Update.</summary>
@@ -538,6 +517,18 @@ namespace UnityEngine
             {
                 coroutine.Stop();
             }
+        }
+
+        /// <summary>Calls the method after time seconds (a coroutine of this behaviour).</summary>
+        public void Invoke(string methodName, float time)
+        {
+            StartCoroutine(InvokeLater(methodName, time));
+        }
+
+        System.Collections.IEnumerator InvokeLater(string methodName, float time)
+        {
+            yield return new WaitForSeconds(time);
+            EngineLoop.Send(this, Messages.FindMethod(GetType(), methodName));
         }
 
         public void StopAllCoroutines()
@@ -722,14 +713,6 @@ namespace UnityEngine
             return Find(n);
         }
 
-        public void DetachChildren()
-        {
-            foreach (var child in children.ToArray())
-            {
-                child.SetParent(null);
-            }
-        }
-
         public System.Collections.IEnumerator GetEnumerator()
         {
             for (int i = 0; i < children.Count; i++)
@@ -777,11 +760,6 @@ namespace UnityEngine
             return InverseTransformVector(point - position);
         }
 
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            return rotation * Vector3.Scale(lossyScale, vector);
-        }
-
         public Vector3 InverseTransformVector(Vector3 vector)
         {
             var local = Quaternion.Inverse(rotation) * vector;
@@ -789,29 +767,5 @@ namespace UnityEngine
             return new Vector3(Divide(local.x, scale.x), Divide(local.y, scale.y), Divide(local.z, scale.z));
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += rotation * translation;
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            localRotation = localRotation * Quaternion.Euler(eulers);
-        }
     }
 }

@@ -10,9 +10,9 @@ namespace Minerel.Scene.SuccessPreparation
 
 	using Minerel.Manager;
 	using Minerel.Model.Master;
+	using Character = Minerel.Model.Character;
 	using Minerel.Scene.SuccessSkillSelection;
 	using UnityEngine;
-	using UnityEngine.Assertions;
 	using UnityEngine.UI;
 	
 	/// <summary>
