@@ -555,6 +555,42 @@ namespace Minerel.Manager
 		}
 
 
+		public static MasterRankingController Ranking
+		{
+			get
+			{
+				return MasterRankingController.GetInstance();
+			}
+		}
+
+
+		public static MasterRankingPointRewardController RankingPointReward
+		{
+			get
+			{
+				return MasterRankingPointRewardController.GetInstance();
+			}
+		}
+
+
+		public static MasterRankingRankRewardContentController RankingRankRewardContent
+		{
+			get
+			{
+				return MasterRankingRankRewardContentController.GetInstance();
+			}
+		}
+
+
+		public static MasterRankingRankRewardSheetController RankingRankRewardSheet
+		{
+			get
+			{
+				return MasterRankingRankRewardSheetController.GetInstance();
+			}
+		}
+
+
 		public static MasterSkillConditionController SkillCondition
 		{
 			get
