@@ -87,12 +87,12 @@ namespace Minerel.Charageki
 		/// <summary>
 		/// 現在のスコア
 		/// </summary>
-		SuccessCardGameEntities.SuccessCardScore currentScore = null;
+		SuccessCardGameEntities.SuccessCardScore currentScore;
 
 		/// <summary>
 		/// 報酬スコア
 		/// </summary>
-		SuccessCardGameEntities.SuccessCardScore rewardScore = null;
+		SuccessCardGameEntities.SuccessCardScore rewardScore;
 
 		/// <summary>
 		/// 演出遅延.

@@ -77,8 +77,8 @@ namespace Minerel.Dialog
                 // A single skill with rarity above zero is enough for the Standard animation; when
                 // all are rarity zero, Lesser is used.
                 acceptAnimationType = skillSelections.Any(s => s.rarity > 0)
-                    ? SkillSelectionAcceptDialog.AnimationType.Standard
-                    : SkillSelectionAcceptDialog.AnimationType.Lesser;
+                    ? SkillSelectionAcceptDialog.AnimationType.Rare
+                    : SkillSelectionAcceptDialog.AnimationType.Normal;
             }
             else
             {

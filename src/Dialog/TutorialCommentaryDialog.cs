@@ -314,10 +314,10 @@ namespace Minerel.Dialog
         /// SetBefore keeps content from the previous step. Simultaneously shows the next step
         /// together with this one. HideMask turns off the dialog mask.
         /// </summary>
-        public CommentaryData(string nameOrKey, CommentaryPattern commentaryPattern, bool setBefore = false, bool simultaneously = false, CommentaryPosition position = CommentaryPosition.Bottom, bool hideMask = false)
+        public CommentaryData(string key, CommentaryPattern pattern = CommentaryPattern.String, bool setBefore = false, bool simultaneously = false, CommentaryPosition position = CommentaryPosition.Bottom, bool hideMask = false)
         {
-            this.NameOrKey = nameOrKey;
-            this.Pattern = commentaryPattern;
+            this.NameOrKey = key;
+            this.Pattern = pattern;
             this.Position = position;
             this.SetBefore = setBefore;
             this.Simultaneously = simultaneously;

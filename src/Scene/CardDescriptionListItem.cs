@@ -76,7 +76,7 @@ namespace Minerel.Scene
             var successCardImage = this.cardPrefabPresenter.Content.GetComponent<SuccessCardImage>();
             if (successCardImage != null)
             {
-                successCardImage.Init(planningCard, isCardNumberHidden: false);
+                successCardImage.Init(planningCard, smallCard: false);
             }
             this.ShowDescription( planningCard.ActionCard );
         }

@@ -141,7 +141,7 @@ namespace Minerel.Scene
 
             int awakeningMaxNum = Master.Awakening.GetLimitAwakeningNum(character.characterId);
             int currentAwakeningNum = Master.Awakening.GetCurrentAwakeningNum(character.characterId);
-            awakeningSituation.SetNum(awakeningMaxNum, currentAwakeningNum);
+            awakeningSituation.SetNum(awakeningMaxNum, currentAwakeningNum, false);
             rarity.sprite = character.CharacterMaster.GetRaritySpriteLarge();
             userClubBadget.text = Player.User.Get.user.ClubBudget;
             SetPitcherStatusEnable(false);
@@ -431,7 +431,7 @@ namespace Minerel.Scene
             {
                 // 限界レベルに達していない場合には赤色で表現する
                 var red = TextSetting.I.GetFontColorSetting(TextSetting.FontColor.Red).color;
-                level = string.Format("<color={0}>{1}</color>", red.ConvertToColorCode(), level);
+                level = string.Format("<color={0}>{1}</color>", CommonUtil.ConvertToColorCode(red), level);
             }
             this.level.SetStatusString(string.Format(Localize.I.Get("LevelFormat"), level, character.GetMaxLevel()), resultLevel);
             rarityUp.SetStatus(character.CharacterMaster.GetRaritySpriteLarge(), resultGradeSprite);

@@ -372,7 +372,7 @@ namespace Minerel.Scene
 				var nextMode = flipModes[flipModeIndex];
 					// 全ノードの実行メソッド
 				foreach (var node in _nodes) {
-					node.SetMode (nextMode, isWipe: true);
+					node.SetMode (nextMode, animation: true);
 					node.SetStatusOnCharacterListScene (nextMode);
 					// The level is only shown in Normal mode.
 					node.ShowLevel (nextMode == CharacterStatusList.Mode.Normal);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Minerel.GUI;
 using Minerel.Manager;
-using static Minerel.Manager.Player;
 using Minerel.Model;
 using Minerel.Network;
 using UnityEngine;
@@ -93,7 +92,7 @@ namespace Minerel.Scene
 
 				var data = new ExchangeItemResultDialog.Argument()
 				{
-					possessionMoney = User.Get.user.pocketMoney,
+					possessionMoney = Player.User.Get.user.pocketMoney,
 					name = this.Data.itemInfo.title,
 					possessionItem = ExchangeItemMode.CurrentItemCount(this.Data.itemInfo)
 				};

@@ -216,7 +216,7 @@ namespace Minerel.Scene
 		{
 			get
 			{
-				return this.currentCharacterRarity >= (int)RarityTypeID.SR;
+				return this.currentCharacterRarity >= (int)RarityEnum.SR;
 			}
 		}
 	}

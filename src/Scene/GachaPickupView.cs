@@ -94,7 +94,7 @@ namespace Minerel.Scene
 					this.gameObject.SetActive(true);
 					paginator.AddNode(pickupCharacters.Count);
 					paginator.SetPage(0);
-				}, type: LoadingScreen.ScreenType.Transparent);
+				}, loadingScreenType: LoadingScreen.ScreenType.Transparent);
 			};
 			NetworkManager.I.Connect(taskInfo);
 		}

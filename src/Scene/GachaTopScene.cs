@@ -268,7 +268,7 @@ namespace Minerel.Scene
                 {
                     Debug.Log("[GachaTopView] Download card assets : " + characterIds.DebugDump());
                     SceneBase<GachaResultScene, GachaResultScene.Argument>.ChangeScene(arg, SceneOption.None);
-                }, screenType: LoadingScreen.ScreenType.Transparent);
+                }, loadingScreenType: LoadingScreen.ScreenType.Transparent);
             }
             else
             {

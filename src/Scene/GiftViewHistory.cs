@@ -60,7 +60,7 @@ namespace Minerel.Scene
                         return;
                     }
 
-                    AudioManager.I.PlaySe(AudioData.Se.Cancel);
+                    AudioManager.I.PlaySe(AudioDefine.SeID.SE_CANCEL);
                     CurrentPage = Mathf.Max(CurrentPage - 1, 0);
                     TogglePageButons();                    
                 }));
@@ -73,7 +73,7 @@ namespace Minerel.Scene
                         return;
                     }
 
-                    AudioManager.I.PlaySe(AudioData.Se.Cancel);
+                    AudioManager.I.PlaySe(AudioDefine.SeID.SE_CANCEL);
                     CurrentPage = Mathf.Min(CurrentPage + 1, TotalPages);
                     TogglePageButons();
                 }));
@@ -159,7 +159,7 @@ namespace Minerel.Scene
                         additionalCharacters,
                         () =>
                         {
-                            Debug.Log($"[GiftViewHistory] Download card assets : {DebugExtension.DebugDump(additionalCharacters)}");
+                            Debug.Log($"[GiftViewHistory] Download card assets : {DebugDumpExtension.DebugDump(additionalCharacters)}");
                             // The list is rebuilt only after the download finishes.
                             giftList = Player.GiftReceived.Get.gifts;
                             OnChangeOrder();

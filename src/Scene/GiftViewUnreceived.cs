@@ -102,28 +102,28 @@ namespace Minerel.Scene {
                 // and replaying the sound.
                 if (currentTabMode == Gift.TabMode.All) { return; }
 
-                AudioManager.I.PlaySe(AudioManager.SE_TAB);
+                AudioManager.I.PlaySe(AudioDefine.SeID.SE_TAB);
                 OnChangeFilter(Gift.TabMode.All);
                 SwitchTabGroupFilter(Gift.TabMode.All);
             });
             charaToggelButton.button.OnOneClick(() => {
                 if (currentTabMode == Gift.TabMode.Character) { return; }
 
-                AudioManager.I.PlaySe(AudioManager.SE_TAB);
+                AudioManager.I.PlaySe(AudioDefine.SeID.SE_TAB);
                 OnChangeFilter(Gift.TabMode.Character);
                 SwitchTabGroupFilter(Gift.TabMode.Character);
             });
             itemToggelButton.button.OnOneClick(() => {
                 if (currentTabMode == Gift.TabMode.Item) { return; }
 
-                AudioManager.I.PlaySe(AudioManager.SE_TAB);
+                AudioManager.I.PlaySe(AudioDefine.SeID.SE_TAB);
                 OnChangeFilter(Gift.TabMode.Item);
                 SwitchTabGroupFilter(Gift.TabMode.Item);
             });
             starToggelButton.button.OnOneClick(() => {
                 if (currentTabMode == Gift.TabMode.Star) { return; }
 
-                AudioManager.I.PlaySe(AudioManager.SE_TAB);
+                AudioManager.I.PlaySe(AudioDefine.SeID.SE_TAB);
                 OnChangeFilter(Gift.TabMode.Star);
                 SwitchTabGroupFilter(Gift.TabMode.Star);
             });
@@ -167,7 +167,7 @@ namespace Minerel.Scene {
             });
 
             historyButton.OnClickUp(() => {
-                view.SetViewMode(view.CurrentViewMode == GiftScene.ViewMode.Gallery ? GiftScene.ViewMode.Log : GiftScene.ViewMode.Gallery);
+                view.SetViewMode(view.CurrentViewMode == GiftScene.ViewMode.UnReceived ? GiftScene.ViewMode.History : GiftScene.ViewMode.UnReceived);
             });
 
             // Rebuilds the visible page only when a different list instance is assigned;
@@ -342,7 +342,7 @@ namespace Minerel.Scene {
                 var additionalCharacters = GetRequiredCharacters();
                 if (additionalCharacters != null && additionalCharacters.Count > 0) {
                     AssetBundleManager.DownloadCharacterAssetsByCharacterIds(additionalCharacters, () => {
-                        Debug.Log("[GiftViewUnreceived] Download card assets : " + DebugExtension.DebugDump(additionalCharacters));
+                        Debug.Log("[GiftViewUnreceived] Download card assets : " + DebugDumpExtension.DebugDump(additionalCharacters));
                         RebuildPageList(currentTabMode);
                     }, null, LoadingScreen.ScreenType.Transparent);
                 }

@@ -107,14 +107,14 @@ namespace Minerel.Scene
 			if(normalLoginBonus.today.contents.Count > 0)
 			{
 				var achievementContents = normalLoginBonus.today.contents[0];
-				this.todayItemIcon.SetGiftItem(achievementContents.giftableType, achievementContents.giftableId, contentType:0);
+				this.todayItemIcon.SetGiftItem(achievementContents.giftableType, achievementContents.giftableId, amount:0);
 				this.todayNumText.text = "× " + achievementContents.amount;
 			}
 
 			if(normalLoginBonus.tomorrow.contents.Count > 0)
 			{
 				var achievementContents = normalLoginBonus.tomorrow.contents[0];
-				this.tomorrowItemIcon.SetGiftItem(achievementContents.giftableType, achievementContents.giftableId, contentType:0);
+				this.tomorrowItemIcon.SetGiftItem(achievementContents.giftableType, achievementContents.giftableId, amount:0);
 				this.tomorrowNumText.text = "× " + achievementContents.amount;
 			}
 
@@ -122,7 +122,7 @@ namespace Minerel.Scene
 			if(totalLoginBonus.NextContent != null)
 			{
 				this.totalDaysLeftText.text = totalLoginBonus.DaysLeft.ToString();
-				this.totalItemIcon.SetGiftItem(totalLoginBonus.NextContent.giftableType, totalLoginBonus.NextContent.giftableId, contentType:0);
+				this.totalItemIcon.SetGiftItem(totalLoginBonus.NextContent.giftableType, totalLoginBonus.NextContent.giftableId, amount:0);
 				this.totalNumText.text = "× " + totalLoginBonus.NextContent.amount;
 			}			
 		}

@@ -267,7 +267,7 @@ namespace Minerel.Scene
 
                     foreach (var model in modelList)
                     {
-                        model.SetMode(mode);
+                        model.SetMode(mode, false);
                         model.SetStatusOnCharacterListScene(mode);
                         model.ShowLevel(mode == CharacterStatusList.Mode.Normal);
                     }
@@ -533,7 +533,7 @@ namespace Minerel.Scene
 
             foreach (var model in modelList)
             {
-                model.SetMode(mode);
+                model.SetMode(mode, false);
                 model.SetStatusOnCharacterListScene(mode);
                 model.ShowLevel(mode == CharacterStatusList.Mode.Normal);
             }
@@ -561,7 +561,7 @@ namespace Minerel.Scene
 
             foreach (var model in modelList)
             {
-                model.SetMode(mode);
+                model.SetMode(mode, false);
                 model.SetStatusOnCharacterListScene(mode);
                 model.ShowLevel(mode == CharacterStatusList.Mode.Normal);
             }
@@ -576,7 +576,7 @@ namespace Minerel.Scene
 
             foreach (var model in modelList)
             {
-                model.SetMode(mode);
+                model.SetMode(mode, false);
                 model.SetStatusOnCharacterListScene(mode);
                 model.ShowLevel(mode == CharacterStatusList.Mode.Normal);
             }

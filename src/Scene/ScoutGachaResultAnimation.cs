@@ -107,7 +107,7 @@ namespace Minerel.Scene
 
 			// SR and above need a gacha-cue line for the character's sound; when none is found,
 			// serif is null and this throws.
-			if (character.CharacterMaster.rarity >= (int)RarityTypeID.SR)
+			if (character.CharacterMaster.rarity >= (int)RarityEnum.SR)
 			{
 				var serif = Master.CharacterSerifInVoice.Where(a => a.soundId == character.CharacterMaster.soundId).Where(a => a.cueId == gachaCueId).FirstOrDefault();
 				this.characterMonologText.text = serif.serif;
@@ -147,7 +147,7 @@ namespace Minerel.Scene
 				return;
 			}
 			this.rarityIcon = GameObjectUtil.Instantiate(obj, this.rarityIconRoot.transform, null);
-			this.rarityIcon.transform.localPosition = rarity < (int)RarityTypeID.SR ? new Vector3(10f, -20f, 0f) : new Vector3(25f, -20f, 0f); // こだわりドット修正値。
+			this.rarityIcon.transform.localPosition = rarity < (int)RarityEnum.SR ? new Vector3(10f, -20f, 0f) : new Vector3(25f, -20f, 0f); // こだわりドット修正値。
 			this.rarityIcon.SetActive(true);
 		}
 
@@ -170,7 +170,7 @@ namespace Minerel.Scene
 		internal void Skip()
 		{
 			int rarity = this.rootAnimator.GetInteger("CardRarity");
-			if (rarity >= (int)RarityTypeID.SR)
+			if (rarity >= (int)RarityEnum.SR)
 			{
 				this.rootAnimator.CrossFade("MonologText", 0f, 0, 0f);
 			}

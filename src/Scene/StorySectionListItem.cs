@@ -94,7 +94,7 @@ namespace Minerel.Scene
             {
                 switch (section.unlock.MainStoryType)
                 {
-                    case Model.Section.Unlock.MainStory.YouthRank:
+                    case Model.Section.Unlock.MainStory.LeagueRank:
                         var user = Manager.Player.User.Get.user;
                         uint youthRank = section.unlock.value1;
                         if (user.youthRank < youthRank)

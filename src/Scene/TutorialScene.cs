@@ -12,6 +12,7 @@ using Minerel.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
+using Character = Minerel.Model.Character;
 
 namespace Minerel.Scene
 {
