@@ -131,7 +131,7 @@ namespace Minerel.Scene {
             foreach (var id in materials.CharacterIds()) {
                 var chara = Player.Character.GetCharacterById(id);
                 // A single selected character at Rare or above is enough to show the warning.
-                if (chara.Rarity >= CharacterRarity.Rare) {
+                if (chara.Rarity >= RarityEnum.R) {
                     return true;
                 }
             }

@@ -74,7 +74,7 @@ namespace Minerel.Scene
             {
                 Character chara = Player.Character.GetCharacterById(charaId);
                 // Any material of SSR rarity or higher turns on the warning text.
-                if (chara.Rarity >= Character.CharacterRarity.SSR)
+                if (chara.Rarity >= RarityEnum.SSR)
                 {
                     isSSRSelect = true;
                 }

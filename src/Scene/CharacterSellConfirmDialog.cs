@@ -86,7 +86,7 @@ namespace Minerel.Scene
             }
             this.selectedCount.text = charaList.Count.ToString();
             // The rarity warning appears only once all icons have loaded.
-            var hasRare = charas.Any(a => a.Rarity >= CharacterRarity.Rare);
+            var hasRare = charas.Any(a => a.Rarity >= RarityEnum.R);
             this.rarityWarning.gameObject.SetActive(hasRare);
         }
 

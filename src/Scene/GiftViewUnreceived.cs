@@ -143,7 +143,7 @@ namespace Minerel.Scene {
                 // Ignores the press on the first page so no sound plays and no redraw happens.
                 if (CurrentPage <= 0) { return; }
 
-                AudioManager.I.PlaySe(AudioManager.Se.GiftPage);
+                AudioManager.I.PlaySe(AudioDefine.SeID.SE_TAB);
                 CurrentPage = Mathf.Max(CurrentPage - 1, 0);
                 TogglePageButons();
             });
@@ -153,7 +153,7 @@ namespace Minerel.Scene {
                 // blocks a single-page list.
                 if (CurrentPage >= TotalPages - 1) { return; }
 
-                AudioManager.I.PlaySe(AudioManager.Se.GiftPage);
+                AudioManager.I.PlaySe(AudioDefine.SeID.SE_TAB);
                 // Clamped to TotalPages rather than TotalPages - 1; the guard above is what keeps
                 // the index on the last real page.
                 CurrentPage = Mathf.Min(CurrentPage + 1, TotalPages);
