@@ -104,7 +104,7 @@ namespace Minerel.Scene
                     String.Format(NonMonoSingleton<Localize>.I.Get("ConfirmUseTicketMessageFormScout"), itemGachaTicket.title);
 
                 PlayerItem item = Minerel.Manager.Player.Item.Get;
-                Item tickets = item.GetByItemId(ItemType.ItemGachaTicket, (int)gachaVariation.resourceId);
+                Item tickets = item.GetByItemId(ItemType.GachaTicket, (int)gachaVariation.resourceId);
                 // A player holding none of this ticket has no item entry, so the count falls back
                 // to zero.
                 int ticketAmount = tickets != null ? tickets.amount : 0;
@@ -177,7 +177,7 @@ namespace Minerel.Scene
             this.gachaName.text = dialogData.gacha.title;
 
             // 所持数テキスト
-            if (dialogData.gachaVariation.resourceType == GachaVariation.ResourceType.GachaStar)
+            if (dialogData.gachaVariation.resourceType == GachaVariation.ResourceType.Star)
             {
                 this.starView.parent.SetActive(true);
                 this.ticketView.parent.SetActive(false);

@@ -238,7 +238,7 @@ namespace Minerel.Scene {
             elementTicketMenu.parent.SetActive(false);
 			fixedTicketMenu.parent.SetActive(false);
 
-			if (gacha.category == Gacha.GachaCategoryType.Normal) {
+			if (gacha.category == Gacha.GachaCategory.Normal) {
 				normalMenu.parent.SetActive(true);
 				normalMenu.freeStar.text = GachaMenuAbstract.GetFreeStarNumText(Minerel.Manager.Player.User.Get.user);
 				normalMenu.purchasedStar.text = GachaMenuAbstract.GetPurchasedStarNumText(Minerel.Manager.Player.User.Get.user);
