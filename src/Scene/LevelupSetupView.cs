@@ -231,7 +231,7 @@ namespace Minerel.Scene
             var profile = target.ProfileMaster;
             characterName.text = profile.FullName;
             rarity.sprite = CharacterImageExtension.GetRaritySpriteLarge(target.CharacterMaster);
-            excesses.SetStatus(target.Excesses.Show());
+            excesses.SetStatus(target.Excesses.Show(), string.Empty);
             upperLimitLevelWarning.gameObject.SetActive(target.IsMaxLevel());
             level.SetStatus(target.level);
             var fielderStatus = target.FielderStatus;

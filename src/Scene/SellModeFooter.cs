@@ -134,7 +134,7 @@ namespace Minerel.Scene
 					new CommentaryData("sell2", CommentaryPattern.String, true, false, CommentaryPosition.Bottom)
 				};
 				tutorialTipsView.SetTipsImage(commentaryDataList);
-				Tutorial.TutorialData.SetTipsDisplayed(Tutorial.TutorialTipsType.SellExplanation);
+				Tutorial.TutorialData.SetTipsDisplayed(Tutorial.TutorialTipsType.SellExplanation, true);
 			}
 
 			selectedItems.Clear ();

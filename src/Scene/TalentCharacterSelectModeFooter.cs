@@ -35,7 +35,7 @@ namespace Minerel.Scene
 					new CommentaryData("skill7", CommentaryPattern.String, true, false, CommentaryPosition.Bottom),
 				};
 				tutorialTipsView.SetTipsImage(commentaryDataList);
-				Tutorial.TutorialData.SetTipsDisplayed(Tutorial.TutorialTipsType.SkillExplanation);
+				Tutorial.TutorialData.SetTipsDisplayed(Tutorial.TutorialTipsType.SkillExplanation, true);
 			}
 
 			// The filter is applied to the current list on entry and again on every list change,
