@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Minerel.Manager;
+using Minerel.GUI;
 
 namespace Minerel.Dialog
 {
