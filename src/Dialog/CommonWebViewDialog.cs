@@ -40,7 +40,9 @@ namespace Minerel.Dialog
         public override void Show(Argument argument)
         {
             title.text = argument.title;
-            webView.OpenUrl(argument.url);
+            webView.Url = argument.url;
+            webView.Init(null, true);
+            webView.Load();
             // With the opening animation on, the view starts disabled, and Update enables it once
             // the animation ends.
             webView.enabled = !AnimationEnable;
