@@ -56,7 +56,7 @@ namespace Minerel.Dialog
 
                 // One preview per learner, numbered from 1; every selected skill is listed,
                 // including ones already learned.
-                var preview = skillLearnerPreviewPartOrigin.InstantiateWith<SkillSelectionConfirm.SkillLearnerPreviewPart>(contentBase);
+                var preview = GameObjectUtil.InstantiateWith<SkillSelectionConfirm.SkillLearnerPreviewPart>(skillLearnerPreviewPartOrigin, contentBase);
                 preview.gameObject.SetActive(true);
                 
                 var skills = learner.Exchanges

@@ -23,7 +23,7 @@ namespace Minerel.Scene
         public override void Show(GiftableObjectIcon.Argument arg)
         {
             // A new icon is instantiated on every Show, under itemIcon.
-            var item = giftIconPrefab.InstantiateWith<GiftableObjectIcon>(itemIcon.transform);
+            var item = GameObjectUtil.InstantiateWith<GiftableObjectIcon>(giftIconPrefab, itemIcon.transform);
             item.SetGiftItem(arg.type, arg.id);
             amount.text = string.Format("x{0}", arg.amount);
         }

@@ -34,7 +34,7 @@ namespace Minerel.Scene
 			}
 			foreach( var card in exchangeCards )
 			{
-				var exchangeCard = exchangeCardPrefab.InstantiateWith<CardDescriptionListItem>();
+				var exchangeCard = GameObjectUtil.InstantiateWith<CardDescriptionListItem>(exchangeCardPrefab);
 				exchangeCard.Set(card);
 				this.exchangeCardsGrid.AddNode(exchangeCard.gameObject);
 			}

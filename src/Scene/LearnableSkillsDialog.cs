@@ -92,7 +92,7 @@ namespace Minerel.Scene
 
             foreach (var skill in skillMasters)
             {
-                var item = skillTitlePrefab.InstantiateWith<SkillTitleListItem>(null);
+                var item = GameObjectUtil.InstantiateWith<SkillTitleListItem>(skillTitlePrefab, null);
                 // Items whose prefab lacks SkillTitleListItem are skipped and not tracked.
                 if (item == null)
                 {

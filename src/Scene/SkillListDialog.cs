@@ -47,7 +47,7 @@ public class SkillListDialog : DialogBase<SkillListDialog, SkillListDialog.Argum
 
         foreach (var skill in arg.skills)
         {
-            var instance = listItemOrigin.InstantiateWith<SkillListDialogListItem>(skillList);
+            var instance = GameObjectUtil.InstantiateWith<SkillListDialogListItem>(listItemOrigin, skillList);
             instance.gameObject.SetActive(true);
             instance.Set(skill);
         }

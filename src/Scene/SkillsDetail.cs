@@ -54,7 +54,7 @@ namespace Minerel.Scene
             gridView.DeleteAllNode();
             foreach (var skill in Skills)
             {
-                var skillItem = skillTitlePrefab.InstantiateWith<SkillTitleListItem>();
+                var skillItem = GameObjectUtil.InstantiateWith<SkillTitleListItem>(skillTitlePrefab);
                 // A prefab without a SkillTitleListItem is skipped, and no slot is drawn for that
                 // skill.
                 if (skillItem == null) continue;
