@@ -82,7 +82,7 @@ namespace Minerel.Scene
         /// </summary>
         public static void ChangeEventSection(int id, Intent backButtonIntent = null)
         {
-            var section = Model.Master.EventStorySection.Get(id);
+            var section = Manager.Master.EventStorySection.Get(id);
             if (section == null)
             {
                 UnityEngine.Debug.LogError("[StoryListScene.ChangeEventSection] section not found. [id:" + id + "]");
@@ -90,7 +90,7 @@ namespace Minerel.Scene
             }
             // The chapter may be null; SceneStart then falls back to viewMode, whose default is
             // MainChapter.
-            var chapter = Model.Master.EventStoryChapter.Get(section.chapterId);
+            var chapter = Manager.Master.EventStoryChapter.Get(section.chapterId);
             var argument = new StoryListScene.Argument()
             {
                 backButtonIntent = backButtonIntent,
@@ -101,14 +101,14 @@ namespace Minerel.Scene
 
         public static void ChangeMainSection(int id, Intent backButtonIntent = null)
         {
-            var section = Model.Master.MainStorySection.Get(id);
+            var section = Manager.Master.MainStorySection.Get(id);
             if (section == null)
             {
                 UnityEngine.Debug.LogError("[StoryListScene.ChangeMainSection] section not found. [id:" + id + "]");
                 return;
             }
 
-            var chapter = Model.Master.MainStoryChapter.Get(section.chapterId);
+            var chapter = Manager.Master.MainStoryChapter.Get(section.chapterId);
             var argument = new StoryListScene.Argument()
             {
                 backButtonIntent = backButtonIntent,
