@@ -56,7 +56,7 @@ namespace Minerel.Dialog
 
                 // One preview per learner, numbered from 1; every selected skill is listed,
                 // including ones already learned.
-                var preview = skillLearnerPreviewPartOrigin.InstantiateWith<SkillSelectionConfirm.SkillLearnerPreviewPart>(contentBase);
+                var preview = GameObjectUtil.InstantiateWith<SkillSelectionConfirm.SkillLearnerPreviewPart>(skillLearnerPreviewPartOrigin, contentBase);
                 preview.gameObject.SetActive(true);
                 
                 var skills = learner.Exchanges
@@ -77,8 +77,8 @@ namespace Minerel.Dialog
                 // A single skill with rarity above zero is enough for the Standard animation; when
                 // all are rarity zero, Lesser is used.
                 acceptAnimationType = skillSelections.Any(s => s.rarity > 0)
-                    ? SkillSelectionAcceptDialog.AnimationType.Standard
-                    : SkillSelectionAcceptDialog.AnimationType.Lesser;
+                    ? SkillSelectionAcceptDialog.AnimationType.Rare
+                    : SkillSelectionAcceptDialog.AnimationType.Normal;
             }
             else
             {
