@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Minerel;
 using Minerel.Manager;
-using static Minerel.Manager.Player;
 using Minerel.Model.Master;
 using Minerel.GUI;
 using UnityEngine;

@@ -2,7 +2,6 @@ using Minerel.GUI;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using static Minerel.Manager.Player;
 using Minerel.Scene.MatchResult;
 
 namespace Minerel.Dialog

@@ -11,7 +11,6 @@ using Character = Minerel.Model.Master.Character;
 using CinderellaMatchPointReward = Minerel.Model.Master.CinderellaMatchPointReward;
 using EventPointReward = Minerel.Model.Master.EventPointReward;
 using UniRx;
-using static Minerel.Manager.Player;
 
 namespace Minerel.Dialog
 {
@@ -209,9 +208,9 @@ namespace Minerel.Dialog
 				// 応援のマスターデータ取得より、総ポイント獲得量からリワードを表示する.
 
 				// 全デッキ応援ポイント.
-				var list = Minerel.Manager.Master.CinderellaMatchPointReward.Where(a => a.youthRank == User.Get.user.youthRank)
+				var list = Minerel.Manager.Master.CinderellaMatchPointReward.Where(a => a.youthRank == Manager.Player.User.Get.user.youthRank)
 					.Select(a => a.requireTotalYell)
-					.Where(a => a <= User.Get.user.yell)
+					.Where(a => a <= Manager.Player.User.Get.user.yell)
 					.OrderByDescending(a => a);
 				// This is the highest reward threshold for the user's youth rank that the user's
 				// total yell has reached, or 0 when no threshold has been reached.

@@ -6,6 +6,7 @@ using Minerel.Manager;
 using UniRx;
 using Minerel.Model;
 using Minerel.Model.Master;
+using Character = Minerel.Model.Master.Character;
 using Minerel.Network;
 using static Minerel.Match.Context;
 

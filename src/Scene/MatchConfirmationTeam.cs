@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Minerel.GUI;
 using Minerel.Manager;
-using static Minerel.Manager.Player;
 using Minerel.Match;
 using Minerel.Model;
 using Minerel.Network;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Minerel.Manager;
-using static Minerel.Manager.Player;
 using Minerel.Model;
 
 namespace Minerel.Scene
@@ -36,7 +35,7 @@ namespace Minerel.Scene
         {
             // The stored name "PlayerSchool" acts as a marker that redirects both name and suffix
             // to the current user's live values.
-            get { return this.schoolName == MatchConfirmationUser.PlayerSchoolNameKey ? User.Get.user.schoolName : this.schoolName; }
+            get { return this.schoolName == MatchConfirmationUser.PlayerSchoolNameKey ? Player.User.Get.user.schoolName : this.schoolName; }
             set { this.schoolName = value; }
         }
 
@@ -44,7 +43,7 @@ namespace Minerel.Scene
         {
             // The suffix follows the same marker as the name, so a marked team ignores its own
             // stored suffix.
-            get { return this.schoolName == MatchConfirmationUser.PlayerSchoolNameKey ? User.Get.user.schoolSuffix : this.schoolSuffix; }
+            get { return this.schoolName == MatchConfirmationUser.PlayerSchoolNameKey ? Player.User.Get.user.schoolSuffix : this.schoolSuffix; }
             set { this.schoolSuffix = value; }
         }
 
@@ -59,7 +58,7 @@ namespace Minerel.Scene
             // Rebuilds the list from the current team order each call, dropping any previous
             // contents.
             this.characters = new List<MatchTeamCharacter>();
-            foreach (var my in Team.Get.order.characters)
+            foreach (var my in Player.Team.Get.order.characters)
             {
                 var character = new MatchTeamCharacter
                     {
@@ -82,14 +81,14 @@ namespace Minerel.Scene
                 this.characters.Add(character);
             }
 
-            this.SchoolName = User.Get.user.schoolName;
-            this.SchoolSuffix = User.Get.user.schoolSuffix;
-            this.youthRank = User.Get.user.youthRank;
+            this.SchoolName = Player.User.Get.user.schoolName;
+            this.SchoolSuffix = Player.User.Get.user.schoolSuffix;
+            this.youthRank = Player.User.Get.user.youthRank;
             // The two sides always bat in opposite halves, so this team bats first exactly when
             // the opponent does not.
             this.batFirst = !opponentBatFirst;
 
-            var myOrder = Team.Get.order.CreateMyOrder();
+            var myOrder = Player.Team.Get.order.CreateMyOrder();
             // If no order can be built, teamGradeScore keeps whatever value it already had.
             if (myOrder != null)
             {
@@ -99,11 +98,11 @@ namespace Minerel.Scene
             // The captain id is set only when the order's captainId belongs to one of the listed
             // characters; otherwise it stays 0.
             this.captainId = 0;
-            foreach (var my in Team.Get.order.characters)
+            foreach (var my in Player.Team.Get.order.characters)
             {
-                if (my.id == Team.Get.order.captainId)
+                if (my.id == Player.Team.Get.order.captainId)
                 {
-                    this.captainId = Team.Get.order.captainId;
+                    this.captainId = Player.Team.Get.order.captainId;
                 }
             }
         }

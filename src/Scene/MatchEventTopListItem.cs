@@ -6,7 +6,6 @@ using Minerel.Dialog;
 using Minerel.GUI;
 using Minerel.Manager;
 using static Minerel.Manager.Master;
-using static Minerel.Manager.Player;
 using Minerel.Match;
 using VictoryCondition = Minerel.Match.VictoryCondition;
 using Minerel.Model;
@@ -373,7 +372,7 @@ namespace Minerel.Scene {
 
             // Capacity is checked before stamina, so a full squad shows the capacity warning even
             // when stamina is also short.
-            if (!Character.CanGetCharacter(User.Get.user.characterCapacity)) {
+            if (!Player.Character.CanGetCharacter(Player.User.Get.user.characterCapacity)) {
                 DialogBase<CharacterCapacityWarningDialog>.Open();
                 return;
             }

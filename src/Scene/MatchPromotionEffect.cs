@@ -3,7 +3,6 @@ using DG.Tweening;
 using Minerel.Dialog;
 using Minerel.GUI;
 using Minerel.Manager;
-using static Minerel.Manager.Player;
 using Minerel.Model;
 using Minerel.Model.Master;
 using Character = Minerel.Model.Master.Character;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Minerel.GUI;
 using Minerel.Match;
-using static Minerel.Manager.Player;
 using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Model.Master;
@@ -49,7 +48,7 @@ namespace Minerel.Scene
         {
 			if (this.textUserYell != null)
 			{
-				this.textUserYell.text = User.Get.user.yell.ToString();
+				this.textUserYell.text = Player.User.Get.user.yell.ToString();
 			}
 		}
 
@@ -58,7 +57,7 @@ namespace Minerel.Scene
 		/// </summary>
 		private void ShowPromotion()
 		{
-			var youthRankConfig = MatchCommon.GetCurrentYouthRankConfig(User.Get.user);
+			var youthRankConfig = MatchCommon.GetCurrentYouthRankConfig(Player.User.Get.user);
 			// A promotionBattleId of 0 is treated like no config: no promotion battle, only reward
 			// progress.
 			if (youthRankConfig == null || youthRankConfig.promotionBattleId == 0)
@@ -70,7 +69,7 @@ namespace Minerel.Scene
 			}
 
 			// 昇格バトルに勝利していた場合
-			if (MatchCommon.IsPromotionOccurring(User.Get.user, youthRankConfig))
+			if (MatchCommon.IsPromotionOccurring(Player.User.Get.user, youthRankConfig))
 			{
 				ShowPromotionChallenge();
 			}
@@ -111,7 +110,7 @@ namespace Minerel.Scene
 				this.objectPromotionChallenge.SetActive(false);
 				this.objectPromotionWait.SetActive(false);
 
-				var youthRankConfig = MatchCommon.GetCurrentYouthRankConfig(User.Get.user);
+				var youthRankConfig = MatchCommon.GetCurrentYouthRankConfig(Player.User.Get.user);
 
 				// 昇格条件のメッセージ
 				if (youthRankConfig == null)
@@ -125,7 +124,7 @@ namespace Minerel.Scene
 				{
 					// Clamped at zero so an over-target yell shows the empty-reward text instead
 					// of a negative number.
-					var remainSumReqiuredYell = youthRankConfig.promotionBattleRequireTotalYell - User.Get.user.yell;
+					var remainSumReqiuredYell = youthRankConfig.promotionBattleRequireTotalYell - Player.User.Get.user.yell;
                     if (remainSumReqiuredYell < 0)
                     {
 						remainSumReqiuredYell = 0;
@@ -212,16 +211,16 @@ namespace Minerel.Scene
 				Debug.LogError("[MatchTopYellRewardPromotionComponent.ShowPromotionPoint] matchTopYellGuage is null.");
 				// Without the gauge the bar gets the raw yell, not capped to the promotion
 				// requirement.
-				this.progressbarPromotion.SetCurrentValue(User.Get.user.yell);
+				this.progressbarPromotion.SetCurrentValue(Player.User.Get.user.yell);
 				return;
 			}
 
 			// The previous value stored below is the animation start the next time this screen
 			// opens.
 			var previous = MatchTopView.GetPreviousYell();
-			var current = User.Get.user.yell;
+			var current = Player.User.Get.user.yell;
 			// 昇格に必要な Yell を求める
-			var youthRankConfig = MatchCommon.GetCurrentYouthRankConfig(User.Get.user);
+			var youthRankConfig = MatchCommon.GetCurrentYouthRankConfig(Player.User.Get.user);
 
 			if (youthRankConfig != null)
 			{
@@ -242,7 +241,7 @@ namespace Minerel.Scene
 			}
 
 			// Stores the uncapped yell, so the next animation starts from the real value.
-			MatchTopView.SetPreviousYell(User.Get.user.yell);
+			MatchTopView.SetPreviousYell(Player.User.Get.user.yell);
 		}
 
 		private void ShowRewardFor()
@@ -252,13 +251,13 @@ namespace Minerel.Scene
 				// Next reward is the cheapest one in the current rank that still needs more yell
 				// than the user has.
 				var m = Minerel.Manager.Master.CinderellaMatchPointReward
-					.Where(a => a.youthRank == User.Get.user.youthRank)
-					.Where(a => a.requireTotalYell > User.Get.user.yell)
+					.Where(a => a.youthRank == Player.User.Get.user.youthRank)
+					.Where(a => a.requireTotalYell > Player.User.Get.user.yell)
 					.OrderBy(a => a.requireTotalYell)
 					.FirstOrDefault();
 				if (m != null)
 				{
-					this.textNextForRewardPoint.text = (m.requireTotalYell - User.Get.user.yell).ToString();
+					this.textNextForRewardPoint.text = (m.requireTotalYell - Player.User.Get.user.yell).ToString();
 				}
 				else
 				{
@@ -274,8 +273,8 @@ namespace Minerel.Scene
 			this.objectStoryIcon.SetActive(false);
 
 			var m = Minerel.Manager.Master.CinderellaMatchPointReward
-				.Where(a => a.youthRank == User.Get.user.youthRank)
-				.Where(a => a.requireTotalYell > User.Get.user.yell)
+				.Where(a => a.youthRank == Player.User.Get.user.youthRank)
+				.Where(a => a.requireTotalYell > Player.User.Get.user.yell)
 				.OrderBy(a => a.requireTotalYell)
 				.FirstOrDefault();
 			if (m != null)
@@ -315,10 +314,10 @@ namespace Minerel.Scene
 		private bool IsMaxRewardGotten()
         {
 			int maxRewardYell = Minerel.Manager.Master.CinderellaMatchPointReward
-				.Where(a => a.youthRank == User.Get.user.youthRank)
+				.Where(a => a.youthRank == Player.User.Get.user.youthRank)
 				.OrderByDescending(a => a.requireTotalYell)
 				.First().requireTotalYell;
-			return User.Get.user.yell >= maxRewardYell;
+			return Player.User.Get.user.yell >= maxRewardYell;
 		}
 	}
 }

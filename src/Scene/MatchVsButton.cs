@@ -2,7 +2,6 @@ using Minerel.Model;
 using Minerel.Model.Master;
 using Minerel.GUI;
 using Minerel.Manager;
-using static Minerel.Manager.Player;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Minerel.GUI;
-using static Minerel.Manager.Master;
 using Minerel.Model.Master;
 
 namespace Minerel.Match.UI

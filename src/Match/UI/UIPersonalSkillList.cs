@@ -13,7 +13,6 @@ using UniRx.Triggers;
 
 using Minerel.Match.Data;
 using Minerel.Manager;
-using static Minerel.Manager.Player;
 
 namespace Minerel.Match.UI
 {

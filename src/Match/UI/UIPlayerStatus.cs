@@ -3,7 +3,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Minerel.Match.Data;
 using Minerel.Model.Master;
-using static Minerel.Manager.Player;
 using Minerel.GUI;
 using Minerel.Model;
 
