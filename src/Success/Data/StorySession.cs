@@ -9,6 +9,7 @@ using Minerel.Success.Utility;
 using Character = Minerel.Model.Character;
 using SuccessPlanningCard = Minerel.Model.SuccessPlanningCard;
 using SuccessMatch = Minerel.Model.SuccessMatch;
+using SuccessStory = Minerel.Model.SuccessStory;
 
 namespace Minerel.Success.Data {
 	// 一時保存データ
