@@ -110,9 +110,11 @@ namespace UnityEngine
         {
             done = true;
             owner.coroutines.Remove(this);
-            if (waiters != null)
+            var resuming = waiters;
+            waiters = null;
+            if (resuming != null)
             {
-                foreach (var waiter in waiters)
+                foreach (var waiter in resuming)
                 {
                     if (!waiter.done)
                     {
