@@ -49,7 +49,7 @@ namespace UnityEngine
                     Finish();
                     return;
                 }
-                if (Suspend(current))
+                if (done || Suspend(current))
                 {
                     return;
                 }
