@@ -26,7 +26,7 @@ namespace Minerel
         /// <summary>
         /// Instantiates the prefab and returns its T component, or null when the copy has none.
         /// </summary>
-        public static T InstantiateWith<T>(GameObject prefab, Transform parent = null, string name = null) where T : Component
+        public static T InstantiateWith<T>(this GameObject prefab, Transform parent = null, string name = null) where T : Component
         {
             var instance = Instantiate(prefab, parent, name);
             if (instance == null)

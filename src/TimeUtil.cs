@@ -24,5 +24,20 @@ namespace Minerel
         {
             return UnixEpoch.AddSeconds(unixTime).ToLocalTime();
         }
+
+        /// <summary>
+        /// Full years from the birthday, in Unix time, to the current time of the game.
+        /// </summary>
+        public static int GetAge(long birthday)
+        {
+            var birthDate = FromUnixTime(birthday).Date;
+            var today = Manager.TimeManager.Now.Date;
+            int age = today.Year - birthDate.Year;
+            if (today < birthDate.AddYears(age))
+            {
+                age--;
+            }
+            return age;
+        }
     }
 }

@@ -20,6 +20,11 @@ namespace Minerel.GUI
 			if (!this.gameObject.scene.IsValid()) return;
 			this.Apply();
 		}
+		public void SetKey(string key)
+		{
+			this.key = key;
+			this.Apply();
+		}
 		public void Apply()
 		{
 			this.GetComponent<Text>().text = Localize.I.Get(this.key);

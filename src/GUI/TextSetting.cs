@@ -69,6 +69,8 @@ namespace Minerel.GUI
             LightBlue,
             DisableBlue,
             DisableOrange,
+            Enabled,
+            Disabled,
         }
 
         private static TextSetting instance;

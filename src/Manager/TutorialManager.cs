@@ -53,12 +53,14 @@ namespace Minerel.Manager {
             PartA,
             PartB,
             Remained,
+            EditSheets,
         }
 
         // チュートリアルのアセット情報を保管するファイルのパス
         private static Dictionary<DownloadPart, string> downloadParts = new Dictionary<DownloadPart, string> {
             { DownloadPart.PartA, "Tutorial/tutorialAssetBundlesPartA" },
-            { DownloadPart.PartB, "Tutorial/tutorialAssetBundlesPartB" }
+            { DownloadPart.PartB, "Tutorial/tutorialAssetBundlesPartB" },
+            { DownloadPart.EditSheets, "Tutorial/tutorialAssetBundlesEditSheets" }
         };
 
         /// <summary>
