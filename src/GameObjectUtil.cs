@@ -36,7 +36,7 @@ namespace Minerel
             return instance.GetComponent<T>();
         }
 
-        public static void Destroy(GameObject obj)
+        public static void Destroy(this GameObject obj)
         {
             if (obj != null)
             {
