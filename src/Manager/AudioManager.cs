@@ -533,8 +533,8 @@ namespace Minerel.Manager
             }
 
             // DUMP.
-            Debug.Log(DebugExtension.DebugDump(acbToCueTableForAsset));
-            Debug.Log(DebugExtension.DebugDump(cueToAcbTableForAsset));
+            Debug.Log(DebugDumpExtension.DebugDump(acbToCueTableForAsset));
+            Debug.Log(DebugDumpExtension.DebugDump(cueToAcbTableForAsset));
         }
 
         private void AddInternalAcb(string name)
@@ -555,7 +555,7 @@ namespace Minerel.Manager
 
             var cueListForAcb = this.AcbCueList(name).ToList();
 
-            Debug.Log("[AudioManager.AddInternalAcb] " + name + " => " + DebugExtension.DebugDump(cueListForAcb));
+            Debug.Log("[AudioManager.AddInternalAcb] " + name + " => " + DebugDumpExtension.DebugDump(cueListForAcb));
         }
 
         /// <summary>
