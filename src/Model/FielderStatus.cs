@@ -24,26 +24,6 @@ namespace Minerel.Model
 		public int center { get; set; }
 		public int right { get; set; }
 
-		public bool IsCatcherSuitability()
-		{
-			return catcher > (int)PositionSuitabilityEnum.None;
-		}
-
-		public bool IsInfielderSuitability()
-		{
-			return first > (int)PositionSuitabilityEnum.None
-				|| second > (int)PositionSuitabilityEnum.None
-				|| third > (int)PositionSuitabilityEnum.None
-				|| shortstop > (int)PositionSuitabilityEnum.None;
-		}
-
-		public bool IsOutfielderSuitability()
-		{
-			return left > (int)PositionSuitabilityEnum.None
-				|| center > (int)PositionSuitabilityEnum.None
-				|| right > (int)PositionSuitabilityEnum.None;
-		}
-
 		/// <summary>
 		/// Fielding positions only; any other index reads as 0 and ignores writes.
 		/// </summary>
