@@ -22,7 +22,7 @@ namespace Minerel.SuccessCardGame.UI
         {
             foreach(var sdCharactor in _sdCharacters)
             {
-                sdCharactor.SetImage(profileId == 0 ? MobCharacterProfileId : profileId, SDCharaMotion.State.Wait);
+                sdCharactor.SetImage(profileId == 0 ? MobCharacterProfileId : profileId);
             }
         }
 
@@ -36,7 +36,7 @@ namespace Minerel.SuccessCardGame.UI
             {
                 _sdCharacters[i].SetImage(profileIdList.Count <= i ?
                                                     MobCharacterProfileId
-                                                    : profileIdList[i], SDCharaMotion.State.Wait);
+                                                    : profileIdList[i]);
             }
         }
     }
