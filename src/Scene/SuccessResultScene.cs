@@ -189,10 +189,10 @@ namespace Minerel.Scene
                     new CommentaryData("successFinishGuide1"),
                     new CommentaryData("successFinishGuide2"),
                     new CommentaryData("successFinishGuide3"),
-                    new CommentaryData("successFinishGuide4", commentaryPosition: CommentaryPosition.Upside),
-                    new CommentaryData("successFinishGuide5", commentaryPosition: CommentaryPosition.Upside),
-                    new CommentaryData("successFinishGuide6", commentaryPosition: CommentaryPosition.Upside),
-                    new CommentaryData("successFinishGuide7", commentaryPosition: CommentaryPosition.Upside),
+                    new CommentaryData("successFinishGuide4", position: CommentaryPosition.Upside),
+                    new CommentaryData("successFinishGuide5", position: CommentaryPosition.Upside),
+                    new CommentaryData("successFinishGuide6", position: CommentaryPosition.Upside),
+                    new CommentaryData("successFinishGuide7", position: CommentaryPosition.Upside),
                 };
             var fingerData = new GuideFingerData
             {

@@ -66,16 +66,16 @@ namespace Minerel.Scene.SuccessSkillSelection
             
             List<CommentaryData> dataList = new List<CommentaryData>
             {
-                new CommentaryData("successExchangeOverallGuide1", CommentaryPattern.String, isChangeText: false, useFadeEffect: false, dialogPosition: CommentaryPosition.Bottom, pause: true),
+                new CommentaryData("successExchangeOverallGuide1", CommentaryPattern.String, position: CommentaryPosition.Bottom),
                 new CommentaryData(resources, false, true, CommentaryPosition.Bottom),
-                new CommentaryData("successExchangeOverallGuide2", CommentaryPattern.String, useFadeEffect: true),
+                new CommentaryData("successExchangeOverallGuide2", CommentaryPattern.String),
                 new CommentaryData(skillIndicators, false, true, CommentaryPosition.Bottom),
-                new CommentaryData("successExchangeOverallGuide3", CommentaryPattern.String, useFadeEffect: true, dialogPosition: CommentaryPosition.Upside),
+                new CommentaryData("successExchangeOverallGuide3", CommentaryPattern.String, position: CommentaryPosition.Upside),
                 new CommentaryData(balloons, false, true, CommentaryPosition.Bottom),
-                new CommentaryData("successExchangeOverallGuide4", CommentaryPattern.String, useFadeEffect: true),
-                new CommentaryData("successExchangeOverallGuide5", CommentaryPattern.String, useFadeEffect: true),
-                new CommentaryData(new List<GameObject> { firstLeaner }, isChangeText: false, useFadeEffect: true),
-                new CommentaryData("successExchangeOverallGuide6", CommentaryPattern.String, useFadeEffect: true, dialogPosition: CommentaryPosition.Upside),
+                new CommentaryData("successExchangeOverallGuide4", CommentaryPattern.String),
+                new CommentaryData("successExchangeOverallGuide5", CommentaryPattern.String),
+                new CommentaryData(new List<GameObject> { firstLeaner }),
+                new CommentaryData("successExchangeOverallGuide6", CommentaryPattern.String, position: CommentaryPosition.Upside),
             };
             var fingerData = new GuideFingerData
             {
@@ -113,8 +113,8 @@ namespace Minerel.Scene.SuccessSkillSelection
                     var dataList = new List<CommentaryData>
                     {
                         new CommentaryData(targets, false, true, CommentaryPosition.Bottom),
-                        new CommentaryData("successExchangeSelectionGuide1", CommentaryPattern.String, useFadeEffect: true),
-                        new CommentaryData("successExchangeSelectionGuide2", CommentaryPattern.String, isChangeText: false, useFadeEffect: false, dialogPosition: CommentaryPosition.Bottom, pause: true),
+                        new CommentaryData("successExchangeSelectionGuide1", CommentaryPattern.String),
+                        new CommentaryData("successExchangeSelectionGuide2", CommentaryPattern.String, position: CommentaryPosition.Bottom),
                     };
                     var fingerData = new GuideFingerData
                     {
@@ -139,7 +139,7 @@ namespace Minerel.Scene.SuccessSkillSelection
             var dataList = new List<CommentaryData>
             {
                 new CommentaryData(acceptButtons, false, true, CommentaryPosition.Bottom),
-                new CommentaryData("successExchangeAcceptionGuide1", CommentaryPattern.String, useFadeEffect: true, dialogPosition: CommentaryPosition.Upside),
+                new CommentaryData("successExchangeAcceptionGuide1", CommentaryPattern.String, position: CommentaryPosition.Upside),
             };
             var fingerData = new GuideFingerData
             {
@@ -163,7 +163,7 @@ namespace Minerel.Scene.SuccessSkillSelection
 
             var dataList = new List<CommentaryData>
             {
-                new CommentaryData("successExchangeContinueGuide1", CommentaryPattern.String, isChangeText:false, useFadeEffect:false, dialogPosition: CommentaryPosition.Bottom),
+                new CommentaryData("successExchangeContinueGuide1", CommentaryPattern.String, position: CommentaryPosition.Bottom),
             };
             TutorialCommentaryDialog.Open(dataList);
             return true;
@@ -176,7 +176,7 @@ namespace Minerel.Scene.SuccessSkillSelection
         {
             var dataList = new List<CommentaryData>
             {
-                new CommentaryData("successExchangeSelectionWarning", CommentaryPattern.String, isChangeText:false, useFadeEffect:false, dialogPosition: CommentaryPosition.Bottom),
+                new CommentaryData("successExchangeSelectionWarning", CommentaryPattern.String, position: CommentaryPosition.Bottom),
             };
             TutorialCommentaryDialog.Open(dataList);
         }
@@ -189,7 +189,7 @@ namespace Minerel.Scene.SuccessSkillSelection
             var dataList = new List<CommentaryData>
             {
                 new CommentaryData(confirmButtons, false, true, CommentaryPosition.Bottom),
-                new CommentaryData("successExchangeConfirmationGuide1", CommentaryPattern.String, useFadeEffect: true, dialogPosition: CommentaryPosition.Upside),
+                new CommentaryData("successExchangeConfirmationGuide1", CommentaryPattern.String, position: CommentaryPosition.Upside),
             };
             var fingerData = new GuideFingerData
             {
