@@ -36,15 +36,6 @@ namespace Minerel.Manager
             December
         }
 
-        /// <summary>
-        /// カードゲームで鳴らすSEのキュー名
-        /// </summary>
-        public static class SuccessCardSeId
-        {
-            public const string act_join = "act_join";
-            public const string shutaisakujo = "shutaisakujo";
-        }
-
         #endregion public enum
 
         #region private static variables
