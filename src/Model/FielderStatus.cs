@@ -84,5 +84,28 @@ namespace Minerel.Model
 				}
 			}
 		}
+
+		/// <summary>
+		/// A group counts as suited when one of its positions is a double circle.
+		/// </summary>
+		public bool IsCatcherSuitability()
+		{
+			return IsSuited(catcher);
+		}
+
+		public bool IsInfielderSuitability()
+		{
+			return IsSuited(first) || IsSuited(second) || IsSuited(shortstop) || IsSuited(third);
+		}
+
+		public bool IsOutfielderSuitability()
+		{
+			return IsSuited(left) || IsSuited(center) || IsSuited(right);
+		}
+
+		private static bool IsSuited(int suitability)
+		{
+			return (PositionSuitabilityEnum)suitability == PositionSuitabilityEnum.DoubleCircle;
+		}
 	}
 }
