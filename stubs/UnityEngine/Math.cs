@@ -378,7 +378,7 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
-    public struct Matrix4x4
+    public partial struct Matrix4x4
     {
         readonly float[] m;
 

@@ -148,6 +148,22 @@ namespace UnityEngine
         public bool hdr { get { return allowHDR; } set { allowHDR = value; } }
         public RenderTexture targetTexture { get; set; }
 
+        // Camera space is the camera's own space turned to look down its negative z-axis, as the engine's is.
+        public Matrix4x4 worldToCameraMatrix
+        {
+            get { return FlipZ * transform.worldToLocalMatrix; }
+        }
+
+        public Matrix4x4 cameraToWorldMatrix
+        {
+            get { return transform.localToWorldMatrix * FlipZ; }
+        }
+
+        private static Matrix4x4 FlipZ
+        {
+            get { return Matrix4x4.Affine(new Vector3(1f, 0f, 0f), new Vector3(0f, 1f, 0f), new Vector3(0f, 0f, -1f), Vector3.zero); }
+        }
+
         private int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         private int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 
