@@ -184,23 +184,48 @@ namespace UnityEngine
     {
         static HashSet<KeyCode> pressed = new HashSet<KeyCode>();
         static HashSet<KeyCode> down = new HashSet<KeyCode>();
+        static Queue<bool> taps = new Queue<bool>();
+        static Queue<Vector3> tapPositions = new Queue<Vector3>();
+        static bool mouseDown, mouseUp;
+        static Vector3 mouse;
 
         internal static void Press(KeyCode key)
         {
             pressed.Add(key);
         }
 
-        /// <summary>Keys pressed since the last frame read as down during this one.</summary>
+        /// <summary>A touch at the screen point: the mouse button goes down there in the next frame, up in the one after.</summary>
+        public static void Touch(Vector3 screenPoint)
+        {
+            taps.Enqueue(true);
+            tapPositions.Enqueue(screenPoint);
+            taps.Enqueue(false);
+            tapPositions.Enqueue(screenPoint);
+        }
+
+        /// <summary>Keys pressed since the last frame read as down during this one; the next queued touch moves the mouse.</summary>
         internal static void NextFrame()
         {
             down = pressed;
             pressed = new HashSet<KeyCode>();
+            mouseDown = mouseUp = false;
+            if (taps.Count > 0)
+            {
+                bool press = taps.Dequeue();
+                mouse = tapPositions.Dequeue();
+                mouseDown = press;
+                mouseUp = !press;
+            }
         }
 
         internal static void Reset()
         {
             pressed.Clear();
             down.Clear();
+            taps.Clear();
+            tapPositions.Clear();
+            mouseDown = mouseUp = false;
+            mouse = Vector3.zero;
         }
 
         public static bool GetKeyDown(KeyCode key)
@@ -210,17 +235,17 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button)
         {
-            return false;
+            return button == 0 && mouseDown;
         }
 
         public static bool GetMouseButtonUp(int button)
         {
-            return false;
+            return button == 0 && mouseUp;
         }
 
         public static Vector3 mousePosition
         {
-            get { return Vector3.zero; }
+            get { return mouse; }
         }
 
         public static Touch[] touches
