@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's touch input on the UI (UnityEngine.UI): a tap on an object, sent as the
-// event system sends a touch that goes down and up on it. The player and the tests tap through here.
+// event system sends a touch that goes down and up on it, and as the device touches the screen over it (the
+// mouse button down and up there, for the scripts that poll Input). The player and the tests tap through here.
 using System;
 using UnityEngine.EventSystems;
 
@@ -62,6 +63,7 @@ namespace UnityEngine.UI
             {
                 return false;
             }
+            Input.Touch(ScreenPoint(target));
             var eventData = new PointerEventData(EventSystem.current)
             {
                 button = PointerEventData.InputButton.Left,
@@ -98,6 +100,40 @@ namespace UnityEngine.UI
                 ExecuteEvents.Execute<IPointerExitHandler>(t.gameObject, eventData, (h, d) => h.OnPointerExit((PointerEventData)d));
             }
             return clicked;
+        }
+
+        // The screen point over the middle of the object (its rect's centre, else its position), seen through the
+        // camera of the root canvas it lies in when that canvas draws through one.
+        static Vector3 ScreenPoint(GameObject target)
+        {
+            Vector3 centre = target.transform.position;
+            var rects = target.GetComponents<RectTransform>();
+            if (rects.Length > 0)
+            {
+                var corners = new Vector3[4];
+                rects[0].GetWorldCorners(corners);
+                Vector3 low = corners[0], high = corners[0];
+                foreach (var c in corners)
+                {
+                    low = new Vector3(Math.Min(low.x, c.x), Math.Min(low.y, c.y), Math.Min(low.z, c.z));
+                    high = new Vector3(Math.Max(high.x, c.x), Math.Max(high.y, c.y), Math.Max(high.z, c.z));
+                }
+                centre = 0.5f * (low + high);
+            }
+            Canvas root = null;
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                var canvases = t.GetComponents<Canvas>();
+                if (canvases.Length > 0)
+                {
+                    root = canvases[0];
+                }
+            }
+            if (root != null && root.renderMode != RenderMode.ScreenSpaceOverlay && root.worldCamera != null)
+            {
+                centre = root.worldCamera.WorldToScreenPoint(centre);
+            }
+            return new Vector3(centre.x, centre.y, 0f);
         }
 
         // Typing into an input field as a person does: a tap gives it the focus, the text is entered
