@@ -33,14 +33,21 @@ StoryRoutes.Map(app);
 MatchRoutes.Map(app);
 SuccessRoutes.Map(app);
 
-// The asset manifest lists no bundles, so every resource comes from the client's Resources/.
+// The asset manifest lists one bundle, the master data's, which the client downloads before it reads its master
+// tables; it carries no resources, so every resource (the tables too) comes from the client's Resources/.
+var masterBundle = Encoding.UTF8.GetBytes("{}");
+var masterHash = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(masterBundle)).ToLowerInvariant();
+var manifest = "{\"categories\":{\"master\":{\"infoList\":[{\"category\":\"master\",\"name\":\"master\",\"hash\":\""
+    + masterHash + "\",\"fileSize\":" + masterBundle.Length + "}]}}}";
 app.MapGet("/assets/{**path}", (string path) =>
 {
+    if (path.EndsWith("/master/master"))
+        return Results.Bytes(masterBundle, "application/octet-stream");
     if (!path.EndsWith("manifest"))
         return Results.NotFound();
     using var buffer = new MemoryStream();
     using (var gzip = new System.IO.Compression.GZipStream(buffer, System.IO.Compression.CompressionLevel.Fastest, true))
-        gzip.Write(Encoding.UTF8.GetBytes("{\"categories\":{}}"));
+        gzip.Write(Encoding.UTF8.GetBytes(manifest));
     return Results.Bytes(buffer.ToArray(), "application/octet-stream");
 });
 // Banners and web pages: a blank image and a plain page.
