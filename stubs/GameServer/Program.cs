@@ -21,6 +21,10 @@ app.Use((ctx, next) =>
 {
     if (ctx.Request.Path.Value.StartsWith("//"))
         ctx.Request.Path = ctx.Request.Path.Value.Substring(1);
+    // The client sends the verbs it may not send (PATCH, a GET with a body) as a POST naming the verb in a header.
+    var verb = ctx.Request.Headers["X-HTTP-Method-Override"].ToString();
+    if (ctx.Request.Method == "POST" && verb != "")
+        ctx.Request.Method = verb;
     return next();
 });
 app.UseRouting();
