@@ -156,8 +156,6 @@ namespace Minerel
 
         static public void SetCloudAuthDataUsed()
         {
-            // Unlike the other setters this does not call PrefUtil.Save, so it persists only on a
-            // later save.
             PrefUtil.SetInt(UsedCloudAuthData, 1);
         }
 

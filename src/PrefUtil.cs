@@ -8,7 +8,7 @@ namespace Minerel
 {
     /// <summary>
     /// Preferences kept in a file of their own under persistentDataPath rather than in
-    /// PlayerPrefs. Values are held as text; Save writes them out.
+    /// PlayerPrefs. Values are held as text and written out on every change, as PlayerPrefs are.
     /// </summary>
     public static class PrefUtil
     {
@@ -16,6 +16,7 @@ namespace Minerel
         private const string FileName = "prefs.json";
 
         private static Dictionary<string, string> values;
+        private static string loadedPath;
 
         private static string FilePath
         {
@@ -26,7 +27,7 @@ namespace Minerel
         {
             get
             {
-                if (values == null)
+                if (values == null || loadedPath != FilePath)
                 {
                     Load();
                 }
@@ -37,6 +38,7 @@ namespace Minerel
         private static void Load()
         {
             values = null;
+            loadedPath = FilePath;
             if (File.Exists(FilePath))
             {
                 values = JsonReader.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath));
@@ -61,6 +63,7 @@ namespace Minerel
         public static void DeleteKey(string key)
         {
             Values.Remove(key);
+            Save();
         }
 
         public static string GetString(string key, string defaultValue = "")
@@ -72,6 +75,7 @@ namespace Minerel
         public static void SetString(string key, string value)
         {
             Values[key] = value;
+            Save();
         }
 
         public static int GetInt(string key, int defaultValue = 0)
@@ -88,6 +92,7 @@ namespace Minerel
         public static void SetInt(string key, int value)
         {
             Values[key] = value.ToString(CultureInfo.InvariantCulture);
+            Save();
         }
 
         public static long GetLong(string key, long defaultValue = 0L)
@@ -104,6 +109,7 @@ namespace Minerel
         public static void SetLong(string key, long value)
         {
             Values[key] = value.ToString(CultureInfo.InvariantCulture);
+            Save();
         }
     }
 }
