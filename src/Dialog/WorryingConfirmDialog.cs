@@ -77,7 +77,7 @@ namespace Minerel.Dialog
             // Invalid input leaves every display element as it was, but the buttons stay active.
             if (!arg.IsValid())
             {
-                Debug.Log("argument is not valid : " + DebugExtension.DebugDump(arg));
+                Debug.Log("argument is not valid : " + DebugDumpExtension.DebugDump(arg));
                 return;
             }
             // 条件に応じて、スターを使用可能に設定

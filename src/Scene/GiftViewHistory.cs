@@ -159,7 +159,7 @@ namespace Minerel.Scene
                         additionalCharacters,
                         () =>
                         {
-                            Debug.Log($"[GiftViewHistory] Download card assets : {DebugExtension.DebugDump(additionalCharacters)}");
+                            Debug.Log($"[GiftViewHistory] Download card assets : {DebugDumpExtension.DebugDump(additionalCharacters)}");
                             // The list is rebuilt only after the download finishes.
                             giftList = Player.GiftReceived.Get.gifts;
                             OnChangeOrder();

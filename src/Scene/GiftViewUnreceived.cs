@@ -342,7 +342,7 @@ namespace Minerel.Scene {
                 var additionalCharacters = GetRequiredCharacters();
                 if (additionalCharacters != null && additionalCharacters.Count > 0) {
                     AssetBundleManager.DownloadCharacterAssetsByCharacterIds(additionalCharacters, () => {
-                        Debug.Log("[GiftViewUnreceived] Download card assets : " + DebugExtension.DebugDump(additionalCharacters));
+                        Debug.Log("[GiftViewUnreceived] Download card assets : " + DebugDumpExtension.DebugDump(additionalCharacters));
                         RebuildPageList(currentTabMode);
                     }, null, LoadingScreen.ScreenType.Transparent);
                 }
