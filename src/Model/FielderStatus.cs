@@ -24,26 +24,6 @@ namespace Minerel.Model
 		public int center { get; set; }
 		public int right { get; set; }
 
-		public bool IsCatcherSuitability()
-		{
-			return catcher > (int)PositionSuitabilityEnum.None;
-		}
-
-		public bool IsInfielderSuitability()
-		{
-			return first > (int)PositionSuitabilityEnum.None
-				|| second > (int)PositionSuitabilityEnum.None
-				|| third > (int)PositionSuitabilityEnum.None
-				|| shortstop > (int)PositionSuitabilityEnum.None;
-		}
-
-		public bool IsOutfielderSuitability()
-		{
-			return left > (int)PositionSuitabilityEnum.None
-				|| center > (int)PositionSuitabilityEnum.None
-				|| right > (int)PositionSuitabilityEnum.None;
-		}
-
 		/// <summary>
 		/// Fielding positions only; any other index reads as 0 and ignores writes.
 		/// </summary>
@@ -103,29 +83,6 @@ namespace Minerel.Model
 						break;
 				}
 			}
-		}
-
-		/// <summary>
-		/// A group counts as suited when one of its positions is a double circle.
-		/// </summary>
-		public bool IsCatcherSuitability()
-		{
-			return IsSuited(catcher);
-		}
-
-		public bool IsInfielderSuitability()
-		{
-			return IsSuited(first) || IsSuited(second) || IsSuited(shortstop) || IsSuited(third);
-		}
-
-		public bool IsOutfielderSuitability()
-		{
-			return IsSuited(left) || IsSuited(center) || IsSuited(right);
-		}
-
-		private static bool IsSuited(int suitability)
-		{
-			return (PositionSuitabilityEnum)suitability == PositionSuitabilityEnum.DoubleCircle;
 		}
 	}
 }
