@@ -16,6 +16,9 @@ namespace Minerel.Model
             Catcher,
             Infielder,
             Outfielder,
+
+            // 絞り込みの「すべて」
+            All,
         }
 
         /// <summary>
