@@ -228,7 +228,7 @@ namespace Minerel.Scene
 			CinderellaMatches data3 = TutorialDedicatedData.Get<CinderellaMatches>(TutorialDedicatedData.Type.PreviousMatchConfirmation1st);
 			// This uses the third entry of the cinderellaMatches list, so that list needs at least
 			// three items.
-			MatchTopView.TransitionToMatchConfirmation(data3.cinderellaMatches[2], 2U, 0U, false, false, Minerel.Match.VictoryCondition.Common.Type.OneWin, null);
+			MatchTopView.TransitionToMatchConfirmation(data3.cinderellaMatches[2], 2, 0, false, false, Minerel.Match.VictoryCondition.Common.Type.OneWin, null);
 		}
 
 		public static void PartBGameScene()
