@@ -164,7 +164,7 @@ namespace Minerel.Scene
             int num = 0;
             GiftableType type;
             object obj2;
-            GiftableTypeHelper.Parse(purchaseItem.content.giftableType, out type, out obj2);
+            Model.GiftableTypeHelper.Parse(purchaseItem.content.giftableType, out type, out obj2);
             switch (type)
             {
                 case GiftableType.Character:

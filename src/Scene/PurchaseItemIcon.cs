@@ -90,7 +90,7 @@ namespace Minerel.Scene
         {
             GiftableType type;
             object resourceType;
-            GiftableTypeHelper.Parse(info.pointResourceType, out type, out resourceType);
+            Model.GiftableTypeHelper.Parse(info.pointResourceType, out type, out resourceType);
 
             // The cast assumes pointResourceType parses to a PointResourceType; any other parsed
             // type throws here.

@@ -232,7 +232,7 @@ namespace Minerel.Scene
             this.dialogItemIcon.SetGiftItem(bonus.contents[0].giftableType, bonus.contents[0].giftableId);
 
             // アイテムもらったよのお知らせダイアログの文言
-            object item = GiftableTypeHelper.GetMaster(bonus.contents[0].giftableType, bonus.contents[0].giftableId);
+            object item = Model.GiftableTypeHelper.GetMaster(bonus.contents[0].giftableType, bonus.contents[0].giftableId);
             // Stays empty when the master is neither a point resource nor an item.
             string itemName = string.Empty;
             if (item as MasterPointResource != null)

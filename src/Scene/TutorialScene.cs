@@ -156,7 +156,7 @@ namespace Minerel.Scene
 
 		private void SetTerms()
 		{
-			TermsOfServiceDialog.TermsOfServiceData data = new TermsOfServiceDialog.TermsOfServiceData
+			GUI.TermsOfServiceDialog.TermsOfServiceData data = new GUI.TermsOfServiceDialog.TermsOfServiceData
 			{
 				OnAcceptCallback = delegate()
 				{
@@ -175,7 +175,7 @@ namespace Minerel.Scene
 			// The dialogs read their data from TempDataManager, so it must be set before Open is
 			// called.
 			TempDataManager.DialogData.data = data;
-			DialogBase<TermsOfServiceDialog>.Open();
+			DialogBase<GUI.TermsOfServiceDialog>.Open();
 		}
 
 		/// <summary>
