@@ -349,8 +349,19 @@ namespace UnityEngine
         public float yMin => y;
         public float xMax => x + width;
         public float yMax => y + height;
-        public Vector2 min => new Vector2(xMin, yMin);
-        public Vector2 max => new Vector2(xMax, yMax);
+        public Vector2 min
+        {
+            get { return new Vector2(xMin, yMin); }
+            set { width = xMax - value.x; height = yMax - value.y; x = value.x; y = value.y; }
+        }
+
+        public Vector2 max
+        {
+            get { return new Vector2(xMax, yMax); }
+            set { width = value.x - x; height = value.y - y; }
+        }
+
+        public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
 
         public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 
