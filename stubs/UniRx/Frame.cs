@@ -33,16 +33,21 @@ namespace UniRx
         {
             UnityEngine.EngineLoop.FrameStarted += OnFrameStarted;
             UnityEngine.EngineLoop.FrameEnded += () => Run(ended);
+            UnityEngine.EngineLoop.WasReset += StartOver;
+        }
+
+        // The engine started over: what waited on the old game clock or frames is dropped (as it starts over, so
+        // that what the new start schedules before its first frame stays).
+        static void StartOver()
+        {
+            gameTime = new HistoricalScheduler(DateTimeOffset.UnixEpoch);
+            started.Clear();
+            ended.Clear();
+            FrameCount = 0;
         }
 
         static void OnFrameStarted()
         {
-            if (UnityEngine.Time.frameCount < FrameCount) {
-                // The engine started over: what waited on the old game clock or frames is dropped.
-                gameTime = new HistoricalScheduler(DateTimeOffset.UnixEpoch);
-                started.Clear();
-                ended.Clear();
-            }
             FrameCount = UnityEngine.Time.frameCount;
             var now = DateTimeOffset.UnixEpoch + TimeSpan.FromSeconds(UnityEngine.Time.time);
             if (now > gameTime.Clock) {
