@@ -292,6 +292,8 @@ namespace DG.Tweening
         static TweenManager()
         {
             UnityEngine.EngineLoop.FrameStarted += Update;
+            // The engine started over: the old tweens are dropped.
+            UnityEngine.EngineLoop.WasReset += tweens.Clear;
         }
 
         internal static void Add(Tween tween) { tweens.Add(tween); }
@@ -300,15 +302,8 @@ namespace DG.Tweening
 
         internal static List<Tween> All() { return new List<Tween>(tweens); }
 
-        static int frame;
-
         static void Update()
         {
-            if (UnityEngine.Time.frameCount < frame) {
-                // The engine started over: the old tweens are dropped.
-                tweens.Clear();
-            }
-            frame = UnityEngine.Time.frameCount;
             var deltaTime = UnityEngine.Time.deltaTime;
             foreach (var tween in tweens.ToArray()) {
                 if (!tween.active)
