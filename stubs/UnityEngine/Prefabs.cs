@@ -85,17 +85,40 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>An asset read from data: empty fields get what the serializer gives, no placeholder objects.</summary>
+        internal static void Fill(ScriptableObject asset)
+        {
+            FillFields(asset, null);
+        }
+
         static void FillFields(object target, GameObject host)
         {
             foreach (var field in SerializedFields(target.GetType()))
             {
-                if (field.GetValue(target) == null)
+                var value = field.GetValue(target);
+                if (value == null)
                 {
                     var blank = Blank(field.FieldType, field.Name, host);
                     if (blank != null)
                     {
                         field.SetValue(target, blank);
                     }
+                }
+                else if (value is IList items && !(value is string))
+                {
+                    foreach (var item in items)
+                    {
+                        if (item != null && IsPlainSerializable(item.GetType()) && !chain.Contains(item.GetType()))
+                        {
+                            FillFields(item, host);
+                        }
+                    }
+                }
+                else if (field.FieldType.IsValueType && !field.FieldType.IsPrimitive && !field.FieldType.IsEnum
+                    && field.FieldType.IsDefined(typeof(SerializableAttribute), false) && field.FieldType.Assembly != typeof(object).Assembly)
+                {
+                    FillFields(value, host);
+                    field.SetValue(target, value);
                 }
             }
         }
@@ -114,6 +137,10 @@ namespace UnityEngine
             if (IsList(type))
             {
                 return Activator.CreateInstance(type);
+            }
+            if (host == null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+            {
+                return null;
             }
             if (type == typeof(GameObject))
             {

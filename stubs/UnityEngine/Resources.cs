@@ -63,6 +63,7 @@ namespace UnityEngine
                 {
                     JsonUtility.FromJsonOverwrite(File.ReadAllText(file + ".json"), instance);
                 }
+                Prefabs.Fill(instance);
                 return instance;
             }
             if (type == typeof(GameObject) || type == typeof(Object))
