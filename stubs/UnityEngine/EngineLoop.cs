@@ -54,9 +54,21 @@ namespace UnityEngine
             return Directory.Exists(here) ? here : Path.Combine(AppContext.BaseDirectory, "Resources");
         }
 
-        /// <summary>Runs one frame.</summary>
+        static readonly System.Diagnostics.Stopwatch sinceLastFrame = System.Diagnostics.Stopwatch.StartNew();
+
+        /// <summary>
+        /// Runs one frame. While a web request is under way, a frame takes at least 1/60 s of real
+        /// time (less when an answer comes), so game time does not run ahead of the network.
+        /// </summary>
         public static void Step()
         {
+            var remaining = FrameSeconds - sinceLastFrame.Elapsed.TotalSeconds;
+            var requests = Networking.UnityWebRequest.inFlight;
+            if (remaining > 0 && requests.Count > 0)
+            {
+                System.Threading.Tasks.Task.WaitAny(requests.ToArray(), TimeSpan.FromSeconds(remaining));
+            }
+            sinceLastFrame.Restart();
             Time.Advance();
             Input.NextFrame();
             foreach (var operation in operations.ToArray())
@@ -166,6 +178,7 @@ namespace UnityEngine
             waiting.Clear();
             endOfFrame.Clear();
             operations.Clear();
+            Networking.UnityWebRequest.inFlight.Clear();
             SceneManagement.SceneManager.Reset();
             Time.Reset();
             Input.Reset();

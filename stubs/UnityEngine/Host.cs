@@ -18,16 +18,10 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
-        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-
-        /// <summary>
-        /// Counts on while timeScale is 0; it runs ahead of neither the frames (1/60 s each) nor
-        /// the wall clock, so a host that steps frames faster than real time still waits real
-        /// seconds for a network timeout.
-        /// </summary>
+        /// <summary>Unscaled game time: counts on while timeScale is 0.</summary>
         public static float realtimeSinceStartup
         {
-            get { return Math.Min(unscaledTime, (float)clock.Elapsed.TotalSeconds); }
+            get { return unscaledTime; }
         }
 
         internal static void Advance()
@@ -44,7 +38,6 @@ namespace UnityEngine
             time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
             timeScale = 1f;
             frameCount = 0;
-            clock.Restart();
         }
     }
 

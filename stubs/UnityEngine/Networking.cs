@@ -34,6 +34,9 @@ namespace UnityEngine.Networking
             Timeout = Timeout.InfiniteTimeSpan,
         };
 
+        /// <summary>Sent and not yet seen finished by the frame loop.</summary>
+        internal static readonly List<Task> inFlight = new List<Task>();
+
         readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>();
         Dictionary<string, string> responseHeaders;
         CancellationTokenSource cancel;
@@ -167,17 +170,18 @@ namespace UnityEngine.Networking
             }
             var token = cancel.Token;
             var exchange = Exchange(message, token);
+            inFlight.Add(exchange);
             return new UnityWebRequestAsyncOperation(this, operation =>
             {
-                if (isDone)
-                {
-                    return true;
-                }
-                if (!exchange.IsCompleted)
+                if (!isDone && !exchange.IsCompleted)
                 {
                     return false;
                 }
-                Finish(exchange);
+                inFlight.Remove(exchange);
+                if (!isDone)
+                {
+                    Finish(exchange);
+                }
                 return true;
             });
         }
