@@ -294,8 +294,7 @@ namespace UnityEngine
 
         public static void LogException(Exception exception)
         {
-            Write(LogType.Exception, exception.GetType().FullName + ": " + exception.Message, exception.StackTrace ?? "");
-            Console.Error.WriteLine(exception.StackTrace);
+            Write(LogType.Exception, exception.ToString(), exception.StackTrace ?? "");
         }
 
         public static void LogException(Exception exception, Object context)
