@@ -698,7 +698,10 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>A child by name, or a descendant by path ("a/b/c"); inactive ones too.</summary>
+        /// <summary>
+        /// A child by name, or a descendant by path ("a/b/c"); inactive ones too. Below a
+        /// placeholder, a missing one is there as a blank placeholder child.
+        /// </summary>
         public Transform Find(string n)
         {
             var t = this;
@@ -708,11 +711,16 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                t = t.children.FirstOrDefault(c => c.name == part);
-                if (t == null)
+                var child = t.children.FirstOrDefault(c => c.name == part);
+                if (child == null)
                 {
-                    return null;
+                    if (!t.gameObject.placeholder || t.destroyed)
+                    {
+                        return null;
+                    }
+                    child = Prefabs.Child(t.gameObject, part, null).transform;
                 }
+                t = child;
             }
             return t;
         }

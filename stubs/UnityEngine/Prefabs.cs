@@ -16,7 +16,8 @@ namespace UnityEngine
         /// <summary>How far placeholders nest; each type once per chain, so cycles end.</summary>
         const int MaxDepth = 6;
 
-        static readonly List<Type> chain = new List<Type>();
+        /// <summary>The objects being filled, outermost first.</summary>
+        static readonly List<object> chain = new List<object>();
         static readonly Dictionary<string, Type> componentTypes = new Dictionary<string, Type>();
         static readonly Dictionary<Type, FieldInfo[]> serializedFields = new Dictionary<Type, FieldInfo[]>();
         static readonly object Skip = new object();
@@ -74,7 +75,7 @@ namespace UnityEngine
             {
                 return;
             }
-            chain.Add(component.GetType());
+            chain.Add(component);
             try
             {
                 FillFields(component, component.gameObject);
@@ -98,7 +99,7 @@ namespace UnityEngine
                 var value = field.GetValue(target);
                 if (value == null)
                 {
-                    var blank = Blank(field.FieldType, field.Name, host);
+                    var blank = Blank(field.FieldType, field.Name, host, target);
                     if (blank != null)
                     {
                         field.SetValue(target, blank);
@@ -108,7 +109,7 @@ namespace UnityEngine
                 {
                     foreach (var item in items)
                     {
-                        if (item != null && IsPlainSerializable(item.GetType()) && !chain.Contains(item.GetType()))
+                        if (item != null && IsPlainSerializable(item.GetType()) && !InChain(item.GetType()))
                         {
                             FillFields(item, host);
                         }
@@ -123,8 +124,16 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>What the engine's serializer would give an empty field of that type.</summary>
-        static object Blank(Type type, string name, GameObject host)
+        static bool InChain(Type type)
+        {
+            return chain.Any(type.IsInstanceOfType);
+        }
+
+        /// <summary>
+        /// What the engine's serializer would give an empty field of that type; a field of a type
+        /// that an outer object in the chain has points at that object, as scene wiring does.
+        /// </summary>
+        static object Blank(Type type, string name, GameObject host, object owner)
         {
             if (type == typeof(string))
             {
@@ -148,16 +157,16 @@ namespace UnityEngine
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
-                if (type.IsAbstract || chain.Any(type.IsAssignableFrom))
+                if (InChain(type))
                 {
-                    return null;
+                    return chain.LastOrDefault(o => type.IsInstanceOfType(o) && o != owner);
                 }
-                return Child(host, name, type);
+                return type.IsAbstract ? null : Child(host, name, type);
             }
-            if (IsPlainSerializable(type) && !chain.Contains(type) && chain.Count < MaxDepth)
+            if (IsPlainSerializable(type) && !InChain(type) && chain.Count < MaxDepth)
             {
                 var instance = Create(type);
-                chain.Add(type);
+                chain.Add(instance);
                 try
                 {
                     FillFields(instance, host);
@@ -171,7 +180,7 @@ namespace UnityEngine
             return null;
         }
 
-        static Component Child(GameObject host, string name, Type type)
+        internal static Component Child(GameObject host, string name, Type type)
         {
             var child = new GameObject(name, true, typeof(RectTransform)) { placeholder = true };
             child.transform.SetParent(host.transform, false);
