@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): scene and prefab content. No scene or prefab files
 // exist, so an object is built from its component class, and each serialized field that the class
-// leaves empty gets a blank placeholder (a child named after the field). Instantiate clones a
-// hierarchy the way the engine's serializer would.
+// leaves empty gets a blank placeholder (a child named after the field), or the outer object of its
+// type when there is one. Instantiate clones a hierarchy the way the engine's serializer would.
 using System;
 using System.Collections;
 using System.Collections.Generic;
