@@ -79,5 +79,6 @@ namespace Minerel.Model
 		public int unreadMainStories { get; set; }
 		public int unreadEventStories { get; set; }
 		public int unreadCharacterStories { get; set; }
+		public MypageRanking ranking { get; set; }
 	}
 }

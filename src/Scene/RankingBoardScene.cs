@@ -46,7 +46,7 @@ namespace Minerel.Scene
 
         void OnRequestFinished()
         {
-            var record = Manager.Player.RankingRecord.Data;
+            var record = Manager.Player.RankingRecord.Get;
 
             
             if (record == null)
@@ -58,8 +58,8 @@ namespace Minerel.Scene
             var rankingArg = record.userInfo;
             try
             {
-                var userId = Manager.Player.User.IsValid()
-                    ? Manager.Player.User.Data.user.id
+                var userId = !Manager.Player.User.IsNull()
+                    ? Manager.Player.User.Get.user.id
                     : 0;
 
                 int rank =rankingArg.ranked;

@@ -94,14 +94,14 @@ namespace Minerel.Scene
 			}
 
 			try {
-				this.myName.text = Player.User.Data.user.FullSchoolName;
+				this.myName.text = Player.User.Get.user.FullSchoolName;
 				this.myScore.text = rankingData.highScoreRecords.Sum().ToString() + Localize.I.Get("RankingScoreUnit");
 				this.myRank.text = Localize.I.Format("PlayerLeagueRankFormat", rankingData.ranked);
 		
 				// OrderByDescending is a stable sort, so on equal scores the player's own entry,
 				// placed first by the OrderBy, stays ahead of the others.
 				Model.RankingRecord.Ranking[] rankings = rankingRecord.topRanking.OrderBy((Model.RankingRecord.Ranking r) => 
-					r.userId == Player.User.Data.user.id ? 0 : 1).OrderByDescending((Model.RankingRecord.Ranking r) => 
+					r.userId == Player.User.Get.user.id ? 0 : 1).OrderByDescending((Model.RankingRecord.Ranking r) => 
 						r.rankingScore).ToArray();
 				// Fewer than three entries throws here; the catch logs it and the earlier labels
 				// keep the text already set.

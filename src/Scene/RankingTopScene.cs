@@ -109,7 +109,7 @@ namespace Minerel.Scene
         /// </summary>
         public static bool ForceChangeScene()
         {
-            var mypageData = Manager.Player.Mypage.Data.mypage;
+            var mypageData = Manager.Player.Mypage.Get.mypage;
             if (mypageData != null && mypageData.icon != null)
             {
                 var icon = mypageData.icon;
@@ -178,7 +178,7 @@ namespace Minerel.Scene
             // so currentRankingMaster stays null until then.
             taskListInfo.OnSuccess += () =>
             {
-                var data = Manager.Player.UserRanking.Data;
+                var data = Manager.Player.UserRanking.Get;
                 currentRankingMaster = Manager.Master.Ranking.Get((int)data.rankingId);
                 if (currentRankingMaster != null)
                 {
@@ -332,7 +332,7 @@ namespace Minerel.Scene
         private void UpdateRankingAndPlayResultAnimation(UserRanking rankingData)
         {
             // The ranking records are fetched again before the animation, which reads
-            // Manager.Player.RankingRecord.Data.
+            // Manager.Player.RankingRecord.Get.
             var hiscoreTask = new RankingRecordsTask(rankingData.rankingId);
             var hiscoreTaskListInfo = new NetworkManager.TaskListInfo(hiscoreTask);
             hiscoreTaskListInfo.OnSuccess += () =>
@@ -349,7 +349,7 @@ namespace Minerel.Scene
                         // the animation's track.
                         string normalBgmName = AudioManager.I.CurrentBgmName; // 通常再生中のBgm名を一時記録
                         AudioManager.I.PlayBgm("bgm_006"); // ランキングアニメーションのBgmを再生
-                        resultAnimation.StartAnimation(rankingData, Manager.Player.RankingRecord.Data, () =>
+                        resultAnimation.StartAnimation(rankingData, Manager.Player.RankingRecord.Get, () =>
                         {
                             IsBackKeyDisabled = false;
                             AudioManager.I.PlayBgm(normalBgmName); // アニメーション完了時に元のBgmを再生
@@ -397,12 +397,12 @@ namespace Minerel.Scene
             }
 
             ulong ruleId = (ulong) currentRankingMaster.ruleId;
-            var task = new AnnouncementTask(ruleId);
+            var task = new EventMatchDescriptionTask((uint)ruleId);
             var taskListInfo = new NetworkManager.TaskListInfo(task);
 
             taskListInfo.OnSuccess += () => 
             {
-                var annouInfo = task.Announcement;
+                var annouInfo = task.EventMatchDescription;
                 if (annouInfo == null)
                 {
                     return;

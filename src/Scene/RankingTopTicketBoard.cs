@@ -105,7 +105,7 @@ namespace Minerel.Scene
                     // has no handler.
                     challengeButton.OnOneClick(() =>
                     {
-                        if (!Manager.Player.Character.CanGetCharacter(Manager.Player.User.Data.user.characterCapacity))
+                        if (!Manager.Player.Character.CanGetCharacter(Manager.Player.User.Get.user.characterCapacity))
                         {
                             GUI.DialogBase<CharacterCapacityWarningDialog>.Open();
                             return;
