@@ -143,7 +143,7 @@ namespace Minerel.Dialog
             yellRewardButton.enabled = false;
             List<CommentaryData> list = new List<CommentaryData>();
             list.Add(new CommentaryData("match_9b_1"));
-            list.Add(new CommentaryData(5));
+            list.Add(new CommentaryData(5, CommentaryPattern.Image));
             list.Add(new CommentaryData("match_9b_2"));
             list.Add(new CommentaryData("match_9b_3"));
             list.Add(new CommentaryData("match_9b_4"));
