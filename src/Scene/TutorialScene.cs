@@ -156,7 +156,7 @@ namespace Minerel.Scene
 
 		private void SetTerms()
 		{
-			TermsOfServiceDialog.TermsOfServiceData data = new TermsOfServiceDialog.TermsOfServiceData
+			GUI.TermsOfServiceDialog.TermsOfServiceData data = new GUI.TermsOfServiceDialog.TermsOfServiceData
 			{
 				OnAcceptCallback = delegate()
 				{
@@ -175,7 +175,7 @@ namespace Minerel.Scene
 			// The dialogs read their data from TempDataManager, so it must be set before Open is
 			// called.
 			TempDataManager.DialogData.data = data;
-			DialogBase<TermsOfServiceDialog>.Open();
+			DialogBase<GUI.TermsOfServiceDialog>.Open();
 		}
 
 		/// <summary>
@@ -228,7 +228,7 @@ namespace Minerel.Scene
 			CinderellaMatches data3 = TutorialDedicatedData.Get<CinderellaMatches>(TutorialDedicatedData.Type.PreviousMatchConfirmation1st);
 			// This uses the third entry of the cinderellaMatches list, so that list needs at least
 			// three items.
-			MatchTopView.TransitionToMatchConfirmation(data3.cinderellaMatches[2], 2U, 0U, false, false, VictoryCondition.Common.Type.OneWin, null);
+			MatchTopView.TransitionToMatchConfirmation(data3.cinderellaMatches[2], 2, 0, false, false, Minerel.Match.VictoryCondition.Common.Type.OneWin, null);
 		}
 
 		public static void PartBGameScene()
