@@ -216,8 +216,13 @@ namespace Minerel.Player
                 }
                 if (path.StartsWith(prefix + "/"))
                 {
-                    var found = root.transform.Find(path.Substring(prefix.Length + 1));
-                    if (found != null && found.gameObject.activeInHierarchy)
+                    // Walks the names that show; Transform.Find would add a blank child to a placeholder.
+                    Transform found = root.transform;
+                    foreach (var name in path.Substring(prefix.Length + 1).Split('/'))
+                    {
+                        found = found?.Cast<Transform>().FirstOrDefault(c => c.name == name && c.gameObject.activeInHierarchy);
+                    }
+                    if (found != null)
                     {
                         return found.gameObject;
                     }
