@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): scene and prefab content. No scene or prefab files
 // exist, so an object is built from its component class, and each serialized field that the class
-// leaves empty gets a blank placeholder (a child named after the field). Instantiate clones a
-// hierarchy the way the engine's serializer would.
+// leaves empty gets a blank placeholder (a child named after the field), or the outer object of its
+// type when there is one. Instantiate clones a hierarchy the way the engine's serializer would.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,7 +16,8 @@ namespace UnityEngine
         /// <summary>How far placeholders nest; each type once per chain, so cycles end.</summary>
         const int MaxDepth = 6;
 
-        static readonly List<Type> chain = new List<Type>();
+        /// <summary>The objects being filled, outermost first.</summary>
+        static readonly List<object> chain = new List<object>();
         static readonly Dictionary<string, Type> componentTypes = new Dictionary<string, Type>();
         static readonly Dictionary<Type, FieldInfo[]> serializedFields = new Dictionary<Type, FieldInfo[]>();
         static readonly object Skip = new object();
@@ -74,7 +75,7 @@ namespace UnityEngine
             {
                 return;
             }
-            chain.Add(component.GetType());
+            chain.Add(component);
             try
             {
                 FillFields(component, component.gameObject);
@@ -85,23 +86,54 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>An asset read from data: empty fields get what the serializer gives, no placeholder objects.</summary>
+        internal static void Fill(ScriptableObject asset)
+        {
+            FillFields(asset, null);
+        }
+
         static void FillFields(object target, GameObject host)
         {
             foreach (var field in SerializedFields(target.GetType()))
             {
-                if (field.GetValue(target) == null)
+                var value = field.GetValue(target);
+                if (value == null)
                 {
-                    var blank = Blank(field.FieldType, field.Name, host);
+                    var blank = Blank(field.FieldType, field.Name, host, target);
                     if (blank != null)
                     {
                         field.SetValue(target, blank);
                     }
                 }
+                else if (value is IList items && !(value is string))
+                {
+                    foreach (var item in items)
+                    {
+                        if (item != null && IsPlainSerializable(item.GetType()) && !InChain(item.GetType()))
+                        {
+                            FillFields(item, host);
+                        }
+                    }
+                }
+                else if (field.FieldType.IsValueType && !field.FieldType.IsPrimitive && !field.FieldType.IsEnum
+                    && field.FieldType.IsDefined(typeof(SerializableAttribute), false) && field.FieldType.Assembly != typeof(object).Assembly)
+                {
+                    FillFields(value, host);
+                    field.SetValue(target, value);
+                }
             }
         }
 
-        /// <summary>What the engine's serializer would give an empty field of that type.</summary>
-        static object Blank(Type type, string name, GameObject host)
+        static bool InChain(Type type)
+        {
+            return chain.Any(type.IsInstanceOfType);
+        }
+
+        /// <summary>
+        /// What the engine's serializer would give an empty field of that type; a field of a type
+        /// that an outer object in the chain has points at that object, as scene wiring does.
+        /// </summary>
+        static object Blank(Type type, string name, GameObject host, object owner)
         {
             if (type == typeof(string))
             {
@@ -115,22 +147,26 @@ namespace UnityEngine
             {
                 return Activator.CreateInstance(type);
             }
+            if (host == null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+            {
+                return null;
+            }
             if (type == typeof(GameObject))
             {
                 return Child(host, name, null).gameObject;
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
-                if (type.IsAbstract || chain.Any(type.IsAssignableFrom))
+                if (InChain(type))
                 {
-                    return null;
+                    return chain.LastOrDefault(o => type.IsInstanceOfType(o) && o != owner);
                 }
-                return Child(host, name, type);
+                return type.IsAbstract ? null : Child(host, name, type);
             }
-            if (IsPlainSerializable(type) && !chain.Contains(type) && chain.Count < MaxDepth)
+            if (IsPlainSerializable(type) && !InChain(type) && chain.Count < MaxDepth)
             {
                 var instance = Create(type);
-                chain.Add(type);
+                chain.Add(instance);
                 try
                 {
                     FillFields(instance, host);
@@ -144,7 +180,7 @@ namespace UnityEngine
             return null;
         }
 
-        static Component Child(GameObject host, string name, Type type)
+        internal static Component Child(GameObject host, string name, Type type)
         {
             var child = new GameObject(name, true, typeof(RectTransform)) { placeholder = true };
             child.transform.SetParent(host.transform, false);
