@@ -14,9 +14,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The engine stand-in and the project's settings are process-wide: no two tests run at once.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Minerel.Tests
 {
     /// <summary>
