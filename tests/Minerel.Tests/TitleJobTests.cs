@@ -81,8 +81,6 @@ namespace Minerel.Tests
             Run(2.5f);
             Assert.True(Tap.Click(Find(title, "startButton")));
             Run(1f);
-            // A button takes one tap in half a second of real time.
-            Thread.Sleep(600);
             Assert.True(Tap.Click(Find(title, "startButton")));
             RunUntil(() => SceneManager.GetSceneByName("Tutorial").isLoaded
                 && Root("Tutorial", "TermsOfServiceDialog(Clone)") != null, log);
