@@ -57,7 +57,7 @@ namespace Minerel.Tests
         /// skip the title animation, once to start) and the new player's screen, the tutorial, opens its terms.
         /// Answers the user id the title showed and the API tasks sent.
         /// </summary>
-        static (string shownId, List<string> sent) Start(string server, string data, List<string> log)
+        internal static (string shownId, List<string> sent) Start(string server, string data, List<string> log)
         {
             EngineLoop.Reset();
             // A new process holds no access token: it logs in again.
@@ -122,7 +122,7 @@ namespace Minerel.Tests
         }
 
         /// <summary>Steps frames until the condition holds; the server answers in real time, so frames wait a little.</summary>
-        static void RunUntil(Func<bool> condition, List<string> log)
+        internal static void RunUntil(Func<bool> condition, List<string> log)
         {
             var clock = Stopwatch.StartNew();
             while (!condition())
@@ -139,7 +139,7 @@ namespace Minerel.Tests
         static string server;
 
         /// <summary>The server stand-in's own start, on a thread of this process, on a free port of 127.0.0.1.</summary>
-        static string StartServer()
+        internal static string StartServer()
         {
             if (server != null)
             {
