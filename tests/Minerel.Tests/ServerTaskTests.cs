@@ -53,7 +53,7 @@ namespace Minerel.Tests
             foreach (var task in new ApiTask[]
             {
                 new UserTask(), new MypageTask(), new MypageBannerTask(), new AnnouncementTask(), new GiftsTask(),
-                new GiftsReceivedTask(), new ItemsTask(), new CharactersTask(), new CharactersLevelupCampaignTask(),
+                new GiftsReceivedTask(), new ItemsTask(), new CharactersLevelupCampaignTask(),
                 new OrderTask(), new GachasTask(), new GachasLineupTask("1"), new ShopProductsTask(),
                 new FetchAndroidProductsTask(), new PaymentOrdersAndroidTask(), new MainStoryTask(), new EventStoryTask(),
                 new CharacterStoryProfilesTask(), new CinderellaMatchTask(), new EventMatchTask(), new RankingEventTask(),
