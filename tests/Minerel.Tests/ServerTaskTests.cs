@@ -81,5 +81,21 @@ namespace Minerel.Tests
             Assert.Null(Connect(new GiftsReceivedTask()));
             Assert.Equal(ids.OrderBy(i => i), Minerel.Manager.Player.GiftReceived.Get.gifts.Select(g => g.id).OrderBy(i => i));
         }
+
+        [Fact]
+        public void ActRecoverySpendsStarsAndFillsTheAct()
+        {
+            Assert.Null(Connect(new UserTask()));
+            var before = Minerel.Manager.Player.User.Get.user;
+            int act = before.act, stars = before.Star;
+
+            var recover = new UserRecoveryActTask();
+            recover.Param.resourceType = UserRecoveryActTask.ResourceType.Star;
+            Assert.Null(Connect(recover));
+
+            var after = Minerel.Manager.Player.User.Get.user;
+            Assert.True(after.act > act);
+            Assert.True(after.Star < stars);
+        }
     }
 }
