@@ -104,11 +104,13 @@ namespace Minerel
         }
 
         /// <summary>
-        /// Assumes hashMap is loaded. The manifest directory must already exist, because
-        /// WriteAllText does not create it.
+        /// The manifest directory must already exist, because WriteAllText does not create it.
         /// </summary>
         public static void SaveHashes()
         {
+            if (null == hashMap)
+                LoadHashes();
+
             var hashStore = new HashStore();
             hashStore.files = new string[hashMap.Count];
             hashStore.hashes = new string[hashMap.Count];
