@@ -27,6 +27,8 @@ namespace Minerel.Tests
         public void Dispose()
         {
             EngineLoop.Reset();
+            // The player's models are static: the next test starts as a new process does, with none.
+            Minerel.Manager.Player.Clear();
             try { Directory.Delete(data, true); } catch (IOException) { }
         }
 
@@ -53,7 +55,7 @@ namespace Minerel.Tests
             foreach (var task in new ApiTask[]
             {
                 new UserTask(), new MypageTask(), new MypageBannerTask(), new AnnouncementTask(), new GiftsTask(),
-                new GiftsReceivedTask(), new ItemsTask(), new CharactersLevelupCampaignTask(),
+                new GiftsReceivedTask(), new CharactersTask(), new ItemsTask(), new CharactersLevelupCampaignTask(),
                 new OrderTask(), new GachasTask(), new GachasLineupTask("1"), new ShopProductsTask(),
                 new FetchAndroidProductsTask(), new PaymentOrdersAndroidTask(), new MainStoryTask(), new EventStoryTask(),
                 new CharacterStoryProfilesTask(), new CinderellaMatchTask(), new EventMatchTask(), new RankingEventTask(),
