@@ -99,5 +99,98 @@ namespace Minerel.Tests
             Assert.True(after.act > act);
             Assert.True(after.Star < stars);
         }
+        /// <summary>The owned characters that are neither the captain nor in a starting position, after reading both.</summary>
+        static List<Minerel.Model.Character> Spare()
+        {
+            Assert.Null(Connect(new CharactersTask(), new OrderTask()));
+            var order = Minerel.Manager.Player.Team.Get.order;
+            var starting = order.characters.Where(m => !m.IsBenchMember).Select(m => m.id).Append(order.captainId).ToList();
+            return Minerel.Manager.Player.Character.Characters.Where(c => !starting.Contains(c.id)).ToList();
+        }
+
+        [Fact]
+        public void GachaDrawSpendsStarsAndAddsTheCharacters()
+        {
+            Assert.Null(Connect(new UserTask(), new CharactersTask(), new ItemsTask(), new GachasTask()));
+            int stars = Minerel.Manager.Player.User.Get.user.Star, owned = Minerel.Manager.Player.Character.Characters.Count;
+            var gacha = Minerel.Manager.Player.Gacha.Get.gachas.First(g => g.variations.Any(v => v.resourceType == Minerel.Model.GachaVariation.ResourceType.Star));
+            var draw = new GachasVariationsTask(gacha.id.ToString())
+            {
+                Param = { gachaVariation = gacha.variations.First(v => v.resourceType == Minerel.Model.GachaVariation.ResourceType.Star) }
+            };
+            Assert.Null(Connect(draw, new GachasTask()));
+
+            Assert.NotEmpty(draw.Characters);
+            Assert.True(Minerel.Manager.Player.User.Get.user.Star < stars);
+            Assert.Null(Connect(new CharactersTask()));
+            Assert.True(Minerel.Manager.Player.Character.Characters.Count > owned);
+            Assert.All(draw.Characters, c => Assert.NotNull(Minerel.Manager.Player.Character.GetCharacterById(c.id)));
+        }
+
+        [Fact]
+        public void SavedOrderIsWhatTheNextOrderReadReturns()
+        {
+            Spare();
+            var order = Minerel.Manager.Player.Team.Get.order.CreateMyOrder();
+            var first = order.GetOrderCharacter(1).id;
+            Assert.True(order.SwapCharacter(1, 2));
+            var save = new OrderSaveTask();
+            save.SetRequestParam(order.GetTeamCharacterSaveList(), order.CaptainId);
+            Assert.Null(Connect(save));
+
+            Minerel.Manager.Player.Team.Get.order = null;
+            Assert.Null(Connect(new OrderTask()));
+            Assert.Equal(first, Minerel.Manager.Player.Team.Get.order.characters.Single(m => m.battingOrder == 2).id);
+        }
+
+        [Fact]
+        public void LevelupRaisesExpAndUsesUpTheMaterials()
+        {
+            var spare = Spare();
+            var target = Minerel.Manager.Player.Character.Characters.First(c => c.id == Minerel.Manager.Player.Team.Get.order.captainId);
+            int exp = target.exp;
+            var levelup = new CharactersLevelupTask();
+            levelup.Param.characterId = target.id;
+            levelup.Param.stuffs = spare.Take(2).Select(a => a.id).ToList();
+            Assert.Null(Connect(levelup));
+
+            Assert.Null(Connect(new CharactersTask()));
+            Assert.True(Minerel.Manager.Player.Character.GetCharacterById(target.id).exp > exp);
+            Assert.Empty(Minerel.Manager.Player.Character.GetCharacterById(levelup.Param.stuffs));
+        }
+
+        [Fact]
+        public void SaleRemovesTheCharactersAndPaysTheClubBudget()
+        {
+            var spare = Spare();
+            Assert.Null(Connect(new UserTask()));
+            var budget = Minerel.Manager.Player.User.Get.user.clubBudget;
+            var sell = new CharactersSellTask();
+            sell.Param.Stuffs = new List<ulong>(spare.Take(2).Select(c => c.id));
+            var user = new UserTask();
+            user.CacheEnabled = false;
+            Assert.Null(Connect(sell, user));
+
+            Assert.True(Minerel.Manager.Player.User.Get.user.clubBudget > budget);
+            Assert.Null(Connect(new CharactersTask()));
+            Assert.Empty(Minerel.Manager.Player.Character.GetCharacterById(sell.Param.Stuffs));
+        }
+
+        [Fact]
+        public void ReadingAMainStorySectionMarksItReadAndGrantsItsReward()
+        {
+            var chapters = new MainStoryTask();
+            Assert.Null(Connect(chapters, new UserTask()));
+            var sections = new MainStorySectionTask(chapters.GetResult().First().id.ToString());
+            Assert.Null(Connect(sections));
+            var section = sections.results.sections.First(s => s.StateEnum == Minerel.Model.Section.State.Unread);
+            int stars = Minerel.Manager.Player.User.Get.user.Star;
+
+            var read = new MainStorySectionUpdateTask(section.id.ToString());
+            Assert.Null(Connect(read, sections));
+            Assert.Equal(Minerel.Model.Section.State.Read, sections.results.sections.Single(s => s.id == section.id).StateEnum);
+            Assert.True(read.accepted.reward.IsStar());
+            Assert.True(read.accepted.user.Star > stars);
+        }
     }
 }
