@@ -99,6 +99,7 @@ namespace Minerel.Tests
             Assert.True(after.act > act);
             Assert.True(after.Star < stars);
         }
+
         /// <summary>The owned characters that are neither the captain nor in a starting position, after reading both.</summary>
         static List<Minerel.Model.Character> Spare()
         {
