@@ -15,7 +15,7 @@ namespace Minerel.Tests
     /// player up: each answer parses into the task's model, and the changes a request asks for show in the
     /// next read.
     /// </summary>
-    public class ServerTaskTests : IDisposable
+    public partial class ServerTaskTests : IDisposable
     {
         readonly string data = Path.Combine(Path.GetTempPath(), "minerel-tasks-" + Guid.NewGuid().ToString("N"));
 
