@@ -1,4 +1,5 @@
 using System.Linq;
+using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Network;
 using Minerel.Scene;
@@ -38,6 +39,33 @@ namespace Minerel.Tests
             var user = new UserTask { CacheEnabled = false };
             Assert.Null(Connect(user));
             Assert.True(Minerel.Manager.Player.User.Get.user.act < act);
+        }
+
+        [Fact]
+        public void EventMatchIsMarkedPlayedAndEarnsPointsOnTheNextEventsRead()
+        {
+            var events = new EventMatchTask();
+            Assert.Null(Connect(events, new UserTask(), new CharactersTask(), new OrderTask()));
+            var eventMatch = events.Events.events.First();
+            var match = eventMatch.matches.First(m => !m.isPlayed);
+            var top = new EventMatchTopTask(eventMatch.id.ToString(), match.id.ToString());
+            var enemy = new EventMatchEnemyOrderTask((int)eventMatch.id, (int)match.id);
+            Assert.Null(Connect(top, enemy));
+            Assert.Equal(top.MatchDetail.order.characters.Select(c => c.id), enemy.EventMatchEnemyOrder.order.characters.Select(c => c.id));
+            Assert.NotNull(SharedConstants.I.schoolSuffixes[top.MatchDetail.schoolSuffix]);
+
+            var playball = new EventMatchPlayballTask((int)eventMatch.id, (int)match.id);
+            Assert.Null(Connect(playball, events));
+            var game = new Game();
+            var mine = new MatchConfirmationUser();
+            mine.SetMyCinderellaMatchData(top.MatchDetail.batFirst);
+            game.SetPlayerTeam(mine);
+            game.SetRivalTeam(top.MatchDetail.GetOpponentMatchConfirmationUser());
+            game.SetMatchResult(playball.EventMatchResults.match);
+            Assert.NotEmpty(game.innings);
+            var after = events.Events.events.Single(e => e.id == eventMatch.id);
+            Assert.True(after.matches.Single(m => m.id == match.id).isPlayed);
+            Assert.True(after.totalPoint > eventMatch.totalPoint);
         }
     }
 }
