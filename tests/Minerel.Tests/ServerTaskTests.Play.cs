@@ -67,5 +67,28 @@ namespace Minerel.Tests
             Assert.True(after.matches.Single(m => m.id == match.id).isPlayed);
             Assert.True(after.totalPoint > eventMatch.totalPoint);
         }
+
+        [Fact]
+        public void ReadEventAndCharacterStoriesShowReadOnTheNextRead()
+        {
+            var chapters = new EventStoryTask();
+            Assert.Null(Connect(chapters, new UserTask()));
+            var sections = new EventStorySectionTask(chapters.GetResult().First().id.ToString());
+            Assert.Null(Connect(sections));
+            var section = sections.results.sections.First(s => s.StateEnum == Section.State.Unread);
+            Assert.Null(Connect(new EventStorySectionUpdateTask(section.id.ToString()), sections));
+            Assert.Equal(Section.State.Read, sections.results.sections.Single(s => s.id == section.id).StateEnum);
+
+            var profiles = new CharacterStoryProfilesTask();
+            Assert.Null(Connect(profiles));
+            var profile = profiles.GetResult().First(p => p.displayNew);
+            var characters = new CharacterStoryCharactersTask(profile.characterProfileId.ToString());
+            Assert.Null(Connect(characters));
+            var story = characters.GetResult().characters.SelectMany(c => c.stories).First(s => !s.Locked && s.state != (int)Section.State.Read);
+            var read = new CharacterStoryUpdateTask(story.id.ToString());
+            Assert.Null(Connect(read, characters));
+            Assert.Equal((int)Section.State.Read, characters.GetResult().characters.SelectMany(c => c.stories).Single(s => s.id == story.id).state);
+            Assert.Same(read.accepted.user, Minerel.Manager.Player.User.Get.user);
+        }
     }
 }
