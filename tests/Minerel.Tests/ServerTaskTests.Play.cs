@@ -90,5 +90,27 @@ namespace Minerel.Tests
             Assert.Equal((int)Section.State.Read, characters.GetResult().characters.SelectMany(c => c.stories).Single(s => s.id == story.id).state);
             Assert.Same(read.accepted.user, Minerel.Manager.Player.User.Get.user);
         }
+
+        [Fact]
+        public void RankingReadsPlaceThePlayerAndTheRewardGoesOnceToTheGiftBox()
+        {
+            var events = new RankingEventTask();
+            Assert.Null(Connect(events, new UserTask(), new GiftsTask()));
+            var id = events.RankingEvents.rankingEvents.First().id;
+            int gifts = Minerel.Manager.Player.GiftUnReceived.Get.gifts.Count;
+            var matches = new RankingMatchTask(id);
+            Assert.Null(Connect(new UserRankingTask(id), new RankingRecordsTask(id), matches));
+
+            var ranking = Minerel.Manager.Player.UserRanking.Get;
+            var records = Minerel.Manager.Player.RankingRecord.Get;
+            Assert.Equal(id, ranking.rankingId);
+            Assert.Equal(ranking.ranked, records.userInfo.ranked);
+            Assert.Contains(records.userAroundRanking, r => r.userId == Minerel.Manager.Player.User.Get.user.id);
+            Assert.Equal(matches.RankingMatches.rankingMatches.Count, matches.RankingMatches.rankingMatches.Select(m => m.slot).Distinct().Count());
+
+            Assert.Null(Connect(new RankingRewardTask(id), new GiftsTask()));
+            Assert.Equal(gifts + 1, Minerel.Manager.Player.GiftUnReceived.Get.gifts.Count);
+            Assert.NotNull(Connect(new RankingRewardTask(id)));
+        }
     }
 }
