@@ -2,6 +2,7 @@ using System.Linq;
 using Minerel.Manager;
 using Minerel.Model;
 using Minerel.Network;
+using Minerel.Network.StoryListSuccess;
 using Minerel.Scene;
 using Xunit;
 using Game = Minerel.Match.Data.Game;
@@ -111,6 +112,38 @@ namespace Minerel.Tests
             Assert.Null(Connect(new RankingRewardTask(id), new GiftsTask()));
             Assert.Equal(gifts + 1, Minerel.Manager.Player.GiftUnReceived.Get.gifts.Count);
             Assert.NotNull(Connect(new RankingRewardTask(id)));
+        }
+
+        [Fact]
+        public void FinishedTrainingRunPaysOutAndOpensTheStoryListSections()
+        {
+            Assert.Null(Connect(new StoriesTask(), new UserTask()));
+            var story = Minerel.Manager.Player.SuccessStory.Stories.First(s => s.unlocked);
+            var chapters = new ChaptersTask();
+            Assert.Null(Connect(chapters));
+            var id = chapters.Result.chapters.First().id.ToString();
+            var sections = new SectionsTask(id);
+            var partners = new PartnerCharactersTask(id);
+            Assert.Null(Connect(sections, partners));
+            Assert.All(sections.Result.sections.Concat(partners.Result.partnerCharacters.SelectMany(p => p.sections)), s => Assert.False(s.IsUnlocked()));
+
+            var start = new StoryStartTask(story.storyId);
+            Assert.Null(Connect(start, new SuccessProgressTask()));
+            Assert.Equal(story.storyId, Minerel.Manager.Player.SuccessProgress.Get.storyId);
+            var match = start.ResponseData.matches.First();
+            var playball = new SuccessMatchPlayballTask(match.successMatchId);
+            Assert.Null(Connect(playball, new SuccessProgressTask()));
+            Assert.NotEmpty(playball.SuccessMatchResults.match.innings);
+            Assert.Equal(match.successMatchId, Minerel.Manager.Player.SuccessProgress.Get.matchRecords.Single().successMatchId);
+
+            var budget = playball.SuccessMatchResults.user.clubBudget;
+            var finish = new StoryFinishTask(story.storyId);
+            var user = new UserTask { CacheEnabled = false };
+            Assert.Null(Connect(finish, user, new StoriesTask { CacheEnabled = false }, sections, partners));
+            Assert.Equal(budget + (ulong)finish.GetDeserialized<StoryFinishResponse>().convertedClubBudget, Minerel.Manager.Player.User.Get.user.clubBudget);
+            Assert.Equal(1, Minerel.Manager.Player.SuccessStory.GetStory(story.storyId).finishCount);
+            Assert.Contains(sections.Result.sections, s => s.IsUnlocked());
+            Assert.Contains(partners.Result.partnerCharacters.SelectMany(p => p.sections), s => s.IsUnlocked());
         }
     }
 }
