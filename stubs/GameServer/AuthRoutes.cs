@@ -57,9 +57,11 @@ namespace GameServer
             Api.Map(app, "POST", "/auth/reissue_tokens", c =>
             {
                 var id = (ulong)c.Int("user_id");
-                if (c.Store.Players.TryGetValue(id, out var p) && p.TransferEmail != null && p.TransferEmail == c.Str("email"))
+                // The client's reissue screen knows the address only: the user id goes as 0.
+                var p = c.Store.Players.Values.FirstOrDefault(o => o.TransferEmail != null && o.TransferEmail == c.Str("email") && (id == 0 || o.Id == id));
+                if (p != null)
                 {
-                    var code = Code(new Random((int)id * 7919 + p.Bump("reissue")));
+                    var code = Code(new Random((int)p.Id * 7919 + p.Bump("reissue")));
                     c.Store.ReissueCodes[code] = p.Id;
                     Console.WriteLine("mail to {0}: password reset code {1}", p.TransferEmail, code);
                     return null;
