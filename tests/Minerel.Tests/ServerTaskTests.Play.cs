@@ -145,5 +145,41 @@ namespace Minerel.Tests
             Assert.Contains(sections.Result.sections, s => s.IsUnlocked());
             Assert.Contains(partners.Result.partnerCharacters.SelectMany(p => p.sections), s => s.IsUnlocked());
         }
+
+        [Fact]
+        public void DeviceTransferByMailCodeMovesThePlayerAndAResetPasswordTakesItOver()
+        {
+            Assert.Null(Connect(new UserTask()));
+            var id = Minerel.Manager.Player.User.Get.user.id;
+            string email = "player" + id + "@example.com";
+            var mail = new EmailTokensTask { Param = { email = email, password = "first", password_confirmation = "first" } };
+            var code = MailedCode(() => Connect(mail));
+            Assert.NotNull(Connect(new PretransferTask { Param = { email = email, password = "first" } }));
+            Assert.Null(Connect(new EmailTokensConfirmTask { Param = { token = code } }));
+
+            Assert.Null(Connect(new ReissueTokensReissueTask { Param = { token = MailedCode(() => Connect(new ReissueTokensTask { Param = { email = email } })), password = "second", password_confirmation = "second" } }));
+            Assert.NotNull(Connect(new PretransferTask { Param = { email = email, password = "first" } }));
+            var pretransfer = new PretransferTask { Param = { email = email, password = "second" } };
+            Assert.Null(Connect(pretransfer));
+            Assert.Equal((int)id, pretransfer.Model.user.id);
+
+            var transfer = new TransfersEmailTask { Param = { email = email, password = "second" } };
+            Assert.Null(Connect(transfer));
+            Assert.Equal((int)id, transfer.Model.userId);
+            AuthUtil.SetIdentifier(transfer.Model.identifier);
+            Assert.Null(Connect(new UserTask { CacheEnabled = false }));
+            Assert.Equal(id, Minerel.Manager.Player.User.Get.user.id);
+        }
+
+        /// <summary>The code that the server's stand-in mails (prints) while the request is sent.</summary>
+        static string MailedCode(System.Func<NetworkManager.ErrorResponse> send)
+        {
+            var console = System.Console.Out;
+            var printed = new System.IO.StringWriter();
+            System.Console.SetOut(System.IO.TextWriter.Synchronized(printed));
+            try { Assert.Null(send()); }
+            finally { System.Console.SetOut(console); }
+            return System.Text.RegularExpressions.Regex.Match(printed.ToString(), @"code (\d+)").Groups[1].Value;
+        }
     }
 }
