@@ -21,25 +21,28 @@ namespace Minerel.Tests
             var enemy = new CinderellaMatchEnemyOrderTask(opponent.slot);
             var playball = new CinderellaMatchPlayballTask(opponent.slot);
             Assert.Null(Connect(enemy));
-            Assert.Null(Connect(playball));
+            Assert.Null(Connect(playball, new UserTask { CacheEnabled = false }));
 
-            var rival = MatchEnemyOrder.CreateOpponent(opponent.schoolName, opponent.schoolSuffix, opponent.batFirst, enemy.CinderellaMatchEnemyOrder.order);
+            Assert.Equal(opponent.order.characters.Select(c => c.id), enemy.CinderellaMatchEnemyOrder.order.characters.Select(c => c.id));
+            var match = playball.CinderellaMatchResults.match;
+            var game = Play(opponent.GetOpponentMatchConfirmationUser(), match);
+            Assert.Equal(2 * match.innings.Count, game.innings.Count);
+            var ours = Minerel.Manager.Player.Team.Get.order.characters.Select(c => c.id).ToList();
+            Assert.All(game.innings.Where(i => i.IsPlayerTurn).SelectMany(i => i.atBats), a => Assert.Contains(a.batter.memberId, ours));
+            Assert.Equal(match.inningScores.top.Sum() + match.inningScores.bottom.Sum(), game.playerScore + game.rivalScore);
+            Assert.True(Minerel.Manager.Player.User.Get.user.act < act);
+        }
+
+        /// <summary>The match's record set up as the confirmation scene does, after both teams.</summary>
+        static Game Play(MatchConfirmationUser rival, MatchContent match)
+        {
             var mine = new MatchConfirmationUser();
             mine.SetMyCinderellaMatchData(rival.batFirst);
             var game = new Game();
             game.SetPlayerTeam(mine);
             game.SetRivalTeam(rival);
-            var match = playball.CinderellaMatchResults.match;
             game.SetMatchResult(match);
-
-            Assert.Equal(2 * match.innings.Count, game.innings.Count);
-            var ours = Minerel.Manager.Player.Team.Get.order.characters.Select(c => c.id).ToList();
-            Assert.All(game.innings.Where(i => i.IsPlayerTurn).SelectMany(i => i.atBats), a => Assert.Contains(a.batter.memberId, ours));
-            Assert.Equal(match.inningScores.top.Sum() + match.inningScores.bottom.Sum(), game.playerScore + game.rivalScore);
-            Assert.True(playball.CinderellaMatchResults.user.act < act);
-            var user = new UserTask { CacheEnabled = false };
-            Assert.Null(Connect(user));
-            Assert.True(Minerel.Manager.Player.User.Get.user.act < act);
+            return game;
         }
 
         [Fact]
@@ -51,19 +54,13 @@ namespace Minerel.Tests
             var match = eventMatch.matches.First(m => !m.isPlayed);
             var top = new EventMatchTopTask(eventMatch.id.ToString(), match.id.ToString());
             var enemy = new EventMatchEnemyOrderTask((int)eventMatch.id, (int)match.id);
-            Assert.Null(Connect(top, enemy));
-            Assert.Equal(top.MatchDetail.order.characters.Select(c => c.id), enemy.EventMatchEnemyOrder.order.characters.Select(c => c.id));
-            Assert.NotNull(SharedConstants.I.schoolSuffixes[top.MatchDetail.schoolSuffix]);
-
             var playball = new EventMatchPlayballTask((int)eventMatch.id, (int)match.id);
+            Assert.Null(Connect(top, enemy));
             Assert.Null(Connect(playball, events));
-            var game = new Game();
-            var mine = new MatchConfirmationUser();
-            mine.SetMyCinderellaMatchData(top.MatchDetail.batFirst);
-            game.SetPlayerTeam(mine);
-            game.SetRivalTeam(top.MatchDetail.GetOpponentMatchConfirmationUser());
-            game.SetMatchResult(playball.EventMatchResults.match);
-            Assert.NotEmpty(game.innings);
+
+            Assert.Equal(top.MatchDetail.order.characters.Select(c => c.id), enemy.EventMatchEnemyOrder.order.characters.Select(c => c.id));
+            Assert.InRange(top.MatchDetail.schoolSuffix, 0, SharedConstants.I.schoolSuffixes.Count - 1);
+            Assert.NotEmpty(Play(top.MatchDetail.GetOpponentMatchConfirmationUser(), playball.EventMatchResults.match).innings);
             var after = events.Events.events.Single(e => e.id == eventMatch.id);
             Assert.True(after.matches.Single(m => m.id == match.id).isPlayed);
             Assert.True(after.totalPoint > eventMatch.totalPoint);
