@@ -135,8 +135,7 @@ namespace Minerel.Tests
 
             var budget = playball.SuccessMatchResults.user.clubBudget;
             var finish = new StoryFinishTask(story.storyId);
-            var user = new UserTask { CacheEnabled = false };
-            Assert.Null(Connect(finish, user, new StoriesTask { CacheEnabled = false }, sections, partners));
+            Assert.Null(Connect(finish, new UserTask { CacheEnabled = false }, new StoriesTask { CacheEnabled = false }, sections, partners));
             Assert.Equal(budget + (ulong)finish.GetDeserialized<StoryFinishResponse>().convertedClubBudget, Minerel.Manager.Player.User.Get.user.clubBudget);
             Assert.Equal(1, Minerel.Manager.Player.SuccessStory.GetStory(story.storyId).finishCount);
             Assert.Contains(sections.Result.sections, s => s.IsUnlocked());
@@ -154,7 +153,8 @@ namespace Minerel.Tests
             Assert.NotNull(Connect(new PretransferTask { Param = { email = email, password = "first" } }));
             Assert.Null(Connect(new EmailTokensConfirmTask { Param = { token = code } }));
 
-            Assert.Null(Connect(new ReissueTokensReissueTask { Param = { token = MailedCode(() => Connect(new ReissueTokensTask { Param = { email = email } })), password = "second", password_confirmation = "second" } }));
+            code = MailedCode(() => Connect(new ReissueTokensTask { Param = { email = email } }));
+            Assert.Null(Connect(new ReissueTokensReissueTask { Param = { token = code, password = "second", password_confirmation = "second" } }));
             Assert.NotNull(Connect(new PretransferTask { Param = { email = email, password = "first" } }));
             var pretransfer = new PretransferTask { Param = { email = email, password = "second" } };
             Assert.Null(Connect(pretransfer));
