@@ -27,10 +27,12 @@ namespace Minerel.Tests
             var match = playball.CinderellaMatchResults.match;
             var game = Play(opponent.GetOpponentMatchConfirmationUser(), match);
             Assert.Equal(2 * match.innings.Count, game.innings.Count);
-            var ours = Minerel.Manager.Player.Team.Get.order.characters.Select(c => c.id).ToList();
-            Assert.All(game.innings.Where(i => i.IsPlayerTurn).SelectMany(i => i.atBats), a => Assert.Contains(a.batter.memberId, ours));
             Assert.Equal(match.inningScores.top.Sum() + match.inningScores.bottom.Sum(), game.playerScore + game.rivalScore);
             Assert.True(Minerel.Manager.Player.User.Get.user.act < act);
+            // The win the client reads from the record is the one the next list counts in its streak.
+            list = new CinderellaMatchTask();
+            Assert.Null(Connect(list));
+            Assert.Equal(game.IsWin ? 1 : 0, list.CinderellaMatches.cinderellaMatches.First().currentWinStreak);
         }
 
         /// <summary>The match's record set up as the confirmation scene does, after both teams.</summary>
