@@ -62,9 +62,10 @@ namespace Minerel.Tests
 
             Assert.Equal(top.MatchDetail.order.characters.Select(c => c.id), enemy.EventMatchEnemyOrder.order.characters.Select(c => c.id));
             Assert.InRange(top.MatchDetail.schoolSuffix, 0, SharedConstants.I.schoolSuffixes.Count - 1);
-            Assert.NotEmpty(Play(top.MatchDetail.GetOpponentMatchConfirmationUser(), playball.EventMatchResults.match).innings);
+            var game = Play(top.MatchDetail.GetOpponentMatchConfirmationUser(), playball.EventMatchResults.match);
             var after = events.Events.events.Single(e => e.id == eventMatch.id);
             Assert.True(after.matches.Single(m => m.id == match.id).isPlayed);
+            Assert.Equal(game.IsWin, after.matches.Single(m => m.id == match.id).isWon);
             Assert.True(after.totalPoint > eventMatch.totalPoint);
         }
 
