@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Linq;
+using Minerel.Network;
+using Xunit;
+using P = Minerel.Manager.Player;
+
+namespace Minerel.Tests
+{
+    /// <summary>The home screens' write paths, each task's params set as the scene that sends it sets them.</summary>
+    public partial class ServerTaskTests
+    {
+        static UserTask FreshUser() { var user = new UserTask(); user.CacheEnabled = false; return user; }
+
+        [Fact]
+        public void AwakeningReplacesTheCharacterAndUsesUpTheMaterial()
+        {
+            var spare = Spare();
+            var target = P.Character.Characters.First(c => c.characterId == 1);
+            var stuff = spare.First(c => c.id != target.id);
+            // CharacterAwakeningScene.Execute: the owned id and the awakening id in the path, the materials in the body.
+            var awake = new CharactersAwakeTask(new[] { target.id.ToString(), "1" });
+            awake.Param.characterStuffs = new List<ulong> { stuff.id };
+            Assert.Null(Connect(awake));
+
+            Assert.Single(P.Character.Characters, c => c.id == target.id);
+            Assert.NotEqual(1, P.Character.GetCharacterById(target.id).characterId);
+            Assert.Null(Connect(new CharactersTask()));
+            Assert.Equal(awake.Character.characterId, P.Character.GetCharacterById(target.id).characterId);
+            Assert.Null(P.Character.GetCharacterById(stuff.id));
+        }
+
+        [Fact]
+        public void SkillUpgradeReplacesTheSkillAndSpendsPoints()
+        {
+            Assert.Null(Connect(new UserTask(), new CharactersTask()));
+            var target = P.Character.Characters.First(c => c.Skills.Any(k => k.skillId == 1));
+            int points = P.User.Get.user.skillPoints.small;
+            // SkillFloweringItemUpgradable.Request: the owned skill of the tree in the path, resource and level in the body.
+            var skill = new CharactersSkillsTask(new[] { target.id.ToString(), "1" });
+            skill.Param.resource = CharactersSkillsTask.POINT;
+            skill.Param.levelTo = 2;
+            Assert.Null(Connect(skill));
+
+            Assert.True(P.User.Get.user.skillPoints.small < points);
+            Assert.Null(Connect(new CharactersTask()));
+            var skills = P.Character.GetCharacterById(target.id).Skills.Select(k => k.skillId).ToList();
+            Assert.Contains(2, skills);
+            Assert.DoesNotContain(1, skills);
+        }
+
+        [Fact]
+        public void FavouriteAndHomeCharacterShowInTheNextReads()
+        {
+            Assert.Null(Connect(new CharactersTask(), new MypageTask()));
+            var target = P.Character.Characters.First(c => !c.favorite && (int)c.id != P.Mypage.Get.mypage.playerMypageCharacterId);
+            // CharacterDetailScene: an unlocked card is sent as a favourite.
+            var favorite = new CharactersFavoriteTask();
+            favorite.Param.Favorites.Add(target.id);
+            Assert.Null(Connect(favorite));
+            Assert.True(target.favorite);
+            // MyPageFavoriteSettingConfirmDialog.OnOk: the owned character's id.
+            var mypage = new MypageUpdateTask();
+            mypage.Param.playerMypageCharacterId = target.id;
+            Assert.Null(Connect(mypage));
+
+            P.Character.Get.characters.Clear();
+            var read = new MypageTask();
+            read.CacheEnabled = false;
+            Assert.Null(Connect(new CharactersTask(), read));
+            Assert.True(P.Character.GetCharacterById(target.id).favorite);
+            Assert.Equal((int)target.id, P.Mypage.Get.mypage.playerMypageCharacterId);
+        }
+    }
+}
