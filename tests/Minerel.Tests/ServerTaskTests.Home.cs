@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Minerel.Network;
+using Minerel.Manager;
 using Xunit;
 using P = Minerel.Manager.Player;
 
@@ -69,6 +70,44 @@ namespace Minerel.Tests
             Assert.Null(Connect(new CharactersTask(), read));
             Assert.True(P.Character.GetCharacterById(target.id).favorite);
             Assert.Equal((int)target.id, P.Mypage.Get.mypage.playerMypageCharacterId);
+        }
+
+        [Fact]
+        public void ProfileChangeIsWhatTheNextUserReadReturns()
+        {
+            Assert.Null(Connect(new UserTask()));
+            // ChangeUserStatusMode: the combo boxes' selected indexes, not ids; an index past the list keeps the current value.
+            var change = new UserUpdateTask(new UserUpdateTask.RequestParameter(P.User.Get.user, "Kenta", "Kita", 2, 2));
+            Assert.Null(Connect(change, FreshUser()));
+            var user = P.User.Get.user;
+            Assert.Equal(("Kenta", "Kita" + SharedConstants.I.schoolSuffixes[2], Minerel.Manager.Master.Local.ObjectList[2].id),
+                (user.fullName, user.FullSchoolName, user.localId));
+
+            change = new UserUpdateTask(new UserUpdateTask.RequestParameter(P.User.Get.user, "Kenta", "Minami", SharedConstants.I.schoolSuffixes.Count, -1));
+            Assert.Null(Connect(change, FreshUser()));
+            Assert.Equal(("Minami" + SharedConstants.I.schoolSuffixes[2], Minerel.Manager.Master.Local.ObjectList[2].id),
+                (P.User.Get.user.FullSchoolName, P.User.Get.user.localId));
+        }
+
+        [Fact]
+        public void LoginBonusIsTakenOnceADayAndGoesToTheGiftBox()
+        {
+            TempDataManager.ClearAll();
+            Assert.Null(Connect(new GiftsTask()));
+            int gifts = P.GiftUnReceived.Get.gifts.Count;
+            // MyPageScene: the home page's read and the login bonus together.
+            Assert.Null(Connect(new MypageTask(), new LoginBonusTask(), FreshUser()));
+            var bonus = TempDataManager.LoginBonusData.LoginBonus;
+            Assert.True(TempDataManager.LoginBonusData.IsReceived);
+            Assert.Equal(P.User.Get.user.loginDaysCount, bonus.totalLoginBonus.loginDaysCount);
+            var read = new GiftsTask();
+            read.CacheEnabled = false;
+            Assert.Null(Connect(read));
+            Assert.Equal(gifts + bonus.normalLoginBonus.today.contents.Count, P.GiftUnReceived.Get.gifts.Count);
+
+            // The day's second call answers no bonus, and the first one stays.
+            Assert.Null(Connect(new LoginBonusTask()));
+            Assert.Same(bonus, TempDataManager.LoginBonusData.LoginBonus);
         }
     }
 }
