@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Minerel.Network;
 using Minerel.Manager;
+using Minerel.Model;
 using Xunit;
 using P = Minerel.Manager.Player;
 
@@ -108,6 +109,54 @@ namespace Minerel.Tests
             // The day's second call answers no bonus, and the first one stays.
             Assert.Null(Connect(new LoginBonusTask()));
             Assert.Same(bonus, TempDataManager.LoginBonusData.LoginBonus);
+        }
+
+        [Fact]
+        public void CapacityExtensionRaisesTheCapacityForItsStars()
+        {
+            Assert.Null(Connect(new UserTask()));
+            var before = P.User.Get.user;
+            int capacity = before.characterCapacity, stars = before.Star;
+            var rule = SharedConstants.I.user.characterCapacity;
+            // CapacityExtensionConfirmDialog.Request: no params; the result dialog reads the user after the task.
+            Assert.Null(Connect(new UserCharacterCapacityTask()));
+            Assert.Equal(capacity + rule.increasedByUpgraded, P.User.Get.user.characterCapacity);
+            Assert.Equal(stars - rule.starRequired, P.User.Get.user.Star);
+            Assert.Null(Connect(FreshUser()));
+            Assert.Equal(capacity + rule.increasedByUpgraded, P.User.Get.user.characterCapacity);
+        }
+
+        [Fact]
+        public void ShopPurchaseWithStarsAddsTheItemAndCountsTheBuy()
+        {
+            Assert.Null(Connect(new UserTask(), new ItemsTask(), new ShopProductsTask()));
+            var product = P.ShopItem.Get.shopProducts.First(p => p.pointResourceType == "PointResource::Star" && p.totalCount > 0);
+            GiftableTypeHelper.Parse(product.content.giftableType, out _, out object type);
+            int Held() => P.Item.Get.items.Where(i => i.itemType == (ItemType)(int)type && i.itemId == product.content.giftableId).Sum(i => i.amount);
+            int held = Held(), stars = P.User.Get.user.Star;
+            // ExchangeItemConfirmDialog.Request: the product's id, then the product list again without the cache.
+            Assert.Null(Connect(new ShopProductsPurchaseTask(new[] { product.id.ToString() }), new ShopProductsTask { CacheEnabled = false }));
+
+            Assert.Equal(held + product.content.amount, Held());
+            Assert.Equal(stars - (int)product.pointResourceAmount, P.User.Get.user.Star);
+            Assert.Equal(product.PurchaseLimit - 1, P.ShopItem.Get.shopProducts.Single(p => p.id == product.id).PurchaseLimit);
+        }
+
+        [Fact]
+        public void UnpaidStarPurchaseGetsTheStoresErrorAndGrantsNothing()
+        {
+            Assert.Null(Connect(new UserTask(), new FetchAndroidProductsTask()));
+            var user = P.User.Get;
+            // IapManagerAndroid: the store's transaction sent as its payload.
+            var verify = new VerifyReceiptAndroidTask();
+            verify.AddRequestBody(new Minerel.Iap.Android.IapManagerAndroid().GetPayload(new Minerel.Iap.Android.IapTransactionAndroid(
+                new Prime31.GooglePurchase { productId = "star_60", orderId = "1", signature = "s" })));
+            Assert.NotNull(Connect(verify));
+
+            Assert.Same(user, P.User.Get);
+            int stars = user.user.Star;
+            Assert.Null(Connect(FreshUser()));
+            Assert.Equal(stars, P.User.Get.user.Star);
         }
     }
 }
