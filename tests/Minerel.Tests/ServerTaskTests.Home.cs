@@ -112,6 +112,19 @@ namespace Minerel.Tests
         }
 
         [Fact]
+        public void StarPiecesBelowTheRateAreNotSentForConversion()
+        {
+            Assert.Null(Connect(new UserTask()));
+            Assert.True(P.User.Get.user.starPiece < SharedConstants.I.user.starPieceExchaneRate);
+            var user = P.User.Get;
+            bool done = false;
+            // HeaderStarAnimations' conversion: below the rate it calls back at once, with no request.
+            new UnityEngine.GameObject("stars").AddComponent<Minerel.Scene.StarPieceConvertAnimation>().Play(null, () => done = true, UnityEngine.Vector3.zero);
+            Assert.True(done);
+            Assert.Same(user, P.User.Get);
+        }
+
+        [Fact]
         public void CapacityExtensionRaisesTheCapacityForItsStars()
         {
             Assert.Null(Connect(new UserTask()));
