@@ -17,17 +17,17 @@ namespace Minerel.Tests
         public void AwakeningReplacesTheCharacterAndUsesUpTheMaterial()
         {
             var spare = Spare();
-            var target = P.Character.Characters.First(c => c.characterId == 1);
+            var target = P.Character.Characters.First(c => c.GetAwakening() != null);
+            var awakening = target.GetAwakening();
             var stuff = spare.First(c => c.id != target.id);
             // CharacterAwakeningScene.Execute: the owned id and the awakening id in the path, the materials in the body.
-            var awake = new CharactersAwakeTask(new[] { target.id.ToString(), "1" });
+            var awake = new CharactersAwakeTask(new[] { target.id.ToString(), awakening.id.ToString() });
             awake.Param.characterStuffs = new List<ulong> { stuff.id };
             Assert.Null(Connect(awake));
 
-            Assert.Single(P.Character.Characters, c => c.id == target.id);
-            Assert.NotEqual(1, P.Character.GetCharacterById(target.id).characterId);
+            Assert.Equal(awakening.resultCharacterId, P.Character.Characters.Single(c => c.id == target.id).characterId);
             Assert.Null(Connect(new CharactersTask()));
-            Assert.Equal(awake.Character.characterId, P.Character.GetCharacterById(target.id).characterId);
+            Assert.Equal(awakening.resultCharacterId, P.Character.GetCharacterById(target.id).characterId);
             Assert.Null(P.Character.GetCharacterById(stuff.id));
         }
 
@@ -35,19 +35,21 @@ namespace Minerel.Tests
         public void SkillUpgradeReplacesTheSkillAndSpendsPoints()
         {
             Assert.Null(Connect(new UserTask(), new CharactersTask()));
-            var target = P.Character.Characters.First(c => c.Skills.Any(k => k.skillId == 1));
+            var target = P.Character.Characters.First(c => c.Skills.Any(k => k.SkillMaster?.level == 1));
+            var owned = target.Skills.First(k => k.SkillMaster?.level == 1);
+            var next = Minerel.Manager.Master.Skill.ObjectList.Single(k => k.skillTreeId == owned.SkillMaster.skillTreeId && k.level == 2);
             int points = P.User.Get.user.skillPoints.small;
             // SkillFloweringItemUpgradable.Request: the owned skill of the tree in the path, resource and level in the body.
-            var skill = new CharactersSkillsTask(new[] { target.id.ToString(), "1" });
+            var skill = new CharactersSkillsTask(new[] { target.id.ToString(), owned.skillId.ToString() });
             skill.Param.resource = CharactersSkillsTask.POINT;
-            skill.Param.levelTo = 2;
+            skill.Param.levelTo = next.level;
             Assert.Null(Connect(skill));
 
-            Assert.True(P.User.Get.user.skillPoints.small < points);
+            Assert.Equal(points - next.requireSmall, P.User.Get.user.skillPoints.small);
             Assert.Null(Connect(new CharactersTask()));
             var skills = P.Character.GetCharacterById(target.id).Skills.Select(k => k.skillId).ToList();
-            Assert.Contains(2, skills);
-            Assert.DoesNotContain(1, skills);
+            Assert.Contains(next.id, skills);
+            Assert.DoesNotContain(owned.skillId, skills);
         }
 
         [Fact]
