@@ -60,6 +60,8 @@ namespace Minerel.Tests
                 new FetchAndroidProductsTask(), new PaymentOrdersAndroidTask(), new MainStoryTask(), new EventStoryTask(),
                 new CharacterStoryProfilesTask(), new CinderellaMatchTask(), new EventMatchTask(), new RankingEventTask(),
                 new StoriesTask(), new SuccessProgressTask(), new SupportersTask(), new GetTutorialProgressTask(),
+                new ApologiesTask(), new GachasPickupTask("1"), new EventMatchDescriptionTask(1), new FetchIosProductsTask(),
+                new PaymentOrdersIosTask(),
             })
             {
                 var error = Connect(task);
