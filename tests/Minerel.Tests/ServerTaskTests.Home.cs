@@ -114,16 +114,37 @@ namespace Minerel.Tests
         }
 
         [Fact]
-        public void StarPiecesBelowTheRateAreNotSentForConversion()
+        public void StarPiecesConvertFromTheRateOn()
         {
             Assert.Null(Connect(new UserTask()));
             Assert.True(P.User.Get.user.starPiece < SharedConstants.I.user.starPieceExchaneRate);
             var user = P.User.Get;
             bool done = false;
-            // HeaderStarAnimations' conversion: below the rate it calls back at once, with no request.
-            new UnityEngine.GameObject("stars").AddComponent<Minerel.Scene.StarPieceConvertAnimation>().Play(null, () => done = true, UnityEngine.Vector3.zero);
+            // The header's conversion, as the home page and the gift box play it: below the rate it calls back at
+            // once, with no request.
+            var header = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("HeaderStarAnimations"));
+            var convert = header.GetComponent<Minerel.Scene.HeaderStarAnimations>();
+            convert.StarPieceConvert(header.transform, () => done = true);
             Assert.True(done);
             Assert.Same(user, P.User.Get);
+
+            // The welcome gifts hold star pieces: from the rate on, the server converts them.
+            Assert.Null(Connect(new GiftsTask()));
+            var receive = new GiftReceiveNotifyTask();
+            receive.Param.GiftIds.AddRange(P.GiftUnReceived.Get.gifts.Select(g => g.id));
+            Assert.Null(Connect(receive, FreshUser()));
+            int pieces = P.User.Get.user.starPiece, stars = P.User.Get.user.Star;
+            Assert.True(pieces >= SharedConstants.I.user.starPieceExchaneRate);
+            done = false;
+            convert.StarPieceConvert(header.transform, () => done = true);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!done && clock.Elapsed < System.TimeSpan.FromSeconds(30))
+            {
+                UnityEngine.EngineLoop.Step();
+            }
+            Assert.True(done);
+            Assert.True(P.User.Get.user.starPiece < pieces);
+            Assert.True(P.User.Get.user.Star > stars);
         }
 
         [Fact]
