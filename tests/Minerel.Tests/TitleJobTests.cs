@@ -122,7 +122,7 @@ namespace Minerel.Tests
         }
 
         /// <summary>Steps frames until the condition holds; the server answers in real time, so frames wait a little.</summary>
-        internal static void RunUntil(Func<bool> condition, List<string> log)
+        static void RunUntil(Func<bool> condition, List<string> log)
         {
             var clock = Stopwatch.StartNew();
             while (!condition())
