@@ -124,6 +124,7 @@ namespace GameServer
                 var characters = new JsonArray();
                 var items = new JsonArray();
                 var received = new JsonArray();
+                var refused = new JsonArray();
                 var capacity = c.Player.Get("characterCapacity");
                 foreach (var id in c.Ids("gift_ids").Distinct())
                 {
@@ -134,7 +135,10 @@ namespace GameServer
                     var quantity = Json.Int(gift["quantity"]);
                     // Characters stay in the box when the team has no room for them.
                     if (type == "Character" && c.Player.Characters.Count + quantity > capacity)
+                    {
+                        refused.Add(GiftResponse(gift));
                         continue;
+                    }
                     c.Store.Grant(c.Player, type, Json.Int(gift["giftableId"]), quantity, characters, items);
                     gift["receivedAt"] = Json.Now().ToString();
                     received.Add(GiftResponse(gift));
@@ -142,7 +146,7 @@ namespace GameServer
                 return new JsonObject
                 {
                     ["receivedGifts"] = received,
-                    ["unreceivedGifts"] = new JsonArray(c.Player.Gifts.Where(g => g["receivedAt"] == null).Select(g => (JsonNode)GiftResponse(g)).ToArray()),
+                    ["unreceivedGifts"] = refused,
                     ["user"] = c.Player.User.DeepClone(),
                     ["characters"] = characters,
                     ["items"] = items,
