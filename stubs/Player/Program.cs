@@ -125,13 +125,18 @@ namespace Minerel.Player
                     return 0;
                 case "tap":
                     var target = Find(rest);
-                    Console.WriteLine(target == null ? "no such object: " + rest : Tap.Click(target) ? "tapped " + rest : "nothing took the tap: " + rest);
+                    Console.WriteLine(target == null ? "no such object: " + rest : Tap.Click(target) || target.GetComponents<OmniButton>().Length > 0 ? "tapped " + rest : "nothing took the tap: " + rest);
                     return 0;
                 case "type":
                     int space = rest.IndexOf(' ');
                     var field = Find(space < 0 ? rest : rest.Substring(0, space));
                     string text = space < 0 ? "" : rest.Substring(space + 1);
                     Console.WriteLine(field != null && Tap.Type(field, text) ? "typed " + rest : "no input field: " + rest);
+                    return 0;
+                case "slide":
+                    int gap = rest.LastIndexOf(' ');
+                    var slider = gap < 0 ? null : Find(rest.Substring(0, gap))?.GetComponent<Slider>();
+                    Console.WriteLine(slider != null && Tap.Slide(slider, float.Parse(rest.Substring(gap + 1), CultureInfo.InvariantCulture)) ? "slid " + rest : "no slider: " + rest);
                     return 0;
                 case "back":
                     EngineLoop.PressKey(KeyCode.Escape);
@@ -141,7 +146,7 @@ namespace Minerel.Player
                 case "quit":
                     return -1;
                 default:
-                    Console.WriteLine("commands: screen, tap PATH, type PATH TEXT, back, wait SECONDS, quit");
+                    Console.WriteLine("commands: screen, tap PATH, type PATH TEXT, slide PATH VALUE, back, wait SECONDS, quit");
                     return 0;
             }
         }
@@ -185,12 +190,17 @@ namespace Minerel.Player
                 yield break;
             }
             var text = gameObject.GetComponents<Text>().FirstOrDefault();
-            var selectable = gameObject.GetComponents<Selectable>().FirstOrDefault(s => s is Button || s is Toggle || s is InputField);
+            var selectable = gameObject.GetComponents<Selectable>().FirstOrDefault(s => s is Button || s is Toggle || s is InputField || s is Slider);
             if (selectable != null)
             {
                 string state = selectable.IsInteractable() ? "" : " (disabled)";
-                string kind = selectable is Button ? "button" : selectable is Toggle ? "toggle " + (((Toggle)selectable).isOn ? "on" : "off") : "input \"" + ((InputField)selectable).text + "\"";
+                string kind = selectable is Button ? "button" : selectable is Toggle ? "toggle " + (((Toggle)selectable).isOn ? "on" : "off")
+                    : selectable is Slider ? "slider " + ((Slider)selectable).value.ToString(CultureInfo.InvariantCulture) : "input \"" + ((InputField)selectable).text + "\"";
                 yield return path + " [" + kind + "]" + state;
+            }
+            else if (gameObject.GetComponents<OmniButton>().Any(b => b.enabled))
+            {
+                yield return path + " [button]";
             }
             if (text != null && !string.IsNullOrEmpty(text.text))
             {
@@ -198,11 +208,18 @@ namespace Minerel.Player
             }
             foreach (Transform child in gameObject.transform)
             {
-                foreach (var line in Shown(child.gameObject, path + "/" + child.name))
+                foreach (var line in Shown(child.gameObject, path + "/" + Name(child)))
                 {
                     yield return line;
                 }
             }
+        }
+
+        /// <summary>The name that tells siblings apart: the second and later of one name are name#1, name#2, ...</summary>
+        static string Name(Transform child)
+        {
+            int nth = child.parent.Cast<Transform>().TakeWhile(c => c != child).Count(c => c.name == child.name);
+            return nth == 0 ? child.name : child.name + "#" + nth;
         }
 
         static GameObject Find(string path)
@@ -220,7 +237,7 @@ namespace Minerel.Player
                     Transform found = root.transform;
                     foreach (var name in path.Substring(prefix.Length + 1).Split('/'))
                     {
-                        found = found?.Cast<Transform>().FirstOrDefault(c => c.name == name && c.gameObject.activeInHierarchy);
+                        found = found?.Cast<Transform>().FirstOrDefault(c => Name(c) == name && c.gameObject.activeInHierarchy);
                     }
                     if (found != null)
                     {

@@ -1,10 +1,12 @@
-// Stand-in for the UIWidgets library: a list view that holds its items and its selection and tells its
-// listeners when an item is selected. Nothing is drawn.
+// Stand-in for the UIWidgets library: a list view that holds its items and its selection, shows one item per
+// entry (a text and a button that selects it) and tells its listeners when an item is selected; a combo box
+// that puts the selected item's text in its input. Nothing is drawn.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace UIWidgets
 {
@@ -32,6 +34,21 @@ namespace UIWidgets
             {
                 dataSource = value ?? new ObservableList<string>();
                 selectedIndex = -1;
+                foreach (Transform item in transform)
+                {
+                    if (item.name == "item")
+                    {
+                        Destroy(item.gameObject);
+                    }
+                }
+                for (int i = 0; i < dataSource.Count; i++)
+                {
+                    int index = i;
+                    var item = new GameObject("item", typeof(RectTransform));
+                    item.transform.SetParent(transform, false);
+                    item.AddComponent<Text>().text = dataSource[i];
+                    item.AddComponent<Button>().onClick.AddListener(() => SelectedIndex = index);
+                }
             }
         }
 
@@ -58,6 +75,20 @@ namespace UIWidgets
             {
                 EventSystem.current.SetSelectedGameObject(gameObject);
             }
+        }
+    }
+
+    public class Combobox : MonoBehaviour
+    {
+        [SerializeField]
+        private ListView listView;
+
+        [SerializeField]
+        private InputField input;
+
+        private void Start()
+        {
+            listView.OnSelectString.AddListener((index, text) => input.text = text);
         }
     }
 }

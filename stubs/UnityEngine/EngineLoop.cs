@@ -76,10 +76,18 @@ namespace UnityEngine
                 if (operation.Advance())
                 {
                     operations.Remove(operation);
-                    operation.Complete();
+                    try
+                    {
+                        operation.Complete();
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
                 }
             }
             Raise(FrameStarted);
+            SceneData.SendEvents();
 
             foreach (var component in pendingStarts.ToArray())
             {
@@ -184,6 +192,7 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.Reload();
             QuitRequested = false;
+            SceneData.Reset();
             Raise(WasReset);
         }
 

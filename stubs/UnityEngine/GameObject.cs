@@ -193,6 +193,11 @@ namespace UnityEngine
             {
                 return found;
             }
+            if (Prefabs.IsSceneScript(type))
+            {
+                // The scene's own script, never a nested scene.
+                return GetComponentInParent(type, true);
+            }
             return AddComponent(type, true);
         }
 

@@ -79,10 +79,15 @@ namespace UnityEngine
             try
             {
                 FillFields(component, component.gameObject);
+                SceneData.Apply(component, (type, name) => Blank(type, name, component.gameObject, component, true));
             }
             finally
             {
                 chain.RemoveAt(chain.Count - 1);
+            }
+            if (chain.Count == 0)
+            {
+                SceneData.ResolveReferences();
             }
         }
 
@@ -133,7 +138,7 @@ namespace UnityEngine
         /// What the engine's serializer would give an empty field of that type; a field of a type
         /// that an outer object in the chain has points at that object, as scene wiring does.
         /// </summary>
-        static object Blank(Type type, string name, GameObject host, object owner)
+        static object Blank(Type type, string name, GameObject host, object owner, bool element = false)
         {
             if (type == typeof(string))
             {
@@ -157,9 +162,22 @@ namespace UnityEngine
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
-                if (InChain(type))
+                if (InChain(type) && !element)
                 {
                     return chain.LastOrDefault(o => type.IsInstanceOfType(o) && o != owner);
+                }
+                if (type.Assembly != typeof(Object).Assembly && !element)
+                {
+                    // Scene wiring: a script above this one, or the scene's own script; never a nested scene.
+                    var above = host.GetComponentInParent(type, true);
+                    if (above != null || IsSceneScript(type))
+                    {
+                        return above;
+                    }
+                }
+                if (type.IsAbstract && type.IsAssignableFrom(typeof(UI.Image)))
+                {
+                    type = typeof(UI.Image);
                 }
                 return type.IsAbstract ? null : Child(host, name, type);
             }
@@ -184,10 +202,41 @@ namespace UnityEngine
         {
             var child = new GameObject(name, true, typeof(RectTransform)) { placeholder = true };
             child.transform.SetParent(host.transform, false);
+            child.transform.position = NextPlace();
             var component = type == null ? child.transform : child.AddComponent(type, true);
             child.inert = false;
             EngineLoop.Refresh(child);
             return component;
+        }
+
+        /// <summary>A script that a scene is built from.</summary>
+        internal static bool IsSceneScript(Type type)
+        {
+            return EngineLoop.SceneTypes.Values.Any(type.IsAssignableFrom);
+        }
+
+        static int places;
+
+        /// <summary>
+        /// Each blank has its own place (its rect keeps its 100 x 100 size), spread over a wide field, so
+        /// that a tap over one lies in no other.
+        /// </summary>
+        static Vector3 NextPlace()
+        {
+            places++;
+            return new Vector3(places * 7919 % 9973 * 104f, places * 104729 % 9967 * 104f, 0f);
+        }
+
+        static void Replace(Transform transform)
+        {
+            if (transform.gameObject.placeholder)
+            {
+                transform.position = NextPlace();
+            }
+            foreach (var child in transform.children)
+            {
+                Replace(child);
+            }
         }
 
         static bool IsList(Type type)
@@ -273,6 +322,7 @@ namespace UnityEngine
             {
                 SceneManagement.SceneManager.MoveRoot(root, SceneManagement.SceneManager.ActiveSceneData);
             }
+            Replace(root.transform);
             root.inert = false;
             EngineLoop.Refresh(root);
             return map[original];
@@ -371,6 +421,10 @@ namespace UnityEngine
             var type = value.GetType();
             if (type.IsValueType)
             {
+                if (!type.IsPrimitive && !type.IsEnum && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly)
+                {
+                    CopyFields(value, value, map, depth + 1);
+                }
                 return value;
             }
             if (IsList(type))

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): what is animated. Animation clips and controllers are missing
 // art, so an Animator plays nothing: its current state is the one last played or cross-faded to, already at
 // its end (normalizedTime 1 when it is entered, and past 1 as game time goes on, as a finished state's time
-// does), and its parameters keep what was set.
+// does; the default state counts from enable), and its parameters keep what was set. The animation events that
+// its clips would send come from the scene data (SceneData).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -40,6 +41,7 @@ namespace UnityEngine
         private readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
         private readonly Dictionary<int, LayerState> layers = new Dictionary<int, LayerState>();
         private double time;
+        private float enabledAt;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
@@ -91,6 +93,7 @@ namespace UnityEngine
             state.shortNameHash = StringToHash(shortName);
             state.fullPathHash = StringToHash(layerName + "." + shortName);
             state.enteredAt = Time.time;
+            SceneData.AnimatorEntered(this, state.shortNameHash, false);
         }
 
         private void Enter(int stateNameHash, int layer)
@@ -102,6 +105,14 @@ namespace UnityEngine
                 state.fullPathHash = stateNameHash;
             }
             state.enteredAt = Time.time;
+            SceneData.AnimatorEntered(this, state.shortNameHash, false);
+        }
+
+        // The default state is entered on enable and runs on from there.
+        private void OnEnable()
+        {
+            enabledAt = Time.time;
+            SceneData.AnimatorEntered(this, 0, true);
         }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Enter(stateName, layer); }
@@ -112,7 +123,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             var state = Layer(layerIndex);
-            float elapsed = float.IsNegativeInfinity(state.enteredAt) ? 0f : Math.Max(0f, Time.time - state.enteredAt);
+            float elapsed = Math.Max(0f, Time.time - (float.IsNegativeInfinity(state.enteredAt) ? enabledAt : state.enteredAt));
             return new AnimatorStateInfo
             {
                 m_ShortNameHash = state.shortNameHash,

@@ -220,7 +220,14 @@ namespace UnityEngine.EventSystems
             }
             foreach (var handler in handlers)
             {
-                functor(handler, eventData);
+                try
+                {
+                    functor(handler, eventData);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e, handler as Object);
+                }
             }
             return handlers.Count > 0;
         }

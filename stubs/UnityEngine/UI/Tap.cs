@@ -103,7 +103,7 @@ namespace UnityEngine.UI
         }
 
         // The screen point over the middle of the object (its rect's centre, else its position), seen through the
-        // camera of the root canvas it lies in when that canvas draws through one.
+        // camera of the root canvas it lies in when that canvas draws through one, or the main camera outside a canvas.
         static Vector3 ScreenPoint(GameObject target)
         {
             Vector3 centre = target.transform.position;
@@ -129,11 +129,24 @@ namespace UnityEngine.UI
                     root = canvases[0];
                 }
             }
-            if (root != null && root.renderMode != RenderMode.ScreenSpaceOverlay && root.worldCamera != null)
+            // Outside any canvas, the scene's main camera sees it.
+            var camera = root == null ? Camera.main : root.renderMode != RenderMode.ScreenSpaceOverlay ? root.worldCamera : null;
+            if (camera != null)
             {
-                centre = root.worldCamera.WorldToScreenPoint(centre);
+                centre = camera.WorldToScreenPoint(centre);
             }
             return new Vector3(centre.x, centre.y, 0f);
+        }
+
+        // Moving a slider as a finger does: the handle is dragged to the value (onValueChanged). Returns whether it moved.
+        public static bool Slide(Slider slider, float value)
+        {
+            if (!Reachable(slider.gameObject) || !slider.IsActive() || !slider.IsInteractable())
+            {
+                return false;
+            }
+            slider.value = value;
+            return true;
         }
 
         // Typing into an input field as a person does: a tap gives it the focus, the text is entered

@@ -1,0 +1,352 @@
+// Stand-in for the Unity engine (UnityEngine): what the scene and prefab files would hold. Those files are
+// not written, so the values that a blank can't stand for are read from one data file, SceneData.json,
+// keyed by script (component class) and member; the builder applies them to every instance it builds.
+//   "Class.array": 5                  a serialized array or list gets 5 elements (blanks named after it)
+//   "Class.field": value              an inspector value (bool, number, string, enum name)
+//   "Class.field.member": value       a member of the object in the field; "active": false starts it inactive
+//   "Class.field": "@path"            a reference: a path from the script's object ("..", "/" for the root,
+//                                     "name#1" for the second of one name), resolved when the build ends
+//   "Class.field": "name"             (an asset field) a blank asset of that name; ["a", "b"] for an array
+//   "Class.event.onEndEdit": "Method" (a UnityEvent member) a persistent listener calling the script's method
+//   "Class+": ["Component", ...]      components that the object holds beside the script
+//   "Class!State": "Method"           an animation event: the script gets Method a frame after an Animator on
+//                                     its object (or below it) enters State ("*": its default state, on enable)
+// "Outer>Class..." limits an entry to instances that lie in an object carrying the script Outer.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+
+namespace UnityEngine
+{
+    internal static class SceneData
+    {
+        sealed class Entry
+        {
+            public string outer, script, member, state;
+            public bool components;
+            public JToken value;
+        }
+
+        const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        static List<Entry> entries;
+        static readonly List<Action> pendingReferences = new List<Action>();
+        static readonly List<(Component target, string method)> dueEvents = new List<(Component, string)>();
+
+        static List<Entry> Entries
+        {
+            get
+            {
+                if (entries == null)
+                {
+                    entries = new List<Entry>();
+                    using (var stream = typeof(SceneData).Assembly.GetManifestResourceStream("SceneData.json"))
+                    using (var reader = new StreamReader(stream))
+                    {
+                        foreach (var property in JObject.Parse(reader.ReadToEnd()).Properties())
+                        {
+                            entries.Add(Parse(property.Name, property.Value));
+                        }
+                    }
+                }
+                return entries;
+            }
+        }
+
+        static Entry Parse(string key, JToken value)
+        {
+            var entry = new Entry { value = value };
+            int outer = key.IndexOf('>');
+            if (outer >= 0)
+            {
+                entry.outer = key.Substring(0, outer);
+                key = key.Substring(outer + 1);
+            }
+            int mark = key.IndexOfAny(new[] { '.', '+', '!' });
+            entry.script = mark < 0 ? key : key.Substring(0, mark);
+            if (mark >= 0 && key[mark] == '.')
+            {
+                entry.member = key.Substring(mark + 1);
+            }
+            else if (mark >= 0 && key[mark] == '!')
+            {
+                entry.state = key.Substring(mark + 1);
+            }
+            else
+            {
+                entry.components = mark >= 0;
+            }
+            return entry;
+        }
+
+        static bool IsA(Type type, string name)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+            {
+                if (t.Name == name || (t.IsGenericType && t.Name.Substring(0, t.Name.IndexOf('`')) == name))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        static bool Applies(Entry entry, Component component)
+        {
+            if (!IsA(component.GetType(), entry.script))
+            {
+                return false;
+            }
+            if (entry.outer == null)
+            {
+                return true;
+            }
+            for (var t = component.transform; t != null; t = t.parent)
+            {
+                if (t.gameObject.components.Any(c => IsA(c.GetType(), entry.outer)))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>Applies the entries of a component that the builder fills (its fields are filled already).</summary>
+        internal static void Apply(Component component, Func<Type, string, object> blank)
+        {
+            foreach (var entry in Entries.Where(e => e.state == null && Applies(e, component)))
+            {
+                try
+                {
+                    if (entry.components)
+                    {
+                        foreach (var name in entry.value.Values<string>())
+                        {
+                            var type = Prefabs.ComponentType(name);
+                            if (type != null && component.gameObject.FindComponent(type) == null)
+                            {
+                                component.gameObject.AddComponent(type, true);
+                            }
+                        }
+                    }
+                    else
+                    {
+                        Set(component, component, entry.member.Split('.'), 0, entry.value, blank);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError("Scene data " + entry.script + "." + entry.member + ": " + e.Message);
+                }
+            }
+        }
+
+        /// <summary>The references wait until the whole scene or prefab is built.</summary>
+        internal static void ResolveReferences()
+        {
+            var due = pendingReferences.ToArray();
+            pendingReferences.Clear();
+            foreach (var resolve in due)
+            {
+                resolve();
+            }
+        }
+
+        static void Set(Component script, object target, string[] path, int index, JToken value, Func<Type, string, object> blank)
+        {
+            string name = path[index];
+            if (index == path.Length - 1 && name == "active" && (target is GameObject || target is Component))
+            {
+                (target as GameObject ?? ((Component)target).gameObject).SetActive(value.Value<bool>());
+                return;
+            }
+            var field = FindField(target.GetType(), name);
+            var property = field == null ? target.GetType().GetProperty(name, Members) : null;
+            if (field == null && property == null)
+            {
+                throw new MissingMemberException(target.GetType().Name, name);
+            }
+            Type type = field?.FieldType ?? property.PropertyType;
+            Func<object> get = () => field != null ? field.GetValue(target) : property.GetValue(target);
+            Action<object> set = v =>
+            {
+                if (field != null)
+                {
+                    field.SetValue(target, v);
+                }
+                else
+                {
+                    property.SetValue(target, v);
+                }
+            };
+            if (index < path.Length - 1)
+            {
+                var inner = get();
+                Set(script, inner, path, index + 1, value, blank);
+                if (type.IsValueType)
+                {
+                    set(inner);
+                }
+                return;
+            }
+            if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(type))
+            {
+                Listen(get(), script, value.Value<string>());
+            }
+            else if (value.Type == JTokenType.String && value.Value<string>().StartsWith("@"))
+            {
+                var owner = script.gameObject;
+                pendingReferences.Add(() =>
+                {
+                    var found = Find(owner, value.Value<string>().Substring(1));
+                    if (found == null)
+                    {
+                        Debug.LogError("Scene data " + script.GetType().Name + "." + string.Join(".", path) + ": no object at " + value);
+                        return;
+                    }
+                    set(type == typeof(GameObject) ? found : (object)found.GetComponent(type));
+                });
+            }
+            else if ((type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))) && value.Type == JTokenType.Integer)
+            {
+                var elementType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                var elements = Enumerable.Range(0, value.Value<int>()).Select(_ => blank(elementType, name)).ToArray();
+                set(Collection(type, elementType, elements));
+            }
+            else if (value.Type == JTokenType.Array)
+            {
+                var elementType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                set(Collection(type, elementType, value.Values<string>().Select(n => Asset(elementType, n)).ToArray()));
+            }
+            else if (typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
+            {
+                set(Asset(type, value.Value<string>()));
+            }
+            else
+            {
+                set(type.IsEnum ? Enum.Parse(type, value.Value<string>()) : value.ToObject(type));
+            }
+        }
+
+        static FieldInfo FindField(Type type, string name)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+            {
+                var field = t.GetField(name, Members | BindingFlags.DeclaredOnly);
+                if (field != null)
+                {
+                    return field;
+                }
+            }
+            return null;
+        }
+
+        static object Collection(Type type, Type elementType, object[] elements)
+        {
+            if (type.IsArray)
+            {
+                var array = Array.CreateInstance(elementType, elements.Length);
+                Array.Copy(elements, array, elements.Length);
+                return array;
+            }
+            var list = (IList)Activator.CreateInstance(type);
+            foreach (var element in elements)
+            {
+                list.Add(element);
+            }
+            return list;
+        }
+
+        /// <summary>Missing art: a blank asset of that name.</summary>
+        static object Asset(Type type, string name)
+        {
+            var asset = Resources.Load(name, type);
+            if (asset is Texture texture && texture.width == 0)
+            {
+                texture.width = Screen.width;
+                texture.height = Screen.height;
+            }
+            return asset;
+        }
+
+        static void Listen(object unityEvent, Component script, string methodName)
+        {
+            var method = Messages.FindMethod(script.GetType(), methodName);
+            var add = unityEvent.GetType().GetMethod("AddListener");
+            var delegateType = add.GetParameters()[0].ParameterType;
+            var parameters = delegateType.GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
+            var arguments = method.GetParameters().Select((p, i) => (Expression)parameters[i]);
+            var call = Expression.Call(Expression.Constant(script), method, arguments);
+            add.Invoke(unityEvent, new object[] { Expression.Lambda(delegateType, call, parameters).Compile() });
+        }
+
+        static GameObject Find(GameObject from, string path)
+        {
+            var at = from.transform;
+            if (path.StartsWith("/"))
+            {
+                at = at.root;
+                path = path.Substring(1);
+            }
+            foreach (var name in path.Split('/'))
+            {
+                if (at == null || name == "" || name == ".")
+                {
+                    continue;
+                }
+                if (name == "..")
+                {
+                    at = at.parent;
+                    continue;
+                }
+                int mark = name.LastIndexOf('#');
+                int nth = mark > 0 ? int.Parse(name.Substring(mark + 1)) : 0;
+                string plain = mark > 0 ? name.Substring(0, mark) : name;
+                at = at.children.Where(c => c.name == plain).Skip(nth).FirstOrDefault();
+            }
+            return at?.gameObject;
+        }
+
+        /// <summary>An Animator entered a state: the animation events of the scripts on its object or above it.</summary>
+        internal static void AnimatorEntered(Animator animator, int stateHash, bool byDefault)
+        {
+            foreach (var entry in Entries.Where(e => e.state != null && (e.state == "*" ? byDefault : Animator.StringToHash(e.state) == stateHash)))
+            {
+                for (var t = animator.transform; t != null; t = t.parent)
+                {
+                    var script = t.gameObject.components.FirstOrDefault(c => Applies(entry, c));
+                    if (script != null)
+                    {
+                        dueEvents.Add((script, entry.value.Value<string>()));
+                        break;
+                    }
+                }
+            }
+        }
+
+        /// <summary>Sends the animation events that came due (once a frame, the clips being already at their end).</summary>
+        internal static void SendEvents()
+        {
+            var due = dueEvents.ToArray();
+            dueEvents.Clear();
+            foreach (var (script, method) in due)
+            {
+                if (script)
+                {
+                    EngineLoop.Send(script, Messages.FindMethod(script.GetType(), method));
+                }
+            }
+        }
+
+        internal static void Reset()
+        {
+            pendingReferences.Clear();
+            dueEvents.Clear();
+        }
+    }
+}
