@@ -174,14 +174,14 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>JSON of the fields the engine serializes (public or [SerializeField]), over Newtonsoft.Json.</summary>
+    /// <summary>JSON of the fields the engine serializes (public or [SerializeField]), over Newtonsoft.Json; assets (missing art) are read by name.</summary>
     public static class JsonUtility
     {
         sealed class SerializedFieldsResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
-                return Prefabs.SerializedFields(objectType).Where(f => !typeof(Object).IsAssignableFrom(f.FieldType)).Cast<MemberInfo>().ToList();
+                return Prefabs.SerializedFields(objectType).Where(f => !IsSceneObject(AssetType(f.FieldType))).Cast<MemberInfo>().ToList();
             }
 
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
@@ -189,7 +189,48 @@ namespace UnityEngine
                 var property = base.CreateProperty(member, memberSerialization);
                 property.Readable = true;
                 property.Writable = true;
+                if (typeof(Object).IsAssignableFrom(AssetType(property.PropertyType)))
+                {
+                    // Missing art, read by name: a blank asset of that name; not written.
+                    property.ShouldSerialize = _ => false;
+                    if (AssetType(property.PropertyType) == property.PropertyType)
+                    {
+                        property.Converter = new AssetByName();
+                    }
+                    else
+                    {
+                        property.ItemConverter = new AssetByName();
+                    }
+                }
                 return property;
+            }
+
+            static Type AssetType(Type type)
+            {
+                return type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : type;
+            }
+
+            static bool IsSceneObject(Type type)
+            {
+                return type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+            }
+        }
+
+        sealed class AssetByName : JsonConverter
+        {
+            public override bool CanConvert(Type objectType)
+            {
+                return typeof(Object).IsAssignableFrom(objectType);
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                return reader.Value is string name ? Resources.Load(name, objectType) : null;
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                writer.WriteValue(((Object)value).name);
             }
         }
 
