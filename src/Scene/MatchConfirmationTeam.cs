@@ -42,12 +42,11 @@ namespace Minerel.Scene
             this.schoolName.text = this.team.SchoolName + SharedConstants.I.schoolSuffixes[this.team.SchoolSuffix];
             foreach (var member in this.team.characters)
             {
-                // battingOrder is 1-based, so order 1 maps to slot 0; an order of 0 or below gives
-                // a negative index, which passes this check.
+                // battingOrder is 1-based, so order 1 maps to slot 0.
                 int index = member.battingOrder - 1;
                 // Members are skipped unless the index fits both the serialized slots and the nine
                 // starters, so bench or extra characters never overwrite a slot.
-                if (this.memberObject.Length > index && MatchConfirmationTeam.StartingMemberCountMax > index)
+                if (index >= 0 && this.memberObject.Length > index && MatchConfirmationTeam.StartingMemberCountMax > index)
                 {
                     this.memberObject[index].Init(member);
                 }
