@@ -675,9 +675,10 @@ namespace Minerel.Scene
         /// </summary>
         void ShowVictoryConditionState()
         {
-            // With no victory condition, neither state view is touched and keeps whatever it
-            // already shows.
-            if (argument.victoryConditionType == Common.Type.None)
+            // With no victory condition, or no condition state (a match that isn't a promotion
+            // match, or an event match with none to show), neither state view is touched and
+            // keeps whatever it already shows.
+            if (argument.victoryConditionType == Common.Type.None || argument.victoryConditionState == null)
             {
                 return;
             }
