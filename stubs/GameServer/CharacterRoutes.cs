@@ -91,16 +91,22 @@ namespace GameServer
                 throw new ApiError(400, 400506, "too many excesses");
             var combine = s.Constants["character"]["combine"];
             s.Spend(c.Player, "ClubBudget", Json.Int(character["level"]) * Json.Int(combine["clubBudgetPerLevel"]) * stuffs.Count);
-            var campaign = Json.Int(s.Seed["levelupCampaign"]?["expBonus"]);
+            var campaign = s.Seed["levelupCampaign"];
+            var baseMaster = s.Master(Json.Int(character["characterId"]));
             double exp = 0;
             foreach (var stuff in stuffs)
             {
+                // As the client's preview (Character.GetLevelupExp): the bonuses are factors, cut to whole exp after each step.
                 var master = s.Master(Json.Int(stuff["characterId"]));
                 double one = Json.Int(master["baseCombineExp"]);
-                if (Json.Int(stuff["characterId"]) == Json.Int(character["characterId"]))
-                    one *= 1 + (double)combine["sameProfileExpBonus"];
-                one *= 1 + (Json.Int(stuff["level"]) - 1) / (s.MaxLevel(master) * 3d);
-                exp += one * (100 + campaign) / 100;
+                foreach (var (field, bonus) in new[] { ("element", "sameElementExpBonus"), ("profileId", "sameProfileExpBonus"), ("groupId", "sameGroupExpBonus") })
+                    if (Json.Int(master[field]) == Json.Int(baseMaster[field]))
+                        one *= (double)combine[bonus];
+                one = (int)one;
+                one = (int)(one * (1 + (Json.Int(stuff["level"]) - 1) / (s.MaxLevel(master) * 3d)));
+                if (campaign != null)
+                    one = (int)(one * Json.Int(campaign["expBonus"]) / 100d);
+                exp += one;
             }
             var roll = c.Random("levelup").NextDouble();
             var quality = roll < 0.05 ? "Super" : roll < 0.2 ? "Great" : "Normal";

@@ -133,7 +133,7 @@ namespace GameServer
             return c;
         }
 
-        /// <summary>Sets the level (and the exp up to it) and the statuses, which grow in a line from level 1 to the max level.</summary>
+        /// <summary>Sets the level (and the exp up to it) and the statuses, which grow in a line from level 1 to the max level; a pitcher status for pitchers only.</summary>
         public void SetLevel(JsonObject c, int level)
         {
             var m = Master(Json.Int(c["characterId"]));
@@ -155,7 +155,7 @@ namespace GameServer
                     ["third"] = fs[4].DeepClone(), ["left"] = fs[5].DeepClone(), ["center"] = fs[6].DeepClone(), ["right"] = fs[7].DeepClone(),
                 },
             };
-            c["pitcherStatus"] = new JsonObject
+            c["pitcherStatus"] = m["pitcher"]?.GetValue<bool>() != true ? null : new JsonObject
             {
                 ["ballSpeed"] = Stat(4), ["accuracy"] = Stat(5), ["stamina"] = Stat(6),
                 ["suitability"] = new JsonObject { ["starter"] = ps[0].DeepClone(), ["relief"] = ps[1].DeepClone(), ["stopper"] = ps[2].DeepClone() },

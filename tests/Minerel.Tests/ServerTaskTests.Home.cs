@@ -76,6 +76,16 @@ namespace Minerel.Tests
         }
 
         [Fact]
+        public void AFielderTakesMatchExperienceAsAFielder()
+        {
+            Assert.Null(Connect(new CharactersTask()));
+            var fielder = P.Character.Characters.First(c => !c.CharacterMaster.IsPitcher());
+            // MatchResultScene.ApplyToCharacter: the match's experience, then the statuses that the character has.
+            fielder.UpdateByAdditionalExperience(100);
+            Assert.False(fielder.IsPitcher());
+        }
+
+        [Fact]
         public void ProfileChangeIsWhatTheNextUserReadReturns()
         {
             Assert.Null(Connect(new UserTask()));

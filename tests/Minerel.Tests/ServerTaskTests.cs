@@ -155,10 +155,13 @@ namespace Minerel.Tests
             var levelup = new CharactersLevelupTask();
             levelup.Param.characterId = target.id;
             levelup.Param.stuffs = spare.Take(2).Select(a => a.id).ToList();
+            // LevelupSetupView's preview, which the server's gain matches but for the quality's factor.
+            int preview = target.GetTotalLevelupExp(levelup.Param.stuffs);
             Assert.Null(Connect(levelup));
 
             Assert.Null(Connect(new CharactersTask()));
-            Assert.True(Minerel.Manager.Player.Character.GetCharacterById(target.id).exp > exp);
+            double factor = levelup.ResponseLevelupQuality == Minerel.Model.LevelupQuality.Super ? 2 : levelup.ResponseLevelupQuality == Minerel.Model.LevelupQuality.Great ? 1.5 : 1;
+            Assert.Equal(exp + (int)(preview * factor), Minerel.Manager.Player.Character.GetCharacterById(target.id).exp);
             Assert.Empty(Minerel.Manager.Player.Character.GetCharacterById(levelup.Param.stuffs));
         }
 
