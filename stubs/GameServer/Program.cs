@@ -37,16 +37,32 @@ StoryRoutes.Map(app);
 MatchRoutes.Map(app);
 SuccessRoutes.Map(app);
 
-// The asset manifest lists one bundle, the master data's, which the client downloads before it reads its master
-// tables; it carries no resources, so every resource (the tables too) comes from the client's Resources/.
-var masterBundle = Encoding.UTF8.GetBytes("{}");
-var masterHash = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(masterBundle)).ToLowerInvariant();
-var manifest = "{\"categories\":{\"master\":{\"infoList\":[{\"category\":\"master\",\"name\":\"master\",\"hash\":\""
-    + masterHash + "\",\"fileSize\":" + masterBundle.Length + "}]}}}";
+// The asset manifest lists two bundles that hold nothing: the master data's, which the client downloads before it
+// reads its master tables, and the episodes', which names the resources that story scripts and training ask for
+// (the seed's episodeResources) so that their download finds a bundle. Every resource (the tables too) still comes
+// from the client's Resources/.
+var emptyBundle = Encoding.UTF8.GetBytes("{}");
+var emptyHash = Convert.ToHexString(System.Security.Cryptography.MD5.HashData(emptyBundle)).ToLowerInvariant();
+var episodeResources = Api.Store.Seed["episodeResources"].DeepClone();
+var manifest = new JsonObject
+{
+    ["categories"] = new JsonObject
+    {
+        ["master"] = new JsonObject { ["infoList"] = new JsonArray(new JsonObject
+        {
+            ["category"] = "master", ["name"] = "master", ["hash"] = emptyHash, ["fileSize"] = emptyBundle.Length,
+        }) },
+        ["episode"] = new JsonObject { ["infoList"] = new JsonArray(new JsonObject
+        {
+            ["category"] = "episode", ["name"] = "episode", ["hash"] = emptyHash, ["fileSize"] = emptyBundle.Length,
+            ["resourcePaths"] = episodeResources.DeepClone(), ["originalPaths"] = episodeResources.DeepClone(),
+        }) },
+    },
+}.ToJsonString();
 app.MapGet("/assets/{**path}", (string path) =>
 {
-    if (path.EndsWith("/master/master"))
-        return Results.Bytes(masterBundle, "application/octet-stream");
+    if (path.EndsWith("/master/master") || path.EndsWith("/episode/episode"))
+        return Results.Bytes(emptyBundle, "application/octet-stream");
     if (!path.EndsWith("manifest"))
         return Results.NotFound();
     using var buffer = new MemoryStream();
