@@ -55,6 +55,7 @@ namespace GameServer
                 c.Player.SuccessProgress = new JsonObject { ["storyId"] = story["storyId"].DeepClone(), ["status"] = 1, ["matchRecords"] = new JsonArray() };
                 var start = c.Store.Seed["success"]["start"].DeepClone().AsObject();
                 start["storyId"] = story["storyId"].DeepClone();
+                start["specialDeckCards"] = SpecialDeck(c);
                 start["matches"] = new JsonArray(Json.Objects(c.Store.Seed["success"]["matches"]).Select(m => (JsonNode)Match(c, m, run)).ToArray());
                 return start;
             });
@@ -111,6 +112,23 @@ namespace GameServer
                 section["state"] = finished >= Json.Int(s["level"]) ? 1 : 0;
                 return (JsonNode)section;
             }).ToArray());
+        }
+
+        /// <summary>The special practice's cards: one for each starting member in batting order, then the supporter's captain's.</summary>
+        static JsonArray SpecialDeck(Call c)
+        {
+            var characterIds = Json.Objects(c.Player.Order["characters"]).Where(m => Json.Int(m["position"]) != 0).OrderBy(m => Json.Int(m["battingOrder"]))
+                .Select(m => Json.Int(c.Player.Characters.Find(x => Json.Long(x["id"]) == Json.Long(m["id"]))["characterId"])).ToList();
+            var supporterId = Json.Long(c.Body["supporterId"]);
+            var npc = Json.Objects(c.Store.Seed["success"]["supporters"]).FirstOrDefault(s => Json.Long(s["id"]) == supporterId);
+            var other = c.Store.Others(c.Player).FirstOrDefault(p => p.Id == (ulong)supporterId);
+            if (npc != null)
+                characterIds.Add(Json.Int(npc["characterId"]));
+            else if (other != null)
+                characterIds.Add(Json.Int((other.Characters.Find(x => Json.Long(x["id"]) == Json.Long(other.Order["captainId"])) ?? other.Characters[0])["characterId"]));
+            var cards = Json.Objects(c.Store.Seed["success"]["specialDeckCards"]).ToList();
+            return new JsonArray(characterIds.Select(id => cards.Find(card => Json.Int(card["id"]) == id)).Where(card => card != null)
+                .Select(card => (JsonNode)card.DeepClone()).ToArray());
         }
 
         /// <summary>A training match of the run: the seed's match against a school fixed for this run.</summary>
