@@ -39,7 +39,10 @@ namespace GameServer
             });
             Api.Map(app, "PUT", "/mypage", c =>
             {
-                c.Player.MypageCharacterId = Json.Int(c.Body["mypage"]?["playerMypageCharacterId"], c.Player.MypageCharacterId);
+                // The client sends an owned character's id and reads back the character's master id.
+                var sent = c.Body["mypage"]?["playerMypageCharacterId"];
+                if (sent != null)
+                    c.Player.MypageCharacterId = Json.Int(c.Player.Character((ulong)Json.Long(sent))["characterId"]);
                 return null;
             });
             Api.Map(app, "GET", "/mypage_banners", c => new JsonObject { ["mypageBanners"] = Json.Copy(c.Store.Seed["mypageBanners"]) });

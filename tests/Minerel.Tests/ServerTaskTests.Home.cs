@@ -56,7 +56,7 @@ namespace Minerel.Tests
         public void FavouriteAndHomeCharacterShowInTheNextReads()
         {
             Assert.Null(Connect(new CharactersTask(), new MypageTask()));
-            var target = P.Character.Characters.First(c => !c.favorite && (int)c.id != P.Mypage.Get.mypage.playerMypageCharacterId);
+            var target = P.Character.Characters.First(c => !c.favorite && c.characterId != P.Mypage.Get.mypage.playerMypageCharacterId);
             // CharacterDetailScene: an unlocked card is sent as a favourite.
             var favorite = new CharactersFavoriteTask();
             favorite.Param.Favorites.Add(target.id);
@@ -72,7 +72,8 @@ namespace Minerel.Tests
             read.CacheEnabled = false;
             Assert.Null(Connect(new CharactersTask(), read));
             Assert.True(P.Character.GetCharacterById(target.id).favorite);
-            Assert.Equal((int)target.id, P.Mypage.Get.mypage.playerMypageCharacterId);
+            // Read as a master id (Mypage.PlayerMypageCharacter, MyPageCharacterViewer).
+            Assert.Equal(target.characterId, P.Mypage.Get.mypage.playerMypageCharacterId);
         }
 
         [Fact]
