@@ -112,7 +112,7 @@ namespace GameServer
             {
                 ["id"] = v["id"].DeepClone(), ["type"] = v["type"].DeepClone(), ["resourceType"] = v["resourceType"].DeepClone(),
                 ["resourceId"] = Json.Copy(v["resourceId"]), ["purchasedStarOnly"] = v["purchasedStarOnly"].DeepClone(),
-                ["packCount"] = v["packCount"].DeepClone(), ["currentDiscount"] = 0,
+                ["packCount"] = v["packCount"].DeepClone(), ["currentDiscount"] = v["cost"].DeepClone(),
                 ["drawLimits"] = new JsonObject { ["total"] = total, ["today"] = Math.Max(0, daily) },
             };
         }
@@ -129,10 +129,18 @@ namespace GameServer
             if (c.Player.Characters.Count + pack > c.Player.Get("characterCapacity"))
                 throw new ApiError(400, 400603, "no room for more characters");
             var items = new JsonArray();
-            if (Json.Int(v["resourceType"]) == 1)
-                c.Store.SpendItem(c.Player, "GachaTicket", Json.Int(v["resourceId"]), Json.Int(v["cost"]), items);
-            else
-                c.Store.Spend(c.Player, (bool)v["purchasedStarOnly"] ? "PurchasedStar" : "Star", Json.Int(v["cost"]));
+            // A shortage answers the codes that the client's gacha top handles itself: 120000 stars, 120001 tickets.
+            try
+            {
+                if (Json.Int(v["resourceType"]) == 1)
+                    c.Store.SpendItem(c.Player, "GachaTicket", Json.Int(v["resourceId"]), Json.Int(v["cost"]), items);
+                else
+                    c.Store.Spend(c.Player, (bool)v["purchasedStarOnly"] ? "PurchasedStar" : "Star", Json.Int(v["cost"]));
+            }
+            catch (ApiError e) when (e.Code == 400201 || e.Code == 400204)
+            {
+                throw new ApiError(400, e.Code == 400201 ? 120000 : 120001, e.Message);
+            }
             c.Player.Bump("draw:" + v["id"] + ":" + Today());
             c.Player.Bump("draw:" + v["id"]);
             c.Player.Bump("gachaDraws");
