@@ -32,7 +32,7 @@ namespace Minerel.Scene
 
         void OnEnable()
         {
-            scene.SetTitle(Localize.I.Get("EventStoryHeader"));
+            scene.SetTitle("EventStoryHeader");
         }
 
         void UpdateList(List<Model.Chapter> chapters) {

@@ -80,7 +80,7 @@ namespace Minerel.Scene
 
         private void OnEnable()
         {
-            scene.SetTitle(NonMonoSingleton<Localize>.I.Get("EventStoryHeader"));
+            scene.SetTitle("EventStoryHeader");
             // Runs before Start on first enable, when chapters may still be null; ShowEventPopup
             // treats null as an empty list and hides the popup.
             ShowEventPopup(scene.eventChapterTask.chapters);

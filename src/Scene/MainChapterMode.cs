@@ -37,7 +37,7 @@ namespace Minerel.Scene
 
         private void OnEnable()
         {
-            scene.SetTitle(NonMonoSingleton<Localize>.I.Get("MainStoryHeader"));
+            scene.SetTitle("MainStoryHeader");
         }
         private void UpdateList(List<Model.Chapter> chapters)
         {

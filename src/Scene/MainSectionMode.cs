@@ -66,7 +66,7 @@ namespace Minerel.Scene
 
         private void OnEnable()
         {
-            scene.SetTitle(NonMonoSingleton<Localize>.I.Get("MainStoryHeader"));
+            scene.SetTitle("MainStoryHeader");
         }
 
         private void UpdateList(Model.Master.MainStoryChapter chapter)
