@@ -514,7 +514,7 @@ namespace Minerel.Model
             // candidates, so slots past that count become empty bench slots below.
             for (int posNum = 1;posNum <= positionEmphasis.Length ;posNum++)
             {
-                if(charactersList.Count < posNum) break;
+                if(charactersList.Select(a => a.CharacterMaster.groupId).Distinct().Count() < posNum) break;
                 
                 var positionEmphasisIndex = positionEmphasis[posNum - 1];
                 var positionIndex = positionEmphasis[posNum - 1];
@@ -524,11 +524,11 @@ namespace Minerel.Model
                 {
                     // Relief needs at least two pitchers and Closer three; otherwise those slots
                     // are ranked as plain bench.
-                    if (charactersList.Count(a=>a.IsPitcher()) < 2) positionIndex = Position.Index.Bench;
+                    if (charactersList.Where(a=>a.IsPitcher()).Select(a => a.CharacterMaster.groupId).Distinct().Count() < 2) positionIndex = Position.Index.Bench;
                 }
                 if (positionEmphasisIndex is Position.Index.Closer)
                 {
-                    if (charactersList.Count(a=>a.IsPitcher()) < 3) positionIndex = Position.Index.Bench;
+                    if (charactersList.Where(a=>a.IsPitcher()).Select(a => a.CharacterMaster.groupId).Distinct().Count() < 3) positionIndex = Position.Index.Bench;
                 }
 
                 var isPitcher = positionIndex.IsAnyEquals(Position.Index.Pitcher, Position.Index.Starting,
@@ -588,7 +588,6 @@ namespace Minerel.Model
                 for (int kLoop = 0; kLoop < positionOrderList.Count; kLoop++)
                 {
                     var ind = positionOrderList[kLoop];
-                    // Once a ranking is emptied by these removals, First() throws.
                     var topOrderChar = positionRankDic[positionOrderList[kLoop]].First();
                     if(topOrderChar == null) continue;
                     
