@@ -104,7 +104,7 @@ namespace Minerel.Tests
             return found.gameObject;
         }
 
-        static void TapIfShown(GameObject scene, string path)
+        internal static void TapIfShown(GameObject scene, string path)
         {
             var target = Find(scene, path);
             if (target.activeInHierarchy)
