@@ -88,13 +88,14 @@ namespace GameServer
             foreach (var gift in Json.Objects(starter["gifts"]))
                 AddGift(p, gift["giftableType"].ToString(), Json.Int(gift["giftableId"]), Json.Int(gift["quantity"]), gift["description"]?.ToString());
             var order = new JsonArray();
-            for (var i = 0; i < p.Characters.Count; i++)
+            // Nine starters batting 1-9 (the pitcher 9th) and a bench batting 10-12, as the client's order reads them.
+            for (var i = 0; i < Math.Min(12, p.Characters.Count); i++)
             {
                 var position = i < 9 ? i + 1 : 0;
                 order.Add(new JsonObject
                 {
                     ["id"] = p.Characters[i]["id"].DeepClone(),
-                    ["battingOrder"] = position == 0 ? 0 : position == 1 ? 9 : position - 1,
+                    ["battingOrder"] = position == 0 ? i + 1 : position == 1 ? 9 : position - 1,
                     ["position"] = position,
                     ["pitcherTurn"] = position == 1 ? 1 : 0,
                 });
