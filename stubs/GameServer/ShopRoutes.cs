@@ -113,7 +113,8 @@ namespace GameServer
                 ["id"] = v["id"].DeepClone(), ["type"] = v["type"].DeepClone(), ["resourceType"] = v["resourceType"].DeepClone(),
                 ["resourceId"] = Json.Copy(v["resourceId"]), ["purchasedStarOnly"] = v["purchasedStarOnly"].DeepClone(),
                 ["packCount"] = v["packCount"].DeepClone(), ["currentDiscount"] = v["cost"].DeepClone(),
-                ["drawLimits"] = new JsonObject { ["total"] = total, ["today"] = Math.Max(0, daily) },
+                // No limit at all is no drawLimits, as the client reads it.
+                ["drawLimits"] = v["daily"] == null && total == null ? null : new JsonObject { ["total"] = total, ["today"] = Math.Max(0, daily) },
             };
         }
 
@@ -123,7 +124,7 @@ namespace GameServer
             var gacha = Gacha(c);
             var v = Json.Objects(gacha["variations"]).FirstOrDefault(x => Json.Int(x["id"]) == c.Int("id")) ?? throw new ApiError(404, 404603, "no such variation");
             var limits = Variation(c.Player, v)["drawLimits"];
-            if (Json.Int(limits["today"]) < 1 || (limits["total"] != null && Json.Int(limits["total"]) < 1))
+            if (limits != null && (Json.Int(limits["today"]) < 1 || (limits["total"] != null && Json.Int(limits["total"]) < 1)))
                 throw new ApiError(400, 400602, "no draws left");
             var pack = Json.Int(v["packCount"], 1);
             if (c.Player.Characters.Count + pack > c.Player.Get("characterCapacity"))
