@@ -15,8 +15,9 @@ namespace GameServer
             Api.Map(app, "PUT", "/characters/sell", c =>
             {
                 var stuffs = Stuffs(c, c.Ids("stuffs"), 0);
+                // As the client's sale preview (CharacterSellPrices): the price and a sum for each level above 1.
                 foreach (var stuff in stuffs)
-                    c.Player.Add("clubBudget", Json.Int(c.Store.Master(Json.Int(stuff["characterId"]))["sellPrice"]) * Json.Int(stuff["level"]));
+                    c.Player.Add("clubBudget", Json.Int(c.Store.Master(Json.Int(stuff["characterId"]))["sellPrice"]) + (Json.Int(stuff["level"]) - 1) * Json.Int(c.Store.Seed["sellClubBudgetPerLevel"]));
                 c.Player.Characters.RemoveAll(stuffs.Contains);
                 RemoveFromOrder(c.Player, stuffs);
                 return null;

@@ -169,15 +169,22 @@ namespace Minerel.Tests
         public void SaleRemovesTheCharactersAndPaysTheClubBudget()
         {
             var spare = Spare();
-            Assert.Null(Connect(new UserTask()));
+            // One of them levelled up first, so that its price grows with its level.
+            var levelup = new CharactersLevelupTask();
+            levelup.Param.characterId = spare[0].id;
+            levelup.Param.stuffs = new List<ulong> { spare[2].id };
+            Assert.Null(Connect(levelup, new CharactersTask { CacheEnabled = false }, new UserTask { CacheEnabled = false }));
+            Assert.True(Minerel.Manager.Player.Character.GetCharacterById(spare[0].id).level > 1);
             var budget = Minerel.Manager.Player.User.Get.user.clubBudget;
             var sell = new CharactersSellTask();
             sell.Param.Stuffs = new List<ulong>(spare.Take(2).Select(c => c.id));
+            // SellModeFooter's total, which the confirmation shows.
+            var shown = sell.Param.Stuffs.Sum(id => (long)Minerel.Scene.CharacterSellPrices.GetClubBudget(Minerel.Manager.Player.Character.GetCharacterById(id)));
             var user = new UserTask();
             user.CacheEnabled = false;
             Assert.Null(Connect(sell, user));
 
-            Assert.True(Minerel.Manager.Player.User.Get.user.clubBudget > budget);
+            Assert.Equal(budget + (ulong)shown, Minerel.Manager.Player.User.Get.user.clubBudget);
             Assert.Null(Connect(new CharactersTask()));
             Assert.Empty(Minerel.Manager.Player.Character.GetCharacterById(sell.Param.Stuffs));
         }
