@@ -468,6 +468,7 @@ namespace Minerel.Model
                     // With no captain in the new lineup, the highest rarity minus awakening count
                     // is picked, ties broken by lower profile id then higher character id.
                     var captain = teamCharacterList
+                        .Where(mem => mem.id != 0)
                         .OrderByDescending(mem => mem.Character.Rarity - mem.Character.awakedCount)
                         .ThenBy(mem => mem.Character.CharacterProfileId)
                         .ThenByDescending(mem => mem.Character.characterId)

@@ -17,7 +17,7 @@ namespace Minerel.Tests
     /// Jobs 3 to 6 from the player's start: the day's login bonus, the home page and its menu, the notices, the gift
     /// box and the item list, tapped as a person does after the tutorial.
     /// </summary>
-    public class HomeJobTests : IDisposable
+    public partial class HomeJobTests : IDisposable
     {
         readonly string data = Path.Combine(Path.GetTempPath(), "minerel-home-" + Guid.NewGuid().ToString("N"));
         readonly List<string> log = new List<string>();
@@ -162,6 +162,12 @@ namespace Minerel.Tests
             TitleJobTests.Start(TitleJobTests.StartServer(), data, log);
             Minerel.Tutorial.TutorialData.SetTutorialFinished(true);
             PlayerPrefs.Save();
+            StartAgain();
+        }
+
+        /// <summary>A later start of the program with the same data folder.</summary>
+        void StartAgain()
+        {
             EngineLoop.Reset();
             OAuth2MacRails.OAuth2MacToken.Instance.ExpireAt = 0;
             // A new process sets up its audio again.
