@@ -6,11 +6,15 @@
 //   "Class.field.member": value       a member of the object in the field; "active": false starts it inactive
 //   "Class.field": "@path"            a reference: a path from the script's object ("..", "/" for the root,
 //                                     "name#1" for the second of one name), resolved when the build ends
-//   "Class.field": "name"             (an asset field) a blank asset of that name; ["a", "b"] for an array
+//   "Class.field": "name"             (an asset field) a blank asset of that name; ["a", "b"] for an array;
+//                                     (a prefab field) the prefab of that name, outside the hierarchy
+//   "Class.array.member": value       the member of each element
 //   "Class.event.onEndEdit": "Method" (a UnityEvent member) a persistent listener calling the script's method
 //   "Class+": ["Component", ...]      components that the object holds beside the script
+//   "Class.field/child+": [...]       a child of the object in the field, named child, holding those components
 //   "Class!State": "Method"           an animation event: the script gets Method a frame after an Animator on
-//                                     its object (or below it) enters State ("*": its default state, on enable)
+//                                     its object (or below it) enters State ("*": its default state, on enable);
+//                                     "Method(text)" sends it with that argument
 // "Outer>Class..." limits an entry to instances that lie in an object carrying the script Outer.
 using System;
 using System.Collections;
@@ -69,7 +73,12 @@ namespace UnityEngine
             }
             int mark = key.IndexOfAny(new[] { '.', '+', '!' });
             entry.script = mark < 0 ? key : key.Substring(0, mark);
-            if (mark >= 0 && key[mark] == '.')
+            if (key.EndsWith("+") && key[mark] == '.')
+            {
+                entry.member = key.Substring(mark + 1, key.Length - mark - 2);
+                entry.components = true;
+            }
+            else if (mark >= 0 && key[mark] == '.')
             {
                 entry.member = key.Substring(mark + 1);
             }
@@ -125,12 +134,13 @@ namespace UnityEngine
                 {
                     if (entry.components)
                     {
+                        var holder = entry.member == null ? component.gameObject : Child(component, entry.member);
                         foreach (var name in entry.value.Values<string>())
                         {
                             var type = Prefabs.ComponentType(name);
-                            if (type != null && component.gameObject.FindComponent(type) == null)
+                            if (type != null && holder.FindComponent(type) == null)
                             {
-                                component.gameObject.AddComponent(type, true);
+                                holder.AddComponent(type, true);
                             }
                         }
                     }
@@ -144,6 +154,18 @@ namespace UnityEngine
                     Debug.LogError("Scene data " + entry.script + "." + entry.member + ": " + e.Message);
                 }
             }
+        }
+
+        /// <summary>The child (a blank, made when missing) at "field/child" from the script.</summary>
+        static GameObject Child(Component script, string member)
+        {
+            int slash = member.IndexOf('/');
+            var field = FindField(script.GetType(), member.Substring(0, slash));
+            var value = field.GetValue(script);
+            var parent = value as GameObject ?? ((Component)value).gameObject;
+            string name = member.Substring(slash + 1);
+            var found = parent.transform.children.FirstOrDefault(c => c.name == name);
+            return found != null ? found.gameObject : Prefabs.Child(parent, name, null).gameObject;
         }
 
         /// <summary>The references wait until the whole scene or prefab is built.</summary>
@@ -160,6 +182,14 @@ namespace UnityEngine
         static void Set(Component script, object target, string[] path, int index, JToken value, Func<Type, string, object> blank)
         {
             string name = path[index];
+            if (target is IList items && !(target is string))
+            {
+                foreach (var element in items)
+                {
+                    Set(script, element, path, index, value, blank);
+                }
+                return;
+            }
             if (index == path.Length - 1 && name == "active" && (target is GameObject || target is Component))
             {
                 (target as GameObject ?? ((Component)target).gameObject).SetActive(value.Value<bool>());
@@ -223,7 +253,7 @@ namespace UnityEngine
                 var elementType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                 set(Collection(type, elementType, value.Values<string>().Select(n => Asset(elementType, n)).ToArray()));
             }
-            else if (typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
+            else if (typeof(Object).IsAssignableFrom(type))
             {
                 set(Asset(type, value.Value<string>()));
             }
@@ -262,7 +292,7 @@ namespace UnityEngine
             return list;
         }
 
-        /// <summary>Missing art: a blank asset of that name.</summary>
+        /// <summary>Missing art: a blank asset of that name; a prefab of that name.</summary>
         static object Asset(Type type, string name)
         {
             var asset = Resources.Load(name, type);
@@ -334,11 +364,25 @@ namespace UnityEngine
         {
             var due = dueEvents.ToArray();
             dueEvents.Clear();
-            foreach (var (script, method) in due)
+            foreach (var (script, message) in due)
             {
-                if (script)
+                int open = message.IndexOf('(');
+                var method = Messages.FindMethod(script.GetType(), open < 0 ? message : message.Substring(0, open));
+                if (!script || method == null)
                 {
-                    EngineLoop.Send(script, Messages.FindMethod(script.GetType(), method));
+                    continue;
+                }
+                try
+                {
+                    var arguments = open < 0 ? null : new object[] { Convert.ChangeType(message.Substring(open + 1, message.Length - open - 2), method.GetParameters()[0].ParameterType) };
+                    if (method.Invoke(script, arguments) is IEnumerator routine && script is MonoBehaviour behaviour)
+                    {
+                        behaviour.StartCoroutine(routine);
+                    }
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException, script);
                 }
             }
         }

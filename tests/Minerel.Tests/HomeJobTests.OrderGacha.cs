@@ -31,6 +31,16 @@ namespace Minerel.Tests
             StartAgain();
             Draw(GachaTop(), "singleButton");
             Until(() => Root("GachaResult", "GachaResultScene") != null);
+            // Taps skip the intro and show the drawn card: its name and the one marker of its rarity.
+            var drawn = Minerel.Manager.Player.Character.Characters.OrderBy(c => c.id).Last();
+            var result = Root("GachaResult", "GachaResultScene");
+            Until(() =>
+            {
+                TitleJobTests.TapIfShown(result, "gachaAnimation/fullScreenButton");
+                return result.GetComponentsInChildren<Text>().Any(t => t.name == "characterName" && t.text.Length > 0);
+            });
+            Assert.Equal(drawn.ProfileMaster.FullName, result.GetComponentsInChildren<Text>().First(t => t.name == "characterName").text);
+            Assert.Single(result.GetComponentsInChildren<Transform>(), t => t.name == "rarityObjectList");
             Assert.Equal(0, Minerel.Manager.Player.User.Get.user.Star);
             Assert.Equal(owned + 11, Minerel.Manager.Player.Character.Characters.Count);
 
