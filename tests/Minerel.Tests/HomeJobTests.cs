@@ -17,7 +17,7 @@ namespace Minerel.Tests
     /// Jobs 3 to 6 from the player's start: the day's login bonus, the home page and its menu, the notices, the gift
     /// box and the item list, tapped as a person does after the tutorial.
     /// </summary>
-    public class HomeJobTests : IDisposable
+    public partial class HomeJobTests : IDisposable
     {
         readonly string data = Path.Combine(Path.GetTempPath(), "minerel-home-" + Guid.NewGuid().ToString("N"));
         readonly List<string> log = new List<string>();

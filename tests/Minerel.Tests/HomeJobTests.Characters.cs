@@ -1,0 +1,175 @@
+using System.Collections.Generic;
+using System.Linq;
+using Minerel.GUI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using P = Minerel.Manager.Player;
+
+namespace Minerel.Tests
+{
+    /// <summary>Jobs 11, 13, 14 and 15 from the player's start: the character menu's list, detail, awakening, skills and sale.</summary>
+    public partial class HomeJobTests
+    {
+        [Fact]
+        public void CharacterListShowsEveryCharacterFiltersAndOpensItsLockableDetail()
+        {
+            var list = OpenCharacterList("characterListButton");
+            Assert.Equal(P.Character.Characters.Count + "/50", Text(list, "characterNumText"));
+            Until(() => Items(list).Count == P.Character.Characters.Count);
+            Assert.All(Items(list), i => Assert.Equal(i.Model.level.ToString(), Text(i.gameObject, "levelText")));
+
+            // The pitchers' filter leaves the pitchers and the materials, which no position filter hides.
+            Click(Find(list, "button#1"));
+            Until(() => Items(list).Count < P.Character.Characters.Count);
+            Assert.All(Items(list), i => Assert.True(i.Model.CharacterMaster.IsPitcher() || i.Model.CharacterMaster.IsMaterial()));
+
+            var item = Items(list).First(i => !i.Model.CharacterMaster.IsMaterial());
+            Click(item.gameObject);
+            Until(() => Root("CharacterDetail", "CharacterDetailScene") != null);
+            var detail = Root("CharacterDetail", "CharacterDetailScene");
+            Assert.Equal(item.Model.ProfileMaster.FullName, Text(detail, "profileDetail/charaName"));
+            Assert.Equal(item.Model.FielderStatus.meet.ToString(), Text(detail, "fielderDetail/meet"));
+            Click(Find(detail, "lockCharacterButton"));
+            Until(() => log.Contains("CharactersFavoriteTask") && P.Character.GetCharacterById(item.Model.id).favorite);
+        }
+
+        [Fact]
+        public void SaleOfTwoCharactersPaysTheirPriceAndALockedOneIsNotChosen()
+        {
+            var list = OpenCharacterList("sellButton", 2, true);
+            var items = Items(list);
+            ulong budget = P.User.Get.user.clubBudget;
+            var sold = items.Where(i => !i.GetCharacterListStatus.IsLocked).Take(2).ToList();
+            Click(items.First(i => i.GetCharacterListStatus.IsLocked).gameObject);
+            sold.ForEach(i => Click(i.gameObject));
+            Assert.Equal("2/10", Text(list, "sellModeFooter/selectedCountText"));
+
+            Click(Find(list, "sellModeFooter/confirmButton"));
+            Until(() => Root("CharacterList", "CharacterSellConfirmDialog(Clone)") != null);
+            Click(Find(Root("CharacterList", "CharacterSellConfirmDialog(Clone)"), "submitButton"));
+            Until(() => Root("CharacterList", "CharacterSellResultDialog(Clone)") != null);
+            Assert.Equal(budget + (ulong)sold.Sum(i => (long)Minerel.Scene.CharacterSellPrices.GetClubBudget(i.Model)), P.User.Get.user.clubBudget);
+            Assert.All(sold, i => Assert.Null(P.Character.GetCharacterById(i.Model.id)));
+        }
+
+        [Fact]
+        public void SkillFloweredWithSoulStonesShowsItsNewLevel()
+        {
+            var list = OpenCharacterList("talentButton", 7);
+            Click(Items(list).First(i => i.Model.InbornSkills.Any()).gameObject);
+            Until(() => Root("CharacterSkill", "CharacterSkillScene") != null);
+            var skills = Root("CharacterSkill", "CharacterSkillScene");
+            Assert.Equal("×20", Text(skills, "possessionSouls/smallPoint"));
+            Click(Find(skills, "floweringModeContents/gridView/Content/floweringItemUpgradablePrefab(Clone)/buttonExecute"));
+            Until(() => Root("CharacterSkill", "SkillFloweringConfirmDialog(Clone)") != null);
+            Click(Find(Root("CharacterSkill", "SkillFloweringConfirmDialog(Clone)"), "useStonesButton"));
+            Until(() => Root("CharacterSkill", "OkCancelDialog(Clone)") != null);
+            Click(Find(Root("CharacterSkill", "OkCancelDialog(Clone)"), "okButton"));
+            Until(() => Root("CharacterSkill", "SkillFloweringResultDialog(Clone)") != null);
+            Assert.Equal("×15", Text(skills, "possessionSouls/smallPoint"));
+            Assert.Equal("2", Text(skills, "iconLocators/SkillItem/skillTitlePresenter/prefab(Clone)/levelText"));
+        }
+
+        [Fact]
+        public void AwakeningRefusesBelowMaxLevelAndAwakesTheShopsAceWithACopy()
+        {
+            StartAfterTutorial();
+            PassLoginBonus();
+            ReceiveGifts();
+            // The shop's ace at its max level, for pocket money.
+            Click(Find(Home(), "shopButton"));
+            Until(() => Root("Shop", "ShopScene") != null);
+            var shop = Root("Shop", "ShopScene");
+            Click(Find(shop, "menuModeView/purchaseMoney"));
+            Until(() => shop.transform.Find("exchangeItemView/gridViewController/Content")?.childCount > 2);
+            Click(Find(shop, "exchangeItemView/gridViewController/Content/purchaseItemIconPrefab(Clone)#2/purchaseByBudgetButton"));
+            Until(() => Root("Shop", "ExchangeItemConfirmDialog(Clone)") != null);
+            Click(Find(Root("Shop", "ExchangeItemConfirmDialog(Clone)"), "confirmButton"));
+            Until(() => Root("Shop", "ExchangeItemResultDialog(Clone)") != null);
+            Click(Find(Root("Shop", "ExchangeItemResultDialog(Clone)"), "closeButton"));
+            // Back from the exchange view to the shop's menu, then home.
+            Click(Find(shop, "commonHeader/CommonBackButton/button"));
+            Run(1f);
+            Click(Find(shop, "commonHeader/CommonBackButton/button"));
+
+            var list = OpenCharacterMenuList("awakeningButton");
+            // The captain is below its max level: the awakening button does nothing.
+            Click(Items(list).First(i => i.Model.id == P.Team.Get.order.captainId).gameObject);
+            Until(() => Root("CharacterAwakening", "CharacterAwakeningScene") != null);
+            var awakening = Root("CharacterAwakening", "CharacterAwakeningScene");
+            Run(1f);
+            Tap.Click(Find(awakening, "awakeningButton"));
+            Run(1f);
+            Assert.Null(Root("CharacterAwakening", "AwakeningConfirmDialog(Clone)"));
+
+            Click(Find(awakening, "characterButton"));
+            Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Any(i => i.Model.IsMaxLevel()));
+            var ace = Items(Root("CharacterList", "CharacterListScene")).First(i => i.Model.IsMaxLevel()).Model;
+            Click(Items(Root("CharacterList", "CharacterListScene")).First(i => i.Model.IsMaxLevel()).gameObject);
+            Until(() => Root("CharacterAwakening", "CharacterAwakeningScene")?.transform.Find("characterRequirementList/characterListItem/prefab(Clone)") != null);
+            awakening = Root("CharacterAwakening", "CharacterAwakeningScene");
+            Click(Find(awakening, "characterRequirementList/characterListItem/prefab(Clone)"));
+            Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Count > 1);
+            list = Root("CharacterList", "CharacterListScene");
+            Click(Items(list).First(i => i.Model.characterId == ace.characterId && i.Model.id != ace.id && !i.GetCharacterListStatus.IsLocked).gameObject);
+            Click(Find(list, "awakeningMaterialSelectModeFooter/submitButton"));
+            Until(() => Root("CharacterAwakening", "CharacterAwakeningScene")?.transform.Find("characterRequirementList/level") != null);
+            awakening = Root("CharacterAwakening", "CharacterAwakeningScene");
+            Run(1f);
+            Click(Find(awakening, "awakeningButton"));
+            Until(() => Root("CharacterAwakening", "AwakeningConfirmDialog(Clone)") != null);
+            Click(Find(Root("CharacterAwakening", "AwakeningConfirmDialog(Clone)"), "submitButton"));
+            Until(() => log.Contains("CharactersAwakeTask") && Find(awakening, "fullScreenButton").activeInHierarchy);
+            // A tap skips the animation once it plays with the awakened character.
+            Until(() => { Tap.Click(Find(awakening, "fullScreenButton")); Run(0.5f); return Root("AwakeningResult", "AwakeningResultScene") != null; });
+            Assert.Equal(101, P.Character.GetCharacterById(ace.id).characterId);
+            Assert.StartsWith("40/", Text(Root("AwakeningResult", "AwakeningResultScene"), "levelText"));
+        }
+
+        void ReceiveGifts()
+        {
+            Click(Find(Home(), "presentButton"));
+            Until(() => Root("Gift", "GiftScene")?.transform.Find("unreceivedView/gridViewController/Content")?.childCount > 0);
+            Click(Find(Root("Gift", "GiftScene"), "unreceivedView/omniButton#4"));
+            Until(() => Root("Gift", "OkCancelDialog(Clone)") != null);
+            Click(Find(Root("Gift", "OkCancelDialog(Clone)"), "okButton"));
+            Click(Find(Root("Gift", "GiftScene"), "commonHeader/CommonBackButton/button"));
+        }
+
+        /// <summary>
+        /// From the start through the day's bonus (and the gift box's receive-all, whose characters are outside the
+        /// order) to the character menu's list in one of its modes, past its tips.
+        /// </summary>
+        GameObject OpenCharacterList(string menuButton, int tips = 0, bool gifts = false)
+        {
+            StartAfterTutorial();
+            PassLoginBonus();
+            if (gifts)
+            {
+                ReceiveGifts();
+            }
+            return OpenCharacterMenuList(menuButton, tips);
+        }
+
+        GameObject OpenCharacterMenuList(string menuButton, int tips = 0)
+        {
+            Click(Find(Home(), "characterMenuButton"));
+            Until(() => Root("CharacterMenu", "CharacterMenuScene") != null);
+            Click(Find(Root("CharacterMenu", "CharacterMenuScene"), menuButton));
+            Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Count > 0);
+            for (int i = 0; i < tips; i++)
+            {
+                Until(() => Root("CharacterList", "TutorialCommentaryDialog(Clone)") != null);
+                Click(Find(Root("CharacterList", "TutorialCommentaryDialog(Clone)"), "nextbutton"));
+                Run(0.5f);
+            }
+            return Root("CharacterList", "CharacterListScene");
+        }
+
+        static List<CharacterListItemRectangular> Items(GameObject list)
+        {
+            return Find(list, "gridViewController").GetComponentsInChildren<CharacterListItemRectangular>().Where(i => i.gameObject.activeInHierarchy).ToList();
+        }
+    }
+}
