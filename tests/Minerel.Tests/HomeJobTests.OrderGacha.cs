@@ -63,6 +63,12 @@ namespace Minerel.Tests
             var order = Order();
             Assert.Equal("league_rank_g1", Find(order, "teamEvaluate/valueImage").GetComponent<Image>().sprite.name);
             Until(() => Text(order, "teamSkillCountText") == "1");
+            Click(Find(order, "teamEffectButton"));
+            Until(() => Root("OrderComposition", "OrderTeamSkillListDialog(Clone)")?.GetComponentsInChildren<Text>().Any(t => t.name == "title") == true);
+            string skill = Root("OrderComposition", "OrderTeamSkillListDialog(Clone)").GetComponentsInChildren<Text>().First(t => t.name == "title").text;
+            Assert.Contains(Minerel.Manager.Master.TeamSkill, t => t.title == skill);
+            EngineLoop.PressKey(KeyCode.Escape);
+            Run(1f);
 
             // A copy of a starter may take that starter's place; the list's pick shows on the order.
             var slot = Find(order, "startingMemberList").GetComponentsInChildren<OrderMemberList>()
