@@ -181,7 +181,7 @@ namespace UnityEngine
                 }
                 return type.IsAbstract ? null : Child(host, name, type);
             }
-            if (IsPlainSerializable(type) && !InChain(type) && chain.Count < MaxDepth)
+            if ((IsPlainSerializable(type) || IsSerializableStruct(type)) && !InChain(type) && chain.Count < MaxDepth)
             {
                 var instance = Create(type);
                 chain.Add(instance);
@@ -257,6 +257,11 @@ namespace UnityEngine
                 return (type.Namespace ?? "").StartsWith("UnityEngine");
             }
             return type.IsDefined(typeof(SerializableAttribute), false);
+        }
+
+        static bool IsSerializableStruct(Type type)
+        {
+            return type.IsValueType && !type.IsPrimitive && !type.IsEnum && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly;
         }
 
         static object Create(Type type)
@@ -421,7 +426,7 @@ namespace UnityEngine
             var type = value.GetType();
             if (type.IsValueType)
             {
-                if (!type.IsPrimitive && !type.IsEnum && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly)
+                if (IsSerializableStruct(type))
                 {
                     CopyFields(value, value, map, depth + 1);
                 }

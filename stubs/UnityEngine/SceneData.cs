@@ -5,10 +5,12 @@
 //   "Class.field": value              an inspector value (bool, number, string, enum name)
 //   "Class.field.member": value       a member of the object in the field; "active": false starts it inactive
 //   "Class.field": "@path"            a reference: a path from the script's object ("..", "/" for the root,
-//                                     "name#1" for the second of one name), resolved when the build ends
+//                                     "name#1" for the second of one name), resolved when the build ends;
+//                                     "@+path" makes the missing steps as blanks (a text in a row of its own)
 //   "Class.field": "name"             (an asset field) a blank asset of that name; ["a", "b"] for an array;
 //                                     (a prefab field) the prefab of that name, outside the hierarchy
-//   "Class.array.member": value       the member of each element
+//   "Class.array.member": value       the member of each element; "Class.array.2.member" of the third
+//   "Class.array": [v, ...]           the elements' values (numbers, strings, objects of a struct's fields)
 //   "Class.event.onEndEdit": "Method" (a UnityEvent member) a persistent listener calling the script's method
 //   "Class+": ["Component", ...]      components that the object holds beside the script
 //   "Class.field/child+": [...]       a child of the object in the field, named child, holding those components
@@ -184,9 +186,18 @@ namespace UnityEngine
             string name = path[index];
             if (target is IList items && !(target is string))
             {
-                foreach (var element in items)
+                if (int.TryParse(name, out int at))
                 {
+                    var element = items[at];
+                    Set(script, element, path, index + 1, value, blank);
+                    items[at] = element;
+                    return;
+                }
+                for (int i = 0; i < items.Count; i++)
+                {
+                    var element = items[i];
                     Set(script, element, path, index, value, blank);
+                    items[i] = element;
                 }
                 return;
             }
@@ -233,7 +244,7 @@ namespace UnityEngine
                 var owner = script.gameObject;
                 pendingReferences.Add(() =>
                 {
-                    var found = Find(owner, value.Value<string>().Substring(1));
+                    var found = Find(owner, value.Value<string>().Substring(1).TrimStart('+'), value.Value<string>().StartsWith("@+"));
                     if (found == null)
                     {
                         Debug.LogError("Scene data " + script.GetType().Name + "." + string.Join(".", path) + ": no object at " + value);
@@ -245,13 +256,13 @@ namespace UnityEngine
             else if ((type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))) && value.Type == JTokenType.Integer)
             {
                 var elementType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                var elements = Enumerable.Range(0, value.Value<int>()).Select(_ => blank(elementType, name)).ToArray();
+                var elements = Enumerable.Range(0, value.Value<int>()).Select(_ => blank(elementType, name) ?? (elementType.IsValueType ? Activator.CreateInstance(elementType) : null)).ToArray();
                 set(Collection(type, elementType, elements));
             }
             else if (value.Type == JTokenType.Array)
             {
                 var elementType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                set(Collection(type, elementType, value.Values<string>().Select(n => Asset(elementType, n)).ToArray()));
+                set(Collection(type, elementType, value.Select(v => typeof(Object).IsAssignableFrom(elementType) ? Asset(elementType, v.Value<string>()) : v.ToObject(elementType)).ToArray()));
             }
             else if (typeof(Object).IsAssignableFrom(type))
             {
@@ -315,7 +326,8 @@ namespace UnityEngine
             add.Invoke(unityEvent, new object[] { Expression.Lambda(delegateType, call, parameters).Compile() });
         }
 
-        static GameObject Find(GameObject from, string path)
+        /// <summary>The object at the path; with make, missing steps are made as blanks.</summary>
+        static GameObject Find(GameObject from, string path, bool make)
         {
             var at = from.transform;
             if (path.StartsWith("/"))
@@ -337,7 +349,8 @@ namespace UnityEngine
                 int mark = name.LastIndexOf('#');
                 int nth = mark > 0 ? int.Parse(name.Substring(mark + 1)) : 0;
                 string plain = mark > 0 ? name.Substring(0, mark) : name;
-                at = at.children.Where(c => c.name == plain).Skip(nth).FirstOrDefault();
+                var next = at.children.Where(c => c.name == plain).Skip(nth).FirstOrDefault();
+                at = next == null && make ? Prefabs.Child(at.gameObject, plain, null).transform : next;
             }
             return at?.gameObject;
         }
