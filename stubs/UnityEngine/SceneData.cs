@@ -5,12 +5,18 @@
 //   "Class.field": value              an inspector value (bool, number, string, enum name)
 //   "Class.field.member": value       a member of the object in the field; "active": false starts it inactive
 //   "Class.field": "@path"            a reference: a path from the script's object ("..", "/" for the root,
-//                                     "name#1" for the second of one name), resolved when the build ends
-//   "Class.field": "name"             (an asset field) a blank asset of that name; ["a", "b"] for an array
+//                                     "name#1" for the second of one name), resolved when the build ends;
+//                                     "@+path" makes the missing steps as blanks (a text in a row of its own)
+//   "Class.field": "name"             (an asset field) a blank asset of that name; ["a", "b"] for an array;
+//                                     (a prefab field) the prefab of that name, outside the hierarchy
+//   "Class.array.member": value       the member of each element; "Class.array.2.member" of the third
+//   "Class.array": [v, ...]           the elements' values (numbers, strings, objects of a struct's fields)
 //   "Class.event.onEndEdit": "Method" (a UnityEvent member) a persistent listener calling the script's method
 //   "Class+": ["Component", ...]      components that the object holds beside the script
+//   "Class.field/child+": [...]       a child of the object in the field, named child, holding those components
 //   "Class!State": "Method"           an animation event: the script gets Method a frame after an Animator on
-//                                     its object (or below it) enters State ("*": its default state, on enable)
+//                                     its object (or below it) enters State ("*": its default state, on enable);
+//                                     "Method(text)" sends it with that argument
 // "Outer>Class..." limits an entry to instances that lie in an object carrying the script Outer.
 using System;
 using System.Collections;
@@ -69,7 +75,12 @@ namespace UnityEngine
             }
             int mark = key.IndexOfAny(new[] { '.', '+', '!' });
             entry.script = mark < 0 ? key : key.Substring(0, mark);
-            if (mark >= 0 && key[mark] == '.')
+            if (key.EndsWith("+") && key[mark] == '.')
+            {
+                entry.member = key.Substring(mark + 1, key.Length - mark - 2);
+                entry.components = true;
+            }
+            else if (mark >= 0 && key[mark] == '.')
             {
                 entry.member = key.Substring(mark + 1);
             }
@@ -125,12 +136,13 @@ namespace UnityEngine
                 {
                     if (entry.components)
                     {
+                        var holder = entry.member == null ? component.gameObject : Child(component, entry.member);
                         foreach (var name in entry.value.Values<string>())
                         {
                             var type = Prefabs.ComponentType(name);
-                            if (type != null && component.gameObject.FindComponent(type) == null)
+                            if (type != null && holder.FindComponent(type) == null)
                             {
-                                component.gameObject.AddComponent(type, true);
+                                holder.AddComponent(type, true);
                             }
                         }
                     }
@@ -144,6 +156,18 @@ namespace UnityEngine
                     Debug.LogError("Scene data " + entry.script + "." + entry.member + ": " + e.Message);
                 }
             }
+        }
+
+        /// <summary>The child (a blank, made when missing) at "field/child" from the script.</summary>
+        static GameObject Child(Component script, string member)
+        {
+            int slash = member.IndexOf('/');
+            var field = FindField(script.GetType(), member.Substring(0, slash));
+            var value = field.GetValue(script);
+            var parent = value as GameObject ?? ((Component)value).gameObject;
+            string name = member.Substring(slash + 1);
+            var found = parent.transform.children.FirstOrDefault(c => c.name == name);
+            return found != null ? found.gameObject : Prefabs.Child(parent, name, null).gameObject;
         }
 
         /// <summary>The references wait until the whole scene or prefab is built.</summary>
@@ -160,6 +184,23 @@ namespace UnityEngine
         static void Set(Component script, object target, string[] path, int index, JToken value, Func<Type, string, object> blank)
         {
             string name = path[index];
+            if (target is IList items && !(target is string))
+            {
+                if (int.TryParse(name, out int at))
+                {
+                    var element = items[at];
+                    Set(script, element, path, index + 1, value, blank);
+                    items[at] = element;
+                    return;
+                }
+                for (int i = 0; i < items.Count; i++)
+                {
+                    var element = items[i];
+                    Set(script, element, path, index, value, blank);
+                    items[i] = element;
+                }
+                return;
+            }
             if (index == path.Length - 1 && name == "active" && (target is GameObject || target is Component))
             {
                 (target as GameObject ?? ((Component)target).gameObject).SetActive(value.Value<bool>());
@@ -203,7 +244,7 @@ namespace UnityEngine
                 var owner = script.gameObject;
                 pendingReferences.Add(() =>
                 {
-                    var found = Find(owner, value.Value<string>().Substring(1));
+                    var found = Find(owner, value.Value<string>().Substring(1).TrimStart('+'), value.Value<string>().StartsWith("@+"));
                     if (found == null)
                     {
                         Debug.LogError("Scene data " + script.GetType().Name + "." + string.Join(".", path) + ": no object at " + value);
@@ -215,15 +256,15 @@ namespace UnityEngine
             else if ((type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))) && value.Type == JTokenType.Integer)
             {
                 var elementType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                var elements = Enumerable.Range(0, value.Value<int>()).Select(_ => blank(elementType, name)).ToArray();
+                var elements = Enumerable.Range(0, value.Value<int>()).Select(_ => blank(elementType, name) ?? (elementType.IsValueType ? Activator.CreateInstance(elementType) : null)).ToArray();
                 set(Collection(type, elementType, elements));
             }
             else if (value.Type == JTokenType.Array)
             {
                 var elementType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                set(Collection(type, elementType, value.Values<string>().Select(n => Asset(elementType, n)).ToArray()));
+                set(Collection(type, elementType, value.Select(v => typeof(Object).IsAssignableFrom(elementType) ? Asset(elementType, v.Value<string>()) : v.ToObject(elementType)).ToArray()));
             }
-            else if (typeof(Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
+            else if (typeof(Object).IsAssignableFrom(type))
             {
                 set(Asset(type, value.Value<string>()));
             }
@@ -262,7 +303,7 @@ namespace UnityEngine
             return list;
         }
 
-        /// <summary>Missing art: a blank asset of that name.</summary>
+        /// <summary>Missing art: a blank asset of that name; a prefab of that name.</summary>
         static object Asset(Type type, string name)
         {
             var asset = Resources.Load(name, type);
@@ -285,7 +326,8 @@ namespace UnityEngine
             add.Invoke(unityEvent, new object[] { Expression.Lambda(delegateType, call, parameters).Compile() });
         }
 
-        static GameObject Find(GameObject from, string path)
+        /// <summary>The object at the path; with make, missing steps are made as blanks.</summary>
+        static GameObject Find(GameObject from, string path, bool make)
         {
             var at = from.transform;
             if (path.StartsWith("/"))
@@ -307,7 +349,8 @@ namespace UnityEngine
                 int mark = name.LastIndexOf('#');
                 int nth = mark > 0 ? int.Parse(name.Substring(mark + 1)) : 0;
                 string plain = mark > 0 ? name.Substring(0, mark) : name;
-                at = at.children.Where(c => c.name == plain).Skip(nth).FirstOrDefault();
+                var next = at.children.Where(c => c.name == plain).Skip(nth).FirstOrDefault();
+                at = next == null && make ? Prefabs.Child(at.gameObject, plain, null).transform : next;
             }
             return at?.gameObject;
         }
@@ -334,11 +377,25 @@ namespace UnityEngine
         {
             var due = dueEvents.ToArray();
             dueEvents.Clear();
-            foreach (var (script, method) in due)
+            foreach (var (script, message) in due)
             {
-                if (script)
+                int open = message.IndexOf('(');
+                var method = Messages.FindMethod(script.GetType(), open < 0 ? message : message.Substring(0, open));
+                if (!script || method == null)
                 {
-                    EngineLoop.Send(script, Messages.FindMethod(script.GetType(), method));
+                    continue;
+                }
+                try
+                {
+                    var arguments = open < 0 ? null : new object[] { Convert.ChangeType(message.Substring(open + 1, message.Length - open - 2), method.GetParameters()[0].ParameterType) };
+                    if (method.Invoke(script, arguments) is IEnumerator routine && script is MonoBehaviour behaviour)
+                    {
+                        behaviour.StartCoroutine(routine);
+                    }
+                }
+                catch (TargetInvocationException e)
+                {
+                    Debug.LogException(e.InnerException, script);
                 }
             }
         }
