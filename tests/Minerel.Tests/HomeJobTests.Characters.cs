@@ -19,6 +19,11 @@ namespace Minerel.Tests
             Until(() => Items(list).Count == P.Character.Characters.Count);
             Assert.All(Items(list), i => Assert.Equal(i.Model.level.ToString(), Text(i.gameObject, "levelText")));
 
+            // The header's sort button turns the order round.
+            var order = Items(list).Select(i => i.Model.id).ToList();
+            Click(Find(list, "commonHeader/SortButton"));
+            Until(() => Items(list).Count == order.Count && Items(list).First().Model.id != order.First());
+
             // The pitchers' filter leaves the pitchers and the materials, which no position filter hides.
             Click(Find(list, "button#1"));
             Until(() => Items(list).Count < P.Character.Characters.Count);
