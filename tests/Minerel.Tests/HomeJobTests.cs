@@ -162,6 +162,12 @@ namespace Minerel.Tests
             TitleJobTests.Start(TitleJobTests.StartServer(), data, log);
             Minerel.Tutorial.TutorialData.SetTutorialFinished(true);
             PlayerPrefs.Save();
+            StartAgain();
+        }
+
+        /// <summary>A later start of the program with the same data folder.</summary>
+        void StartAgain()
+        {
             EngineLoop.Reset();
             OAuth2MacRails.OAuth2MacToken.Instance.ExpireAt = 0;
             // A new process sets up its audio again.
