@@ -134,7 +134,10 @@ namespace GameServer
             return c;
         }
 
-        /// <summary>Sets the level (and the exp up to it) and the statuses, which grow in a line from level 1 to the max level; a pitcher status for pitchers only.</summary>
+        /// <summary>
+        /// Sets the level (and the exp up to it) and the statuses, which grow in a line from level 1 to the max level,
+        /// each limit break point adding its constant; a pitcher status for pitchers only.
+        /// </summary>
         public void SetLevel(JsonObject c, int level)
         {
             var m = Master(Json.Int(c["characterId"]));
@@ -144,7 +147,12 @@ namespace GameServer
             if (Json.Int(c["exp"]) < TotalExp(level))
                 c["exp"] = TotalExp(level);
             var t = max > 1 ? (level - 1) / (double)(max - 1) : 0;
-            int Stat(int i) { return Json.Int(m["stat"][i]) + (int)((Json.Int(m["statMax"][i]) - Json.Int(m["stat"][i])) * t); }
+            string[] names = { "meet", "power", "agility", "defence", "ballSpeed", "accuracy", "stamina" };
+            int Stat(int i)
+            {
+                return Json.Int(m["stat"][i]) + (int)((Json.Int(m["statMax"][i]) - Json.Int(m["stat"][i])) * t)
+                    + Json.Int(c["excesses"]?[names[i]]) * Json.Int(Constants["character"]["excess"][names[i]]);
+            }
             var fs = m["fielderSuit"].AsArray();
             var ps = m["pitcherSuit"].AsArray();
             c["fielderStatus"] = new JsonObject

@@ -132,6 +132,52 @@ namespace Minerel.Tests
             Assert.StartsWith("40/", Text(Root("AwakeningResult", "AwakeningResultScene"), "levelText"));
         }
 
+        [Fact]
+        public void LevelupWithTwoCopiesBreaksTheLimitAndShowsTheNewLevelKeptOnTheNextRead()
+        {
+            // The gift box's two copies of the pitcher at the order's head are its materials.
+            var list = OpenCharacterList("levelupButton", 6, true);
+            var target = Items(list).First(i => i.Model.CharacterMaster.IsPitcher()).Model;
+            Click(Items(list).First(i => i.Model.id == target.id).gameObject);
+            Until(() => Root("Levelup", "LevelupScene") != null);
+            var scene = Root("Levelup", "LevelupScene");
+            Click(Find(scene, "levelupView/characterSelectButon"));
+            Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Count(i => !i.GetCharacterListStatus.IsLocked) == 2);
+            list = Root("CharacterList", "CharacterListScene");
+            Items(list).Where(i => !i.GetCharacterListStatus.IsLocked).ToList().ForEach(i => Click(i.gameObject));
+            Click(Find(list, "levelupCharacterSelectModeFooter/confirmButton"));
+            Until(() => Root("Levelup", "LevelupScene")?.transform.Find("levelupView/levelupSelectedNumber").GetComponent<Text>().text == "2/10");
+            scene = Root("Levelup", "LevelupScene");
+            string preview = Text(scene, "levelupView/expForNextLevel");
+            Click(Find(scene, "levelupView/levelupButton"));
+            Until(() => Root("Levelup", "CharacterLevelupConfirmDialog(Clone)") != null);
+            Click(Find(Root("Levelup", "CharacterLevelupConfirmDialog(Clone)"), "submitButton"));
+
+            // The copies give two limit break points: one to meet, one to stamina.
+            Until(() => Root("Levelup", "ExcessConfirmDialog(Clone)") != null);
+            var excess = Root("Levelup", "ExcessConfirmDialog(Clone)");
+            Click(Find(excess, "meetButton/okButton"));
+            Click(Find(excess, "staminaButton/okButton"));
+            string meet = Text(excess, "meetText"), stamina = Text(excess, "staminaRow/staminaText");
+            Click(Find(excess, "okButton"));
+            Until(() => log.Contains("CharactersLevelupTask") && Find(scene, "fullScreenButton").activeInHierarchy);
+            Click(Find(scene, "fullScreenButton"));
+            Click(Find(scene, "levelupResultView/skipAnimation"));
+            var after = P.Character.GetCharacterById(target.id);
+            Assert.True(after.level > target.level);
+            Assert.Equal(after.level.ToString(), Text(scene, "levelupResultView/levelText"));
+            Assert.Equal(preview, Text(scene, "levelupResultView/expForNextLevel"));
+            Assert.Equal("2/8", Text(scene, "levelupResultView/excesses"));
+            Assert.Equal((meet, stamina), (Text(scene, "levelupResultView/meetText"), Text(scene, "levelupResultView/staminaRow/staminaText")));
+
+            P.Clear();
+            StartAgain();
+            Home();
+            list = OpenCharacterMenuList("characterListButton");
+            Assert.Equal((after.level, after.exp, after.FielderStatus.meet), (P.Character.GetCharacterById(target.id).level, P.Character.GetCharacterById(target.id).exp, P.Character.GetCharacterById(target.id).FielderStatus.meet));
+            Assert.Equal(after.level.ToString(), Text(Items(list).First(i => i.Model.id == target.id).gameObject, "levelText"));
+        }
+
         void ReceiveGifts()
         {
             Click(Find(Home(), "presentButton"));
