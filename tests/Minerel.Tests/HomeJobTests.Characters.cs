@@ -35,6 +35,15 @@ namespace Minerel.Tests
             var detail = Root("CharacterDetail", "CharacterDetailScene");
             Assert.Equal(item.Model.ProfileMaster.FullName, Text(detail, "profileDetail/charaName"));
             Assert.Equal(item.Model.FielderStatus.meet.ToString(), Text(detail, "fielderDetail/meet"));
+            // Back on its skills tab from the status tab, the inborn skills' list names them.
+            Click(Find(detail, "statusButton"));
+            Click(Find(detail, "skillButton"));
+            Click(Find(detail, "skillView/inbornSkills/descriptionButton"));
+            Until(() => Root("CharacterDetail", "SkillListDialog(Clone)") != null);
+            var skills = Root("CharacterDetail", "SkillListDialog(Clone)");
+            Assert.Equal("Inborn skills", Text(skills, "titleText"));
+            Assert.Equal(item.Model.InbornSkills.First().SkillMaster.title, Text(skills, "skillList/listItemOrigin(Clone)/skillTitlePresenter/prefab(Clone)/titleText"));
+            Click(Find(skills, "closeButton"));
             Click(Find(detail, "lockCharacterButton"));
             Until(() => log.Contains("CharactersFavoriteTask") && P.Character.GetCharacterById(item.Model.id).favorite);
         }
