@@ -73,8 +73,8 @@ namespace Minerel.Model
         }
 
         /// <summary>
-        /// Returns four values, one per element 0 to 3: 1 plus the largest conditionBonus among
-        /// bonuses whose evidence is met, or 1 when none apply. With bonuses 2 and 3 usable for
+        /// Returns five values, one per element 0 to 4 (the character master's): 1 plus the largest
+        /// conditionBonus among bonuses whose evidence is met, or 1 when none apply. With bonuses 2 and 3 usable for
         /// element 0, its entry is 4. Throws if the section has no master row.
         /// </summary>
         public List<int> GetConditionWithBonus(SuccessBondsEvidence bondsEvidence)
@@ -83,7 +83,7 @@ namespace Minerel.Model
             var bonuses = Manager.Master.SuccessMatchBonus.GetByBonusGroup(bonus_group);
 
             var results = new List<int>();
-            for (int elementid = 0; elementid < 4; elementid++)
+            for (int elementid = 0; elementid <= 4; elementid++)
             {
                 var usable = bonuses.Where(b => b.element == elementid && bondsEvidence.IsEnoughOf(b.GetRequireEvidence()))
                     .ToList();
