@@ -150,6 +150,10 @@ namespace Minerel.Tests
             Click(Items(list).First(i => i.Model.id == target.id).gameObject);
             Until(() => Root("Levelup", "LevelupScene") != null);
             var scene = Root("Levelup", "LevelupScene");
+            // Without materials the level-up button does nothing.
+            Tap.Click(Find(scene, "levelupView/levelupButton"));
+            Run(1f);
+            Assert.Null(Root("Levelup", "CharacterLevelupConfirmDialog(Clone)"));
             Click(Find(scene, "levelupView/characterSelectButon"));
             Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Count(i => !i.GetCharacterListStatus.IsLocked) == 2);
             list = Root("CharacterList", "CharacterListScene");
