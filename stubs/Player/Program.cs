@@ -189,8 +189,8 @@ namespace Minerel.Player
             {
                 yield break;
             }
-            var text = gameObject.GetComponents<Text>().FirstOrDefault();
-            var selectable = gameObject.GetComponents<Selectable>().FirstOrDefault(s => s is Button || s is Toggle || s is InputField || s is Slider);
+            var text = gameObject.GetComponents<Text>().FirstOrDefault(t => t.enabled);
+            var selectable = gameObject.GetComponents<Selectable>().FirstOrDefault(s => s.enabled && (s is Button || s is Toggle || s is InputField || s is Slider));
             if (selectable != null)
             {
                 string state = selectable.IsInteractable() ? "" : " (disabled)";
