@@ -161,7 +161,6 @@ namespace Minerel.Tests
             Click(Find(list, "levelupCharacterSelectModeFooter/confirmButton"));
             Until(() => Root("Levelup", "LevelupScene")?.transform.Find("levelupView/levelupSelectedNumber").GetComponent<Text>().text == "2/10");
             scene = Root("Levelup", "LevelupScene");
-            string preview = Text(scene, "levelupView/expForNextLevel");
             Click(Find(scene, "levelupView/levelupButton"));
             Until(() => Root("Levelup", "CharacterLevelupConfirmDialog(Clone)") != null);
             Click(Find(Root("Levelup", "CharacterLevelupConfirmDialog(Clone)"), "submitButton"));
@@ -179,7 +178,8 @@ namespace Minerel.Tests
             var after = P.Character.GetCharacterById(target.id);
             Assert.True(after.level > target.level);
             Assert.Equal(after.level.ToString(), Text(scene, "levelupResultView/levelText"));
-            Assert.Equal(preview, Text(scene, "levelupResultView/expForNextLevel"));
+            // The preview counts a normal level-up; the server may roll a greater one, which the result shows.
+            Assert.Equal(Localize.I.Format("ExpFormat", after.GetTotalExpLevelAt(after.level + 1) - after.exp), Text(scene, "levelupResultView/expForNextLevel"));
             Assert.Equal("2/8", Text(scene, "levelupResultView/excesses"));
             Assert.Equal((meet, stamina), (Text(scene, "levelupResultView/meetText"), Text(scene, "levelupResultView/staminaRow/staminaText")));
 
