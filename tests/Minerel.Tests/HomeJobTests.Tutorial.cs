@@ -77,11 +77,16 @@ namespace Minerel.Tests
 
         readonly System.Collections.Generic.HashSet<GameObject> followed = new System.Collections.Generic.HashSet<GameObject>();
 
-        /// <summary>Waits, tapping any story on the way through to its end.</summary>
+        /// <summary>Waits, tapping any story on the way through to its end (its first choice where it asks).</summary>
         void Wait(System.Func<bool> condition)
         {
             Until(() =>
             {
+                var choice = Root("CharagekiMain", "CharagekiMainScene")?.GetComponentsInChildren<Button>().FirstOrDefault(b => b.name == "selectButtons");
+                if (choice != null && Tap.Click(choice.gameObject))
+                {
+                    Run(0.5f);
+                }
                 TapShown("CharagekiMain", "CharagekiMainScene", "ButtonScreenTap");
                 return condition();
             });
