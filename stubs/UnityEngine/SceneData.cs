@@ -381,7 +381,7 @@ namespace UnityEngine
             {
                 int open = message.IndexOf('(');
                 var method = Messages.FindMethod(script.GetType(), open < 0 ? message : message.Substring(0, open));
-                if (!script || method == null)
+                if (!script || method == null || !script.gameObject.activeInHierarchy)
                 {
                     continue;
                 }

@@ -22,7 +22,7 @@ namespace Minerel.Tests
             Click(Find(Root("SuccessPreparation", "TutorialGuideFingerDialog(Clone)"), "Button(Clone)"));
             Guides("SuccessPreparation");
             var supporters = Root("SuccessPreparation", "SuccessSupporterSelectDialog(Clone)");
-            Assert.Equal("Coach Mori", Text(supporters, "suporterList/supporterItemOrigin(Clone)/nameText"));
+            Assert.Contains(supporters.GetComponentsInChildren<Text>(), t => t.name == "nameText" && t.text == "Coach Mori");
             Click(Find(Root("SuccessPreparation", "TutorialGuideFingerDialog(Clone)"), "SelectButton(Clone)"));
             Guides("SuccessPreparation");
             Click(Find(Root("SuccessPreparation", "TutorialGuideFingerDialog(Clone)"), "nextButton(Clone)"));

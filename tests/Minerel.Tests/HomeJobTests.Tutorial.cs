@@ -16,6 +16,30 @@ namespace Minerel.Tests
         [Fact]
         public void TutorialRunsFromTheTermsToTheHomePageWithTheEnteredName()
         {
+            var drawn = PlayTutorial();
+            PassLoginBonus();
+            Assert.Equal("Minami高校", Text(Home(), "commonHeader/RankActLeft/schoolNameText"));
+            Assert.Contains("UpdateTutorialTask", log);
+            Assert.Equal("Rin", Minerel.Manager.Player.User.Get.user.fullName);
+
+            // The server has the tutorial finished and the scouted character; the next start goes to the home page.
+            var progress = new Minerel.Network.GetTutorialProgressTask();
+            var characters = new Minerel.Network.CharactersTask();
+            bool done = false;
+            var info = new Minerel.Manager.NetworkManager.TaskListInfo(new System.Collections.Generic.List<Minerel.Network.ApiTask> { progress, characters });
+            info.OnSuccess += () => done = true;
+            Minerel.Manager.NetworkManager.I.Connect(info);
+            Until(() => done);
+            Assert.True(progress.GetResult().finished);
+            Assert.Contains(Minerel.Manager.Player.Character.Characters, c => c.characterId == drawn.characterId);
+            StartAgain();
+            Home();
+            Assert.False(SceneManager.GetSceneByName("Tutorial").isLoaded);
+        }
+
+        /// <summary>A new player's first start, from the terms through the tutorial to its name entry; answers the scouted character.</summary>
+        Minerel.Model.Character PlayTutorial()
+        {
             TitleJobTests.Start(TitleJobTests.StartServer(), data, log);
             Step("Tutorial", "TermsOfServiceDialog(Clone)", "acceptTosCheckBox");
             Step("Tutorial", "TermsOfServiceDialog(Clone)", "acceptButton");
@@ -55,24 +79,7 @@ namespace Minerel.Tests
             Tap.Type(Find(entry, "schoolName"), "Minami");
             Click(Find(entry, "confirmButton"));
             Step("Tutorial", "RegisterPlayerDataConfirmDialog(Clone)", "confirmButton");
-            PassLoginBonus();
-            Assert.Equal("Minami高校", Text(Home(), "commonHeader/RankActLeft/schoolNameText"));
-            Assert.Contains("UpdateTutorialTask", log);
-            Assert.Equal("Rin", Minerel.Manager.Player.User.Get.user.fullName);
-
-            // The server has the tutorial finished and the scouted character; the next start goes to the home page.
-            var progress = new Minerel.Network.GetTutorialProgressTask();
-            var characters = new Minerel.Network.CharactersTask();
-            bool done = false;
-            var info = new Minerel.Manager.NetworkManager.TaskListInfo(new System.Collections.Generic.List<Minerel.Network.ApiTask> { progress, characters });
-            info.OnSuccess += () => done = true;
-            Minerel.Manager.NetworkManager.I.Connect(info);
-            Until(() => done);
-            Assert.True(progress.GetResult().finished);
-            Assert.Contains(Minerel.Manager.Player.Character.Characters, c => c.characterId == drawn.characterId);
-            StartAgain();
-            Home();
-            Assert.False(SceneManager.GetSceneByName("Tutorial").isLoaded);
+            return drawn;
         }
 
         readonly System.Collections.Generic.HashSet<GameObject> followed = new System.Collections.Generic.HashSet<GameObject>();
