@@ -22,7 +22,8 @@ namespace Minerel.Tests
             Click(Find(Root("SuccessPreparation", "TutorialGuideFingerDialog(Clone)"), "Button(Clone)"));
             Guides("SuccessPreparation");
             var supporters = Root("SuccessPreparation", "SuccessSupporterSelectDialog(Clone)");
-            Assert.Equal("Coach Mori", Text(supporters, "suporterList/supporterItemOrigin(Clone)/nameText"));
+            // Other players' captains come first, then the stand-in's coach.
+            Assert.Contains("Coach Mori", Find(supporters, "suporterList").GetComponentsInChildren<Text>().Select(t => t.text));
             Click(Find(Root("SuccessPreparation", "TutorialGuideFingerDialog(Clone)"), "SelectButton(Clone)"));
             Guides("SuccessPreparation");
             Click(Find(Root("SuccessPreparation", "TutorialGuideFingerDialog(Clone)"), "nextButton(Clone)"));
