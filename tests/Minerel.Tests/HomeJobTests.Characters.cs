@@ -35,6 +35,15 @@ namespace Minerel.Tests
             var detail = Root("CharacterDetail", "CharacterDetailScene");
             Assert.Equal(item.Model.ProfileMaster.FullName, Text(detail, "profileDetail/charaName"));
             Assert.Equal(item.Model.FielderStatus.meet.ToString(), Text(detail, "fielderDetail/meet"));
+            // Back on its skills tab from the status tab, the inborn skills' list names them.
+            Click(Find(detail, "statusButton"));
+            Click(Find(detail, "skillButton"));
+            Click(Find(detail, "skillView/inbornSkills/descriptionButton"));
+            Until(() => Root("CharacterDetail", "SkillListDialog(Clone)") != null);
+            var skills = Root("CharacterDetail", "SkillListDialog(Clone)");
+            Assert.Equal("Inborn skills", Text(skills, "titleText"));
+            Assert.Equal(item.Model.InbornSkills.First().SkillMaster.title, Text(skills, "skillList/listItemOrigin(Clone)/skillTitlePresenter/prefab(Clone)/titleText"));
+            Click(Find(skills, "closeButton"));
             Click(Find(detail, "lockCharacterButton"));
             Until(() => log.Contains("CharactersFavoriteTask") && P.Character.GetCharacterById(item.Model.id).favorite);
         }
@@ -141,6 +150,10 @@ namespace Minerel.Tests
             Click(Items(list).First(i => i.Model.id == target.id).gameObject);
             Until(() => Root("Levelup", "LevelupScene") != null);
             var scene = Root("Levelup", "LevelupScene");
+            // Without materials the level-up button does nothing.
+            Tap.Click(Find(scene, "levelupView/levelupButton"));
+            Run(1f);
+            Assert.Null(Root("Levelup", "CharacterLevelupConfirmDialog(Clone)"));
             Click(Find(scene, "levelupView/characterSelectButon"));
             Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Count(i => !i.GetCharacterListStatus.IsLocked) == 2);
             list = Root("CharacterList", "CharacterListScene");
@@ -148,7 +161,6 @@ namespace Minerel.Tests
             Click(Find(list, "levelupCharacterSelectModeFooter/confirmButton"));
             Until(() => Root("Levelup", "LevelupScene")?.transform.Find("levelupView/levelupSelectedNumber").GetComponent<Text>().text == "2/10");
             scene = Root("Levelup", "LevelupScene");
-            string preview = Text(scene, "levelupView/expForNextLevel");
             Click(Find(scene, "levelupView/levelupButton"));
             Until(() => Root("Levelup", "CharacterLevelupConfirmDialog(Clone)") != null);
             Click(Find(Root("Levelup", "CharacterLevelupConfirmDialog(Clone)"), "submitButton"));
@@ -166,7 +178,8 @@ namespace Minerel.Tests
             var after = P.Character.GetCharacterById(target.id);
             Assert.True(after.level > target.level);
             Assert.Equal(after.level.ToString(), Text(scene, "levelupResultView/levelText"));
-            Assert.Equal(preview, Text(scene, "levelupResultView/expForNextLevel"));
+            // The preview counts a normal level-up; the server may roll a greater one, which the result shows.
+            Assert.Equal(Localize.I.Format("ExpFormat", after.GetTotalExpLevelAt(after.level + 1) - after.exp), Text(scene, "levelupResultView/expForNextLevel"));
             Assert.Equal("2/8", Text(scene, "levelupResultView/excesses"));
             Assert.Equal((meet, stamina), (Text(scene, "levelupResultView/meetText"), Text(scene, "levelupResultView/staminaRow/staminaText")));
 
