@@ -88,7 +88,7 @@ namespace Minerel.Tests
         [Fact]
         public void AwakeningRefusesBelowMaxLevelAndAwakesTheShopsAceWithACopy()
         {
-            StartAfterTutorial();
+            StartBehindTutorial();
             PassLoginBonus();
             ReceiveGifts();
             // The shop's ace at its max level, for pocket money.
@@ -145,7 +145,7 @@ namespace Minerel.Tests
         public void LevelupWithTwoCopiesBreaksTheLimitAndShowsTheNewLevelKeptOnTheNextRead()
         {
             // The gift box's two copies of the pitcher at the order's head are its materials.
-            var list = OpenCharacterList("levelupButton", 6, true);
+            var list = OpenCharacterList("levelupButton", 6, true, true);
             var target = Items(list).First(i => i.Model.CharacterMaster.IsPitcher()).Model;
             Click(Items(list).First(i => i.Model.id == target.id).gameObject);
             Until(() => Root("Levelup", "LevelupScene") != null);
@@ -205,9 +205,16 @@ namespace Minerel.Tests
         /// From the start through the day's bonus (and the gift box's receive-all, whose characters are outside the
         /// order) to the character menu's list in one of its modes, past its tips.
         /// </summary>
-        GameObject OpenCharacterList(string menuButton, int tips = 0, bool gifts = false)
+        GameObject OpenCharacterList(string menuButton, int tips = 0, bool gifts = false, bool behind = false)
         {
-            StartAfterTutorial();
+            if (behind)
+            {
+                StartBehindTutorial();
+            }
+            else
+            {
+                StartAfterTutorial();
+            }
             PassLoginBonus();
             if (gifts)
             {

@@ -67,7 +67,7 @@ namespace Minerel.Tests
         [Fact]
         public void HomePageShowsThePlayerAndItsMenuOpensTheScreens()
         {
-            StartAfterTutorial();
+            StartBehindTutorial();
             PassLoginBonus();
             var home = Home();
             Assert.Equal("10/10", Text(home, "commonHeader/RankActLeft/actGaugeText"));
@@ -158,6 +158,12 @@ namespace Minerel.Tests
         /// tutorial's last step marks it, then a new start of the program.
         /// </summary>
         void StartAfterTutorial()
+        {
+            PlayTutorial();
+        }
+
+        /// <summary>A player whose device has the tutorial marked finished (the state these tests were written for).</summary>
+        void StartBehindTutorial()
         {
             TitleJobTests.Start(TitleJobTests.StartServer(), data, log);
             Minerel.Tutorial.TutorialData.SetTutorialFinished(true);
