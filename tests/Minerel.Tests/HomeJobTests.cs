@@ -213,19 +213,19 @@ namespace Minerel.Tests
             return Root("MyPage", "MyPageScene");
         }
 
-        static string Text(GameObject root, string path)
+        internal static string Text(GameObject root, string path)
         {
             return Find(root, path).GetComponent<Text>().text;
         }
 
-        static GameObject Root(string scene, string name)
+        internal static GameObject Root(string scene, string name)
         {
             var found = SceneManager.GetSceneByName(scene);
             return found.isLoaded ? found.GetRootGameObjects().FirstOrDefault(r => r.name == name && r.activeInHierarchy) : null;
         }
 
         /// <summary>The object at a path as the player names it, "name#1" for the second of one name.</summary>
-        static GameObject Find(GameObject root, string path)
+        internal static GameObject Find(GameObject root, string path)
         {
             Assert.True(root != null, path);
             var at = root.transform;
@@ -246,7 +246,7 @@ namespace Minerel.Tests
             Run(0.1f);
         }
 
-        static void Run(float seconds)
+        internal static void Run(float seconds)
         {
             for (int i = 0; i < Mathf.RoundToInt(seconds / EngineLoop.FrameSeconds); i++)
             {

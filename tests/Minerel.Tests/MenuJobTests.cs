@@ -10,6 +10,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Minerel.Tests.HomeJobTests;
 
 namespace Minerel.Tests
 {
@@ -262,45 +263,10 @@ namespace Minerel.Tests
             return opened;
         }
 
-        static string Text(GameObject root, string path)
-        {
-            return Find(root, path).GetComponent<Text>().text;
-        }
-
-        static GameObject Root(string scene, string name)
-        {
-            var found = SceneManager.GetSceneByName(scene);
-            return found.isLoaded ? found.GetRootGameObjects().FirstOrDefault(r => r.name == name && r.activeInHierarchy) : null;
-        }
-
-        /// <summary>The object at a path as the player names it, "name#1" for the second of one name.</summary>
-        static GameObject Find(GameObject root, string path)
-        {
-            Assert.True(root != null, path);
-            var at = root.transform;
-            foreach (var name in path.Split('/'))
-            {
-                int mark = name.LastIndexOf('#');
-                string plain = mark > 0 ? name.Substring(0, mark) : name;
-                int nth = mark > 0 ? int.Parse(name.Substring(mark + 1)) : 0;
-                at = at?.Cast<Transform>().Where(c => c.name == plain).Skip(nth).FirstOrDefault();
-            }
-            Assert.True(at != null, path);
-            return at.gameObject;
-        }
-
         static void Click(GameObject target)
         {
             Assert.True(Tap.Click(target) || target.GetComponents<OmniButton>().Length > 0, target.name);
             Run(0.2f);
-        }
-
-        static void Run(float seconds)
-        {
-            for (int i = 0; i < Mathf.RoundToInt(seconds / EngineLoop.FrameSeconds); i++)
-            {
-                EngineLoop.Step();
-            }
         }
 
         GameObject Until(string scene, string root)
