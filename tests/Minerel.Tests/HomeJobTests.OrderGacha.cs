@@ -70,9 +70,9 @@ namespace Minerel.Tests
             EngineLoop.PressKey(KeyCode.Escape);
             Run(1f);
 
-            // A copy of a starter may take that starter's place; the list's pick shows on the order.
-            var slot = Find(order, "startingMemberList").GetComponentsInChildren<OrderMemberList>()
-                .First(m => m.CharacterImageListItem.Model?.characterId == drawn.characterId);
+            // The drawn character takes its copy's place, or the first starter's; the list's pick shows on the order.
+            var members = Find(order, "startingMemberList").GetComponentsInChildren<OrderMemberList>();
+            var slot = members.FirstOrDefault(m => m.CharacterImageListItem.Model?.characterId == drawn.characterId) ?? members.First(m => m.CharacterImageListItem.Model != null);
             Click(slot.CharacterImageListItem.gameObject);
             Until(() => Root("OrderReplace", "OrderReplaceScene")?.GetComponentsInChildren<CharacterListItemRectangular>().Any(i => i.Model?.id == drawn.id) == true);
             var replace = Root("OrderReplace", "OrderReplaceScene");
