@@ -170,7 +170,6 @@ namespace Minerel.Tests
             var excess = Root("Levelup", "ExcessConfirmDialog(Clone)");
             Click(Find(excess, "meetButton/okButton"));
             Click(Find(excess, "staminaButton/okButton"));
-            string meet = Text(excess, "meetText"), stamina = Text(excess, "staminaRow/staminaText");
             Click(Find(excess, "okButton"));
             Until(() => log.Contains("CharactersLevelupTask") && Find(scene, "fullScreenButton").activeInHierarchy);
             Click(Find(scene, "fullScreenButton"));
@@ -181,7 +180,7 @@ namespace Minerel.Tests
             // The preview counts a normal level-up; the server may roll a greater one, which the result shows.
             Assert.Equal(Localize.I.Format("ExpFormat", after.GetTotalExpLevelAt(after.level + 1) - after.exp), Text(scene, "levelupResultView/expForNextLevel"));
             Assert.Equal("2/8", Text(scene, "levelupResultView/excesses"));
-            Assert.Equal((meet, stamina), (Text(scene, "levelupResultView/meetText"), Text(scene, "levelupResultView/staminaRow/staminaText")));
+            Assert.Equal((after.FielderStatus.meet.ToString(), after.PitcherStatus.stamina.ToString()), (Text(scene, "levelupResultView/meetText"), Text(scene, "levelupResultView/staminaRow/staminaText")));
 
             P.Clear();
             StartAgain();
