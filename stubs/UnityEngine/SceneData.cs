@@ -10,13 +10,17 @@
 //   "Class.field": "name"             (an asset field) a blank asset of that name; ["a", "b"] for an array;
 //                                     (a prefab field) the prefab of that name, outside the hierarchy
 //   "Class.array.member": value       the member of each element; "Class.array.2.member" of the third
-//   "Class.array": [v, ...]           the elements' values (numbers, strings, objects of a struct's fields)
+//   "Class.field.Component.member"    a step may name a component of the object in hand (added when missing)
+//   "Class.array": [v, ...]           the elements' values (numbers, strings, objects of a struct's fields,
+//                                     "@path" references)
 //   "Class.event.onEndEdit": "Method" (a UnityEvent member) a persistent listener calling the script's method
 //   "Class+": ["Component", ...]      components that the object holds beside the script
 //   "Class.field/child+": [...]       a child of the object in the field, named child, holding those components
 //   "Class!State": "Method"           an animation event: the script gets Method a frame after an Animator on
 //                                     its object (or below it) enters State ("*": its default state, on enable);
 //                                     "Method(text)" sends it with that argument
+//   "Class~State": "Next"             an animator transition: that Animator goes on from State ("*": its default
+//                                     state) to Next a frame later; "Next?Trigger" once Trigger is set (used up)
 // "Outer>Class..." limits an entry to instances that lie in an object carrying the script Outer.
 using System;
 using System.Collections;
@@ -33,7 +37,7 @@ namespace UnityEngine
     {
         sealed class Entry
         {
-            public string outer, script, member, state;
+            public string outer, script, member, state, from;
             public bool components;
             public JToken value;
         }
@@ -43,6 +47,7 @@ namespace UnityEngine
         static List<Entry> entries;
         static readonly List<Action> pendingReferences = new List<Action>();
         static readonly List<(Component target, string method)> dueEvents = new List<(Component, string)>();
+        static readonly List<(Animator animator, int state, string next)> transitions = new List<(Animator, int, string)>();
 
         static List<Entry> Entries
         {
@@ -73,7 +78,7 @@ namespace UnityEngine
                 entry.outer = key.Substring(0, outer);
                 key = key.Substring(outer + 1);
             }
-            int mark = key.IndexOfAny(new[] { '.', '+', '!' });
+            int mark = key.IndexOfAny(new[] { '.', '+', '!', '~' });
             entry.script = mark < 0 ? key : key.Substring(0, mark);
             if (key.EndsWith("+") && key[mark] == '.')
             {
@@ -87,6 +92,10 @@ namespace UnityEngine
             else if (mark >= 0 && key[mark] == '!')
             {
                 entry.state = key.Substring(mark + 1);
+            }
+            else if (mark >= 0 && key[mark] == '~')
+            {
+                entry.from = key.Substring(mark + 1);
             }
             else
             {
@@ -130,7 +139,7 @@ namespace UnityEngine
         /// <summary>Applies the entries of a component that the builder fills (its fields are filled already).</summary>
         internal static void Apply(Component component, Func<Type, string, object> blank)
         {
-            foreach (var entry in Entries.Where(e => e.state == null && Applies(e, component)))
+            foreach (var entry in Entries.Where(e => e.state == null && e.from == null && Applies(e, component)))
             {
                 try
                 {
@@ -208,6 +217,12 @@ namespace UnityEngine
             }
             var field = FindField(target.GetType(), name);
             var property = field == null ? target.GetType().GetProperty(name, Members) : null;
+            var holder = target as GameObject ?? (target as Component)?.gameObject;
+            if (field == null && property == null && holder != null && Prefabs.ComponentType(name) is Type componentType)
+            {
+                Set(script, holder.FindComponent(componentType) ?? holder.AddComponent(componentType, true), path, index + 1, value, blank);
+                return;
+            }
             if (field == null && property == null)
             {
                 throw new MissingMemberException(target.GetType().Name, name);
@@ -262,7 +277,18 @@ namespace UnityEngine
             else if (value.Type == JTokenType.Array)
             {
                 var elementType = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                set(Collection(type, elementType, value.Select(v => typeof(Object).IsAssignableFrom(elementType) ? Asset(elementType, v.Value<string>()) : v.ToObject(elementType)).ToArray()));
+                var elements = value.Select(v => typeof(Object).IsAssignableFrom(elementType) ? (v.Value<string>().StartsWith("@") ? null : Asset(elementType, v.Value<string>())) : v.ToObject(elementType)).ToArray();
+                var collection = Collection(type, elementType, elements);
+                set(collection);
+                var owner = script.gameObject;
+                foreach (var (reference, at) in value.Select((v, i) => (v.Type == JTokenType.String ? v.Value<string>() : "", i)).Where(r => r.Item1.StartsWith("@")))
+                {
+                    pendingReferences.Add(() =>
+                    {
+                        var found = Find(owner, reference.Substring(1).TrimStart('+'), reference.StartsWith("@+"));
+                        ((IList)collection)[at] = elementType == typeof(GameObject) ? found : (object)found?.GetComponent(elementType);
+                    });
+                }
             }
             else if (typeof(Object).IsAssignableFrom(type))
             {
@@ -358,6 +384,17 @@ namespace UnityEngine
         /// <summary>An Animator entered a state: the animation events of the scripts on its object or above it.</summary>
         internal static void AnimatorEntered(Animator animator, int stateHash, bool byDefault)
         {
+            foreach (var entry in Entries.Where(e => e.from != null && (e.from == "*" ? byDefault : Animator.StringToHash(e.from) == stateHash)))
+            {
+                for (var t = animator.transform; t != null; t = t.parent)
+                {
+                    if (t.gameObject.components.Any(c => Applies(entry, c)))
+                    {
+                        transitions.Add((animator, byDefault ? animator.GetCurrentAnimatorStateInfo(0).shortNameHash : stateHash, entry.value.Value<string>()));
+                        break;
+                    }
+                }
+            }
             foreach (var entry in Entries.Where(e => e.state != null && (e.state == "*" ? byDefault : Animator.StringToHash(e.state) == stateHash)))
             {
                 for (var t = animator.transform; t != null; t = t.parent)
@@ -375,6 +412,20 @@ namespace UnityEngine
         /// <summary>Sends the animation events that came due (once a frame, the clips being already at their end).</summary>
         internal static void SendEvents()
         {
+            foreach (var transition in transitions.ToArray())
+            {
+                var (animator, state, next) = transition;
+                int ask = next.IndexOf('?');
+                if (!animator || animator.GetCurrentAnimatorStateInfo(0).shortNameHash != state)
+                {
+                    transitions.Remove(transition);
+                }
+                else if (ask < 0 || animator.UseTrigger(next.Substring(ask + 1)))
+                {
+                    transitions.Remove(transition);
+                    animator.Play(ask < 0 ? next : next.Substring(0, ask));
+                }
+            }
             var due = dueEvents.ToArray();
             dueEvents.Clear();
             foreach (var (script, message) in due)
@@ -404,6 +455,7 @@ namespace UnityEngine
         {
             pendingReferences.Clear();
             dueEvents.Clear();
+            transitions.Clear();
         }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): what is animated. Animation clips and controllers are missing
 // art, so an Animator plays nothing: its current state is the one last played or cross-faded to, already at
 // its end (normalizedTime 1 when it is entered, and past 1 as game time goes on, as a finished state's time
-// does; the default state counts from enable), and its parameters keep what was set. The animation events that
+// does; the default state counts from enable), and its parameters keep what was set. The transitions that its
+// controller would hold come from the scene data too. The animation events that
 // its clips would send come from the scene data (SceneData).
 using System;
 using System.Collections.Generic;
@@ -142,6 +143,14 @@ namespace UnityEngine
         // A trigger stays set until it is reset, as nothing consumes it.
         public void SetTrigger(string name) { parameters[StringToHash(name)] = true; }
         public void ResetTrigger(string name) { parameters[StringToHash(name)] = false; }
+
+        // A transition that waits on a trigger uses it up.
+        internal bool UseTrigger(string name)
+        {
+            bool set = Get(StringToHash(name), false);
+            ResetTrigger(name);
+            return set;
+        }
 
         private T Get<T>(int id, T fallback)
         {
