@@ -19,7 +19,7 @@ namespace Minerel.Tests
             Until(() => Root("SuccessPreparation", "OkCancelDialog(Clone)") != null);
             Click(Find(Root("SuccessPreparation", "OkCancelDialog(Clone)"), "okButton"));
             Guides("SuccessPreparation");
-            Click(Find(Root("SuccessPreparation", "TutorialGuideFingerDialog(Clone)"), "Button(Clone)"));
+            Click(Find(Root("SuccessPreparation", "TutorialGuideFingerDialog(Clone)"), "nextButton(Clone)"));
             Guides("SuccessPreparation");
             var supporters = Root("SuccessPreparation", "SuccessSupporterSelectDialog(Clone)");
             // Other players' captains come first, then the stand-in's coach.
