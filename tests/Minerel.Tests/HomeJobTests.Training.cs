@@ -5,15 +5,16 @@ using Xunit;
 
 namespace Minerel.Tests
 {
-    /// <summary>Job 22 from the player's start: the training's preparation and its guides, the prologue, the card game.</summary>
+    /// <summary>Job 22 from the player's start: the training's preparation, the card game with its special practice, the matches, the skills, the result and the training list.</summary>
     public partial class HomeJobTests
     {
         [Fact]
-        public void TrainingStartsWithTheSupporterAndPlaysTheRecommendedCards()
+        public void TrainingRunsFromItsPreparationToItsResultThatTheListShows()
         {
             StartAfterTutorial();
             PassLoginBonus();
             Click(Find(Home(), "cinderellaStoryButton/button"));
+            int act = Minerel.Manager.Player.User.Get.user.act;
             Guides("SuccessPreparation");
             Click(Find(Root("SuccessPreparation", "TutorialGuideFingerDialog(Clone)"), "goButton(Clone)"));
             Until(() => Root("SuccessPreparation", "OkCancelDialog(Clone)") != null);
@@ -45,11 +46,100 @@ namespace Minerel.Tests
             Assert.Equal("4", Text(game, "_sceneTotalScore/_addScoreTexts#1/_score"));
             Click(Find(game, "_cardAreaController/_executionButton"));
             Guides("SuccessCardGame");
-            // The second turn's episode, then the turn passes: four left in the section.
+
+            // Their two partner cards fill Aoki's intimacy: the special practice deals the members' cards, and five power clear it.
+            Click(Find(game, "_animationPlayer/_specialPracticeAnimator/_nextButton"));
+            Guides("SuccessCardGame");
+            Click(Find(game, "_hand/_choiceButton"));
+            Click(Find(game, "_hand#1/_choiceButton"));
+            Click(Find(game, "_cardAreaController/_executionButtonSp"));
+            Guides("SuccessCardGame");
+            Assert.Equal("2", Text(game, "_animationPlayer/_specialPracticeAnimator/Pre_Success_SuccessCutIn(Clone)/_rankAfterText"));
+            Click(Find(game, "_animationPlayer/_specialPracticeAnimator/_nextButton"));
+            // The clear episode, then the second turn's.
+            Episode();
+            Guides("SuccessCardGame");
             Episode();
             Until(() => Text(game, "_timeKeeper/_turn") == "4");
-            Assert.Equal("18", Text(game, "_sceneTotalScore/_scoreTexts/_score"));
-            Assert.Equal("4", Text(game, "_sceneTotalScore/_scoreTexts#1/_score"));
+            Assert.Equal("23", Text(game, "_sceneTotalScore/_scoreTexts/_score"));
+            Assert.Equal("2", Text(game, "_practicePartners/_partnerArea/_practicePartnerPrefab(Clone)/_level"));
+
+            // Section 1's months to its match, then section 2's to the last match.
+            Turns(4, false);
+            Match();
+            Assert.Equal("Spring", Text(Root("SuccessSectionClear", "SuccessSectionClearScene"), "sectionTitleText"));
+            Click(Find(Root("SuccessSectionClear", "SuccessSectionClearScene"), "nextButton"));
+            Guides("SuccessCardGame");
+            Assert.Equal("2", Text(Root("SuccessCardGame", "SuccessCardScene"), "_timeKeeper/_section"));
+            Turns(2, true);
+            Match();
+
+            // The run is claimed: the first member learns the skill the story offers, and the server finishes the run.
+            var clear = Root("SuccessSectionClear", "SuccessSectionClearScene");
+            string power = Text(clear, "powerText");
+            Click(Find(clear, "claimButton"));
+            Guides("SuccessSkillSelection");
+            Click(Find(Root("SuccessSkillSelection", "TutorialGuideFingerDialog(Clone)"), "learner1(Clone)/selectButton"));
+            Guides("SuccessSkillSelection");
+            Assert.Equal("Speed II", Text(Root("SuccessSkillSelection", "SuccessSkillSelectionScene"), "skillSelectionView/exchangeList/contentBase/exchangePartOrigin(Clone)/skillLabelPresenter/prefab(Clone)/titleText"));
+            Click(Find(Root("SuccessSkillSelection", "TutorialGuideFingerDialog(Clone)"), "exchangePartOrigin(Clone)(Clone)/selectButton"));
+            Guides("SuccessSkillSelection");
+            Click(Find(Root("SuccessSkillSelection", "TutorialGuideFingerDialog(Clone)"), "acceptButton(Clone)"));
+            Guides("SuccessSkillSelection");
+            Click(Find(Root("SuccessSkillSelection", "SuccessSkillSelectionScene"), "learnerSelectionView/submitButon"));
+            Guides("SuccessSkillSelection");
+            Click(Find(Root("SuccessSkillSelection", "SkillSelectionConfirmDialog(Clone)"), "okButton"));
+            Guides("SuccessResult");
+            var result = Root("SuccessResult", "SuccessResultScene");
+            Assert.Equal(power, Text(result, "scoreBoard/powerText"));
+            Click(Find(Root("SuccessResult", "TutorialGuideFingerDialog(Clone)"), "nextButton(Clone)"));
+            Until(() => Root("SuccessClear", "SuccessClearScene") != null);
+            Click(Find(Root("SuccessClear", "SuccessClearScene"), "nextButton"));
+
+            // The training list has the finished run's first section open.
+            Until(() => Root("SuccessPreparation", "OkCancelDialog(Clone)") != null);
+            Click(Find(Root("SuccessPreparation", "OkCancelDialog(Clone)"), "okButton"));
+            // The server kept the run: act spent once, the chosen skill learned.
+            Assert.Equal(act - 1, Minerel.Manager.Player.User.Get.user.act);
+            Assert.Contains(Minerel.Manager.Player.Character.Characters, c => c.characterId == 2 && c.Skills.Exists(k => k.skillId == 6 && !k.isInborn));
+            Click(Find(Root("SuccessPreparation", "SuccessPreparationScene"), "commonHeader/GlobalMenuButton"));
+            Click(Find(Root("SuccessPreparation", "GlobalMenuDialog(Clone)"), "storyListButton"));
+            Until(() => Root("StoryListTop", "StoryListTopScene") != null);
+            Click(Find(Root("StoryListTop", "StoryListTopScene"), "successStoryButton"));
+            Until(() => Root("StoryListSuccess", "StoryListSuccessScene")?.transform.Find("chapter/gridViewController/Content/listItemPrefab(Clone)") != null);
+            Click(Find(Root("StoryListSuccess", "StoryListSuccessScene"), "chapter/gridViewController/Content/listItemPrefab(Clone)/button"));
+            Until(() => Root("StoryListSuccess", "StoryListSuccessScene").transform.Find("section/gridViewController/Content/listItemPrefab(Clone)#1") != null);
+            var sections = Find(Root("StoryListSuccess", "StoryListSuccessScene"), "section/gridViewController/Content");
+            Assert.True(Find(sections, "listItemPrefab(Clone)").GetComponent<Button>().interactable);
+            Assert.False(Find(sections, "listItemPrefab(Clone)#1").GetComponent<Button>().interactable);
+        }
+
+        /// <summary>Turns played with the hand's first card, to the section's match (the section's guides between turns).</summary>
+        void Turns(int count, bool guided)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                var game = Root("SuccessCardGame", "SuccessCardScene");
+                Click(Find(game, "_hand/_choiceButton"));
+                Click(Find(game, "_cardAreaController/_executionButton"));
+                Run(8f);
+                if (guided || i == count - 1)
+                {
+                    Guides("SuccessCardGame");
+                }
+            }
+        }
+
+        /// <summary>The section's match from its preparation's bonus to the section's clear.</summary>
+        void Match()
+        {
+            Step("SuccessMatchPreparation", "SuccessMatchPreparationScene", "_bonusAnimationController/_nextButton");
+            Guides("SuccessMatchPreparation");
+            Step("SuccessMatchPreparation", "SuccessMatchPreparationScene", "canvas/Pre_SuccessMatchPlayBallButton(Clone)/_playBallButton");
+            Step("MatchAnimation", "MatchAnimationScene", "canvas/MatchAnimationVs(Clone)/backgroundBtn");
+            Step("MatchAnimation", "MatchAnimationScene", "playballView/uiCanvas/PreMatchIntroGroundAnimation(Clone)/backgroundBtn");
+            Step("MatchAnimation", "MatchAnimationScene", "resultView/touchArea");
+            Until(() => Root("SuccessSectionClear", "SuccessSectionClearScene") != null);
         }
 
         /// <summary>A training episode in the story player, its first choice taken, to its end.</summary>
