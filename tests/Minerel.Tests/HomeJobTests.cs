@@ -67,7 +67,7 @@ namespace Minerel.Tests
         [Fact]
         public void HomePageShowsThePlayerAndItsMenuOpensTheScreens()
         {
-            StartBehindTutorial();
+            StartAfterTutorial();
             PassLoginBonus();
             var home = Home();
             Assert.Equal("10/10", Text(home, "commonHeader/RankActLeft/actGaugeText"));
@@ -77,6 +77,11 @@ namespace Minerel.Tests
             // The favourite (character 1, profile 1) speaks one of its card or profile lines.
             Until(() => Minerel.Manager.AudioManager.I.GetComponents<CriAtomSource>()
                 .Any(s => s.cueName != null && (s.cueName.StartsWith("character_000001_") || s.cueName.StartsWith("profile_001_"))));
+            // Full screen leaves the character alone on the page; a tap on the ground brings the rest back.
+            Click(Find(home, "characterView/fullScreen"));
+            Assert.False(Find(home, "commonHeader").activeSelf);
+            Click(Find(home, "characterView/screenButton"));
+            Assert.True(Find(home, "commonHeader").activeSelf);
 
             Click(Find(home, "commonHeader/GlobalMenuButton"));
             Until(() => Root("MyPage", "GlobalMenuDialog(Clone)") != null);
@@ -153,12 +158,10 @@ namespace Minerel.Tests
             return shown;
         }
 
-        /// <summary>
-        /// A player's start after the tutorial: signed up at the title, the tutorial's end marked on the device as the
-        /// tutorial's last step marks it, then a new start of the program.
-        /// </summary>
+        /// <summary>A new player's first start, played through the tutorial to the home page.</summary>
         void StartAfterTutorial()
         {
+            NewAudio();
             PlayTutorial();
         }
 
@@ -176,8 +179,7 @@ namespace Minerel.Tests
         {
             EngineLoop.Reset();
             OAuth2MacRails.OAuth2MacToken.Instance.ExpireAt = 0;
-            // A new process sets up its audio again.
-            typeof(Minerel.Manager.AudioManager).GetField("isReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            NewAudio();
             EngineLoop.DataFolder = data;
             Minerel.Player.Program.Start(typeof(SceneManifest).Assembly);
             Run(3.5f);
@@ -189,6 +191,12 @@ namespace Minerel.Tests
             Click(Find(title, "startButton"));
             Run(1f);
             Click(Find(title, "startButton"));
+        }
+
+        /// <summary>A new process sets up its audio again (the audio manager marks its setup done in a static).</summary>
+        static void NewAudio()
+        {
+            typeof(Minerel.Manager.AudioManager).GetField("isReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         }
 
         /// <summary>The home page once it has read the player and its dialogs (apologies, the day's notices, the
