@@ -83,13 +83,23 @@ namespace Minerel.Tests
             Click(Find(home, "characterView/screenButton"));
             Assert.True(Find(home, "commonHeader").activeSelf);
 
-            Click(Find(home, "commonHeader/GlobalMenuButton"));
-            Until(() => Root("MyPage", "GlobalMenuDialog(Clone)") != null);
-            Click(Find(Root("MyPage", "GlobalMenuDialog(Clone)"), "profileButton"));
-            Until(() => Root("UserStatusTop", "UserStatusTopScene") != null);
-            Click(Find(Root("UserStatusTop", "UserStatusTopScene"), "commonHeader/GlobalMenuButton"));
-            Until(() => Root("UserStatusTop", "GlobalMenuDialog(Clone)") != null);
-            Click(Find(Root("UserStatusTop", "GlobalMenuDialog(Clone)"), "myPageButton"));
+            // Each entry of the global menu opens its screen, the menu opened from the header of the screen before.
+            string at = "MyPage";
+            foreach (var (entry, scene, root) in new[] { ("gameButton", "MatchTop", "MatchTopScene"),
+                ("storyListButton", "StoryListTop", "StoryListTopScene"), ("characterMenuButton", "CharacterMenu", "CharacterMenuScene"),
+                ("scoutButton", "GachaTop", "GachaTopScene"), ("shopButton", "Shop", "ShopScene"), ("itemButton", "ItemList", "ItemListScene"),
+                ("profileButton", "UserStatusTop", "UserStatusTopScene"), ("characterProfileButton", "Help", "HelpScene"),
+                ("modelChangeButton", "ModelChangeIssue", "ModelChangeIssueScene"), ("helpButton", "Help", "HelpScene"),
+                ("cinderellaStoryButton", "SuccessPreparation", "SuccessPreparationScene"), ("myPageButton", "MyPage", "MyPageScene") })
+            {
+                Click(SceneManager.GetSceneByName(at).GetRootGameObjects().SelectMany(r => r.GetComponentsInChildren<Transform>())
+                    .First(t => t.name == "GlobalMenuButton").gameObject);
+                Until(() => Root(at, "GlobalMenuDialog(Clone)") != null);
+                Click(Find(Root(at, "GlobalMenuDialog(Clone)"), entry));
+                Until(() => Root(scene, root) != null);
+                Run(1f);
+                at = scene;
+            }
             Home();
         }
 
