@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Minerel.GUI;
@@ -88,7 +89,7 @@ namespace Minerel.Tests
         [Fact]
         public void AwakeningRefusesBelowMaxLevelAndAwakesTheShopsAceWithACopy()
         {
-            StartBehindTutorial();
+            StartAfterTutorial();
             PassLoginBonus();
             ReceiveGifts();
             // The shop's ace at its max level, for pocket money.
@@ -108,7 +109,8 @@ namespace Minerel.Tests
             Click(Find(shop, "commonHeader/CommonBackButton/button"));
 
             var list = OpenCharacterMenuList("awakeningButton");
-            // The captain is below its max level: the awakening button does nothing.
+            // The captain is below its max level: the awakening button does nothing. The list fills an item a frame.
+            Until(() => Items(list).Any(i => i.Model.id == P.Team.Get.order.captainId));
             Click(Items(list).First(i => i.Model.id == P.Team.Get.order.captainId).gameObject);
             Until(() => Root("CharacterAwakening", "CharacterAwakeningScene") != null);
             var awakening = Root("CharacterAwakening", "CharacterAwakeningScene");
@@ -124,9 +126,10 @@ namespace Minerel.Tests
             Until(() => Root("CharacterAwakening", "CharacterAwakeningScene")?.transform.Find("characterRequirementList/characterListItem/prefab(Clone)") != null);
             awakening = Root("CharacterAwakening", "CharacterAwakeningScene");
             Click(Find(awakening, "characterRequirementList/characterListItem/prefab(Clone)"));
-            Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Count > 1);
+            Func<CharacterListItemRectangular, bool> copy = i => i.Model.characterId == ace.characterId && i.Model.id != ace.id && !i.GetCharacterListStatus.IsLocked;
+            Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Any(copy));
             list = Root("CharacterList", "CharacterListScene");
-            Click(Items(list).First(i => i.Model.characterId == ace.characterId && i.Model.id != ace.id && !i.GetCharacterListStatus.IsLocked).gameObject);
+            Click(Items(list).First(copy).gameObject);
             Click(Find(list, "awakeningMaterialSelectModeFooter/submitButton"));
             Until(() => Root("CharacterAwakening", "CharacterAwakeningScene")?.transform.Find("characterRequirementList/level") != null);
             awakening = Root("CharacterAwakening", "CharacterAwakeningScene");
@@ -144,9 +147,10 @@ namespace Minerel.Tests
         [Fact]
         public void LevelupWithTwoCopiesBreaksTheLimitAndShowsTheNewLevelKeptOnTheNextRead()
         {
-            // The gift box's two copies of the pitcher at the order's head are its materials.
-            var list = OpenCharacterList("levelupButton", 6, true, true);
-            var target = Items(list).First(i => i.Model.CharacterMaster.IsPitcher()).Model;
+            // The gift box's two copies of the order's captain are its materials.
+            var list = OpenCharacterList("levelupButton", 6, true);
+            Until(() => Items(list).Any(i => i.Model.id == P.Team.Get.order.captainId));
+            var target = Items(list).First(i => i.Model.id == P.Team.Get.order.captainId).Model;
             Click(Items(list).First(i => i.Model.id == target.id).gameObject);
             Until(() => Root("Levelup", "LevelupScene") != null);
             var scene = Root("Levelup", "LevelupScene");
@@ -155,9 +159,10 @@ namespace Minerel.Tests
             Run(1f);
             Assert.Null(Root("Levelup", "CharacterLevelupConfirmDialog(Clone)"));
             Click(Find(scene, "levelupView/characterSelectButon"));
-            Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Count(i => !i.GetCharacterListStatus.IsLocked) == 2);
+            Func<CharacterListItemRectangular, bool> copy = i => i.Model.characterId == target.characterId && !i.GetCharacterListStatus.IsLocked;
+            Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Count(copy) == 2);
             list = Root("CharacterList", "CharacterListScene");
-            Items(list).Where(i => !i.GetCharacterListStatus.IsLocked).ToList().ForEach(i => Click(i.gameObject));
+            Items(list).Where(copy).ToList().ForEach(i => Click(i.gameObject));
             Click(Find(list, "levelupCharacterSelectModeFooter/confirmButton"));
             Until(() => Root("Levelup", "LevelupScene")?.transform.Find("levelupView/levelupSelectedNumber").GetComponent<Text>().text == "2/10");
             scene = Root("Levelup", "LevelupScene");
@@ -187,6 +192,7 @@ namespace Minerel.Tests
             Home();
             list = OpenCharacterMenuList("characterListButton");
             Assert.Equal((after.level, after.exp, after.FielderStatus.meet), (P.Character.GetCharacterById(target.id).level, P.Character.GetCharacterById(target.id).exp, P.Character.GetCharacterById(target.id).FielderStatus.meet));
+            Until(() => Items(list).Any(i => i.Model.id == target.id));
             Assert.Equal(after.level.ToString(), Text(Items(list).First(i => i.Model.id == target.id).gameObject, "levelText"));
         }
 
@@ -204,16 +210,9 @@ namespace Minerel.Tests
         /// From the start through the day's bonus (and the gift box's receive-all, whose characters are outside the
         /// order) to the character menu's list in one of its modes, past its tips.
         /// </summary>
-        GameObject OpenCharacterList(string menuButton, int tips = 0, bool gifts = false, bool behind = false)
+        GameObject OpenCharacterList(string menuButton, int tips = 0, bool gifts = false)
         {
-            if (behind)
-            {
-                StartBehindTutorial();
-            }
-            else
-            {
-                StartAfterTutorial();
-            }
+            StartAfterTutorial();
             PassLoginBonus();
             if (gifts)
             {
