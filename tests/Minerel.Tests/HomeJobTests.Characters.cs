@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Minerel.GUI;
+using Minerel.Model;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -29,6 +30,17 @@ namespace Minerel.Tests
             Click(Find(list, "button#1"));
             Until(() => Items(list).Count < P.Character.Characters.Count);
             Assert.All(Items(list), i => Assert.True(i.Model.CharacterMaster.IsPitcher() || i.Model.CharacterMaster.IsMaterial()));
+            // The filter dialog: rarity N off and sorted by element, in the order the header's button turned round.
+            Click(Find(list, "commonHeader/FilteringButton/Button"));
+            Until(() => Root("CharacterList", "CharacterSortDialog(Clone)") != null);
+            var dialog = Root("CharacterList", "CharacterSortDialog(Clone)");
+            Click(Find(dialog, "rarityFilterButtons"));
+            Click(Find(dialog, "commonSortButtons#2"));
+            Click(Find(dialog, "applyButton"));
+            var elements = P.Character.Characters.Where(c => c.Rarity != RarityEnum.N && (c.CharacterMaster.IsPitcher() || c.CharacterMaster.IsMaterial()))
+                .Select(c => c.CharacterMaster.Element).OrderBy(e => e).ToList();
+            Until(() => Items(list).Select(i => i.Model.CharacterMaster.Element).SequenceEqual(elements));
+            Assert.Equal("Element", Text(list, "commonHeader/FilteringButton/Text"));
 
             var item = Items(list).First(i => !i.Model.CharacterMaster.IsMaterial());
             Click(item.gameObject);
