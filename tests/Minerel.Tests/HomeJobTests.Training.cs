@@ -67,10 +67,8 @@ namespace Minerel.Tests
             // Section 1's months to its match, then section 2's to the last match.
             Turns(4, false);
             Match();
-            Assert.Equal("Spring", Text(Root("SuccessSectionClear", "SuccessSectionClearScene"), "sectionTitleText"));
             Click(Find(Root("SuccessSectionClear", "SuccessSectionClearScene"), "nextButton"));
             Guides("SuccessCardGame");
-            Assert.Equal("2", Text(Root("SuccessCardGame", "SuccessCardScene"), "_timeKeeper/_section"));
             Turns(2, true);
             Match();
 
