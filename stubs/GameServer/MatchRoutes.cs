@@ -74,7 +74,11 @@ namespace GameServer
                 var result = Play(c, opponent["order"].AsObject(), !(bool)opponent["batFirst"], out var won);
                 c.Player.Bump("eventPlayed:" + id);
                 c.Player.Counts["winStreak"] = won ? c.Player.Count("winStreak") + 1 : 0;
-                c.Player.Bump("eventPoint:" + c.Route("event"), Json.Int(match["points"]) * (won ? 2 : 1));
+                // The client reads an event match's gained yell as the event points that it adds.
+                var points = Json.Int(match["points"]) * (won ? 2 : 1);
+                c.Player.Bump("eventPoint:" + c.Route("event"), points);
+                result["match"]["result"]["gainYell"] = points;
+                result["match"]["result"]["gainYellDetails"][0]["count"] = points;
                 if (won && c.Player.Bump("eventWon:" + id) == 0 && match["firstWinReward"] is JsonObject reward)
                 {
                     Reward(c, reward);

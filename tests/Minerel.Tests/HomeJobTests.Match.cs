@@ -1,11 +1,15 @@
 using System.Linq;
+using Minerel.Network;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 namespace Minerel.Tests
 {
-    /// <summary>Job 20 from the player's start: a regular match from the home page's game button to its result.</summary>
+    /// <summary>
+    /// Job 20 from the player's start: a regular and an event match from the home page's game button to their result,
+    /// a start with too little act, and the match top's ranking view with its announcement.
+    /// </summary>
     public partial class HomeJobTests
     {
         [Fact]
@@ -13,40 +17,100 @@ namespace Minerel.Tests
         {
             StartAfterTutorial();
             PassLoginBonus();
-            // The name the tutorial's entry gives, which the scoreboard shows.
-            bool named = false;
-            var info = new Minerel.Manager.NetworkManager.TaskListInfo(new Minerel.Network.UserUpdateTask(
-                new Minerel.Network.UserUpdateTask.RequestParameter("Rin", "Minami", 0, 0)));
-            info.OnSuccess += () => named = true;
-            Minerel.Manager.NetworkManager.I.Connect(info);
-            Until(() => named);
             var user = Minerel.Manager.Player.User.Get.user;
             int act = user.CurrentAct, yell = user.yell;
 
-            Click(Find(Home(), "gameButton"));
-            Wait(() => Root("MatchTop", "MatchTopScene")?.transform.Find("topView/selectOpponentButton/schoolFullName")?.GetComponent<Text>().text.Length > 0);
-            string rival = Text(Root("MatchTop", "MatchTopScene"), "topView/selectOpponentButton#1/schoolFullName");
-            Run(3f);
-            Click(Find(Root("MatchTop", "MatchTopScene"), "topView/selectOpponentButton#1"));
+            string rival = Text(MatchTop(), "topView/selectOpponentButton#1/schoolFullName");
+            Click(Find(MatchTop(), "topView/selectOpponentButton#1"));
             Wait(() => Root("MatchConfirmation", "MatchConfirmationScene") != null);
             var confirmation = Root("MatchConfirmation", "MatchConfirmationScene");
             Assert.Equal(rival, Text(confirmation, "matchConfirmationOpponentTeam/schoolName"));
             Assert.Equal(9, confirmation.transform.Find("matchConfirmationMyTeam").Cast<Transform>().Count(t => t.name.StartsWith("memberObject")));
-            Step("MatchConfirmation", "MatchConfirmationScene", "parentMatchVsButton/Pre_MatchVsButton(Clone)");
-            Step("MatchAnimation", "MatchAnimationScene", "canvas/MatchAnimationVs(Clone)/backgroundBtn");
-            Step("MatchAnimation", "MatchAnimationScene", "playballView/uiCanvas/PreMatchIntroGroundAnimation(Clone)/backgroundBtn");
-            Step("MatchAnimation", "MatchAnimationScene", "resultView/touchArea");
-            Wait(() => Root("MatchResult", "MatchResultScene") != null);
-            Run(5f);
+            var result = PlayMatch();
 
             // The result shows the score that the record gives, and the next read has the act spent and the yell won.
-            var result = Root("MatchResult", "MatchResultScene");
             var match = Minerel.Manager.Player.User.Get.user;
             var scores = result.GetComponentsInChildren<Text>().Where(t => t.name.StartsWith("textScore")).Select(t => t.text).ToList();
             Assert.Equal(2, scores.Count);
             Assert.Equal(act - 1, match.act);
             Assert.True(match.yell > yell);
             Assert.Equal((match.yell - yell).ToString(), Text(result, "valuationComponent/yellContainer/containerYellWithNext/yellContent(Clone)/textYell"));
+            Assert.Equal(12, Find(result, "deckCharacterComponent/gameObjectDeck").transform.childCount);
+        }
+
+        [Fact]
+        public void EventMatchAddsTheEventPointsItShowsAfterTheRankingsAnnouncement()
+        {
+            StartAfterTutorial();
+            PassLoginBonus();
+            Click(Find(MatchTop(), "sideMenu/rankingButton"));
+            Step("MatchTop", "MatchTopScene", "rankingView/buttonDetail");
+            Wait(() => Root("MatchTop", "MatchRankingAnnouncementDialog(Clone)") != null);
+            Assert.Equal("Weekly ranking", Text(Root("MatchTop", "MatchRankingAnnouncementDialog(Clone)"), "detailContent/parent/divTextObject(Clone)"));
+            Click(Find(Root("MatchTop", "MatchRankingAnnouncementDialog(Clone)"), "CloseButton"));
+            Run(1f);
+
+            Step("MatchTop", "MatchTopScene", "sideMenu/eventListButton");
+            Step("MatchTop", "MatchTopScene", "eventListView/content/bannarPrefab(Clone)");
+            Step("MatchTop", "MatchTopScene", "eventTopView/content/listItemPrefab(Clone)/matchButton");
+            var events = new EventMatchTask();
+            Read(events);
+            var before = events.Events.events.First().totalPoint;
+            var result = PlayMatch();
+            Read(events);
+            Assert.Equal("Event points", Text(result, "valuationComponent/yellContainer/containerYell/yellContent(Clone)/textTitle"));
+            Assert.Equal((events.Events.events.First().totalPoint - before).ToString(),
+                Text(result, "valuationComponent/yellContainer/containerYell/yellContent(Clone)/textYell"));
+        }
+
+        [Fact]
+        public void MatchWithTooLittleActLeftOffersTheRecoveryInsteadOfStarting()
+        {
+            StartAfterTutorial();
+            PassLoginBonus();
+            // The act is spent on matches elsewhere, as another device would.
+            for (int i = Minerel.Manager.Player.User.Get.user.CurrentAct; i > 0; i--)
+            {
+                Read(new CinderellaMatchPlayballTask(0));
+            }
+            Read(new UserTask { CacheEnabled = false });
+            Click(Find(MatchTop(), "topView/selectOpponentButton#1"));
+            Wait(() => Root("MatchTop", "MainStoryActRecoveryConfirmDialog(Clone)") != null);
+            Run(3f);
+            Assert.Null(Root("MatchConfirmation", "MatchConfirmationScene"));
+        }
+
+        /// <summary>The match top from the home page's game button, once its opponents show.</summary>
+        GameObject MatchTop()
+        {
+            if (Root("MatchTop", "MatchTopScene") == null)
+            {
+                Click(Find(Home(), "gameButton"));
+                Wait(() => Root("MatchTop", "MatchTopScene")?.transform.Find("topView/selectOpponentButton/schoolFullName")?.GetComponent<Text>().text.Length > 0);
+                Run(3f);
+            }
+            return Root("MatchTop", "MatchTopScene");
+        }
+
+        /// <summary>From the confirmation's start button through the match to its result.</summary>
+        GameObject PlayMatch()
+        {
+            Step("MatchConfirmation", "MatchConfirmationScene", "parentMatchVsButton/Pre_MatchVsButton(Clone)");
+            Step("MatchAnimation", "MatchAnimationScene", "canvas/MatchAnimationVs(Clone)/backgroundBtn");
+            Step("MatchAnimation", "MatchAnimationScene", "playballView/uiCanvas/PreMatchIntroGroundAnimation(Clone)/backgroundBtn");
+            Step("MatchAnimation", "MatchAnimationScene", "resultView/touchArea");
+            Wait(() => Root("MatchResult", "MatchResultScene") != null);
+            Run(5f);
+            return Root("MatchResult", "MatchResultScene");
+        }
+
+        void Read(params ApiTask[] tasks)
+        {
+            bool done = false;
+            var info = new Minerel.Manager.NetworkManager.TaskListInfo(tasks.ToList());
+            info.OnSuccess += () => done = true;
+            Minerel.Manager.NetworkManager.I.Connect(info);
+            Until(() => done);
         }
     }
 }
