@@ -229,6 +229,7 @@ namespace GameServer
         class Member
         {
             public ulong Id;
+            public bool Pitcher;
             public int Meet, Power, Speed, Accuracy, CharacterId;
             public List<int> Skills = new List<int>(), Balls = new List<int>();
         }
@@ -248,10 +249,15 @@ namespace GameServer
             };
         }
 
-        /// <summary>The starters of an order, by batting order, with the pitcher last.</summary>
+        /// <summary>The starters of an order, by batting order, the pitcher (position 1) marked.</summary>
         static List<Member> Lineup(IEnumerable<JsonObject> order, Func<JsonObject, Member> member)
         {
-            return order.Where(m => Json.Int(m["position"]) > 0).OrderBy(m => Json.Int(m["battingOrder"])).Select(member).ToList();
+            return order.Where(m => Json.Int(m["position"]) > 0).OrderBy(m => Json.Int(m["battingOrder"])).Select(m =>
+            {
+                var x = member(m);
+                x.Pitcher = Json.Int(m["position"]) == 1;
+                return x;
+            }).ToList();
         }
 
         /// <summary>
@@ -344,7 +350,7 @@ namespace GameServer
         static JsonArray Half(Random random, JsonNode live, List<Member> offence, List<Member> defence, ref int next, ref int score, int defenceScore, out int runs)
         {
             var atBats = new JsonArray();
-            var pitcher = defence.Last();
+            var pitcher = defence.First(m => m.Pitcher);
             var bases = new ulong[3];
             int outs = 0, start = score;
             while (outs < 3 && score - start < 10)
