@@ -58,9 +58,9 @@ namespace Minerel.Tests
             var before = events.Events.events.First().totalPoint;
             var result = PlayMatch();
             Read(events);
-            Assert.Equal("Event points", Text(result, "valuationComponent/yellContainer/containerYell/yellContent(Clone)/textTitle"));
-            Assert.Equal((events.Events.events.First().totalPoint - before).ToString(),
-                Text(result, "valuationComponent/yellContainer/containerYell/yellContent(Clone)/textYell"));
+            var shown = Find(result, "valuationComponent/yellContainer").GetComponentsInChildren<Text>().ToDictionary(t => t.name, t => t.text);
+            Assert.Equal("Event points", shown["textTitle"]);
+            Assert.Equal((events.Events.events.First().totalPoint - before).ToString(), shown["textYell"]);
         }
 
         [Fact]
