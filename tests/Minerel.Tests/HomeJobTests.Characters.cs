@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Minerel.GUI;
+using Minerel.Model;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -28,6 +30,17 @@ namespace Minerel.Tests
             Click(Find(list, "button#1"));
             Until(() => Items(list).Count < P.Character.Characters.Count);
             Assert.All(Items(list), i => Assert.True(i.Model.CharacterMaster.IsPitcher() || i.Model.CharacterMaster.IsMaterial()));
+            // The filter dialog: rarity N off and sorted by element, in the order the header's button turned round.
+            Click(Find(list, "commonHeader/FilteringButton/Button"));
+            Until(() => Root("CharacterList", "CharacterSortDialog(Clone)") != null);
+            var dialog = Root("CharacterList", "CharacterSortDialog(Clone)");
+            Click(Find(dialog, "rarityFilterButtons"));
+            Click(Find(dialog, "commonSortButtons#2"));
+            Click(Find(dialog, "applyButton"));
+            var elements = P.Character.Characters.Where(c => c.Rarity != RarityEnum.N && (c.CharacterMaster.IsPitcher() || c.CharacterMaster.IsMaterial()))
+                .Select(c => c.CharacterMaster.Element).OrderBy(e => e).ToList();
+            Until(() => Items(list).Select(i => i.Model.CharacterMaster.Element).SequenceEqual(elements));
+            Assert.Equal("Element", Text(list, "commonHeader/FilteringButton/Text"));
 
             var item = Items(list).First(i => !i.Model.CharacterMaster.IsMaterial());
             Click(item.gameObject);
@@ -88,7 +101,7 @@ namespace Minerel.Tests
         [Fact]
         public void AwakeningRefusesBelowMaxLevelAndAwakesTheShopsAceWithACopy()
         {
-            StartBehindTutorial();
+            StartAfterTutorial();
             PassLoginBonus();
             ReceiveGifts();
             // The shop's ace at its max level, for pocket money.
@@ -108,7 +121,8 @@ namespace Minerel.Tests
             Click(Find(shop, "commonHeader/CommonBackButton/button"));
 
             var list = OpenCharacterMenuList("awakeningButton");
-            // The captain is below its max level: the awakening button does nothing.
+            // The captain is below its max level: the awakening button does nothing. The list fills an item a frame.
+            Until(() => Items(list).Any(i => i.Model.id == P.Team.Get.order.captainId));
             Click(Items(list).First(i => i.Model.id == P.Team.Get.order.captainId).gameObject);
             Until(() => Root("CharacterAwakening", "CharacterAwakeningScene") != null);
             var awakening = Root("CharacterAwakening", "CharacterAwakeningScene");
@@ -124,9 +138,10 @@ namespace Minerel.Tests
             Until(() => Root("CharacterAwakening", "CharacterAwakeningScene")?.transform.Find("characterRequirementList/characterListItem/prefab(Clone)") != null);
             awakening = Root("CharacterAwakening", "CharacterAwakeningScene");
             Click(Find(awakening, "characterRequirementList/characterListItem/prefab(Clone)"));
-            Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Count > 1);
+            Func<CharacterListItemRectangular, bool> copy = i => i.Model.characterId == ace.characterId && i.Model.id != ace.id && !i.GetCharacterListStatus.IsLocked;
+            Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Any(copy));
             list = Root("CharacterList", "CharacterListScene");
-            Click(Items(list).First(i => i.Model.characterId == ace.characterId && i.Model.id != ace.id && !i.GetCharacterListStatus.IsLocked).gameObject);
+            Click(Items(list).First(copy).gameObject);
             Click(Find(list, "awakeningMaterialSelectModeFooter/submitButton"));
             Until(() => Root("CharacterAwakening", "CharacterAwakeningScene")?.transform.Find("characterRequirementList/level") != null);
             awakening = Root("CharacterAwakening", "CharacterAwakeningScene");
@@ -144,9 +159,10 @@ namespace Minerel.Tests
         [Fact]
         public void LevelupWithTwoCopiesBreaksTheLimitAndShowsTheNewLevelKeptOnTheNextRead()
         {
-            // The gift box's two copies of the pitcher at the order's head are its materials.
-            var list = OpenCharacterList("levelupButton", 6, true, true);
-            var target = Items(list).First(i => i.Model.CharacterMaster.IsPitcher()).Model;
+            // The gift box's two copies of the order's captain are its materials.
+            var list = OpenCharacterList("levelupButton", 6, true);
+            Until(() => Items(list).Any(i => i.Model.id == P.Team.Get.order.captainId));
+            var target = Items(list).First(i => i.Model.id == P.Team.Get.order.captainId).Model;
             Click(Items(list).First(i => i.Model.id == target.id).gameObject);
             Until(() => Root("Levelup", "LevelupScene") != null);
             var scene = Root("Levelup", "LevelupScene");
@@ -155,9 +171,10 @@ namespace Minerel.Tests
             Run(1f);
             Assert.Null(Root("Levelup", "CharacterLevelupConfirmDialog(Clone)"));
             Click(Find(scene, "levelupView/characterSelectButon"));
-            Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Count(i => !i.GetCharacterListStatus.IsLocked) == 2);
+            Func<CharacterListItemRectangular, bool> copy = i => i.Model.characterId == target.characterId && !i.GetCharacterListStatus.IsLocked;
+            Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Count(copy) == 2);
             list = Root("CharacterList", "CharacterListScene");
-            Items(list).Where(i => !i.GetCharacterListStatus.IsLocked).ToList().ForEach(i => Click(i.gameObject));
+            Items(list).Where(copy).ToList().ForEach(i => Click(i.gameObject));
             Click(Find(list, "levelupCharacterSelectModeFooter/confirmButton"));
             Until(() => Root("Levelup", "LevelupScene")?.transform.Find("levelupView/levelupSelectedNumber").GetComponent<Text>().text == "2/10");
             scene = Root("Levelup", "LevelupScene");
@@ -187,6 +204,7 @@ namespace Minerel.Tests
             Home();
             list = OpenCharacterMenuList("characterListButton");
             Assert.Equal((after.level, after.exp, after.FielderStatus.meet), (P.Character.GetCharacterById(target.id).level, P.Character.GetCharacterById(target.id).exp, P.Character.GetCharacterById(target.id).FielderStatus.meet));
+            Until(() => Items(list).Any(i => i.Model.id == target.id));
             Assert.Equal(after.level.ToString(), Text(Items(list).First(i => i.Model.id == target.id).gameObject, "levelText"));
         }
 
@@ -204,16 +222,9 @@ namespace Minerel.Tests
         /// From the start through the day's bonus (and the gift box's receive-all, whose characters are outside the
         /// order) to the character menu's list in one of its modes, past its tips.
         /// </summary>
-        GameObject OpenCharacterList(string menuButton, int tips = 0, bool gifts = false, bool behind = false)
+        GameObject OpenCharacterList(string menuButton, int tips = 0, bool gifts = false)
         {
-            if (behind)
-            {
-                StartBehindTutorial();
-            }
-            else
-            {
-                StartAfterTutorial();
-            }
+            StartAfterTutorial();
             PassLoginBonus();
             if (gifts)
             {
