@@ -113,6 +113,7 @@ namespace Minerel.Tests
             // A fresh device, a wrong password refused, then the right one.
             EngineLoop.Reset();
             Minerel.Manager.Player.Clear();
+            NewAudio();
             EngineLoop.DataFolder = Directory.CreateDirectory(Path.Combine(data, "fresh")).FullName;
             Minerel.Player.Program.Start(typeof(Minerel.GUI.SceneManifest).Assembly);
             Run(12f);
@@ -161,11 +162,14 @@ namespace Minerel.Tests
         public void MaintenanceShowsItsMessageAndTheRetryWaits()
         {
             StartAfterTutorial();
+            PassLoginBonus();
+            var home = Home();
             var config = Type.GetType("GameServer.Api, GameServer").GetField("Config").GetValue(null);
             var setting = config.GetType().GetProperty("Item");
             setting.SetValue(config, "Back at noon.", new object[] { "maintenance" });
             try
             {
+                Click(Find(home, "presentButton"));
                 var maintenance = Shown("Maintenance", "MaintenanceScene");
                 Assert.Contains("Back at noon.", File.ReadAllText(Path.Combine(data, "maintenance.html")));
                 Assert.False(Find(maintenance, "RetryButton").GetComponent<Button>().interactable);
