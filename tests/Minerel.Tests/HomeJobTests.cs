@@ -175,15 +175,6 @@ namespace Minerel.Tests
             PlayTutorial();
         }
 
-        /// <summary>A player whose device has the tutorial marked finished (the state these tests were written for).</summary>
-        void StartBehindTutorial()
-        {
-            TitleJobTests.Start(TitleJobTests.StartServer(), data, log);
-            Minerel.Tutorial.TutorialData.SetTutorialFinished(true);
-            PlayerPrefs.Save();
-            StartAgain();
-        }
-
         /// <summary>A later start of the program with the same data folder.</summary>
         void StartAgain()
         {
