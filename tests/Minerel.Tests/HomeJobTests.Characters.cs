@@ -30,19 +30,20 @@ namespace Minerel.Tests
             Click(Find(list, "button#1"));
             Until(() => Items(list).Count < P.Character.Characters.Count);
             Assert.All(Items(list), i => Assert.True(i.Model.CharacterMaster.IsPitcher() || i.Model.CharacterMaster.IsMaterial()));
-            // The filter dialog: rarity N off and sorted by element, in the order the header's button turned round.
+            // Every position again, then the filter dialog: rarity N off and sorted by element, in the order the header's
+            // button turned round.
+            Click(Find(list, "button"));
             Click(Find(list, "commonHeader/FilteringButton/Button"));
             Until(() => Root("CharacterList", "CharacterSortDialog(Clone)") != null);
             var dialog = Root("CharacterList", "CharacterSortDialog(Clone)");
             Click(Find(dialog, "rarityFilterButtons"));
             Click(Find(dialog, "commonSortButtons#2"));
             Click(Find(dialog, "applyButton"));
-            var elements = P.Character.Characters.Where(c => c.Rarity != RarityEnum.N && (c.CharacterMaster.IsPitcher() || c.CharacterMaster.IsMaterial()))
-                .Select(c => c.CharacterMaster.Element).OrderBy(e => e).ToList();
+            var elements = P.Character.Characters.Where(c => c.Rarity != RarityEnum.N).Select(c => c.CharacterMaster.Element).OrderBy(e => e).ToList();
             Until(() => Items(list).Select(i => i.Model.CharacterMaster.Element).SequenceEqual(elements));
             Assert.Equal("Element", Text(list, "commonHeader/FilteringButton/Text"));
 
-            var item = Items(list).First(i => !i.Model.CharacterMaster.IsMaterial());
+            var item = Items(list).First(i => i.Model.characterId != P.Mypage.Get.mypage.playerMypageCharacterId);
             Click(item.gameObject);
             Until(() => Root("CharacterDetail", "CharacterDetailScene") != null);
             var detail = Root("CharacterDetail", "CharacterDetailScene");
@@ -59,6 +60,21 @@ namespace Minerel.Tests
             Click(Find(skills, "closeButton"));
             Click(Find(detail, "lockCharacterButton"));
             Until(() => log.Contains("CharactersFavoriteTask") && P.Character.GetCharacterById(item.Model.id).favorite);
+            Click(Find(detail, "myPageFavoriteButton"));
+            Until(() => Root("CharacterDetail", "MyPageFavoriteSettingConfirmDialog(Clone)") != null);
+            Click(Find(Root("CharacterDetail", "MyPageFavoriteSettingConfirmDialog(Clone)"), "okButton"));
+            Until(() => P.Mypage.Get.mypage.playerMypageCharacterId == item.Model.characterId);
+
+            // The lock and the home character are kept: the next start reads them back and the detail shows the lock.
+            P.Clear();
+            StartAgain();
+            Home();
+            list = OpenCharacterMenuList("characterListButton");
+            Assert.Equal(item.Model.characterId, P.Mypage.Get.mypage.playerMypageCharacterId);
+            Until(() => Items(list).Any(i => i.Model.id == item.Model.id));
+            Click(Items(list).First(i => i.Model.id == item.Model.id).gameObject);
+            Until(() => Root("CharacterDetail", "CharacterDetailScene") != null);
+            Assert.True(Find(Root("CharacterDetail", "CharacterDetailScene"), "lockCharacterButton/objectA").activeSelf);
         }
 
         [Fact]
