@@ -1,5 +1,7 @@
 using System;
+using System.Runtime.CompilerServices;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -18,7 +20,7 @@ namespace Minerel.GUI
         private const float LongPressSeconds = 0.5f;
 
         /// <summary>
-        /// Adds a click action that runs once for a burst of repeated taps, so a double tap cannot
+        /// Sets the click action that runs once for a burst of repeated taps, so a double tap cannot
         /// start the same thing twice.
         /// </summary>
         public static void OnOneClick(this Button button, Action action)
@@ -27,12 +29,18 @@ namespace Minerel.GUI
         }
 
         /// <summary>
+        /// The one-click listener each button holds; a later OnOneClick replaces it, as lists that reuse their
+        /// items set it again on every refresh.
+        /// </summary>
+        private static readonly ConditionalWeakTable<Button, UnityAction> oneClicks = new ConditionalWeakTable<Button, UnityAction>();
+
+        /// <summary>
         /// OnOneClick that hands the clicked button to the action.
         /// </summary>
         public static void OnOneClickThis(this Button button, Action<Button> action)
         {
             float lastClickTime = float.MinValue;
-            button.onClick.AddListener(() =>
+            UnityAction listener = () =>
             {
                 var now = Time.realtimeSinceStartup;
                 if (now - lastClickTime < IgnoreSeconds)
@@ -41,7 +49,14 @@ namespace Minerel.GUI
                 }
                 lastClickTime = now;
                 action(button);
-            });
+            };
+            UnityAction previous;
+            if (oneClicks.TryGetValue(button, out previous))
+            {
+                button.onClick.RemoveListener(previous);
+            }
+            oneClicks.AddOrUpdate(button, listener);
+            button.onClick.AddListener(listener);
         }
 
         /// <summary>
@@ -53,7 +68,7 @@ namespace Minerel.GUI
         }
 
         /// <summary>
-        /// Adds an action that runs once when the button is held down for a while.
+        /// Sets the action that runs once when the button is held down for a while; a later call replaces it.
         /// </summary>
         public static void OnLongPress(this Button button, Action action)
         {
@@ -67,7 +82,7 @@ namespace Minerel.GUI
             {
                 handler = button.gameObject.AddComponent<LongPressHandler>();
             }
-            handler.OnLongPressed += () => action(button);
+            handler.OnLongPressed = () => action(button);
         }
 
         /// <summary>
@@ -76,7 +91,7 @@ namespace Minerel.GUI
         /// </summary>
         private class LongPressHandler : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
         {
-            public event Action OnLongPressed;
+            public Action OnLongPressed;
 
             private bool pressing;
             private float pressedTime;

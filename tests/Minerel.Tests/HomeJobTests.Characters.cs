@@ -81,6 +81,11 @@ namespace Minerel.Tests
         public void SaleOfTwoCharactersPaysTheirPriceAndALockedOneIsNotChosen()
         {
             var list = OpenCharacterList("sellButton", 2, true);
+            // Once the order is turned round, the refilled items take one tap each.
+            Until(() => Items(list).Count == P.Character.Characters.Count);
+            var first = Items(list).First().Model.id;
+            Click(Find(list, "commonHeader/SortButton"));
+            Until(() => Items(list).Count == P.Character.Characters.Count && Items(list).First().Model.id != first);
             var items = Items(list);
             ulong budget = P.User.Get.user.clubBudget;
             var sold = items.Where(i => !i.GetCharacterListStatus.IsLocked).Take(2).ToList();
