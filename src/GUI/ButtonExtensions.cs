@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Events;
@@ -20,24 +22,29 @@ namespace Minerel.GUI
         private const float LongPressSeconds = 0.5f;
 
         /// <summary>
-        /// Sets the click action that runs once for a burst of repeated taps, so a double tap cannot
+        /// Adds a click action that runs once for a burst of repeated taps, so a double tap cannot
         /// start the same thing twice.
         /// </summary>
         public static void OnOneClick(this Button button, Action action)
         {
-            button.OnOneClickThis(_ => action());
+            OneClick(button, _ => action(), action.Method);
         }
 
         /// <summary>
-        /// The one-click listener each button holds; a later OnOneClick replaces it, as lists that reuse their
-        /// items set it again on every refresh.
+        /// The one-click listeners each button holds, by the code that set them; the same code setting one again
+        /// replaces its earlier one, as lists that reuse their items set their taps again on every refresh.
         /// </summary>
-        private static readonly ConditionalWeakTable<Button, UnityAction> oneClicks = new ConditionalWeakTable<Button, UnityAction>();
+        private static readonly ConditionalWeakTable<Button, Dictionary<MethodInfo, UnityAction>> oneClicks = new ConditionalWeakTable<Button, Dictionary<MethodInfo, UnityAction>>();
 
         /// <summary>
         /// OnOneClick that hands the clicked button to the action.
         /// </summary>
         public static void OnOneClickThis(this Button button, Action<Button> action)
+        {
+            OneClick(button, action, action.Method);
+        }
+
+        private static void OneClick(Button button, Action<Button> action, MethodInfo setter)
         {
             float lastClickTime = float.MinValue;
             UnityAction listener = () =>
@@ -50,12 +57,13 @@ namespace Minerel.GUI
                 lastClickTime = now;
                 action(button);
             };
+            var listeners = oneClicks.GetOrCreateValue(button);
             UnityAction previous;
-            if (oneClicks.TryGetValue(button, out previous))
+            if (listeners.TryGetValue(setter, out previous))
             {
                 button.onClick.RemoveListener(previous);
             }
-            oneClicks.AddOrUpdate(button, listener);
+            listeners[setter] = listener;
             button.onClick.AddListener(listener);
         }
 
@@ -68,21 +76,27 @@ namespace Minerel.GUI
         }
 
         /// <summary>
-        /// Sets the action that runs once when the button is held down for a while; a later call replaces it.
+        /// Adds an action that runs once when the button is held down for a while; the same code setting one
+        /// again replaces its earlier one.
         /// </summary>
         public static void OnLongPress(this Button button, Action action)
         {
-            button.OnLongPressThis(_ => action());
+            LongPress(button, _ => action(), action.Method);
         }
 
         public static void OnLongPressThis(this Button button, Action<Button> action)
+        {
+            LongPress(button, action, action.Method);
+        }
+
+        private static void LongPress(Button button, Action<Button> action, MethodInfo setter)
         {
             var handler = button.GetComponent<LongPressHandler>();
             if (handler == null)
             {
                 handler = button.gameObject.AddComponent<LongPressHandler>();
             }
-            handler.OnLongPressed = () => action(button);
+            handler.OnLongPressed[setter] = () => action(button);
         }
 
         /// <summary>
@@ -91,7 +105,7 @@ namespace Minerel.GUI
         /// </summary>
         private class LongPressHandler : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler
         {
-            public Action OnLongPressed;
+            public readonly Dictionary<MethodInfo, Action> OnLongPressed = new Dictionary<MethodInfo, Action>();
 
             private bool pressing;
             private float pressedTime;
@@ -119,9 +133,9 @@ namespace Minerel.GUI
                     return;
                 }
                 pressing = false;
-                if (OnLongPressed != null)
+                foreach (var action in new List<Action>(OnLongPressed.Values))
                 {
-                    OnLongPressed();
+                    action();
                 }
             }
         }
