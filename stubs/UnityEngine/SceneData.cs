@@ -256,17 +256,7 @@ namespace UnityEngine
             }
             else if (value.Type == JTokenType.String && value.Value<string>().StartsWith("@"))
             {
-                var owner = script.gameObject;
-                pendingReferences.Add(() =>
-                {
-                    var found = Find(owner, value.Value<string>().Substring(1).TrimStart('+'), value.Value<string>().StartsWith("@+"));
-                    if (found == null)
-                    {
-                        Debug.LogError("Scene data " + script.GetType().Name + "." + string.Join(".", path) + ": no object at " + value);
-                        return;
-                    }
-                    set(type == typeof(GameObject) ? found : (object)found.GetComponent(type));
-                });
+                Refer(script, path, value.Value<string>(), type, set);
             }
             else if ((type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))) && value.Type == JTokenType.Integer)
             {
@@ -280,14 +270,9 @@ namespace UnityEngine
                 var elements = value.Select(v => typeof(Object).IsAssignableFrom(elementType) ? (v.Value<string>().StartsWith("@") ? null : Asset(elementType, v.Value<string>())) : v.ToObject(elementType)).ToArray();
                 var collection = Collection(type, elementType, elements);
                 set(collection);
-                var owner = script.gameObject;
                 foreach (var (reference, at) in value.Select((v, i) => (v.Type == JTokenType.String ? v.Value<string>() : "", i)).Where(r => r.Item1.StartsWith("@")))
                 {
-                    pendingReferences.Add(() =>
-                    {
-                        var found = Find(owner, reference.Substring(1).TrimStart('+'), reference.StartsWith("@+"));
-                        ((IList)collection)[at] = elementType == typeof(GameObject) ? found : (object)found?.GetComponent(elementType);
-                    });
+                    Refer(script, path, reference, elementType, v => ((IList)collection)[at] = v);
                 }
             }
             else if (typeof(Object).IsAssignableFrom(type))
@@ -298,6 +283,22 @@ namespace UnityEngine
             {
                 set(type.IsEnum ? Enum.Parse(type, value.Value<string>()) : value.ToObject(type));
             }
+        }
+
+        /// <summary>A reference ("@path") that the member gets once the build ends.</summary>
+        static void Refer(Component script, string[] path, string reference, Type type, Action<object> set)
+        {
+            var owner = script.gameObject;
+            pendingReferences.Add(() =>
+            {
+                var found = Find(owner, reference.Substring(1).TrimStart('+'), reference.StartsWith("@+"));
+                if (found == null)
+                {
+                    Debug.LogError("Scene data " + script.GetType().Name + "." + string.Join(".", path) + ": no object at " + reference);
+                    return;
+                }
+                set(type == typeof(GameObject) ? found : (object)found.GetComponent(type));
+            });
         }
 
         static FieldInfo FindField(Type type, string name)
@@ -381,30 +382,32 @@ namespace UnityEngine
             return at?.gameObject;
         }
 
-        /// <summary>An Animator entered a state: the animation events of the scripts on its object or above it.</summary>
+        /// <summary>An Animator entered a state: the animation events and transitions of the scripts on its object or above it.</summary>
         internal static void AnimatorEntered(Animator animator, int stateHash, bool byDefault)
         {
-            foreach (var entry in Entries.Where(e => e.from != null && (e.from == "*" ? byDefault : Animator.StringToHash(e.from) == stateHash)))
+            foreach (var entry in Entries)
             {
-                for (var t = animator.transform; t != null; t = t.parent)
+                string state = entry.from ?? entry.state;
+                if (state == null || !(state == "*" ? byDefault : Animator.StringToHash(state) == stateHash))
                 {
-                    if (t.gameObject.components.Any(c => Applies(entry, c)))
-                    {
-                        transitions.Add((animator, byDefault ? animator.GetCurrentAnimatorStateInfo(0).shortNameHash : stateHash, entry.value.Value<string>()));
-                        break;
-                    }
+                    continue;
                 }
-            }
-            foreach (var entry in Entries.Where(e => e.state != null && (e.state == "*" ? byDefault : Animator.StringToHash(e.state) == stateHash)))
-            {
                 for (var t = animator.transform; t != null; t = t.parent)
                 {
                     var script = t.gameObject.components.FirstOrDefault(c => Applies(entry, c));
-                    if (script != null)
+                    if (script == null)
+                    {
+                        continue;
+                    }
+                    if (entry.from != null)
+                    {
+                        transitions.Add((animator, byDefault ? animator.GetCurrentAnimatorStateInfo(0).shortNameHash : stateHash, entry.value.Value<string>()));
+                    }
+                    else
                     {
                         dueEvents.Add((script, entry.value.Value<string>()));
-                        break;
                     }
+                    break;
                 }
             }
         }
