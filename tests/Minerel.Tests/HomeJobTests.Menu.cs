@@ -64,7 +64,7 @@ namespace Minerel.Tests
         public void HelpOpensACategoryAndAPageAndGoesBackAndOptionsAreKept()
         {
             var help = FromHome("helpButton", "Help", "HelpScene");
-            Click(Find(help, "helpView/buttonPlay"));
+            Click(Find(help, "helpView/helpScrollView/buttonPlay"));
             Assert.Equal("Getting started", Text(help, "helpView/scrollContentSize/buttonBase(Clone)"));
             Click(Find(help, "helpView/scrollContentSize/buttonBase(Clone)"));
             Run(0.5f);
