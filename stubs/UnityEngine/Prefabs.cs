@@ -296,7 +296,8 @@ namespace UnityEngine
 
         /// <summary>
         /// A copy of the object's whole hierarchy (or a copy of an asset), the copy's references
-        /// into the copied hierarchy pointing at the copies; it wakes where it lands.
+        /// into the copied hierarchy pointing at the copies, its persistent listeners calling the copies; it
+        /// wakes where it lands.
         /// </summary>
         internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
         {
@@ -326,6 +327,10 @@ namespace UnityEngine
             else
             {
                 SceneManagement.SceneManager.MoveRoot(root, SceneManagement.SceneManager.ActiveSceneData);
+            }
+            foreach (var copy in map.Values.OfType<Component>())
+            {
+                SceneData.Apply(copy, null);
             }
             Replace(root.transform);
             root.inert = false;

@@ -14,6 +14,8 @@
 //   "Class.array": [v, ...]           the elements' values (numbers, strings, objects of a struct's fields,
 //                                     "@path" references)
 //   "Class.event.onEndEdit": "Method" (a UnityEvent member) a persistent listener calling the script's method
+//                                     (its own or inherited; "Class.button.onClick": "Back"); a copy of the
+//                                     object gets it again, calling the copy's script
 //   "Class+": ["Component", ...]      components that the object holds beside the script
 //   "Class.field/child+": [...]       a child of the object in the field, named child, holding those components
 //   "Class!State": "Method"           an animation event: the script gets Method a frame after an Animator on
@@ -136,14 +138,17 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>Applies the entries of a component that the builder fills (its fields are filled already).</summary>
+        /// <summary>
+        /// Applies the entries of a component that the builder fills (its fields are filled already); without
+        /// blank, of a copy (its values copied already): only its persistent listeners.
+        /// </summary>
         internal static void Apply(Component component, Func<Type, string, object> blank)
         {
             foreach (var entry in Entries.Where(e => e.state == null && e.from == null && Applies(e, component)))
             {
                 try
                 {
-                    if (entry.components)
+                    if (entry.components && blank != null)
                     {
                         var holder = entry.member == null ? component.gameObject : Child(component, entry.member);
                         foreach (var name in entry.value.Values<string>())
@@ -155,7 +160,7 @@ namespace UnityEngine
                             }
                         }
                     }
-                    else
+                    else if (!entry.components)
                     {
                         Set(component, component, entry.member.Split('.'), 0, entry.value, blank);
                     }
@@ -212,7 +217,10 @@ namespace UnityEngine
             }
             if (index == path.Length - 1 && name == "active" && (target is GameObject || target is Component))
             {
-                (target as GameObject ?? ((Component)target).gameObject).SetActive(value.Value<bool>());
+                if (blank != null)
+                {
+                    (target as GameObject ?? ((Component)target).gameObject).SetActive(value.Value<bool>());
+                }
                 return;
             }
             var field = FindField(target.GetType(), name);
@@ -253,6 +261,10 @@ namespace UnityEngine
             if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(type))
             {
                 Listen(get(), script, value.Value<string>());
+            }
+            else if (blank == null)
+            {
+                // A copy has the other values from its original already.
             }
             else if (value.Type == JTokenType.String && value.Value<string>().StartsWith("@"))
             {
