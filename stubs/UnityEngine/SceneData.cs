@@ -5,7 +5,8 @@
 //   "Class.field": value              an inspector value (bool, number, string, enum name)
 //   "Class.field.member": value       a member of the object in the field; "active": false starts it inactive
 //   "Class.field": "@path"            a reference: a path from the script's object ("..", "/" for the root,
-//                                     "name#1" for the second of one name), resolved when the build ends;
+//                                     "name#1" for the second of one name), resolved when the build ends
+//                                     (the blank made for the field goes);
 //                                     "@+path" makes the missing steps as blanks (a text in a row of its own)
 //   "Class.field": "name"             (an asset field) a blank asset of that name; ["a", "b"] for an array;
 //                                     (a prefab field) the prefab of that name, outside the hierarchy
@@ -256,7 +257,17 @@ namespace UnityEngine
             }
             else if (value.Type == JTokenType.String && value.Value<string>().StartsWith("@"))
             {
-                Refer(script, path, value.Value<string>(), type, set);
+                // The blank that the builder made for the member goes when the reference takes its place.
+                var made = get() as GameObject ?? (get() as Component)?.gameObject;
+                Refer(script, path, value.Value<string>(), type, v =>
+                {
+                    set(v);
+                    var found = v as GameObject ?? (v as Component)?.gameObject;
+                    if (made != null && made.placeholder && made.name == name && made.transform.parent == holder?.transform && found != null && !found.transform.IsChildOf(made.transform))
+                    {
+                        Object.DestroyImmediate(made);
+                    }
+                });
             }
             else if ((type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))) && value.Type == JTokenType.Integer)
             {
