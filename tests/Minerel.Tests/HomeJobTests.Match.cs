@@ -52,6 +52,12 @@ namespace Minerel.Tests
 
             Step("MatchTop", "MatchTopScene", "sideMenu/eventListButton");
             Step("MatchTop", "MatchTopScene", "eventListView/content/bannarPrefab(Clone)");
+            // The event's point rewards, a row each.
+            Step("MatchTop", "MatchTopScene", "eventTopView/evaluateRewardListButtonGroup/evaluateRewardListButton(Clone)");
+            Wait(() => Root("MatchTop", "MatchPtRewardListDialog(Clone)") != null);
+            var rewards = Root("MatchTop", "MatchPtRewardListDialog(Clone)");
+            Assert.Equal(new[] { "150", "Event reward x 1", "50", "Event reward x 30" }, Find(rewards, "scrollContent").GetComponentsInChildren<Text>().Select(t => t.text));
+            Click(Find(rewards, "closeButton"));
             Step("MatchTop", "MatchTopScene", "eventTopView/content/listItemPrefab(Clone)/matchButton");
             var events = new EventMatchTask();
             Read(events);
