@@ -1,6 +1,6 @@
 // Stand-in for the game server: opponents (cinderella, event and ranking matches), the play-by-play of a
-// match, worked out at-bat by at-bat from both teams' statuses with a seeded random, its rewards, and the
-// rankings, which order every player and the seed's rival schools by team strength and yell.
+// match, worked out at-bat by at-bat from both teams' statuses with a seeded random, its rewards, a promotion
+// battle's rank up, and the rankings, which order every player and the seed's rival schools by team strength and yell.
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -21,11 +21,22 @@ namespace GameServer
             {
                 var slot = Slot(c);
                 var opponent = Cinderella(c, slot);
+                // As the match top reads the rank config: once the yell needed is reached, the last slot is the
+                // promotion battle, and winning it moves the rank up, the yell starting again from nothing and act restored.
+                var config = Json.Objects(c.Store.Seed["cinderella"]["youthRanks"]).FirstOrDefault(r => Json.Int(r["youthRank"]) == c.Player.Get("youthRank"));
+                var promotion = slot == 3 && config != null && Json.Int(config["promotionBattleId"]) != 0
+                    && c.Player.Get("yell") >= Json.Int(config["promotionBattleRequireTotalYell"]);
                 c.Store.SpendAct(c.Player, Json.Int(c.Store.Seed["cinderella"]["requireAct"]));
                 var result = Play(c, opponent["order"].AsObject(), !(bool)opponent["batFirst"], out var won);
                 c.Player.Counts["winStreak"] = won ? c.Player.Count("winStreak") + 1 : 0;
-                if (won)
-                    c.Player.User["youthRank"] = Math.Max(1, c.Player.Get("youthRank") - 1 - slot);
+                if (won && promotion)
+                {
+                    c.Player.Add("youthRank", 1);
+                    c.Player.User["yell"] = 0;
+                    c.Player.User["act"] = Math.Max(c.Player.Get("act"), c.Player.Get("actMax"));
+                    c.Player.User["actUpdatedAt"] = Json.Now();
+                    result["user"] = c.Player.User.DeepClone();
+                }
                 c.Player.Bump("cinderellaRound");
                 return result;
             });
@@ -167,7 +178,7 @@ namespace GameServer
         {
             var random = FixedRandom(c, "cinderella" + c.Player.Count("cinderellaRound") + ":" + slot);
             var strength = new[] { 0.8, 1.2, 1.5, 1.0 }[slot];
-            var level = (int)(Math.Clamp(5 + (100 - c.Player.Get("youthRank")) / 2, 1, 60) * strength);
+            var level = (int)(Math.Clamp(5 + (c.Player.Get("youthRank") - Json.Int(c.Store.Seed["user"]["youthRank"])) * 2, 1, 60) * strength);
             var opponent = Opponent(c, random, level);
             opponent["slot"] = slot;
             opponent["currentWinStreak"] = c.Player.Count("winStreak");
