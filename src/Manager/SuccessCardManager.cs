@@ -270,6 +270,7 @@ namespace Minerel.Manager
 			_commandHistory = new SuccessCardCommandHistory();
 
 			GameResult = StoryResultStatus.Unfinished;
+			AfterMatch = false;
 			// Rewards for the opening month and turn are granted before the pass check, and the
 			// history is saved last so it includes them.
 			EventRewardObtain();

@@ -100,7 +100,33 @@ namespace Minerel.Tests
             // The server kept the run: act spent once, the chosen skill learned.
             Assert.Equal(act - 1, Minerel.Manager.Player.User.Get.user.act);
             Assert.Contains(Minerel.Manager.Player.Character.Characters, c => c.characterId == 2 && c.Skills.Exists(k => k.skillId == 6 && !k.isInborn));
-            Click(Find(Root("SuccessPreparation", "SuccessPreparationScene"), "commonHeader/GlobalMenuButton"));
+
+            // A second run in the same start, of the story the list offers next, plays its section's match as well.
+            Click(Find(Root("SuccessPreparation", "SuccessPreparationScene"), "storySelectView/goButton"));
+            Click(Find(Root("SuccessPreparation", "SuccessPreparationScene"), "orderCheckView/nextButton"));
+            Step("SuccessPreparation", "SuccessSupporterSelectDialog(Clone)", "suporterList/supporterItemOrigin(Clone)/SelectButton");
+            Click(Find(Root("SuccessPreparation", "SuccessSupporterSelectDialog(Clone)"), "nextButton"));
+            Episode();
+            Step("SuccessCardGame", "SuccessCardScene", "_timeKeeper/_schedule/_closeButton");
+            for (int turn = 0; turn < 6; turn++)
+            {
+                // Two cards a turn: a card that can't be played alone takes the other with it.
+                Run(8f);
+                game = Root("SuccessCardGame", "SuccessCardScene");
+                Click(Find(game, "_hand/_choiceButton"));
+                Click(Find(game, "_hand#1/_choiceButton"));
+                Click(Find(game, "_cardAreaController/_executionButton"));
+            }
+            Match(false);
+            Assert.Equal("Camp", Text(Root("SuccessSectionClear", "SuccessSectionClearScene"), "sectionTitleText"));
+            Click(Find(Root("SuccessSectionClear", "SuccessSectionClearScene"), "claimButton"));
+            Step("SuccessSkillSelection", "SuccessSkillSelectionScene", "learnerSelectionView/submitButon");
+            Step("SuccessSkillSelection", "OkCancelDialog(Clone)", "okButton");
+            Step("SuccessResult", "SuccessResultScene", "nextButton");
+            Step("SuccessClear", "SuccessClearScene", "nextButton");
+
+            // Each finished run opens a section of the training list: the first chapter's two.
+            Step("SuccessPreparation", "SuccessPreparationScene", "commonHeader/GlobalMenuButton");
             Click(Find(Root("SuccessPreparation", "GlobalMenuDialog(Clone)"), "storyListButton"));
             Until(() => Root("StoryListTop", "StoryListTopScene") != null);
             Click(Find(Root("StoryListTop", "StoryListTopScene"), "successStoryButton"));
@@ -109,7 +135,7 @@ namespace Minerel.Tests
             Until(() => Root("StoryListSuccess", "StoryListSuccessScene").transform.Find("section/gridViewController/Content/listItemPrefab(Clone)#1") != null);
             var sections = Find(Root("StoryListSuccess", "StoryListSuccessScene"), "section/gridViewController/Content");
             Assert.True(Find(sections, "listItemPrefab(Clone)").GetComponent<Button>().interactable);
-            Assert.False(Find(sections, "listItemPrefab(Clone)#1").GetComponent<Button>().interactable);
+            Assert.True(Find(sections, "listItemPrefab(Clone)#1").GetComponent<Button>().interactable);
         }
 
         /// <summary>Turns played with the hand's first card, to the section's match (the section's guides between turns).</summary>
@@ -129,10 +155,13 @@ namespace Minerel.Tests
         }
 
         /// <summary>The section's match from its preparation's bonus to the section's clear.</summary>
-        void Match()
+        void Match(bool guided = true)
         {
             Step("SuccessMatchPreparation", "SuccessMatchPreparationScene", "_bonusAnimationController/_nextButton");
-            Guides("SuccessMatchPreparation");
+            if (guided)
+            {
+                Guides("SuccessMatchPreparation");
+            }
             Step("SuccessMatchPreparation", "SuccessMatchPreparationScene", "canvas/Pre_SuccessMatchPlayBallButton(Clone)/_playBallButton");
             Step("MatchAnimation", "MatchAnimationScene", "canvas/MatchAnimationVs(Clone)/backgroundBtn");
             Step("MatchAnimation", "MatchAnimationScene", "playballView/uiCanvas/PreMatchIntroGroundAnimation(Clone)/backgroundBtn");
