@@ -8,6 +8,7 @@
 //                                     "name#1" for the second of one name), resolved when the build ends
 //                                     (the blank made for the field goes);
 //                                     "@+path" makes the missing steps as blanks (a text in a row of its own)
+//   "Class.field": null               an empty reference: the field stays empty (the blank made for it goes)
 //   "Class.field": "name"             (an asset field) a blank asset of that name; ["a", "b"] for an array;
 //                                     (a prefab field) the prefab of that name, outside the hierarchy
 //   "Class.array.member": value       the member of each element; "Class.array.2.member" of the third
@@ -266,6 +267,15 @@ namespace UnityEngine
             else if (blank == null)
             {
                 // A copy has the other values from its original already.
+            }
+            else if (value.Type == JTokenType.Null)
+            {
+                var made = get() as GameObject ?? (get() as Component)?.gameObject;
+                set(null);
+                if (made != null && made.placeholder && made.name == name && made.transform.parent == holder?.transform)
+                {
+                    Object.DestroyImmediate(made);
+                }
             }
             else if (value.Type == JTokenType.String && value.Value<string>().StartsWith("@"))
             {

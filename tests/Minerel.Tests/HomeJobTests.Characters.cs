@@ -30,18 +30,19 @@ namespace Minerel.Tests
             Click(Find(list, "button#1"));
             Until(() => Items(list).Count < P.Character.Characters.Count);
             Assert.All(Items(list), i => Assert.True(i.Model.CharacterMaster.IsPitcher() || i.Model.CharacterMaster.IsMaterial()));
-            // Every position again, then the filter dialog: rarity N off and sorted by element, in the order the header's
+            // Every position again, then the filter dialog: rarity N off and sorted by durability, in the order the header's
             // button turned round.
             Click(Find(list, "button"));
             Click(Find(list, "commonHeader/FilteringButton/Button"));
             Until(() => Root("CharacterList", "CharacterSortDialog(Clone)") != null);
             var dialog = Root("CharacterList", "CharacterSortDialog(Clone)");
             Click(Find(dialog, "rarityFilterButtons"));
-            Click(Find(dialog, "commonSortButtons#2"));
+            Click(Find(dialog, "commonSortButtons#9"));
             Click(Find(dialog, "applyButton"));
-            var elements = P.Character.Characters.Where(c => c.Rarity != RarityEnum.N).Select(c => c.CharacterMaster.Element).OrderBy(e => e).ToList();
-            Until(() => Items(list).Select(i => i.Model.CharacterMaster.Element).SequenceEqual(elements));
-            Assert.Equal("Element", Text(list, "commonHeader/FilteringButton/Text"));
+            Func<Character, int> durability = c => c.GetTalentAppliedPotential().Durability.Value;
+            var durabilities = P.Character.Characters.Where(c => c.Rarity != RarityEnum.N).Select(durability).OrderBy(d => d).ToList();
+            Until(() => Items(list).Select(i => durability(i.Model)).SequenceEqual(durabilities));
+            Assert.Equal("Durability", Text(list, "commonHeader/FilteringButton/Text"));
 
             var item = Items(list).First(i => i.Model.characterId != P.Mypage.Get.mypage.playerMypageCharacterId);
             Click(item.gameObject);
@@ -162,6 +163,9 @@ namespace Minerel.Tests
             Func<CharacterListItemRectangular, bool> copy = i => i.Model.characterId == ace.characterId && i.Model.id != ace.id && !i.GetCharacterListStatus.IsLocked;
             Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Any(copy));
             list = Root("CharacterList", "CharacterListScene");
+            // A character that doesn't meet the requirement isn't picked.
+            Click(Items(list).First(i => i.Model.characterId != ace.characterId).gameObject);
+            Assert.DoesNotContain(log, l => l.Contains("NullReferenceException"));
             Click(Items(list).First(copy).gameObject);
             Click(Find(list, "awakeningMaterialSelectModeFooter/submitButton"));
             Until(() => Root("CharacterAwakening", "CharacterAwakeningScene")?.transform.Find("characterRequirementList/level") != null);

@@ -70,8 +70,16 @@ namespace Minerel.Scene.CharacterList
 				{
 					return GetOrderByArrival();
 				}
+				case SortByCommon.WillPower:
+				{
+					return GetOrderByWillPower();
+				}
+				case SortByCommon.Durability:
+				{
+					return GetOrderByDurability();
+				}
 			}
-			// Unlisted common sort types fall back to rarity order.
+			// A type outside SortByCommon falls back to rarity order.
 			return GetOrderByRarity();
 		}
 
