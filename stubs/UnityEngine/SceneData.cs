@@ -270,9 +270,9 @@ namespace UnityEngine
             }
             else if (value.Type == JTokenType.Null)
             {
-                var made = get() as GameObject ?? (get() as Component)?.gameObject;
+                var made = BlankOf(get(), name, holder);
                 set(null);
-                if (made != null && made.placeholder && made.name == name && made.transform.parent == holder?.transform)
+                if (made != null)
                 {
                     Object.DestroyImmediate(made);
                 }
@@ -280,12 +280,13 @@ namespace UnityEngine
             else if (value.Type == JTokenType.String && value.Value<string>().StartsWith("@"))
             {
                 // The blank that the builder made for the member goes when the reference takes its place.
-                var made = get() as GameObject ?? (get() as Component)?.gameObject;
+                var before = get();
                 Refer(script, path, value.Value<string>(), type, v =>
                 {
                     set(v);
+                    var made = BlankOf(before, name, holder);
                     var found = v as GameObject ?? (v as Component)?.gameObject;
-                    if (made != null && made.placeholder && made.name == name && made.transform.parent == holder?.transform && found != null && !found.transform.IsChildOf(made.transform))
+                    if (made != null && found != null && !found.transform.IsChildOf(made.transform))
                     {
                         Object.DestroyImmediate(made);
                     }
@@ -316,6 +317,14 @@ namespace UnityEngine
             {
                 set(type.IsEnum ? Enum.Parse(type, value.Value<string>()) : value.ToObject(type));
             }
+        }
+
+        /// <summary>The object of a member's value when it is the blank that the builder made for the member (named after
+        /// it, below the member's holder); else null.</summary>
+        static GameObject BlankOf(object value, string name, GameObject holder)
+        {
+            var made = value as GameObject ?? (value as Component)?.gameObject;
+            return made != null && made.placeholder && made.name == name && made.transform.parent == holder?.transform ? made : null;
         }
 
         /// <summary>A reference ("@path") that the member gets once the build ends.</summary>
