@@ -66,7 +66,7 @@ namespace Minerel
             // Cache not found
             oldValue = CommonUtil.CreateHash(filePath);
             // Stored in memory only; SaveHashes must be called to persist it.
-            hashMap[key] = value;
+            hashMap[key] = oldValue;
 
             return value == oldValue;
         }
