@@ -11,8 +11,8 @@ namespace Minerel.Charageki
 		{
 			if (start == true && group != null)
 			{
-				// Alpha is applied before stepping, so the final clamped value lands on the next
-				// frame after start is cleared.
+				// Alpha is applied before stepping; the final clamped value is applied when start
+				// is cleared.
 				group.alpha = alpha;
 				if (inout == true)
 				{
@@ -20,6 +20,7 @@ namespace Minerel.Charageki
 					if (alpha >= alphaMax)
 					{
 						alpha = alphaMax;
+						group.alpha = alpha;
 						start = false;
 					}
 				}
@@ -29,6 +30,7 @@ namespace Minerel.Charageki
 					if (alpha <= alphaMin)
 					{
 						alpha = alphaMin;
+						group.alpha = alpha;
 						start = false;
 					}
 				}
