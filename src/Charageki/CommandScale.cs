@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using DG.Tweening;
 using UnityEngine;
 
@@ -87,18 +88,18 @@ namespace Minerel.Charageki
                         target = TextFormater.FormatPath(keyValue[1]);
                         break;
                     case "x":
-                        // float.Parse throws on a malformed number and uses the current culture,
-                        // so decimal separators depend on the device locale.
-                        position.x = float.Parse(keyValue[1]);
+                        // float.Parse throws on a malformed number; the invariant culture is used,
+                        // so the decimal separator is always '.'.
+                        position.x = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "y":
-                        position.y = float.Parse(keyValue[1]);
+                        position.y = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "z":
-                        position.z = float.Parse(keyValue[1]);
+                        position.z = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "duration":
-                        duration = float.Parse(keyValue[1]);
+                        duration = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "from":
                         // bool.Parse accepts only "true" or "false" (any case); anything else
