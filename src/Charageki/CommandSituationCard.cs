@@ -94,8 +94,9 @@ namespace Minerel.Charageki
 				CharagekiManager.I.SetLockState(true);
 			}
 
-			// Every early return below exits with the lock still set, because the release happens
-			// only at the end.
+			// Every early return below still releases the lock, because the release happens
+			// in the finally block.
+			try {
 			GameObject targetObject = CommonDef.GameObjectFind (CommonDef.GetBaseObjectName(CommonDef.eBASEID.FIRST));
 			if (targetObject == null) {
 				Debug.LogError("base object not found.[CommandSituationCard.Execute]");
@@ -167,10 +168,11 @@ namespace Minerel.Charageki
 			image.material = characterMaterial;
 			// 初期はオフ
 			obj.SetActive(false);
-
+			} finally {
 			if(CharagekiManager.I != null)
 			{
 				CharagekiManager.I.SetLockState(false);
+			}
 			}
 		}
 	}
