@@ -66,8 +66,8 @@ namespace Minerel.Charageki
 
 		/// <summary>
 		/// Runs before every parse, so no setting carries over between commands. outlineColor is
-		/// not reset and keeps its last value. sx and sy are reset to 0, so a textConfig without
-		/// them sets a zero scale.
+		/// not reset and keeps its last value. sx and sy are reset to 1, so a textConfig without
+		/// them sets the default scale.
 		/// </summary>
 		void ResetParam()
 		{
@@ -82,8 +82,8 @@ namespace Minerel.Charageki
 			y = 0f;
 			w = 0f;
 			h = 0f;
-			sx = 0f;
-			sy = 0f;
+			sx = 1f;
+			sy = 1f;
 			rz = 0f;
 			color = "ffffffff";
 			text = string.Empty;
@@ -430,8 +430,10 @@ namespace Minerel.Charageki
 					}
 				}
 			}
-			// Every textSet is queued to the log, even if the target object was not found.
-			CharagekiManager.I.EnqueueLog( Log() );
+			// Every textSet is queued to the log when a manager exists, even if the target object was not found.
+			if ( CharagekiManager.I != null ) {
+				CharagekiManager.I.EnqueueLog( Log() );
+			}
 		}
 
 		void ExecuteClear( Program prog )
