@@ -48,7 +48,7 @@ namespace Minerel.Charageki
                 }
             }
             // ダブルクォートの前後が存在する場合、
-            if (quotation1stColumnID < quotation2ndColumnID && quotation1stColumnID >= 0 && quotation2ndColumnID >= 0)
+            if (quotation1stColumnID <= quotation2ndColumnID && quotation1stColumnID >= 0 && quotation2ndColumnID >= 0)
             {
                 // その間のテキスト本体を抜き出してabstractedに代入
                 result = string.Empty;
