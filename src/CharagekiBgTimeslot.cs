@@ -301,7 +301,7 @@ public class CharagekiBgTimeslot : MonoBehaviour {
             // The coroutine runs synchronously up to its first yield, so it reads the old
             // timeValue as its starting point. That is why timeValue is assigned only on the next
             // line.
-            StartCoroutine("Fade", 0);
+            StartCoroutine("Fade", 0f);
             timeValue = 0;
         }
     }
