@@ -64,9 +64,10 @@ namespace Minerel.Dialog
             contactButton.OnOneClick(() =>
             {
                 var platform = UnityNativeDeviceInfo.DeviceInfo.Instance.Platform();
-                // ulong.Parse throws if the stored user id is missing or not numeric, and then the
-                // contact page does not open.
-                var userId = ulong.Parse(AuthUtil.GetUserId());
+                // A missing or non-numeric stored user id is passed as 0 so the contact page still
+                // opens.
+                ulong userId;
+                ulong.TryParse(AuthUtil.GetUserId(), out userId);
                 var deviceName = UnityNativeDeviceInfo.DeviceInfo.Instance.DeviceName();
                 var osVersion = UnityNativeDeviceInfo.DeviceInfo.Instance.OSVersion();
                 var appVersion = UnityNativeDeviceInfo.DeviceInfo.Instance.AppVersionCode();
