@@ -218,7 +218,7 @@ namespace Minerel.Dialog
 				lineManager.SetColor(typeNum);
 
 				// 獲得済ポイントを判定して獲得済アイコンの表示をコントロール
-				if (pair.Key <= int.Parse(argument.totalPoint))
+				if (!string.IsNullOrEmpty(argument.totalPoint) && pair.Key <= int.Parse(argument.totalPoint))
 				{
 					lineManager.SetAcquiredIconActive(true);
 				}
