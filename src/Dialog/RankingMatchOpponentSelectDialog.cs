@@ -122,6 +122,7 @@ namespace Minerel.Dialog
             // InitButton reads the captain's sprites and textures.
             List<int> characterIdList = new List<int>();
             characterIdList = rankingMatches.rankingMatches
+                .Where(m => m != null)
                 .Select(m => m.UpperLimitAwakeningCaptainMasterId)
                 .ToList();
 
