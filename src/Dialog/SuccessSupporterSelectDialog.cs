@@ -165,6 +165,10 @@ namespace Minerel.Dialog
 
         void OnNext()
         {
+            if (supporterItems == null)
+            {
+                return;
+            }
             // Going on without a supporter is allowed with no warning only when the player has
             // none; otherwise a confirmation must be accepted.
             if (selectedSupporter != null || supporterItems.Length == 0)
