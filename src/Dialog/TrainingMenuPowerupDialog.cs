@@ -82,7 +82,7 @@ namespace Minerel.Dialog
                 var setBg = true;
                 // Walks only the after list, so shop cards that exist before but were removed
                 // after get no row.
-                for (int i = 0; i < afterCards.Count; i++)
+                for (int i = 0; afterCards != null && i < afterCards.Count; i++)
                 {
                     GameObject shopObject = null;
                     //強化前よりも後ろに新たに追加されていたら
