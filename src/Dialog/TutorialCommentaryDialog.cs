@@ -141,8 +141,21 @@ namespace Minerel.Dialog
         {
             // Blocks raycasts on the current scene canvas during the delay, so the player cannot
             // tap through before the dialog opens.
-            blocker = SceneManager.I.CurrentScene.Canvas.gameObject.AddComponent<RaycastIgnorer>();
-            return Observable.Timer(TimeSpan.FromSeconds(delayTime)).SelectMany(_ => OpenAsObservable(listArgument, createDialogOnLoadingScreen));
+            if (blocker != null)
+            {
+                Destroy(blocker);
+            }
+            var current = SceneManager.I.CurrentScene.Canvas.gameObject.AddComponent<RaycastIgnorer>();
+            blocker = current;
+            return Observable.Timer(TimeSpan.FromSeconds(delayTime))
+                .DoOnCancel(() =>
+                {
+                    if (current != null)
+                    {
+                        Destroy(current);
+                    }
+                })
+                .SelectMany(_ => OpenAsObservable(listArgument, createDialogOnLoadingScreen));
         }
 
         private void SetCommentary(CommentaryData data)

@@ -236,6 +236,25 @@ namespace UniRx
             return Rx.Do(source, _ => { }, _ => onTerminate(), onTerminate);
         }
 
+        /// <summary>Runs the action when the subscription is disposed before the source ends.</summary>
+        public static IObservable<T> DoOnCancel<T>(this IObservable<T> source, Action onCancel)
+        {
+            return Create<T>(observer =>
+            {
+                bool ended = false;
+                var subscription = source.Subscribe(observer.OnNext, e => { ended = true; observer.OnError(e); }, () => { ended = true; observer.OnCompleted(); });
+                return Disposable.Create(() =>
+                {
+                    subscription.Dispose();
+                    if (!ended)
+                    {
+                        ended = true;
+                        onCancel();
+                    }
+                });
+            });
+        }
+
         /// <summary>Once the source completes, goes on with the observable made from its last value (none if it was empty).</summary>
         public static IObservable<TR> ContinueWith<T, TR>(this IObservable<T> source, Func<T, IObservable<TR>> selector)
         {
