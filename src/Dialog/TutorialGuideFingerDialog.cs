@@ -79,8 +79,7 @@ namespace Minerel.Dialog
 
         public override void Hide()
         {
-            // Only the tracked fingers are destroyed. The highlight clone stays, as a child of
-            // this dialog.
+            // The tracked fingers and highlight clones are destroyed.
             foreach(var obj in additionalObjects)
             {
                 Destroy(obj);
@@ -94,6 +93,7 @@ namespace Minerel.Dialog
             var cloned = Instantiate(target, this.transform) as GameObject;
             // Resets the scale after reparenting so the clone is not scaled by this dialog.
             cloned.transform.localScale = Vector3.one;
+            additionalObjects.Push(cloned);
 
             // Keeps the clone over the target every frame while the target moves. The subscription
             // ends when the clone is destroyed.
