@@ -205,6 +205,7 @@ public class GPGSManager : MonoBehaviour
             // info path only logs.
             ShowErrorDialog();
             Debug.Log("ゲームデータが開けませんでした");
+            identifierSaving = false;
         }
     }
 
@@ -217,6 +218,7 @@ public class GPGSManager : MonoBehaviour
         else
         {
             Debug.Log("ゲームデータが開けませんでした");
+            if (byteIdentifier == null) { byteIdentifier = new byte[0]; }
         }
     }
 
@@ -276,6 +278,7 @@ public class GPGSManager : MonoBehaviour
         else
         {
             Debug.Log("identifierの読み込みに失敗しました");
+            if (byteIdentifier == null) { byteIdentifier = new byte[0]; }
         }
     }
 
@@ -358,6 +361,7 @@ public class GPGSManager : MonoBehaviour
         else
         {
             Debug.Log("ゲームデータが開けませんでした");
+            deviceInfoSaving = false;
         }
     }
 
@@ -370,6 +374,7 @@ public class GPGSManager : MonoBehaviour
         else
         {
             Debug.Log("ゲームデータが開けませんでした");
+            if (byteDeviceInfo == null) { byteDeviceInfo = new byte[0]; }
         }
     }
 
@@ -429,6 +434,7 @@ public class GPGSManager : MonoBehaviour
         else
         {
             Debug.Log("deviceInfoの読み込みに失敗しました");
+            if (byteDeviceInfo == null) { byteDeviceInfo = new byte[0]; }
         }
     }
 
