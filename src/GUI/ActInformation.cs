@@ -28,10 +28,11 @@ namespace Minerel.GUI
         
 		private void Start()
 		{
-		    // The subscription is not tied to this object, so it keeps firing after the object is
+		    // The subscription is tied to this object and is disposed when the object is
 		    // destroyed.
 		    Observable.Interval(TimeSpan.FromSeconds(1))
-		        .Subscribe(_ => Reload());
+		        .Subscribe(_ => Reload())
+		        .AddTo(this);
 		}
         
 		/// <summary>
