@@ -16,6 +16,8 @@ namespace Minerel.GUI
 
 		private Animator animator_;
 
+		private bool hasLeftIdle_;
+
 		private Animator animator
 		{
 			get
@@ -31,14 +33,20 @@ namespace Minerel.GUI
 		public override void Play(bool isReverse = false)
 		{
 			base.Play(isReverse);
+			this.hasLeftIdle_ = false;
 			this.animator.SetTrigger(this.triggerName);
 		}
 
 		protected override bool IsFinished()
 		{
-			// If the animator is still in idle on the frame the trigger is set, the animation can
-			// count as finished at once.
-			return this.animator.GetCurrentAnimatorStateInfo(0).IsName(this.idleStateName);
+			// The animation counts as finished only after the animator has left idle and settled
+			// back into it.
+			bool inIdle = this.animator.GetCurrentAnimatorStateInfo(0).IsName(this.idleStateName) && !this.animator.IsInTransition(0);
+			if (!inIdle)
+			{
+				this.hasLeftIdle_ = true;
+			}
+			return this.hasLeftIdle_ && inIdle;
 		}
 	}
 }

@@ -133,6 +133,9 @@ namespace UnityEngine
             };
         }
 
+        // States are entered at once: no transition is ever in progress.
+        public bool IsInTransition(int layerIndex) { return false; }
+
         public void SetBool(string name, bool value) { parameters[StringToHash(name)] = value; }
         public bool GetBool(string name) { return Get(StringToHash(name), false); }
         public void SetInteger(string name, int value) { parameters[StringToHash(name)] = value; }
