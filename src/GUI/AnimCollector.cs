@@ -41,9 +41,9 @@ namespace Minerel.GUI
 
 		public override void Play(bool isReverse = false)
 		{
-			// This runs before base.Play, so it checks the previous direction: the object is
-			// reactivated only if the last play was forward.
-			if (this.autoSetActive && base.Status == AnimBase.PlayingStatus.PlayingForward)
+			// This runs before base.Play, so the object is reactivated before a forward play
+			// starts.
+			if (this.autoSetActive && !isReverse)
 			{
 				base.gameObject.SetActive(true);
 			}
