@@ -54,9 +54,9 @@ namespace Minerel.GUI
 
 		protected override void UpdateAnimation(float easedTime)
 		{
-			// The positions go through Vector2.Lerp, so z is dropped and always set to 0, whatever
-			// moveFrom and moveTo hold.
-			this.localPosition = Vector2.Lerp(this.moveFrom, this.moveTo, easedTime);
+			// The positions go through Vector3.Lerp, so z is interpolated along with x and y
+			// between moveFrom and moveTo.
+			this.localPosition = Vector3.Lerp(this.moveFrom, this.moveTo, easedTime);
 		}
 	}
 }
