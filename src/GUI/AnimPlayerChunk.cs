@@ -63,6 +63,17 @@ namespace Minerel.GUI
 		{
 			if (theObject == null)
 			{
+				if (thisState != eSTATE.IDLE)
+				{
+					delayCounter = 0.0f;
+					timeNow = 0.0f;
+					thisState = eSTATE.IDLE;
+
+					if (cbFuncOnEnd != null)
+					{
+						cbFuncOnEnd();
+					}
+				}
 				return;
 			}
 			
