@@ -477,15 +477,15 @@ namespace Minerel.GUI
 
         public void ImageRaycastTarget(bool enabled)
         {
-            combineImage.raycastTarget = false;
-            positionImage.raycastTarget = false;
+            combineImage.raycastTarget = enabled;
+            positionImage.raycastTarget = enabled;
             if (attentionParameter.levelBackgroundImage != null)
             {
-                attentionParameter.levelBackgroundImage.raycastTarget = false;
+                attentionParameter.levelBackgroundImage.raycastTarget = enabled;
             }
             if (attentionParameter.levelImage != null)
             {
-                attentionParameter.levelImage.raycastTarget = false;
+                attentionParameter.levelImage.raycastTarget = enabled;
             }
         }
 
