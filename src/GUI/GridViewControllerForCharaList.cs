@@ -871,13 +871,12 @@ namespace Minerel.GUI
                 foreach (var charaItem in objs)
                 {
                     CharacterListElement state = charaItem.GetCharacterListStatus;
-                    if (state == null)
+                    if (state == null || state.Chara == null)
                     {
                         continue;
                     }
 
-                    // Assumes every item with a state has a non-null Chara; a slot that removes a
-                    // bench assignment would fail here.
+                    // Slots that remove a bench assignment have no Chara and were skipped above.
                     if (state.Chara.id != id)
                     {
                         continue;
