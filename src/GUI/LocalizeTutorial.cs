@@ -108,8 +108,8 @@ namespace Minerel.GUI
 			{
 				var row = list[rowIndex];
 
-				// Only the language column is bounds-checked, so a row shorter than the expression
-				// column throws.
+				// Rows shorter than the language column are skipped; a row shorter than the expression
+				// column uses the default expression.
 				if (colIndex >= row.Count)
 				{
 					continue;
@@ -126,7 +126,7 @@ namespace Minerel.GUI
 				else
 				{
 					// 表情が空の場合はデフォルト表情(1)
-					if (string.IsNullOrEmpty(row[expressionColIndex]))
+					if (expressionColIndex >= row.Count || string.IsNullOrEmpty(row[expressionColIndex]))
 					{
 						this.dictionary.Add(key,new LocalizeData(){localizeString = row[colIndex].Replace("\\n", "\n"), expressionId = 1});
 					}
@@ -148,9 +148,10 @@ namespace Minerel.GUI
 			{
 				return val;
 			}
-			if (this.dictionary.TryGetValue(key, out val))
+			LocalizeData found;
+			if (this.dictionary.TryGetValue(key, out found))
 			{
-				return val;
+				return found;
 			}
 			Debug.LogErrorFormat("ローカライズされた語句が見つかりませんでした。 key:{0}", key);
 			return val;
