@@ -38,6 +38,7 @@ namespace Minerel.GUI {
 
 			// Copying keeps the shared base material untouched; only this copy gets the makeup
 			// shader.
+			DestroyMaterial();
 			silhouetteMaterial = new Material(baseMaterial);
 			silhouetteMaterial.shader = Shader.Find(ShaderName);
 
@@ -68,6 +69,19 @@ namespace Minerel.GUI {
 		protected override void OnDestroy() {
 			base.OnDestroy();
 			siblingGraphic = null;
+			DestroyMaterial();
+			silhouetteMaterial = null;
+		}
+
+		private void DestroyMaterial() {
+			if (!silhouetteMaterial) {
+				return;
+			}
+			if (Application.isPlaying) {
+				Destroy(silhouetteMaterial);
+			} else {
+				DestroyImmediate(silhouetteMaterial);
+			}
 			silhouetteMaterial = null;
 		}
 
