@@ -56,10 +56,11 @@ namespace Minerel.GUI {
 				icon.sprite = texture;
 			}
 
-			// The usage image is only ever switched on here, never off, so a reused thumbnail
-			// keeps the soul-stone mark after a non-stone type is set.
+			// The usage image is switched on only when a usage mark is found for this type,
+			// and off otherwise, so a reused thumbnail drops an earlier soul-stone mark.
 			var usageTexture = IconAtlasManager.I.GetCardThumbnailParts(usagePath);
-			if (usageTexture != null) {
+			usageImage.enabled = false;
+			if (!string.IsNullOrEmpty(usagePath) && usageTexture != null) {
 				usageImage.sprite = usageTexture;
 				usageImage.enabled = true;
 			}
