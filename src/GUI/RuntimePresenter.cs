@@ -170,6 +170,14 @@ namespace Minerel.GUI
                 // 問題なし
                 if (content.prefab == prefab)
                 {
+                    if (delayCallbacks != null)
+                    {
+                        for (int i = 0, count = delayCallbacks.Count; i < count; i++)
+                        {
+                            delayCallbacks[i]();
+                        }
+                        delayCallbacks.Clear();
+                    }
                     return;
                 }
                 // prefabが変更されたので破棄
@@ -260,7 +268,14 @@ namespace Minerel.GUI
 
         static void SafeDestroy(GameObject gameObject)
         {
-            Object.Destroy(gameObject);
+            if (Application.isPlaying)
+            {
+                Object.Destroy(gameObject);
+            }
+            else if (gameObject)
+            {
+                Object.DestroyImmediate(gameObject);
+            }
         }
     }
 }
