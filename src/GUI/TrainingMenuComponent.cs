@@ -65,9 +65,11 @@ namespace Minerel.GUI
                 SetBlank();
                 return;
             }
-            // Set only turns the blank image off. It does not switch cardTitleGroup or the card
-            // image content back on after SetBlank, so those keep whatever state they had last.
+            // Set turns the blank image off and switches cardTitleGroup and the card image
+            // content back on, in case SetBlank hid them earlier.
             blankImage.enabled = false;
+            cardTitleGroup.SetActive(true);
+            successCardImage.Content.SetActive(true);
             if(cardModel.ActionCard)
             {
                 SetAction(cardModel);
