@@ -126,7 +126,8 @@ namespace Minerel.GUI.WebView
 
         public void ResetSize()
         {
-            var cam = this.RootCamera;
+            var canvas = this.RootCanvas;
+            var cam = canvas != null && canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : this.RootCamera;
             var corners = new Vector3[4];
             this.GetComponent<RectTransform>().GetWorldCorners(corners);
             int l = Screen.width;
@@ -138,7 +139,7 @@ namespace Minerel.GUI.WebView
             // 220, right 100, bottom 200.
             foreach (var corner in corners)
             {
-                var p = cam.WorldToScreenPoint(corner);
+                var p = cam != null ? cam.WorldToScreenPoint(corner) : corner;
                 l = Math.Min(l, (int)p.x);
                 r = Math.Max(r, (int)p.x);
                 t = Math.Min(t, (int)p.y);
