@@ -114,8 +114,9 @@ namespace Minerel.Manager
             {
                 Debug.LogError("[AssetBundleManager] LoadObjectOnDemandでエラー");
                 Debug.LogError(ex);
-                // When no callback is passed, this line throws a NullReferenceException.
-                onAssetReadyCallback(null);
+                // A provided callback receives null when the download fails.
+                if (onAssetReadyCallback != null)
+                    onAssetReadyCallback(null);
             });
         }
 
@@ -229,26 +230,33 @@ namespace Minerel.Manager
             {
                 var downloadEvent = AssetDownloader.GetBinaryAssetAsync(
                     AssetBundleRuntimeSettings.RemoteManifestPath);
-                // OnCompleted runs even after a failed SetManifest, so CleanupAssets and the
-                // completion callback still follow the error handling.
+                bool manifestFailed = false;
+                // OnCompleted skips CleanupAssets and the completion callback after a failed
+                // SetManifest.
                 downloadEvent.DoOnError(ex => { HandleException(ex, onErrorCallback); }).Subscribe(bytes =>
                     {
-                        // The bytes and the version are saved before parsing. A response that
-                        // fails to parse is therefore still recorded as the current version, and
-                        // the next call will load it from the cache.
+                        // The bytes and the version are saved only after parsing succeeds, so a
+                        // response that fails to parse is not recorded as the current version.
                         AssetFileUtil.CreateManifestDirectory();
-                        AssetFileUtil.SaveAsPersistentData(bytes, AssetFileUtil.GetManifestFilePath());
-                        AssetCacheUtil.SaveManifestVersion(GameDefine.AssetBundleVersion);
 
                         bool success = SetManifest(bytes);
 
                         if (!success)
                         {
+                            manifestFailed = true;
                             HandleException(new ManifestDeserializeException(), onErrorCallback);
+                        }
+                        else
+                        {
+                            AssetFileUtil.SaveAsPersistentData(bytes, AssetFileUtil.GetManifestFilePath());
+                            AssetCacheUtil.SaveManifestVersion(GameDefine.AssetBundleVersion);
                         }
                     },
                     () => // OnCompleted
                     {
+                        if (manifestFailed)
+                            return;
+
                         Debug.Log("[AssetBundleManager] マニフェストダウンロード完了");
                         // Cleanup runs against the newly loaded manifest, deleting saved files
                         // whose paths the manifest no longer lists.
@@ -322,9 +330,8 @@ namespace Minerel.Manager
                                                        .ToList()
                 ;
 
-            // The list passed on may still contain duplicates. A duplicate that is not cached yet
-            // is queued twice, and its size is counted twice in the total.
-            DownloadAssetBundlesByBundleNames(bundlePaths, onCompletedCallback, onErrorCallback, loadingScreenType);
+            // The de-duplicated list is passed on, so each bundle is queued and counted once.
+            DownloadAssetBundlesByBundleNames(downloadedHashUndefined, onCompletedCallback, onErrorCallback, loadingScreenType);
         }
 
         public static void DownloadAssetBundlesByBundleNames(List<string> bundleNames,
@@ -532,9 +539,12 @@ namespace Minerel.Manager
             }
             else
             {
-                // Non-retryable background errors only dispose the task. The entry stays in
-                // backgroundDownloadInfo, and onErrorCallback is not invoked here.
+                // Non-retryable background errors dispose the task, remove its entry from
+                // backgroundDownloadInfo and invoke onErrorCallback.
                 CancelBackgroundDownload(taskName);
+                backgroundDownloadInfo.Remove(taskName);
+                if (onErrorCallback != null)
+                    onErrorCallback(ex);
             }
         }
 
@@ -635,7 +645,8 @@ namespace Minerel.Manager
             // ダウンロードするものがなかったら、完了ハンドラを呼ぶ
             if (downloadQueue.Count == 0)
             {
-                onCompletedCallback();
+                if (onCompletedCallback != null)
+                    onCompletedCallback();
                 return;
             }
 
@@ -790,8 +801,9 @@ namespace Minerel.Manager
                 return;
             }
 
-            // Registering under an existing task name replaces the earlier entry without disposing
-            // its running download.
+            // Registering under an existing task name disposes the earlier entry's running
+            // download before replacing it.
+            CancelBackgroundDownload(downloadInfo.taskName);
             backgroundDownloadInfo[downloadInfo.taskName] = downloadInfo;
             StartBackgroundDownload(downloadInfo);
         }
@@ -820,7 +832,9 @@ namespace Minerel.Manager
                                   downloadInfo.onCompleteCallbackForRetry();
                               }
 
-                              backgroundDownloadInfo.Remove(downloadInfo.taskName);
+                              DownloadInformation current;
+                              if (backgroundDownloadInfo.TryGetValue(downloadInfo.taskName, out current) && current == downloadInfo)
+                                  backgroundDownloadInfo.Remove(downloadInfo.taskName);
                           });
         }
 
