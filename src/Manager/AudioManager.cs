@@ -529,7 +529,10 @@ namespace Minerel.Manager
                 }
 
                 //展開後はアンロードしておく
-                RemoveCueSheet(acb);
+                if (!preInstallAcb.Contains(acb))
+                {
+                    RemoveCueSheet(acb);
+                }
             }
 
             // DUMP.
@@ -649,11 +652,11 @@ namespace Minerel.Manager
 
             if (IsPlayingBgm)
             {
-                // Only a BGM whose cue name is in the lookup table and is not itself a
+                // Only a BGM whose sheet is about to be unloaded and is not itself a
                 // preinstalled sheet name gets stopped; preinstalled BGM keeps playing through the
                 // update.
                 if (!string.IsNullOrEmpty(CurrentBgmName) &&
-                    cueToAcbTableForAsset.ContainsKey(CurrentBgmName) &&
+                    addedCueList.Contains(CurrentBgmName) &&
                     !preInstallAcb.Contains(CurrentBgmName))
                 {
                     if (bgm != null)
