@@ -118,6 +118,7 @@ namespace Minerel.Manager
             isPollingVoiceCompleted = true;
 
             // BGMダッキング処理
+            StopCoroutine("FadeVolumeAtDucking");
             StartCoroutine("FadeVolumeAtDucking", 0f);
         }
 
@@ -141,7 +142,7 @@ namespace Minerel.Manager
                 for (int i = 0; i < FadeExecuteCountMax; i++)
                 {
                     // ボリュームフェードダウン
-                    bgm.volume -= additiveVolume;
+                    bgm.volume = Mathf.Max(bgm.volume - additiveVolume, bgmMasterVolume * bgmVolumeRatioAtDucking);
                     
                     yield return new WaitForSeconds(fadingStartInterval);
                 }
