@@ -436,8 +436,9 @@ namespace Minerel.Manager
                                     else
                                     {
                                         // When the limit is reached, the player decides. Choosing
-                                        // retry resets the counter. Choosing no changes scene, but
-                                        // the loop still goes on trying the task.
+                                        // retry resets the counter. Choosing no changes scene and
+                                        // drops every queued batch.
+                                        var declined = false;
                                         yield return ShowRetryDialig((result) =>
                                         {
                                             if (result)
@@ -447,8 +448,15 @@ namespace Minerel.Manager
                                             else
                                             {
                                                 TitleScene.ChangeScene();
+                                                declined = true;
                                             }
                                         });
+                                        if (declined)
+                                        {
+                                            this.ApiRunning = false;
+                                            taskInfoQueue.Clear();
+                                            yield break;
+                                        }
                                     }
                                 }
 
