@@ -26,8 +26,8 @@ namespace Minerel.Match {
       // OnClickを格納
 
       if (backgroundBtn != null) {
-        // A click skips to the end; if the animation event also fires later, the callback runs
-        // twice.
+        // A click skips to the end; if the animation event also fires later, the callback does
+        // not run again.
         backgroundBtn.OnOneClick (() => {
           FinishEventTriggered ();
         });
@@ -39,7 +39,9 @@ namespace Minerel.Match {
     // 終了イベント（Animationイベントで呼び出しています）
     public void FinishEventTriggered() {
       if (finishCallback != null) {
-        finishCallback.Invoke ();
+        Action callback = finishCallback;
+        finishCallback = null;
+        callback.Invoke ();
       }
     }
   }
