@@ -29,7 +29,7 @@ namespace Minerel.Match {
 
       // Each event component calls back through this cut, so OnCutinAnimation and OnFinishCallback
       // set later by subclasses or PlayAnimation are still picked up.
-      var animEvents = this.gameObject.GetComponentsInChildren<PickupAnimationEvent>();
+      var animEvents = this.gameObject.GetComponentsInChildren<PickupAnimationEvent>(true);
       foreach (var animEvent in animEvents) {
         animEvent.ResultEventAction = () => {
           if(this.OnCutinAnimation != null) {
