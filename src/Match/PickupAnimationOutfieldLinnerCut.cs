@@ -11,8 +11,8 @@ namespace Minerel.Match
 		//ホームラン判定
 		private bool isHomeRun = false;
 		/// <summary>
-		/// Only the double and triple patterns set this to true; the home run branch leaves it at
-		/// its previous value.
+		/// Only the double and triple patterns set this to true; SetUp clears it for every other
+		/// pattern.
 		/// </summary>
 		private bool isThrough = false;
 
@@ -22,6 +22,8 @@ namespace Minerel.Match
 		public override void SetUp(PickupAnimation.AnimationPattern pattern, AtBat atBat)
 		{
 			base.SetUp(pattern, atBat);
+			isHomeRun = false;
+			isThrough = false;
 			// Each pattern maps to one caption: home run, double, triple, or out for any other
 			// pattern.
 			if (pattern == PickupAnimation.AnimationPattern.HomeRunLinner)
