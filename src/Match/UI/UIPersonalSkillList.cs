@@ -153,9 +153,9 @@ namespace Minerel.Match.UI
             if(normalSkill < skillSlots)
             {
                 // Only learned skills count against skillSlots. For example, 2 inborn, 3 learned
-                // and 5 slots gives placeholders in tabs 5 and 6. Indexing past skillTabList
-                // throws.
-                for(var i = setSkillCount; i < setSkillCount + skillSlots - normalSkill; i++)
+                // and 5 slots gives placeholders in tabs 5 and 6. Placeholders past the last tab
+                // are not created.
+                for(var i = setSkillCount; i < setSkillCount + skillSlots - normalSkill && i < skillTabList.Count; i++)
                 {
                     var prefab = GetPrefab(Skill.Type.UnMaster);
                     // A missing prefab is passed here before the null check, and the check only
