@@ -21,6 +21,7 @@ namespace Minerel.Match.UI
         private const int AdjustmentTimeAfterSkillAnimationHide = 920; // スキル演出の終了からステータスが表示されるまでの調整時間(ミリ秒)
         [SerializeField]
         private GameObject playerThumbnail = null; // 右の打者背景の黒下地
+        private CharacterListItem currentThumbnail = null;
         /// <summary>
         /// Sized by the fielder enum, which has four entries. The pitcher uses indices 0 to 2 of
         /// the same slots, and the defence slot is hidden for pitchers.
@@ -277,7 +278,7 @@ namespace Minerel.Match.UI
         }
 
         /// <summary>
-        /// Adds a new thumbnail under playerThumbnail on every call, without removing earlier ones.
+        /// Adds a new thumbnail under playerThumbnail on every call, removing the previous one.
         /// </summary>
         private void SetCharacterThumbnail(Model.Character character, int condition)
         {
@@ -291,7 +292,12 @@ namespace Minerel.Match.UI
                 Debug.LogError("CharacterSquareThumbnailPrefab is null");
                 return;
             }
+            if(currentThumbnail != null)
+            {
+                Destroy(currentThumbnail.gameObject);
+            }
 			var charaListItem = GameObjectUtil.InstantiateWith<CharacterListItem>(Context.UIParts.CharacterSquareThumbnailPrefab, playerThumbnail.transform);
+            currentThumbnail = charaListItem;
             if(charaListItem == null)
             {
                 Debug.LogError("charaListItem is null");
