@@ -858,9 +858,9 @@ namespace Minerel.Model
             foreach(var skillGrade in skillGradeController) 
             {
                 // This needs the grade table in ascending minimumScore order. The last grade whose
-                // minimumScore is below the score wins, so a score equal to a threshold stays at
-                // the grade below it. If no grade qualifies, the result is 0.
-                if(skillGrade.minimumScore >= skillscore)
+                // minimumScore is at or below the score wins, so a score equal to a threshold
+                // reaches that grade. If no grade qualifies, the result is 0.
+                if(skillGrade.minimumScore > skillscore)
                 {
                     break;
                 }
