@@ -191,6 +191,7 @@ namespace Minerel.Model
                 if (oneOrderMember.id == 0)
                 {
                     continuationCount = 0;
+                    skillList.Clear();
                     continue;
                 }
 
@@ -200,13 +201,16 @@ namespace Minerel.Model
                     param2 == condition2.conditionValue4 ||
                     condition2.conditionType == hasSkill && hasSkillCurrent)
                 {
-                    // skillList is not cleared when the streak resets, so earlier members who
-                    // broke off are reported too.
+                    // skillList is cleared when the streak resets, so only members of the
+                    // current run are reported.
                     skillList.Add(oneOrderMember.battingOrder);
                     continuationCount++;
                 }
                 else
+                {
                     continuationCount = 0;
+                    skillList.Clear();
+                }
 
                 // Fires on the first point where the run reaches inARow; members later in the
                 // order are not examined.
