@@ -90,7 +90,7 @@ public class OmniButton : MonoBehaviour
                 {
                     // The counter only advances while the pointer stays over the button, because
                     // the whole block sits inside the mouse overlap check.
-                    if (Input.GetMouseButtonUp(0) == false)
+                    if (Input.GetMouseButton(0))
                     {
                         mbrHoldCounter += Time.deltaTime;
                         // Time.deltaTime is added each frame, so with mbrHoldTime 1.0 at 60 fps

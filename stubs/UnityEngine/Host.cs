@@ -179,7 +179,7 @@ namespace UnityEngine
         static HashSet<KeyCode> down = new HashSet<KeyCode>();
         static Queue<bool> taps = new Queue<bool>();
         static Queue<Vector3> tapPositions = new Queue<Vector3>();
-        static bool mouseDown, mouseUp;
+        static bool mouseDown, mouseUp, mouseHeld;
         static Vector3 mouse;
 
         internal static void Press(KeyCode key)
@@ -206,7 +206,7 @@ namespace UnityEngine
             {
                 bool press = taps.Dequeue();
                 mouse = tapPositions.Dequeue();
-                mouseDown = press;
+                mouseDown = mouseHeld = press;
                 mouseUp = !press;
             }
         }
@@ -217,13 +217,18 @@ namespace UnityEngine
             down.Clear();
             taps.Clear();
             tapPositions.Clear();
-            mouseDown = mouseUp = false;
+            mouseDown = mouseUp = mouseHeld = false;
             mouse = Vector3.zero;
         }
 
         public static bool GetKeyDown(KeyCode key)
         {
             return down.Contains(key);
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return button == 0 && mouseHeld;
         }
 
         public static bool GetMouseButtonDown(int button)
