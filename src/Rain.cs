@@ -31,8 +31,8 @@ namespace Minerel
         //内部で使用する
         private Vector3[] Vertices;
         /// <summary>
-        /// Each raindrop is one line made of three vertices, so every array here holds
-        /// MaxOfVertices*3 entries.
+        /// Each raindrop is one line made of three vertices, so the vertex data arrays hold
+        /// MaxOfVertices*3 entries and the index array holds MaxOfVertices*4 (two segments per drop).
         /// </summary>
         private int[] Indices;
         private Color[] Colors;
@@ -93,12 +93,15 @@ namespace Minerel
             }
 
             // インデックス割当
-            Indices = new int[MaxOfVertices * 3];
-            // Indices count straight through, so the list is 0..MaxOfVertices*3-1, one entry per
-            // vertex.
-            for (int i = 0; i < MaxOfVertices * 3; ++i)
+            Indices = new int[MaxOfVertices * 4];
+            // Each drop gives two line segments, first-to-middle and middle-to-last vertex, so
+            // segments never join neighbouring drops.
+            for (int i = 0; i < MaxOfVertices; ++i)
             {
-                Indices[i] = i;
+                Indices[i * 4 + 0] = i * 3 + 0;
+                Indices[i * 4 + 1] = i * 3 + 1;
+                Indices[i * 4 + 2] = i * 3 + 1;
+                Indices[i * 4 + 3] = i * 3 + 2;
             }
 
             // カラーデータの作成（指定の頂点に対応した色データ）
