@@ -45,6 +45,7 @@ namespace Minerel.Scene
         private AwakeningVoice awakeningVoice;
 
         private CharacterListItem charaItem;
+        private AnimatorEventHandler fadeHandler;
 
         [System.Serializable]
         public class Animation
@@ -146,14 +147,19 @@ namespace Minerel.Scene
         private void Init()
         {
             AnimatorEventHandler eventHandler = whiteFadeAnimator.GetBehaviour<AnimatorEventHandler>();
+            if (eventHandler != null && eventHandler == fadeHandler)
+            {
+                return;
+            }
             if (eventHandler == null)
             {
                 Debug.Log("AnimatorEventHandler not found: " + whiteFadeAnimator.name);
             }
             else
             {
-                // Init is called on each Play, so repeated plays add duplicate handlers that each
-                // switch to animation2.
+                // Init is called on each Play, but the handler that switches to animation2 is
+                // added only once.
+                fadeHandler = eventHandler;
                 eventHandler.onStateExit += (Animator anim, AnimatorStateInfo stateInfo, int layerIndex) =>
                 {
                     if (stateInfo.fullPathHash == Animator.StringToHash("Base Layer.Play"))
@@ -208,8 +214,8 @@ namespace Minerel.Scene
                 image.material = mat;
             }
             rarityBefore.sprite = character.RarityBefore.GetRaritySpriteLarge();
-            // Rarity is used as an index into afterRarities; earlier entries are not switched off,
-            // so replaying with a different character can leave more than one active.
+            // Rarity is used as an index into afterRarities; other entries are switched off first.
+            afterRarities.ForEach(r => r.SetActive(false));
             afterRarities[(int)character.Rarity].SetActive(true);
             element.sprite = character.GetElementSprite();
             characterName.text = character.GetCharacterProfile().FullName;
