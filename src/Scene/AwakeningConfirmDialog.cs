@@ -113,6 +113,7 @@ namespace Minerel.Scene {
             materialStarEffect.OnFinish = () => {
                 arg.OnDialogClose();
                 fadeGroup.alpha = 1.0f;
+                playingAnimation = false;
                 Close();
             };
             rarityWarning.SetActive(HasRare(arg.characterMaterials));
