@@ -14,6 +14,7 @@ namespace Minerel.Scene
         [SerializeField] private List<GameObject> characterEffects;
         [SerializeField] private Button skipAnimationButton;
         public Action OnFinish { get; set; }
+        private Tween fadeTween;
         /// <summary>
         /// Skipping and the timed end both go through Finish, which runs only once per play.
         /// </summary>
@@ -42,9 +43,9 @@ namespace Minerel.Scene
 
             // The requirement list fades out 0.5s in over 0.2s, and the whole animation ends at
             // 3.1s unless skipped.
-            DOVirtual.DelayedCall(0.5f, () =>
+            fadeTween = DOVirtual.DelayedCall(0.5f, () =>
             {
-                fadeGroup.DOFade(0.0f, 0.2f);
+                fadeTween = fadeGroup.DOFade(0.0f, 0.2f);
             });
 
             DOVirtual.DelayedCall(3.1f, Finish);
@@ -58,6 +59,10 @@ namespace Minerel.Scene
                 return;
             }
             skipAnimationButton.gameObject.SetActive(false);
+            if (fadeTween != null && fadeTween.IsActive())
+            {
+                fadeTween.Kill();
+            }
             Hide();
             // OnFinish must be assigned before Play, because it is invoked without a null check.
             OnFinish();
