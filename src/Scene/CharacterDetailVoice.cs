@@ -31,6 +31,7 @@ namespace Minerel.Scene
 				voice = GetMyPageVoice(character);
 				data = voice.Next();
 			}
+			if (data == null) return;
 			AudioManager.I.StopVoice();
 			data.Play();
 		}
