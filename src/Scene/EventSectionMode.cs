@@ -167,7 +167,11 @@ namespace Minerel.Scene
             // scene run.
             gameObject.SetActive(false);
             param.OnSuccess += () => StoryListReward.Charageki.Play(section.episodeId, callback);
-            param.OnError += response => NetworkManager.ShowApiErrorDialog(response, MainSectionMode.HandlingErrorCodes);
+            param.OnError += response =>
+            {
+                gameObject.SetActive(true);
+                NetworkManager.ShowApiErrorDialog(response, MainSectionMode.HandlingErrorCodes);
+            };
             NetworkManager.I.Connect(param);
         }
     }
