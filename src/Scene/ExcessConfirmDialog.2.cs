@@ -199,9 +199,14 @@ namespace Minerel.Scene
                 pink = CommonUtil.ConvertToColorCode(TextSetting.I.GetFontColorSetting(TextSetting.FontColor.Pink).color);
             }
 
-            // OnOneClick must be assigned before Start runs, or the button is registered with the
-            // value it had at that point.
-            okButton.OnOneClick(this.OnOneClick);
+            // OnOneClick is read at click time, so it may be assigned before or after Start runs.
+            okButton.OnOneClick(() =>
+            {
+                if (this.OnOneClick != null)
+                {
+                    this.OnOneClick();
+                }
+            });
         }
 
         public void ToggleEnable(bool isEnable)
