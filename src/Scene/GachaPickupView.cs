@@ -28,6 +28,7 @@ namespace Minerel.Scene
 		[SerializeField] private Paginator paginator;
 		List<Model.Character> pickupCharacters;
 		private ReactiveProperty<Model.Character> currentCharacter = new ReactiveProperty<Model.Character>();
+		private int focusedPage;
 		internal Action onClose;
 		internal Action onUpdated;
 
@@ -117,11 +118,12 @@ namespace Minerel.Scene
 				oldObj.GetComponent<RawImage>().color = new Color32(255, 255, 255, 255);
 			}
 
-			var newObj = pageList.ElementAtOrDefault(characterListController.Page);
+			var newObj = pageList.ElementAtOrDefault(focusedPage);
 			if(newObj != null && newObj != oldObj)
 			{
 				newObj.GetComponent<RawImage>().color = unfocusedBannerColor;
 			}
+			focusedPage = page;
 			paginator.SetPage(page);
 			SetArrowEnable(page);
 		}
