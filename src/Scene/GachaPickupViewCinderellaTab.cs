@@ -15,6 +15,8 @@ namespace Minerel.Scene
 
 		ReactiveProperty<Character> model = new ReactiveProperty<Character>();
 
+		private System.IDisposable enableSubscription;
+
 		private void Start()
 		{
 			// Only non-null characters reach the view, and only while the tab is active.
@@ -25,11 +27,18 @@ namespace Minerel.Scene
 
 		private void OnEnable()
 		{
-			// Each enable adds another subscription; none is disposed here.
-			model.AsObservable()
+			// Each enable adds a subscription; it is disposed on disable.
+			enableSubscription?.Dispose();
+			enableSubscription = model.AsObservable()
 			     .Where(a => a != null && gameObject.activeSelf)
 			     .DistinctUntilChanged()
 			     .Subscribe(cinderellaView.Set);
+		}
+
+		private void OnDisable()
+		{
+			enableSubscription?.Dispose();
+			enableSubscription = null;
 		}
 
 		public void SetCharacter(Character character)
