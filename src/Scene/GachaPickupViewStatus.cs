@@ -188,12 +188,6 @@ namespace Minerel.Scene
             // The awakened form is looked up by the id one above the drawn one, so the two forms
             // must have consecutive character ids.
             upperRarityCharacter = Master.Character.CreateCharacterByCharacterId(character.characterId + 1, GetUpperRarityLevel(character.Rarity));
-            // When no awakened form exists, nothing is redrawn and the toggle keeps its previous
-            // visibility.
-            if (upperRarityCharacter == null)
-            {
-                return;
-            }
             if (!beforeAwakeningTexture.IsContainsKey(lowerRarityCharacter.characterId))
             {
                 Texture2D characterSmallTexture = lowerRarityCharacter.CharacterMaster.GetCharacterSmallTexture();
@@ -201,6 +195,17 @@ namespace Minerel.Scene
                 {
                     beforeAwakeningTexture.Cache(lowerRarityCharacter.characterId, characterSmallTexture);
                 }
+            }
+            // When no awakened form exists, only the drawn form is shown and the toggle and
+            // warning are hidden.
+            if (upperRarityCharacter == null)
+            {
+                awakeningChangeObject.SetActive(false);
+                afterAwakeningWarning.SetActive(false);
+                SetCharacterImage(beforeAwakeningTexture.Get(lowerRarityCharacter.characterId));
+                SetCharacterStatuses(lowerRarityCharacter);
+                tabView.SetCharacter(lowerRarityCharacter);
+                return;
             }
 
             if (!afterAwakeningTexture.IsContainsKey(upperRarityCharacter.characterId))
