@@ -304,6 +304,7 @@ namespace Minerel.Scene
             }
 
             gachaListController.DeleteAllNode();
+            nodes.Clear();
             foreach (var gacha in gachas)
             {
                 var item = Instantiate(gachaListItemPrefab);
