@@ -289,14 +289,16 @@ namespace Minerel.Scene
                 }
             }
 
-            // With one entry or none, the category's first article is opened directly. First
-            // throws when the category has no articles, so the null check below never catches the
-            // empty case.
+            // With one entry or none, the category's first article is opened directly. When the
+            // category has no articles, the null check below falls through to the empty menu.
             if (menuDictionary.Count <= 1)
             {
+                var searchCategoryId = (categoryId == FirstCategoryId && menuDictionary.Count == 1)
+                    ? menuDictionary.Keys.First()
+                    : categoryId;
                 var firstHelp = Manager.Master.Help
-                    .Where(a => a.categoryId == categoryId)
-                    .First();
+                    .Where(a => a.categoryId == searchCategoryId)
+                    .FirstOrDefault();
 
                 if (firstHelp != null)
                 {
