@@ -133,11 +133,15 @@ namespace Minerel.Scene
                     reward.Show(task.accepted.reward, itemIcon, () => { IsGetReward = false; });
                 }
             };
-            // Hidden so the list cannot be tapped while the request and scene run; only the
-            // success path reactivates it.
+            // Hidden so the list cannot be tapped while the request and scene run; the success
+            // and error paths reactivate it.
             gameObject.SetActive(false);
             param.OnSuccess += () => StoryListReward.Charageki.Play(section.episodeId, callback);
-            param.OnError += response => NetworkManager.ShowApiErrorDialog(response, MainSectionMode.HandlingErrorCodes);
+            param.OnError += response =>
+            {
+                gameObject.SetActive(true);
+                NetworkManager.ShowApiErrorDialog(response, MainSectionMode.HandlingErrorCodes);
+            };
             NetworkManager.I.Connect(param);
         }
     }
