@@ -61,6 +61,10 @@ public class MatchAnimationScoreBoardView : MonoBehaviour, IMatchAnimationCompon
 	private int currentDisplayBalloonIndex = 0;
 	private Coroutine playGayaAnimationLoopCoroutine; 
 	private bool isPlayGaya = false;
+	/// <summary>
+	/// ガヤの連鎖の世代番号
+	/// </summary>
+	private int gayaGeneration = 0;
 
 	private List<MatchLiveEmotion> matchLiveEmotionList;
 
@@ -206,6 +210,8 @@ public class MatchAnimationScoreBoardView : MonoBehaviour, IMatchAnimationCompon
 		// チームの1番目が出てくるタイミングでふきだしを表示する
 		if (inning.number % 2 == 1 && inning.IsTop)
 		{
+			StopCoroutine(playGayaAnimationLoopCoroutine);
+			gayaGeneration++;
 			InitGayaAnimation();
 			currentDisplayBalloonIndex = 0;
 			isPlayGaya = true;
@@ -395,9 +401,9 @@ public class MatchAnimationScoreBoardView : MonoBehaviour, IMatchAnimationCompon
 		// 敵のチャンス演出の時は、ここでコメントをしない
 		if( !inning.IsPlayerTurn
 			&& inning.IsScored
-			&& inning.animationAtBat.result == SharedConstants.I.match.liveResult.defencedOut
+			&& (inning.animationAtBat.result == SharedConstants.I.match.liveResult.defencedOut
 			|| inning.animationAtBat.result == SharedConstants.I.match.liveResult.strikeout
-			|| inning.animationAtBat.result == SharedConstants.I.match.liveResult.tagUp)
+			|| inning.animationAtBat.result == SharedConstants.I.match.liveResult.tagUp))
 		{
 			return;
 		}
@@ -510,6 +516,7 @@ public class MatchAnimationScoreBoardView : MonoBehaviour, IMatchAnimationCompon
 		{
 			yield break;
 		}
+		int generation = gayaGeneration;
 
 		string commentStr = NonMonoSingleton<Localize>.I.Get("MatchAnimationDefaultGaya");
 		if (matchLiveEmotionList.Count > 0) {
@@ -522,6 +529,10 @@ public class MatchAnimationScoreBoardView : MonoBehaviour, IMatchAnimationCompon
 		Context.UIParts.TeamMember.SetComment(index, commentStr);
 		// 表示時間
 		yield return new WaitForSeconds( balloonDisplayTime );
+		if( generation != gayaGeneration )
+		{
+			yield break;
+		}
 
 		// 次表示
 		StartCoroutine(StartGayaAnimation());
