@@ -18,6 +18,8 @@ namespace Minerel.Scene {
         // メンバー変数
         private bool isInitialized;
         private bool isFinished;
+        private Material myMaterialInstance;
+        private Material rivalMaterialInstance;
         [SerializeField]
         private Text myName;
         [SerializeField]
@@ -157,6 +159,7 @@ namespace Minerel.Scene {
             if (playerSprite != null && myImage != null && playerMaterial != null) {
                 myImage.sprite = playerSprite;
                 myImage.material = playerMaterial;
+                myMaterialInstance = playerMaterial;
                 myImage.rectTransform.localPosition = playerLocalPos;
             }
 
@@ -168,6 +171,7 @@ namespace Minerel.Scene {
             if (rivalSprite != null && rivalImage != null && rivalMaterial != null) {
                 rivalImage.sprite = rivalSprite;
                 rivalImage.material = rivalMaterial;
+                rivalMaterialInstance = rivalMaterial;
                 rivalImage.rectTransform.localPosition = rivalLocalPos;
             }
 
@@ -325,15 +329,17 @@ namespace Minerel.Scene {
 
         private void SetNull() {
             if (myImage != null) {
-                if (myImage.material != null) {
-                    Destroy(myImage.material);
+                if (myMaterialInstance != null) {
+                    Destroy(myMaterialInstance);
+                    myMaterialInstance = null;
                 }
                 myImage.material = null;
                 myImage.sprite = null;
             }
             if (rivalImage != null) {
-                if (rivalImage.material != null) {
-                    Destroy(rivalImage.material);
+                if (rivalMaterialInstance != null) {
+                    Destroy(rivalMaterialInstance);
+                    rivalMaterialInstance = null;
                 }
                 rivalImage.material = null;
                 rivalImage.sprite = null;
