@@ -83,7 +83,7 @@ namespace Minerel.Scene
             // position is 1-based; only the nine fielding positions with an icon present are
             // shown, anything else keeps the current sprite.
             var index = character.position - 1;
-            if (this.positionIconArray.Length > index && 9 > index)
+            if (index >= 0 && this.positionIconArray.Length > index && 9 > index)
             {
                 if (this.positionIcon != null)
                 {
