@@ -89,6 +89,7 @@ namespace Minerel.Scene
             bannerObjects = new List<GameObject>();
             foreach (EventMatch data in this.events)
             {
+                if (null == data) { continue; }
                 var bannerPath = string.Format(eventBannerPath, data.bannerImageId);
 
                 var bannerTex = PersistentSingleton<ResourceManager>.I.LoadObject<Texture2D>(bannerPath);
@@ -131,7 +132,7 @@ namespace Minerel.Scene
         /// </summary>
         private void Update()
         {
-            if (null == events)
+            if (null == events || null == bannerObjects)
             {
                 return;
             }
@@ -144,7 +145,7 @@ namespace Minerel.Scene
                 if (data != null)
                 {
                     // bannerObjects is only filled by InitView; if events were set but InitView
-                    // returned early, this index fails.
+                    // returned early, Update has already returned above.
                     var bannerInstance = this.bannerObjects[i];
                     bannerInstance.GetComponent<MatchEventListBanner>().UpdateRemainTime(data.endAt);
                     i++;
