@@ -389,6 +389,11 @@ namespace Minerel.Scene {
             this.UpdateAsObservable().Where(_ => isDetailLoaded)
             .FirstOrDefault()
             .Subscribe(_ => {
+                // Without details there is no opponent to confirm, so the transition stops here.
+                if (detail == null) {
+                    Debug.LogError((object)"detail is null");
+                    return;
+                }
                 // The match counts as shown only once confirmation is reached, so a dialog closed
                 // without going on shows again on the next tap of the match button.
                 AddShowedDialog(match.id.ToString());
@@ -396,7 +401,6 @@ namespace Minerel.Scene {
                     data.teamName = detail.schoolName + SharedConstants.I.schoolSuffixes[detail.schoolSuffix];
                     data.characterId = GetCaptainId(detail);
                 }
-                // detail is used without a null check here, unlike the lines above.
                 MatchConfirmationUser opponentMatchConfirmationUser = detail.GetOpponentMatchConfirmationUser();
 
                 MatchConfirmationScene.Argument match_confirmation = new MatchConfirmationScene.Argument();
