@@ -689,7 +689,7 @@ namespace Minerel.Scene
 				{
 					Debug.LogError("Master.CinderellaMatchPromotionBattle.ObjectList is null");
 				}
-				else
+				else if ( youthRankConfig != null )
 				{
 					// The battle is looked up once per opponent, from the same rank config.
 					// opponentButtonClick uses it only for the Promotion slot.
