@@ -102,6 +102,10 @@ namespace Minerel.Scene.RankingBoard
                 {
                     rankNumberBGImage.overrideSprite = numberBg;
                 }
+                else
+                {
+                    rankNumberBGImage.overrideSprite = null;
+                }
 
                 // The player's own row has no detail button and shows the "you" icon instead.
                 detailButton.gameObject.SetActive(!data.isOwn);
@@ -115,8 +119,8 @@ namespace Minerel.Scene.RankingBoard
 
         Sprite GetRankNumberBGSprite(int number)
         {
-            // Rank 1 maps to index 0; ranks outside the sprite array return null and keep the
-            // current background.
+            // Rank 1 maps to index 0; ranks outside the sprite array return null and show the
+            // default background.
             return number>0 && number -1 < rankNumberBGSprite.Length ? rankNumberBGSprite[number - 1] : null;
         }
 
