@@ -114,11 +114,11 @@ namespace Minerel.Scene
 
 				if (element != null)
 				{
-					// The last tier has lowerRank 0, so a rank there never satisfies myRank <=
-					// lowerRank and is never highlighted.
+					// The last tier has lowerRank 0, read as open-ended, so any rank from its
+					// upperRank on is highlighted there.
 					bool isHighlight = isResultTerm
 						&& myRank >= rewardRankDataDict[i].upperRank
-						&& myRank <= rewardRankDataDict[i].lowerRank;
+						&& (rewardRankDataDict[i].lowerRank == 0 || myRank <= rewardRankDataDict[i].lowerRank);
 					element.gameObject.SetActive(true);
 					element.Init(rewardDataDict[i], rewardRankDataDict[i].upperRank, rewardRankDataDict[i].lowerRank, isHighlight);
 
