@@ -898,13 +898,13 @@ namespace Minerel.Scene
                 }
 
                 CharagekiParameter sectionEpilogue = PersistentSingleton<SuccessCardManager>.I.GetEpilog();
-                // When there is an epilogue, ChangeScene is called for it and then again for the
-                // clear scene with no wait in between. Which request takes effect depends on
-                // SceneManager.
+                // When there is an epilogue, only the epilogue is requested. Its NextSceneIntent
+                // carries the game on to the clear scene.
                 if (sectionEpilogue != null)
                 {
                     sectionEpilogue.NextSceneIntent = SceneBase<SuccessSectionClearScene, StorySession>.CreateIntent(_session);
                     SceneBase<CharagekiMainScene, CharagekiParameter>.ChangeScene(sectionEpilogue);
+                    yield break;
                 }
 
                 SceneBase<SuccessSectionClearScene, StorySession>.ChangeScene(_session);
@@ -1015,7 +1015,7 @@ namespace Minerel.Scene
                 {
                     // While bombs have not been explained, only a recommended bomb card stays
                     // touchable, which leads the player to the bomb description.
-                    if (_hand.Any(h => h.Model.BombCard) && !_tipsHistory.BombDescription)
+                    if (_hand.Any(h => h.Model != null && h.Model.BombCard) && !_tipsHistory.BombDescription)
                     {
                         hand.SetTouchBlock(!hand.Model.BombCard);
                     }
