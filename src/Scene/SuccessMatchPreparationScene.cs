@@ -145,8 +145,8 @@ namespace Minerel.Scene
 
             taskList.OnError += (NetworkManager.ErrorResponse res) =>
             {
-                // Code 140003 offers OK only and leads to the title screen. The general API error
-                // dialog is still shown after it.
+                // Code 140003 offers OK only and leads to the title screen; the general API error
+                // dialog is not shown after it.
                 if (res.error.code == 140003)
                 {
                     var arg = new OkCancelDialog.Argument
@@ -165,6 +165,7 @@ namespace Minerel.Scene
                         TitleScene.ChangeScene(SceneOption.None);
                         SuccessManager.AbortGame(_session);
                     });
+                    return;
                 }
                 Debug.LogError("error code:" + res.error.code);
                 NetworkManager.ShowApiErrorDialog(res, HandlingErrorCodes);
