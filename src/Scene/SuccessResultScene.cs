@@ -109,7 +109,7 @@ namespace Minerel.Scene
             // is ClubBudget.
             badgetBonusAvailable =
                 grade.clubBudgetBonusPercentage > 0 &&
-                rewards.Any(r => r.rewardCategory == "ClubBudget");
+                rewards.Any(r => r != null && r.rewardCategory == "ClubBudget");
 
             convertedClubBudgetText.text = session.ConvertedClubBudget.ToString();
 
