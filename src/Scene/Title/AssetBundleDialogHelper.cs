@@ -43,9 +43,9 @@ namespace Minerel.Scene.Title
 			argument.cancelButton.active = false;
 			argument.okButton.color = OkCancelDialog.ButtonColor.White;
 			// onAccept runs when the dialog's observable terminates, on completion or error, and
-			// not on a chosen result. A null onAccept is passed straight to DoOnTerminate.
+			// not on a chosen result. A null onAccept is replaced by an empty action.
 			OkCancelDialog.OpenAsObservable(argument, true)
-				.DoOnTerminate(onAccept)
+				.DoOnTerminate(onAccept ?? (() => { }))
 				.Subscribe();
 		}
 
