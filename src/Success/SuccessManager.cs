@@ -260,7 +260,7 @@ namespace Minerel.Success
             return DialogBase<Minerel.Dialog.OkCancelDialog, Minerel.Dialog.OkCancelDialog.Argument, bool>
                 .OpenAsObservable(arg, false)
                 .ContinueWith(result => {
-                    return (result) ? AskResume() : Observable.Return(false);
+                    return (result) ? Observable.Return(false) : AskResume();
                 });
         }
 
