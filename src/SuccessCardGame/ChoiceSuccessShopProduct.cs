@@ -25,6 +25,7 @@ namespace Minerel.SuccessCardGame
         [SerializeField] Image _categoryLabel;
 
         private SuccessCardGameShopProduct _product;
+        private System.IDisposable _updateSubscription;
 
         /// <summary>
         /// Binds the card to one shop slot and keeps its selected frame and affordability mask in
@@ -47,7 +48,8 @@ namespace Minerel.SuccessCardGame
 
             // The update runs only when the frame or mask no longer agrees with state, so the card
             // score is read each frame but the objects are touched only on a change.
-            this.UpdateAsObservable()
+            if (_updateSubscription != null) _updateSubscription.Dispose();
+            _updateSubscription = this.UpdateAsObservable()
                 .Where(_ => _selectedFrame.activeInHierarchy != IsSelected
                     || _unSelectableMask.enabled == PersistentSingleton<SuccessCardManager>.I.GameScore.CardScore.IsEnoughOf(product.CardModel.GetPrice()))
                 .Subscribe(_ => {
