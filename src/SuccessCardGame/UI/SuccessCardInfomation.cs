@@ -194,10 +194,10 @@ namespace Minerel.SuccessCardGame.UI
             {
                 return;
             }
-            // Hide then show moves the card from its title label into the description panel; this
-            // recursion ends because the panel then owns that index.
-            HideCutIn(index);
-            ShowCutIn(index);
+            // The card moves from its title label into the description panel and keeps its place
+            // as the first displayed card.
+            DeleteCutInItem(index);
+            SetCutInWithDiscription(index);
         }
 
         private SuccessCardInfomationTitleLabel MakeTitleLabel(int index)
@@ -228,9 +228,9 @@ namespace Minerel.SuccessCardGame.UI
 
         private void DeleteCutInItem(int index)
         {
-            // Title labels are searched first; if that list has entries but not this index, Find
-            // returns null and the spec cut-in list is never checked.
-            if (_displayTitleLabel.Any())
+            // Title labels are searched first; if none has this index, the spec cut-in list is
+            // checked.
+            if (_displayTitleLabel.Any(a => index == a.Index))
             {
                 var deleteTitleLabel = _displayTitleLabel.Find(a => index == a.Index);
 
