@@ -36,6 +36,7 @@ namespace Minerel.SuccessCardGame.UI
         };
         private SuccessPlanningCard _model;
         private Vector2 _originalPosition;
+        private bool _hasOriginalPosition;
 
         public int Index { get; private set; }
         
@@ -88,6 +89,7 @@ namespace Minerel.SuccessCardGame.UI
 
             SlidOut().OnComplete(() =>
             {
+                gameObject.SetActive(false);
                 if (onComplete != null)
                 {
                     onComplete();
@@ -98,10 +100,14 @@ namespace Minerel.SuccessCardGame.UI
         private void SlidIn()
         {
             // 元の位置を保存しておく
-            _originalPosition = _slideItem.anchoredPosition;
+            if (!_hasOriginalPosition)
+            {
+                _originalPosition = _slideItem.anchoredPosition;
+                _hasOriginalPosition = true;
+            }
 
             // アニメーションを実行
-            _slideItem.DOKill(true);
+            _slideItem.DOKill();
             _slideItem.DOAnchorPos(Vector2.zero, .3f);
         }
 
