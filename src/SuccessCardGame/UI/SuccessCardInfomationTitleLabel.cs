@@ -56,9 +56,9 @@ namespace Minerel.SuccessCardGame.UI
 
             _icon.sprite = SuccessCardResources.I.GetCardInfoIcon(_model.cardGroup);
             gameObject.SetActive(true);
-            // Starts transparent, then finishes any running fade before starting the 0.2s fade-in.
+            // Starts transparent, then stops any running fade before starting the 0.2s fade-in.
             _selfCanvasGroup.alpha = 0;
-            _selfCanvasGroup.DOComplete(true);
+            _selfCanvasGroup.DOKill();
             _selfCanvasGroup.DOFade(1, .2f);
         }
 
