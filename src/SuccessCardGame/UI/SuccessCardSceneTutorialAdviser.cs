@@ -80,8 +80,9 @@ namespace Minerel.SuccessCardGame.UI
             if (expressionIndex > 0 && expressionIndex <= CommentaryGirlPathList.Count)
             {
                 // Old children are destroyed before the new prefab is added, so only one
-                // expression is ever attached. The object is not reactivated here after an earlier
+                // expression is ever attached. The object is reactivated here after an earlier
                 // hide.
+                _commentaryGirl.SetActive(true);
                 GameObjectUtil.DestroyChild(_commentaryGirl.transform);
                 GameObject animation = PersistentSingleton<ResourceManager>.I.LoadObject<GameObject>(CommentaryGirlPathList[expressionIndex - 1]);
                 GameObjectUtil.Instantiate(animation, _commentaryGirl.transform);
