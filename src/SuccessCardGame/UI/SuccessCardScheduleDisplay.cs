@@ -42,6 +42,7 @@ namespace Minerel.SuccessCardGame.UI
             bool odd = true;
             int lastMonth = 0;
             GameObjectUtil.DestroyChild(_displayItemList);
+            GameObjectUtil.DestroyChild(_bgItemList);
             foreach (var section in sectionList)
             {
                 var now = PersistentSingleton<SuccessCardManager>.I.CheckCurrentSectionById(section.id);
@@ -69,9 +70,8 @@ namespace Minerel.SuccessCardGame.UI
                 // Last() throws if a section has no months.
                 lastMonth = section.Months.Last().month;
             }
-            // The templates sit under the lists and are hidden after cloning. The display item
-            // list is cleared but the background list is not, so backgrounds add up on each
-            // rebuild.
+            // The templates sit under the lists and are hidden after cloning. Both lists are
+            // cleared on each rebuild.
             _bgItem.gameObject.SetActive(false);
             _displayItem.gameObject.SetActive(false);
         }
