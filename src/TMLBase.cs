@@ -750,9 +750,9 @@ namespace Minerel
 			}
 
 			// Every "help/" in the link is removed, so "/help/3/2/1" becomes "/3/2/1" and its
-			// leading slash makes ids[0] empty, giving a help id of -1.
+			// leading slash is trimmed before splitting so ids[0] holds the help id.
 			link = link.Replace(helpLinkTag, string.Empty);
-			var ids = link.Split('/');
+			var ids = link.TrimStart('/').Split('/');
 			var helpId = ids.Length <= 0 ? -1 : TryParseStringToInt(ids[0]);
 			var categoryId = ids.Length <= 1 ? -1 : TryParseStringToInt(ids[1]);
 			var orderId = ids.Length <= 2 ? -1 : TryParseStringToInt(ids[2]);
