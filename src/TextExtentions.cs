@@ -10,7 +10,7 @@ public static class TextExtentions{
         int width, height, baseCount;
 
         width = (int)(target.rectTransform.rect.width / target.fontSize);
-        height = (int)(target.rectTransform.rect.height / (target.fontSize * target.lineSpacing * 2));
+        height = (int)(target.rectTransform.rect.height / (target.fontSize * target.lineSpacing));
         baseCount = width * height;
 
         if(baseCount < target.text.Length)
