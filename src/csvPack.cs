@@ -114,8 +114,11 @@ public class csvPack
                 }
                 else
                 {
-                    // A "\r" before the newline stays part of the last field name.
-                    fieldBuilder += currentChar;
+                    // A "\r" before the newline is dropped from the last field name.
+                    if (currentChar != '\r')
+                    {
+                        fieldBuilder += currentChar;
+                    }
                     pos++;
                     currentChar = (char)pData[pos];
                 }
@@ -139,15 +142,15 @@ public class csvPack
             int fieldIndex = 0; //フィールドリストから要素を取得するためのインデックス
             int nFields = fieldList.Count;
 
-            // The final data line must end with '\n' while on the last field, or the inner loop
-            // reads past the end and throws.
+            // The end of the data is treated as a line end, so the final line needs no trailing
+            // '\n'.
             while (pos < pData.Length)
             {
                 List<csvCell> cellList = new List<csvCell>();
                 while (true)
                 {
                     //データの終端に達したら、csvRowを作ってループを抜ける
-                    currentChar = (char)pData[pos];
+                    currentChar = pos < pData.Length ? (char)pData[pos] : '\n';
                     // Every comma starts a new cell; there is no quoting, so a value cannot
                     // contain a comma. More commas than header fields make fieldList indexing
                     // throw.
@@ -161,9 +164,9 @@ public class csvPack
                         cpos = pos;
                         fieldIndex++;
                     }
-                    else if (currentChar == '\n' && fieldIndex == nFields - 1)
+                    else if (currentChar == '\n')
                     {
-                        string fieldValue = System.Text.Encoding.UTF8.GetString(pData, cpos, pos - cpos);
+                        string fieldValue = System.Text.Encoding.UTF8.GetString(pData, cpos, pos - cpos).TrimEnd('\r');
                         cellList.Add(new csvCell(fieldList[fieldIndex], fieldValue));
                         pos++;
                         cpos = pos;
