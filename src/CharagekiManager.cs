@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -504,7 +505,7 @@ namespace Minerel
 					if ( args.Length > 0 ) {
 						// float.Parse throws on text that is not a number. Negative values are
 						// clamped to 0, which makes the following >= 0 check always true.
-						float tmpVal = float.Parse ( args[ 0 ] );
+						float tmpVal = float.Parse ( args[ 0 ], CultureInfo.InvariantCulture );
 						// 下限チェック
 						tmpVal = Mathf.Max ( tmpVal , 0.0f );
 						if ( tmpVal >= 0 ) {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Text;
@@ -432,16 +433,16 @@ namespace Minerel
 					case "x":
 						// float.Parse throws on a malformed or empty value, which aborts the whole
 						// command.
-						position.x = float.Parse(parts[1]);
+						position.x = float.Parse(parts[1], CultureInfo.InvariantCulture);
 						break;
 					case "y":
-						position.y = float.Parse(parts[1]);
+						position.y = float.Parse(parts[1], CultureInfo.InvariantCulture);
 						break;
 					case "z":
-						position.z = float.Parse(parts[1]);
+						position.z = float.Parse(parts[1], CultureInfo.InvariantCulture);
 						break;
 					case "duration":
-						duration = float.Parse(parts[1]);
+						duration = float.Parse(parts[1], CultureInfo.InvariantCulture);
 						break;
 					case "from":
 						from = bool.Parse(parts[1]);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Minerel.Charageki
@@ -36,7 +37,7 @@ namespace Minerel.Charageki
                 float duration = 1.0f;
                 if (CommonDef.CheckArgumentsByName(list, "duration", out value))
                 {
-                    duration = float.Parse(value);
+                    duration = float.Parse(value, CultureInfo.InvariantCulture);
                 }
 
                 ColorController controller = obj.GetComponent<ColorController>();

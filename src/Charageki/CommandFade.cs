@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Minerel.Charageki
@@ -35,7 +36,7 @@ namespace Minerel.Charageki
             float time = 1.0f;
             if (CommonDef.CheckArgumentsByName(list, "time", out value))
             {
-                time = float.Parse(value);
+                time = float.Parse(value, CultureInfo.InvariantCulture);
             }
             // 色は RRGGBBAA, 省略時は黒
             Color color = Color.black;

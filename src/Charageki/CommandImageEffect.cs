@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Minerel.Charageki
@@ -32,11 +33,11 @@ namespace Minerel.Charageki
                 }
                 if (CommonDef.CheckArgumentsByName(list, "blur", out value))
                 {
-                    blur = float.Parse(value);
+                    blur = float.Parse(value, CultureInfo.InvariantCulture);
                 }
                 if (CommonDef.CheckArgumentsByName(list, "bloom", out value))
                 {
-                    bloom = float.Parse(value);
+                    bloom = float.Parse(value, CultureInfo.InvariantCulture);
                 }
                 if (CharagekiManager.I != null && CharagekiManager.I.MainScene != null)
                 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using UnityEngine;
 
@@ -35,19 +36,19 @@ namespace Minerel.Charageki
                 float duration = 1.0f;
                 if (CommonDef.CheckArgumentsByName(list, "x", out value))
                 {
-                    position.x = float.Parse(value);
+                    position.x = float.Parse(value, CultureInfo.InvariantCulture);
                 }
                 if (CommonDef.CheckArgumentsByName(list, "y", out value))
                 {
-                    position.y = float.Parse(value);
+                    position.y = float.Parse(value, CultureInfo.InvariantCulture);
                 }
                 if (CommonDef.CheckArgumentsByName(list, "z", out value))
                 {
-                    position.z = float.Parse(value);
+                    position.z = float.Parse(value, CultureInfo.InvariantCulture);
                 }
                 if (CommonDef.CheckArgumentsByName(list, "power", out value))
                 {
-                    power = float.Parse(value);
+                    power = float.Parse(value, CultureInfo.InvariantCulture);
                 }
                 if (CommonDef.CheckArgumentsByName(list, "count", out value))
                 {
@@ -55,7 +56,7 @@ namespace Minerel.Charageki
                 }
                 if (CommonDef.CheckArgumentsByName(list, "duration", out value))
                 {
-                    duration = float.Parse(value);
+                    duration = float.Parse(value, CultureInfo.InvariantCulture);
                 }
 
                 obj.transform.DOLocalJump(position, power, count, duration);

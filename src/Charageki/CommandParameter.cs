@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace Minerel.Charageki
@@ -35,9 +36,9 @@ namespace Minerel.Charageki
             bool ret = false;
             if (type == "float")
             {
-                // Parse calls use the current culture and throw on malformed values, so a bad
+                // Parse calls use the invariant culture and throw on malformed values, so a bad
                 // literal aborts the command.
-                ret = vm.InternalDeclareValue(passVal[0], float.Parse(passVal[1]), VarClass.eVARTYPE.FLOAT);
+                ret = vm.InternalDeclareValue(passVal[0], float.Parse(passVal[1], CultureInfo.InvariantCulture), VarClass.eVARTYPE.FLOAT);
             }
             else if (type == "int")
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -193,56 +194,56 @@ namespace Minerel.Charageki
 						break;
 
 					case 2:
-						this.x = float.Parse (items[1]);
+						this.x = float.Parse (items[1], CultureInfo.InvariantCulture);
 						// Any transform key makes Execute apply the full transform and name.
 						// Omitted values keep their defaults, so sz stays 0 unless given.
 						this.withParameter = true; 
 						break;
 
 					case 3:
-						this.y = float.Parse (items[1]);
+						this.y = float.Parse (items[1], CultureInfo.InvariantCulture);
 						this.withParameter = true; 
 						break;
 
 					case 4:
-						this.z = float.Parse (items[1]);
+						this.z = float.Parse (items[1], CultureInfo.InvariantCulture);
 						this.withParameter = true; 
 						break;
 
 					case 5:
-						this.rx = float.Parse (items[1]);
+						this.rx = float.Parse (items[1], CultureInfo.InvariantCulture);
 						this.withParameter = true; 
 						break;
 
 					case 6:
-						this.ry = float.Parse (items[1]);
+						this.ry = float.Parse (items[1], CultureInfo.InvariantCulture);
 						this.withParameter = true; 
 						break;
 
 					case 7:
-						this.rz = float.Parse (items[1]);
+						this.rz = float.Parse (items[1], CultureInfo.InvariantCulture);
 						this.withParameter = true; 
 						break;
 
 					case 8:
-						this.sx = float.Parse (items[1]);
+						this.sx = float.Parse (items[1], CultureInfo.InvariantCulture);
 						this.withParameter = true;
 						break;
 
 					case 9:
-						this.sy = float.Parse (items[1]);
+						this.sy = float.Parse (items[1], CultureInfo.InvariantCulture);
 						this.withParameter = true; 
 						break;
 
 					case 10:
-						this.sz = float.Parse (items[1]);
+						this.sz = float.Parse (items[1], CultureInfo.InvariantCulture);
 						this.withParameter = true;
 						break;
 
 					case 11:
 						// fadeRatio also sets withParameter, so a "prefab" call that passes only
 						// fadeRatio still overwrites the transform with the defaults.
-						this.fadeRatio = float.Parse (items[1]);
+						this.fadeRatio = float.Parse (items[1], CultureInfo.InvariantCulture);
 						this.withParameter = true;
 						break;
 

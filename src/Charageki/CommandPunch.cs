@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using UnityEngine;
 
@@ -50,19 +51,19 @@ namespace Minerel.Charageki
             float duration = 1.0f;
             if (CommonDef.CheckArgumentsByName(list, "x", out value))
             {
-                punch.x = float.Parse(value);
+                punch.x = float.Parse(value, CultureInfo.InvariantCulture);
             }
             if (CommonDef.CheckArgumentsByName(list, "y", out value))
             {
-                punch.y = float.Parse(value);
+                punch.y = float.Parse(value, CultureInfo.InvariantCulture);
             }
             if (CommonDef.CheckArgumentsByName(list, "z", out value))
             {
-                punch.z = float.Parse(value);
+                punch.z = float.Parse(value, CultureInfo.InvariantCulture);
             }
             if (CommonDef.CheckArgumentsByName(list, "duration", out value))
             {
-                duration = float.Parse(value);
+                duration = float.Parse(value, CultureInfo.InvariantCulture);
             }
 
             tween(obj.transform, punch, duration);

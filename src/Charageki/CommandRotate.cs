@@ -1,3 +1,4 @@
+using System.Globalization;
 using System;
 using DG.Tweening;
 using UnityEngine;
@@ -88,18 +89,18 @@ namespace Minerel.Charageki
                         target = TextFormater.FormatPath(keyValue[1]);
                         break;
                     case "x":
-                        // float.Parse throws on a malformed number and uses the current culture,
-                        // so a value like "1.5" can fail where the decimal separator is a comma.
-                        position.x = float.Parse(keyValue[1]);
+                        // float.Parse throws on a malformed number; the invariant culture is used,
+                        // so the decimal separator is always '.'.
+                        position.x = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "y":
-                        position.y = float.Parse(keyValue[1]);
+                        position.y = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "z":
-                        position.z = float.Parse(keyValue[1]);
+                        position.z = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "duration":
-                        duration = float.Parse(keyValue[1]);
+                        duration = float.Parse(keyValue[1], CultureInfo.InvariantCulture);
                         break;
                     case "from":
                         // bool.Parse accepts only "true" or "false" (any case); anything else

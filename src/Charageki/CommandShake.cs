@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using UnityEngine;
 
@@ -52,11 +53,11 @@ namespace Minerel.Charageki
             int vibrato = 10;
             if (CommonDef.CheckArgumentsByName(list, "strength", out value))
             {
-                strength = float.Parse(value);
+                strength = float.Parse(value, CultureInfo.InvariantCulture);
             }
             if (CommonDef.CheckArgumentsByName(list, "duration", out value))
             {
-                duration = float.Parse(value);
+                duration = float.Parse(value, CultureInfo.InvariantCulture);
             }
             if (CommonDef.CheckArgumentsByName(list, "vibrato", out value))
             {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Minerel.Manager;
@@ -75,11 +76,11 @@ namespace Minerel.Charageki
             Vector3 position = Vector3.zero;
             if (CommonDef.CheckArgumentsByName(list, "x", out value))
             {
-                position.x = float.Parse(value);
+                position.x = float.Parse(value, CultureInfo.InvariantCulture);
             }
             if (CommonDef.CheckArgumentsByName(list, "y", out value))
             {
-                position.y = float.Parse(value);
+                position.y = float.Parse(value, CultureInfo.InvariantCulture);
             }
             obj.transform.localPosition = position;
 

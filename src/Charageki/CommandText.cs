@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using DG.Tweening;
 using Minerel.Manager;
@@ -138,11 +139,11 @@ namespace Minerel.Charageki
 					break;
 
 					case "lineSpacing":
-					lineSpacing = float.Parse( splitArg[1] );
+					lineSpacing = float.Parse( splitArg[1], CultureInfo.InvariantCulture );
 					break;
 
 					case "outline": case "outLine":
-						outLine = float.Parse( splitArg[1] );
+						outLine = float.Parse( splitArg[1], CultureInfo.InvariantCulture );
 						break;
 					case "outlineColor": case "outLineColor":
 						{
@@ -151,31 +152,31 @@ namespace Minerel.Charageki
 						}
 
 					case "x":
-					x = float.Parse( splitArg[1] );
+					x = float.Parse( splitArg[1], CultureInfo.InvariantCulture );
 					break;
 
 					case "y":
-					y = float.Parse( splitArg[1] );
+					y = float.Parse( splitArg[1], CultureInfo.InvariantCulture );
 					break;
 
 					case "w":
-					w = float.Parse( splitArg[1] );
+					w = float.Parse( splitArg[1], CultureInfo.InvariantCulture );
 					break;
 
 					case "h":
-					h = float.Parse( splitArg[1] );
+					h = float.Parse( splitArg[1], CultureInfo.InvariantCulture );
 					break;
 
 					case "sx":
-					sx = float.Parse( splitArg[1] );
+					sx = float.Parse( splitArg[1], CultureInfo.InvariantCulture );
 					break;
 
 					case "sy":
-					sy = float.Parse( splitArg[1] );
+					sy = float.Parse( splitArg[1], CultureInfo.InvariantCulture );
 					break;
 
 					case "rz":
-					rz = float.Parse( splitArg[1] );
+					rz = float.Parse( splitArg[1], CultureInfo.InvariantCulture );
 					break;
 
 					case "color":
