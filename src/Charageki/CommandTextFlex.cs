@@ -31,7 +31,10 @@ namespace Minerel.Charageki
                 {
                     uiText.text = TextFormater.FormatText(TextFormater.ExtractFromQuotation(args[args.Length - 1], text, "text"));
                 }
-                CharagekiManager.I.EnqueueLog(uiText != null ? uiText.text : text);
+                if (CharagekiManager.I != null)
+                {
+                    CharagekiManager.I.EnqueueLog(uiText != null ? uiText.text : text);
+                }
             });
 
             vm.AddCommand("textFlexOff", (args, prog) =>
