@@ -313,7 +313,7 @@ namespace Minerel.Scene
 			var upperLimitAwakeningCaptainMasterIdList = new List<int>();
 			if (cinderellaMatches.cinderellaMatches != null)
 			{
-				upperLimitAwakeningCaptainMasterIdList = cinderellaMatches.cinderellaMatches.Select(m => m.UpperLimitAwakeningCaptainMasterId).ToList();
+				upperLimitAwakeningCaptainMasterIdList = cinderellaMatches.cinderellaMatches.Where(m => m != null).Select(m => m.UpperLimitAwakeningCaptainMasterId).ToList();
 			}
 			// The opponent setup below runs only after the captains' character assets have
 			// downloaded.
