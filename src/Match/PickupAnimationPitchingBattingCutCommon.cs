@@ -99,7 +99,7 @@ namespace Minerel.Match
 				Context.UIParts.TodaysPerformance.SetPitcher(member, atBat.serialNumber);
 			}
 
-			var eventObj = targetObject.GetComponentsInChildren<PickupAnimationEvent>();
+			var eventObj = targetObject.GetComponentsInChildren<PickupAnimationEvent>(true);
 			foreach (var obj in eventObj)
 			{
 				obj.SetCharaData(member.character.groupId, member.character.characterProfileId);

@@ -125,7 +125,7 @@ namespace Minerel.Match
             this.SetRunnerImage(atBat);
 
             // アニメーションの最後のイベント実行
-            var eventObj = this.gameObject.GetComponentsInChildren<PickupAnimationEvent>();
+            var eventObj = this.gameObject.GetComponentsInChildren<PickupAnimationEvent>(true);
             // GetComponentsInChildren returns an empty array, not null, so the else branch never
             // runs.
             if (eventObj != null)

@@ -23,7 +23,7 @@ namespace Minerel.Match
 			this.SetRunnerImage(atBat);
 
 			// アニメーションの最後のイベント実行
-			var eventObj = this.gameObject.GetComponentsInChildren<PickupAnimationEvent>();
+			var eventObj = this.gameObject.GetComponentsInChildren<PickupAnimationEvent>(true);
 			foreach (var obj in eventObj)
 			{
 				obj.ResultEventAction = () =>
