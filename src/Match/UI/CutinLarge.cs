@@ -126,6 +126,8 @@ namespace Minerel.Match.UI
 		private Image charaImage;
 		[SerializeField]
 		private Image charaShadow;
+
+		private Material charaMaterial;
 		[SerializeField]
 		private Text text;
 		[SerializeField]
@@ -174,6 +176,7 @@ namespace Minerel.Match.UI
 			Material material = character.GetCharacterMaterialInstance();
 			if(sprite != null && material != null)
 			{
+				charaMaterial = material;
 				if (charaImage != null)
 				{
 					charaImage.sprite = sprite;
@@ -300,22 +303,19 @@ namespace Minerel.Match.UI
 		/// </summary>
 		private void SetNull()
 		{
+			if(charaMaterial != null)
+			{
+				Destroy(charaMaterial);
+				charaMaterial = null;
+			}
 			if(charaImage != null)
 			{
-				if(charaImage.material != null)
-				{
-					Destroy(charaImage.material);
-				}
 				charaImage.material = null;
 				charaImage.sprite = null;
 			}
 
 			if(charaShadow != null)
 			{
-				if(charaShadow.material != null)
-				{
-					Destroy(charaShadow.material);
-				}
 				charaShadow.material = null;
 				charaShadow.sprite = null;
 			}

@@ -12,6 +12,8 @@ namespace Minerel.Match.UI
 		[SerializeField]
 		private Canvas charaCanvas;
 
+		private Material charaMaterial;
+
 		private System.Action finishCallback;
 
 		private int soundId;
@@ -50,6 +52,7 @@ namespace Minerel.Match.UI
 			{
 				charaImage.sprite = sprite;
 				charaImage.material = material;
+				charaMaterial = material;
 			}
 
 			// soundId is updated even when the sprite or material is null, so the voice can change
@@ -91,9 +94,10 @@ namespace Minerel.Match.UI
 		{
 			if(charaImage != null)
 			{
-				if(charaImage.material != null)
+				if(charaMaterial != null)
 				{
-					Destroy(charaImage.material);
+					Destroy(charaMaterial);
+					charaMaterial = null;
 				}
 				charaImage.material = null;
 				// The material is destroyed because SetCharaData assigns a fresh one for each
