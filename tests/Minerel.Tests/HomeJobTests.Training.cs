@@ -108,6 +108,14 @@ namespace Minerel.Tests
             Click(Find(Root("SuccessPreparation", "SuccessSupporterSelectDialog(Clone)"), "nextButton"));
             Episode();
             Step("SuccessCardGame", "SuccessCardScene", "_timeKeeper/_schedule/_closeButton");
+            // A later start offers the run again: its abort asks once more, and a cancel there goes back to resuming it.
+            StartAgain();
+            foreach (var (title, button) in new[] { ("Resume", "cancelButton"), ("Abort", "cancelButton"), ("Resume", "okButton") })
+            {
+                Until(() => Root("MyPage", "OkCancelDialog(Clone)") != null && Text(Root("MyPage", "OkCancelDialog(Clone)"), "titleText") == title);
+                Click(Find(Root("MyPage", "OkCancelDialog(Clone)"), button));
+            }
+            Step("SuccessCardGame", "SuccessCardScene", "_timeKeeper/_schedule/_closeButton");
             for (int turn = 0; turn < 6; turn++)
             {
                 // Two cards a turn: a card that can't be played alone takes the other with it.
