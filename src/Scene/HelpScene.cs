@@ -40,11 +40,11 @@ namespace Minerel.Scene
             
             // ヘルプページ表示をする場合
             int[] helpIds = TMLBase.GetHelpIds(argument.link);
-            var menuId = helpIds[0];
+            var helpId = helpIds[0];
             var categoryId = helpIds[1];
-            var helpId = helpIds[2];
+            var orderId = helpIds[2];
 
-            if (helpId >= 0)
+            if (orderId >= 0)
             {
                 // When entry did not come from another scene, menu 0 is pushed first, so that Back
                 // returns through the top menu before reaching the Help view.
@@ -54,7 +54,7 @@ namespace Minerel.Scene
                 }
 
                 helpView.OnDammyHelpMenuButtonClick(categoryId);
-                helpView.InitContent(menuId);
+                helpView.InitContent(helpId);
             }
             else if (categoryId>= 0)
             {
