@@ -485,7 +485,7 @@ namespace Minerel.Scene
 			}
 		}
 
-		private void SetCharacterCount(int num)
+		private void SetCharacterCount(int characterCount)
 		{
 			// The count is shown in red only in sell and level-up modes, and only when it goes
 			// over the capacity; other modes show it plainly.
@@ -493,15 +493,15 @@ namespace Minerel.Scene
 				  this.viewmode == ViewMode.LevelupCharacterSelect ||
 					this.viewmode == ViewMode.Sell )
 			{
-				if(num > Player.User.Get.user.characterCapacity)
+				if(characterCount > Player.User.Get.user.characterCapacity)
 				{
 					characterNumText.text = string.Format("<color=#ff1111ff>{0}</color>/{1}",
-						num, Player.User.Get.user.characterCapacity);
+						characterCount, Player.User.Get.user.characterCapacity);
 					return;
 				}
 			}
 			characterNumText.text = string.Format("{0}/{1}",
-				num, Player.User.Get.user.characterCapacity);
+				characterCount, Player.User.Get.user.characterCapacity);
 		}
 
 		void SetCharacterInfo(

@@ -62,23 +62,23 @@ namespace Minerel.Scene
         public int GetStepUpNum(int rarity)
         {
             StepUp stepUp = stepUps.Find((StepUp a) => (int)a.rarity == rarity);
-            int num = 1;
+            int step = 1;
             if (stepUp == null)
             {
-                return num;
+                return step;
             }
             StepUpWeight stepUpWeight;
             foreach (StepUpWeight item in stepUp.weight)
             {
                 stepUpWeight = item;
-                int num2 = UnityEngine.Random.Range(1, 101);
-                if (num2 > stepUpWeight.weight)
+                int roll = UnityEngine.Random.Range(1, 101);
+                if (roll > stepUpWeight.weight)
                 {
-                    return num;
+                    return step;
                 }
-                num = stepUpWeight.step;
+                step = stepUpWeight.step;
             }
-            return num;
+            return step;
         }
     }
 }

@@ -88,9 +88,9 @@ namespace Minerel.Scene
 			}
 			// Random.Range with int bounds excludes the max, so any entry of the list can be
 			// chosen.
-			var num = loginBonusVoicePattern[Random.Range(0, loginBonusVoicePattern.Count)];
+			var voiceNumber = loginBonusVoicePattern[Random.Range(0, loginBonusVoicePattern.Count)];
 			// Voice clip name is zero-padded to three digits, e.g. 12 gives voice_012.
-			PersistentSingleton<AudioManager>.I.PlayVoiceProfile(profileNum,string.Format("voice_{0:D3}",num));
+			PersistentSingleton<AudioManager>.I.PlayVoiceProfile(profileNum,string.Format("voice_{0:D3}",voiceNumber));
 		}
 		
 		private void StartAnimation()

@@ -181,14 +181,14 @@ namespace Minerel.Scene {
             }
             // The stored list is kept as ",id1,id2," so IsShowedDialog can match ",id," exactly;
             // e.g. id 12 does not match a stored ",112,".
-            string str = ShowedDialog;
+            string stored = ShowedDialog;
             // An empty store gets a leading comma first, so the first id is also wrapped: ""
             // becomes ",7,".
-            if (string.IsNullOrEmpty(str)) {
-                str = str + ",";
+            if (string.IsNullOrEmpty(stored)) {
+                stored = stored + ",";
             }
-            str = str + value + ",";
-            ShowedDialog = str;
+            stored = stored + value + ",";
+            ShowedDialog = stored;
         }
 
         private static bool IsShowedDialog(string id) {

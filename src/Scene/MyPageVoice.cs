@@ -38,8 +38,8 @@ namespace Minerel.Scene
    {
     if (rarity >= Model.RarityEnum.Ultimate_I) return true;
     string name = a.file.Split('_').LastOrDefault() ?? string.Empty;
-    int num;
-    return int.TryParse(name, out num) && num < 10;
+    int voiceNumber;
+    return int.TryParse(name, out voiceNumber) && voiceNumber < 10;
    });
   }
 

@@ -57,12 +57,12 @@ namespace Minerel.Scene.MatchResult
 					int bonusWin = 0;
 					foreach (MatchYellDetail source in argument.result.gainYellDetails)
 					{
-						var str = GetYellDetailString(source, ref bonusWin);
+						var row = GetYellDetailString(source, ref bonusWin);
 						// A null title marks a row that should not be listed: a win bonus, a zero
 						// percent, or a missing master record.
-						if (str[0] != null)
+						if (row[0] != null)
 						{
-							dataList.Add(str);
+							dataList.Add(row);
 						}
 					}
 
