@@ -97,7 +97,7 @@ namespace Minerel.Scene
 						{
 							FilterChangedEvent(CharacterListFilter.GetRarityPredicate(currentCondition.RarityDict), CharacterListFilter.GetElementPredicate(currentCondition.ElementDict));
 						}
-						Debug.Log((object)(string.Concat("[CharacterSortView] RarityFileter ", component.Type)), (UnityEngine.Object)null);
+						Debug.Log(string.Concat("[CharacterSortView] RarityFileter ", component.Type), null);
 					});
 				}
 			});
@@ -115,7 +115,7 @@ namespace Minerel.Scene
 						{
 							FilterChangedEvent(CharacterListFilter.GetRarityPredicate(currentCondition.RarityDict), CharacterListFilter.GetElementPredicate(currentCondition.ElementDict));
 						}
-						Debug.Log((object)(string.Concat("[CharacterSortView] ElementFileter ", component.Type)), (UnityEngine.Object)null);
+						Debug.Log(string.Concat("[CharacterSortView] ElementFileter ", component.Type), null);
 					});
 				}
 			});
@@ -131,14 +131,14 @@ namespace Minerel.Scene
 						// Only stores the choice; the UpdateAsObservable stream below picks it up
 						// next frame and refreshes buttons and order.
 						currentCondition.SortCommon = component.Type;
-						Debug.Log((object)(string.Concat("[CharacterSortView] CommonSort ", component.Type)), (UnityEngine.Object)null);
+						Debug.Log(string.Concat("[CharacterSortView] CommonSort ", component.Type), null);
 					});
 				}
 			});
 			((IObservable<SortByCommon>)((IObservable<SortByCommon>)(from _ in ((Component)this).UpdateAsObservable()
 			select currentCondition.SortCommon)).DistinctUntilChanged<SortByCommon>()).Subscribe(delegate(SortByCommon _)
 			{
-				Debug.Log((object)(string.Concat("[CharacterSortView] CommonSort Selected => ", _)), (UnityEngine.Object)null);
+				Debug.Log(string.Concat("[CharacterSortView] CommonSort Selected => ", _), null);
 				commonSortButtons.ForEach(delegate(OmniButton btn)
 				{
 					CommonSortButtonType component = ((Component)btn).gameObject.GetComponent<CommonSortButtonType>();
@@ -163,14 +163,14 @@ namespace Minerel.Scene
 					btn.OnClickUp(delegate
 					{
 						currentCondition.SortOption = component.Type;
-						Debug.Log((object)(string.Concat("[CharacterSortView] OptionSort ", component.Type)), (UnityEngine.Object)null);
+						Debug.Log(string.Concat("[CharacterSortView] OptionSort ", component.Type), null);
 					});
 				}
 			});
 			((IObservable<SortByOption>)((IObservable<SortByOption>)(from a in ((Component)this).UpdateAsObservable()
 			select currentCondition.SortOption)).DistinctUntilChanged<SortByOption>()).Subscribe(delegate(SortByOption _)
 			{
-				Debug.Log((object)(string.Concat("[CharacterSortView] OptionSort Selected => ", _)), (UnityEngine.Object)null);
+				Debug.Log(string.Concat("[CharacterSortView] OptionSort Selected => ", _), null);
 				optionSortButtons.ForEach(delegate(OmniButton btn)
 				{
 					OptionSortButtonType component = ((Component)btn).gameObject.GetComponent<OptionSortButtonType>();

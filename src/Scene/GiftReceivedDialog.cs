@@ -76,7 +76,7 @@ namespace Minerel.Scene
         this.characterCapacityOverText.enabled = true;
       }
       else
-        Debug.Log((object) "Please Set Enable Error Type!");
+        Debug.Log("Please Set Enable Error Type!");
     }
   }
 }

@@ -61,27 +61,27 @@ namespace Minerel.Scene {
         /// </summary>
         public void InitItem(EventMatch eventMatch, EventMatchMatch match) {
             if (eventMatch == null) {
-                Debug.LogError((object)"eventMatch is null");
+                Debug.LogError("eventMatch is null");
                 return;
             }
             if (match == null) {
-                Debug.LogError((object)"match is null");
+                Debug.LogError("match is null");
                 return;
             }
             if ((UnityEngine.Object)eventName == (UnityEngine.Object)null) {
-                Debug.LogError((object)"eventName is null");
+                Debug.LogError("eventName is null");
             }
             else {
                 eventName.text = match.title;
             }
             if ((UnityEngine.Object)actPoint == (UnityEngine.Object)null) {
-                Debug.LogError((object)"actPoint is null");
+                Debug.LogError("actPoint is null");
             }
             else {
                 actPoint.text = match.requireAct.ToString();
             }
             if ((UnityEngine.Object)newIcon == (UnityEngine.Object)null) {
-                Debug.LogError((object)"newIcon is null");
+                Debug.LogError("newIcon is null");
             }
             else {
                 // The new badge shows until the match has been played; the clear badge shows once
@@ -89,7 +89,7 @@ namespace Minerel.Scene {
                 newIcon.SetActive(!match.isPlayed);
             }
             if ((UnityEngine.Object)clearIcon == (UnityEngine.Object)null) {
-                Debug.LogError((object)"clearIcon is null");
+                Debug.LogError("clearIcon is null");
             }
             else {
                 clearIcon.SetActive(match.isWon);
@@ -105,13 +105,13 @@ namespace Minerel.Scene {
 
             GameObject parent = giftableObjectIconParent;
             if ((UnityEngine.Object)parent == (UnityEngine.Object)null) {
-                Debug.LogError((object)"parent is null");
+                Debug.LogError("parent is null");
             } else {
                 // A new icon is created on every call, so each call adds another icon under the
                 // parent.
                 GameObject icon = GameObjectUtil.Instantiate(prefabGiftableObjectIcon, parent.transform, null);
                 if ((UnityEngine.Object)icon == (UnityEngine.Object)null) {
-                    Debug.LogError((object)"icon is null");
+                    Debug.LogError("icon is null");
                 } else {
                     icon.GetComponent<GiftableObjectIcon>().Set(giftableType, giftableId, 1, false);
                     // Turns off the icon's raycast blocker, so touches on the icon are not blocked
@@ -120,9 +120,9 @@ namespace Minerel.Scene {
                     RectTransform parentRectTransform = parent.GetComponent<RectTransform>();
                     RectTransform iconRectTransform = icon.GetComponent<RectTransform>();
                     if ((UnityEngine.Object)parentRectTransform == (UnityEngine.Object)null) {
-                        Debug.LogError((object)"parentRectTransform is null");
+                        Debug.LogError("parentRectTransform is null");
                     } else if ((UnityEngine.Object)iconRectTransform == (UnityEngine.Object)null) {
-                        Debug.LogError((object)"iconRectTransform is null");
+                        Debug.LogError("iconRectTransform is null");
                     } else {
                         // Scales the icon so its rect fills the parent's rect; e.g. a 100x100
                         // parent and an 80x80 icon give a scale of 1.25 on both axes. The z scale
@@ -138,13 +138,13 @@ namespace Minerel.Scene {
                         // turned off, so the item relies on both starting inactive.
                         if (isWon) {
                             if ((UnityEngine.Object)firstRewardAcquired == (UnityEngine.Object)null) {
-                                Debug.LogError((object)"firstRewardAcquired is null");
+                                Debug.LogError("firstRewardAcquired is null");
                             } else {
                                 firstRewardAcquired.SetActive(true);
                             }
                         } else {
                             if ((UnityEngine.Object)firstRewardUnacquired == (UnityEngine.Object)null) {
-                                Debug.LogError((object)"firstRewardUnacquired is null");
+                                Debug.LogError("firstRewardUnacquired is null");
                             } else {
                                 firstRewardUnacquired.SetActive(true);
                             }
@@ -198,12 +198,12 @@ namespace Minerel.Scene {
 
         private void Item(EventMatch eventMatch, EventMatchMatch match) {
             if (eventMatch == null) {
-                Debug.LogError((object)"eventMatch is null");
+                Debug.LogError("eventMatch is null");
                 return;
             }
 
             if (match == null) {
-                Debug.LogError((object)"match is null");
+                Debug.LogError("match is null");
                 return;
             }
 
@@ -214,11 +214,11 @@ namespace Minerel.Scene {
             VictoryCondition.Data data = (VictoryCondition.Data)null;
 
             if (Minerel.Manager.Master.EventMatchWinCondition.ObjectList == null) {
-                Debug.LogError((object)"Master.EventMatchWinCondition.ObjectList is null");
+                Debug.LogError("Master.EventMatchWinCondition.ObjectList is null");
             } else {
                 Minerel.Model.Master.EventMatchWinCondition eventMatchWinCondition = Minerel.Manager.Master.EventMatchWinCondition.Get((int)match.eventMatchWinConditionId);
                 if (eventMatchWinCondition == null) {
-                    Debug.LogError((object)"victoryCondition is null");
+                    Debug.LogError("victoryCondition is null");
                 } else {
                     // The type depends on both the master condition id and the required clear
                     // streak.
@@ -243,7 +243,7 @@ namespace Minerel.Scene {
                         victoryConditionState.Show(data);
                     }
                     if ((UnityEngine.Object)victoryConditionInformationButton == (UnityEngine.Object)null) {
-                        Debug.LogError((object)"victoryConditionInformationButton is null");
+                        Debug.LogError("victoryConditionInformationButton is null");
                     } else {
                         victoryConditionInformationButton.gameObject.SetActive(isShow);
                         if (isShow) {
@@ -258,7 +258,7 @@ namespace Minerel.Scene {
                 }
             }
             if ((UnityEngine.Object)matchButton == (UnityEngine.Object)null) {
-                Debug.LogError((object)"button is null");
+                Debug.LogError("button is null");
             } else {
                 matchButton.OnOneClick(delegate {
                     // The first tap on a match with shown conditions opens the dialog; later taps,
@@ -307,18 +307,18 @@ namespace Minerel.Scene {
             if (detail == null) {
                 EventMatchTopTask eventMatchTopTask = new EventMatchTopTask(eventMatch.id.ToString(), match.id.ToString());
                 if (eventMatchTopTask == null) {
-                    Debug.LogError((object)"task is null.");
+                    Debug.LogError("task is null.");
                 } else {
                     NetworkManager.TaskListInfo taskListInfo = new NetworkManager.TaskListInfo(eventMatchTopTask);
                     if (taskListInfo == null) {
-                        Debug.LogError((object)"taskinfo is null.");
+                        Debug.LogError("taskinfo is null.");
                     } else {
                         taskListInfo.OnSuccess += delegate {
                             // The flag is set before the detail is checked, so the waiting
                             // subscribers still run with a null detail.
                             isDetailLoaded = true;
                             if (eventMatchTopTask.MatchDetail == null) {
-                                Debug.LogError((object)"task.MatchDetail is null.");
+                                Debug.LogError("task.MatchDetail is null.");
                             }
                             detail = eventMatchTopTask.MatchDetail;
                         };
@@ -333,11 +333,11 @@ namespace Minerel.Scene {
 
         private void VictoryConditionDialog(EventMatch eventMatch, EventMatchMatch match, VictoryCondition.Common.Type type, VictoryCondition.Data data) {
             if (eventMatch == null) {
-                Debug.LogError((object)"eventMatch is null");
+                Debug.LogError("eventMatch is null");
                 return;
             }
             if (match == null) {
-                Debug.LogError((object)"match is null");
+                Debug.LogError("match is null");
                 return;
             }
             // The captain's assets are downloaded for the upper awakening form of that character
@@ -355,18 +355,18 @@ namespace Minerel.Scene {
                 }
                 );
             }, delegate (Exception e) {
-                Debug.LogError((object)("キャプテンキャラクターが存在しない？, characterId: " + data.characterId));
+                Debug.LogError("キャプテンキャラクターが存在しない？, characterId: " + data.characterId);
                 Debug.LogException(e);
             }, LoadingScreen.ScreenType.Transparent);
         }
 
         private void TransitionToMatchConfirmation(EventMatch eventMatch, EventMatchMatch match, VictoryCondition.Common.Type type, VictoryCondition.Data data) {
             if (eventMatch == null) {
-                Debug.LogError((object)"eventMatch is null");
+                Debug.LogError("eventMatch is null");
                 return;
             }
             if (match == null) {
-                Debug.LogError((object)"match is null");
+                Debug.LogError("match is null");
                 return;
             }
 
@@ -391,7 +391,7 @@ namespace Minerel.Scene {
             .Subscribe(_ => {
                 // Without details there is no opponent to confirm, so the transition stops here.
                 if (detail == null) {
-                    Debug.LogError((object)"detail is null");
+                    Debug.LogError("detail is null");
                     return;
                 }
                 // The match counts as shown only once confirmation is reached, so a dialog closed
@@ -428,17 +428,17 @@ namespace Minerel.Scene {
         private int GetCaptainId(EventMatchDetail detail) {
             int characterid = 0;
             if (detail == null) {
-                Debug.LogError((object)"detail is null");
+                Debug.LogError("detail is null");
             } else if (detail.order == null) {
-                Debug.LogError((object)"detail.order is null");
+                Debug.LogError("detail.order is null");
             } else if (detail.order.characters == null) {
-                Debug.LogError((object)"detail.order.characters is null");
+                Debug.LogError("detail.order.characters is null");
             } else {
                 // The captain is found by matching order entry ids against captainId; 0 is
                 // returned when none matches or any part of the order is missing.
                 EnemyCharacter eventMatchDetailCharactor = ((IEnumerable<EnemyCharacter>)detail.order.characters).FirstOrDefault((Func<EnemyCharacter, bool>)(chara => chara.id == detail.order.captainId));
                 if (eventMatchDetailCharactor == null) {
-                    Debug.LogError((object)("character is null. キャプテンキャラクターが存在しない？ captainId: " + detail.order.captainId));
+                    Debug.LogError("character is null. キャプテンキャラクターが存在しない？ captainId: " + detail.order.captainId);
                 } else {
                     characterid = (int)eventMatchDetailCharactor.characterId;
                 }
