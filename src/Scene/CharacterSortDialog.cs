@@ -83,7 +83,7 @@ namespace Minerel.Scene
 			rarityFilterButtons.ForEach(delegate(OmniButton btn)
 			{
 				RarityFilterButtonType component = ((Component)btn).gameObject.GetComponent<RarityFilterButtonType>();
-				if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+				if (component != null)
 				{
 					// Indexing RarityDict directly throws if a button's rarity has no entry.
 					btn.SwitchToggle(currentCondition.RarityDict[(int)component.Type]);
@@ -104,7 +104,7 @@ namespace Minerel.Scene
 			elementFilterButtons.ForEach(delegate(OmniButton btn)
 			{
 				ElementFilterButtonType component = ((Component)btn).gameObject.GetComponent<ElementFilterButtonType>();
-				if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+				if (component != null)
 				{
 					btn.SwitchToggle(currentCondition.ElementDict[(int)component.Type]);
 					btn.OnClickUp(delegate
@@ -122,7 +122,7 @@ namespace Minerel.Scene
 			commonSortButtons.ForEach(delegate(OmniButton btn)
 			{
 				CommonSortButtonType component = ((Component)btn).gameObject.GetComponent<CommonSortButtonType>();
-				if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+				if (component != null)
 				{
 					// Toggle state is inverted here: the selected sort button gets false.
 					btn.SwitchToggle(component.Type != currentCondition.SortCommon);
@@ -142,7 +142,7 @@ namespace Minerel.Scene
 				commonSortButtons.ForEach(delegate(OmniButton btn)
 				{
 					CommonSortButtonType component = ((Component)btn).gameObject.GetComponent<CommonSortButtonType>();
-					if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+					if (component != null)
 					{
 						btn.SwitchToggle(component.Type != _);
 					}
@@ -157,7 +157,7 @@ namespace Minerel.Scene
 				// Unlike the other loops this reads the component without going through
 				// gameObject; both find the same component.
 				OptionSortButtonType component = ((Component)btn).GetComponent<OptionSortButtonType>();
-				if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+				if (component != null)
 				{
 					btn.SwitchToggle(component.Type != currentCondition.SortOption);
 					btn.OnClickUp(delegate
@@ -174,7 +174,7 @@ namespace Minerel.Scene
 				optionSortButtons.ForEach(delegate(OmniButton btn)
 				{
 					OptionSortButtonType component = ((Component)btn).gameObject.GetComponent<OptionSortButtonType>();
-					if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+					if (component != null)
 					{
 						btn.SwitchToggle(component.Type != _);
 					}
@@ -205,7 +205,7 @@ namespace Minerel.Scene
 				rarityFilterButtons.ForEach(delegate(OmniButton btn)
 				{
 					RarityFilterButtonType component = ((Component)btn).gameObject.GetComponent<RarityFilterButtonType>();
-					if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+					if (component != null)
 					{
 						btn.SwitchToggle(currentCondition.RarityDict[(int)component.Type]);
 					}
@@ -213,7 +213,7 @@ namespace Minerel.Scene
 				elementFilterButtons.ForEach(delegate(OmniButton btn)
 				{
 					ElementFilterButtonType component = ((Component)btn).gameObject.GetComponent<ElementFilterButtonType>();
-					if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+					if (component != null)
 					{
 						btn.SwitchToggle(currentCondition.ElementDict[(int)component.Type]);
 					}

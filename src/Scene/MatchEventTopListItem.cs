@@ -68,19 +68,19 @@ namespace Minerel.Scene {
                 Debug.LogError("match is null");
                 return;
             }
-            if ((UnityEngine.Object)eventName == (UnityEngine.Object)null) {
+            if (eventName == null) {
                 Debug.LogError("eventName is null");
             }
             else {
                 eventName.text = match.title;
             }
-            if ((UnityEngine.Object)actPoint == (UnityEngine.Object)null) {
+            if (actPoint == null) {
                 Debug.LogError("actPoint is null");
             }
             else {
                 actPoint.text = match.requireAct.ToString();
             }
-            if ((UnityEngine.Object)newIcon == (UnityEngine.Object)null) {
+            if (newIcon == null) {
                 Debug.LogError("newIcon is null");
             }
             else {
@@ -88,7 +88,7 @@ namespace Minerel.Scene {
                 // it has been won.
                 newIcon.SetActive(!match.isPlayed);
             }
-            if ((UnityEngine.Object)clearIcon == (UnityEngine.Object)null) {
+            if (clearIcon == null) {
                 Debug.LogError("clearIcon is null");
             }
             else {
@@ -104,13 +104,13 @@ namespace Minerel.Scene {
                 return;
 
             GameObject parent = giftableObjectIconParent;
-            if ((UnityEngine.Object)parent == (UnityEngine.Object)null) {
+            if (parent == null) {
                 Debug.LogError("parent is null");
             } else {
                 // A new icon is created on every call, so each call adds another icon under the
                 // parent.
                 GameObject icon = GameObjectUtil.Instantiate(prefabGiftableObjectIcon, parent.transform, null);
-                if ((UnityEngine.Object)icon == (UnityEngine.Object)null) {
+                if (icon == null) {
                     Debug.LogError("icon is null");
                 } else {
                     icon.GetComponent<GiftableObjectIcon>().Set(giftableType, giftableId, 1, false);
@@ -119,9 +119,9 @@ namespace Minerel.Scene {
                     SetRaycastTargetOff(icon);
                     RectTransform parentRectTransform = parent.GetComponent<RectTransform>();
                     RectTransform iconRectTransform = icon.GetComponent<RectTransform>();
-                    if ((UnityEngine.Object)parentRectTransform == (UnityEngine.Object)null) {
+                    if (parentRectTransform == null) {
                         Debug.LogError("parentRectTransform is null");
-                    } else if ((UnityEngine.Object)iconRectTransform == (UnityEngine.Object)null) {
+                    } else if (iconRectTransform == null) {
                         Debug.LogError("iconRectTransform is null");
                     } else {
                         // Scales the icon so its rect fills the parent's rect; e.g. a 100x100
@@ -137,13 +137,13 @@ namespace Minerel.Scene {
                         // Only one of the acquired and unacquired badges is turned on; neither is
                         // turned off, so the item relies on both starting inactive.
                         if (isWon) {
-                            if ((UnityEngine.Object)firstRewardAcquired == (UnityEngine.Object)null) {
+                            if (firstRewardAcquired == null) {
                                 Debug.LogError("firstRewardAcquired is null");
                             } else {
                                 firstRewardAcquired.SetActive(true);
                             }
                         } else {
-                            if ((UnityEngine.Object)firstRewardUnacquired == (UnityEngine.Object)null) {
+                            if (firstRewardUnacquired == null) {
                                 Debug.LogError("firstRewardUnacquired is null");
                             } else {
                                 firstRewardUnacquired.SetActive(true);
@@ -156,7 +156,7 @@ namespace Minerel.Scene {
 
         private static void SetRaycastTargetOff(GameObject icon) {
             RaycastBlocker componentInChildren = icon.GetComponentInChildren<RaycastBlocker>();
-            if ((UnityEngine.Object)componentInChildren != (UnityEngine.Object)null) {
+            if (componentInChildren != null) {
                 componentInChildren.enabled = false;
             }
         }
@@ -242,7 +242,7 @@ namespace Minerel.Scene {
                         data = VictoryCondition.Common.GetData(getDataArgument);
                         victoryConditionState.Show(data);
                     }
-                    if ((UnityEngine.Object)victoryConditionInformationButton == (UnityEngine.Object)null) {
+                    if (victoryConditionInformationButton == null) {
                         Debug.LogError("victoryConditionInformationButton is null");
                     } else {
                         victoryConditionInformationButton.gameObject.SetActive(isShow);
@@ -257,7 +257,7 @@ namespace Minerel.Scene {
                     }
                 }
             }
-            if ((UnityEngine.Object)matchButton == (UnityEngine.Object)null) {
+            if (matchButton == null) {
                 Debug.LogError("button is null");
             } else {
                 matchButton.OnOneClick(delegate {
