@@ -82,7 +82,7 @@ namespace Minerel.Scene
 			});
 			rarityFilterButtons.ForEach(delegate(OmniButton btn)
 			{
-				RarityFilterButtonType component = ((Component)btn).gameObject.GetComponent<RarityFilterButtonType>();
+				RarityFilterButtonType component = btn.gameObject.GetComponent<RarityFilterButtonType>();
 				if (component != null)
 				{
 					// Indexing RarityDict directly throws if a button's rarity has no entry.
@@ -103,7 +103,7 @@ namespace Minerel.Scene
 			});
 			elementFilterButtons.ForEach(delegate(OmniButton btn)
 			{
-				ElementFilterButtonType component = ((Component)btn).gameObject.GetComponent<ElementFilterButtonType>();
+				ElementFilterButtonType component = btn.gameObject.GetComponent<ElementFilterButtonType>();
 				if (component != null)
 				{
 					btn.SwitchToggle(currentCondition.ElementDict[(int)component.Type]);
@@ -121,7 +121,7 @@ namespace Minerel.Scene
 			});
 			commonSortButtons.ForEach(delegate(OmniButton btn)
 			{
-				CommonSortButtonType component = ((Component)btn).gameObject.GetComponent<CommonSortButtonType>();
+				CommonSortButtonType component = btn.gameObject.GetComponent<CommonSortButtonType>();
 				if (component != null)
 				{
 					// Toggle state is inverted here: the selected sort button gets false.
@@ -135,13 +135,13 @@ namespace Minerel.Scene
 					});
 				}
 			});
-			((IObservable<SortByCommon>)((IObservable<SortByCommon>)(from _ in ((Component)this).UpdateAsObservable()
-			select currentCondition.SortCommon)).DistinctUntilChanged<SortByCommon>()).Subscribe(delegate(SortByCommon _)
+			(from _ in this.UpdateAsObservable()
+			select currentCondition.SortCommon).DistinctUntilChanged<SortByCommon>().Subscribe(delegate(SortByCommon _)
 			{
 				Debug.Log(string.Concat("[CharacterSortView] CommonSort Selected => ", _), null);
 				commonSortButtons.ForEach(delegate(OmniButton btn)
 				{
-					CommonSortButtonType component = ((Component)btn).gameObject.GetComponent<CommonSortButtonType>();
+					CommonSortButtonType component = btn.gameObject.GetComponent<CommonSortButtonType>();
 					if (component != null)
 					{
 						btn.SwitchToggle(component.Type != _);
@@ -156,7 +156,7 @@ namespace Minerel.Scene
 			{
 				// Unlike the other loops this reads the component without going through
 				// gameObject; both find the same component.
-				OptionSortButtonType component = ((Component)btn).GetComponent<OptionSortButtonType>();
+				OptionSortButtonType component = btn.GetComponent<OptionSortButtonType>();
 				if (component != null)
 				{
 					btn.SwitchToggle(component.Type != currentCondition.SortOption);
@@ -167,13 +167,13 @@ namespace Minerel.Scene
 					});
 				}
 			});
-			((IObservable<SortByOption>)((IObservable<SortByOption>)(from a in ((Component)this).UpdateAsObservable()
-			select currentCondition.SortOption)).DistinctUntilChanged<SortByOption>()).Subscribe(delegate(SortByOption _)
+			(from a in this.UpdateAsObservable()
+			select currentCondition.SortOption).DistinctUntilChanged<SortByOption>().Subscribe(delegate(SortByOption _)
 			{
 				Debug.Log(string.Concat("[CharacterSortView] OptionSort Selected => ", _), null);
 				optionSortButtons.ForEach(delegate(OmniButton btn)
 				{
-					OptionSortButtonType component = ((Component)btn).gameObject.GetComponent<OptionSortButtonType>();
+					OptionSortButtonType component = btn.gameObject.GetComponent<OptionSortButtonType>();
 					if (component != null)
 					{
 						btn.SwitchToggle(component.Type != _);
@@ -187,7 +187,7 @@ namespace Minerel.Scene
 			ButtonExtensions.OnOneClick(cancelButton, delegate
 			{
 				Close(null);
-				UnityEngine.Object.Destroy((UnityEngine.Object)((Component)this).gameObject);
+				UnityEngine.Object.Destroy(this.gameObject);
 			});
 			ButtonExtensions.OnOneClick(applyButton, delegate
 			{
@@ -195,7 +195,7 @@ namespace Minerel.Scene
 				// currentCondition by not saving, but the object itself was already changed.
 				SavePrefs();
 				Close(currentCondition);
-				UnityEngine.Object.Destroy((UnityEngine.Object)((Component)this).gameObject);
+				UnityEngine.Object.Destroy(this.gameObject);
 			});
 			ButtonExtensions.OnOneClick(resetButton, delegate
 			{
@@ -204,7 +204,7 @@ namespace Minerel.Scene
 				currentCondition.Reset(false);
 				rarityFilterButtons.ForEach(delegate(OmniButton btn)
 				{
-					RarityFilterButtonType component = ((Component)btn).gameObject.GetComponent<RarityFilterButtonType>();
+					RarityFilterButtonType component = btn.gameObject.GetComponent<RarityFilterButtonType>();
 					if (component != null)
 					{
 						btn.SwitchToggle(currentCondition.RarityDict[(int)component.Type]);
@@ -212,7 +212,7 @@ namespace Minerel.Scene
 				});
 				elementFilterButtons.ForEach(delegate(OmniButton btn)
 				{
-					ElementFilterButtonType component = ((Component)btn).gameObject.GetComponent<ElementFilterButtonType>();
+					ElementFilterButtonType component = btn.gameObject.GetComponent<ElementFilterButtonType>();
 					if (component != null)
 					{
 						btn.SwitchToggle(currentCondition.ElementDict[(int)component.Type]);
@@ -224,7 +224,7 @@ namespace Minerel.Scene
 		public override void OnBackEvent()
 		{
 			Close(null);
-			UnityEngine.Object.Destroy((UnityEngine.Object)((Component)this).gameObject);
+			UnityEngine.Object.Destroy(this.gameObject);
 		}
 	}
 }
