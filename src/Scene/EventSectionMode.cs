@@ -90,7 +90,7 @@ namespace Minerel.Scene
         {
             // Server ids are compared as long against the master chapter id; a chapter missing
             // from the list counts as not being held.
-            var isEventBeingHeld = (chapters ?? new List<Model.Chapter>()).Any(a => (long) a.id == chapter.id && a.isEventBeingHeld);
+            var isEventBeingHeld = (chapters ?? new List<Model.Chapter>()).Any(a => a.id == chapter.id && a.isEventBeingHeld);
             eventBannerPopup.SetActive(isEventBeingHeld);
         }
 

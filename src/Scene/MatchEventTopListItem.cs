@@ -440,7 +440,7 @@ namespace Minerel.Scene {
                 if (eventMatchDetailCharactor == null) {
                     Debug.LogError("character is null. キャプテンキャラクターが存在しない？ captainId: " + detail.order.captainId);
                 } else {
-                    characterid = (int)eventMatchDetailCharactor.characterId;
+                    characterid = eventMatchDetailCharactor.characterId;
                 }
             }
             return characterid;

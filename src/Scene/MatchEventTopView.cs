@@ -407,7 +407,7 @@ namespace Minerel.Scene
 
             // Rewards for this event, highest required points first; ties are ordered by id so the
             // list order is stable.
-            var evaluateRewardDataList = Master.EventPointReward.Where(a => a.eventId == (long)eventMatch.id)
+            var evaluateRewardDataList = Master.EventPointReward.Where(a => a.eventId == eventMatch.id)
                 .OrderByDescending(a => a.requireTotalYell).ThenBy(a => a.id).ToList();
 
             // 0件はボタンを作成しない

@@ -151,7 +151,7 @@ namespace Minerel.Scene
                     teamGradeScore = r.teamGradeScore,
                     schoolName = r.schoolName,
                     schoolSuffix = r.schoolSuffix,
-                    captainCharacter = Manager.Master.Character.CreateCharacterByCharacterId((int)r.captainMasterId, 1),
+                    captainCharacter = Manager.Master.Character.CreateCharacterByCharacterId(r.captainMasterId, 1),
                     isOwn = r.userId == userId,
                     enemyOrder = new Model.EnemyOrder
                     {

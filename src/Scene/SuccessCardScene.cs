@@ -625,7 +625,7 @@ namespace Minerel.Scene
 
             // The music is chosen by the manager's mode, not by _uiMode. The name is the file enum
             // value padded to three digits; for example, a value of 4 gives "bgm_004".
-            string bgmName = $"bgm_{(int)(PersistentSingleton<SuccessCardManager>.I.IsSpecialPracticeMode ? BgmFile.Test22 : BgmFile.Test4):D3}";
+            string bgmName = $"bgm_{(PersistentSingleton<SuccessCardManager>.I.IsSpecialPracticeMode ? BgmFile.Test22 : BgmFile.Test4):D3}";
             PersistentSingleton<AudioManager>.I.PlayBgm(bgmName, true, false);
         }
 

@@ -146,7 +146,7 @@ namespace Minerel.Scene
             var rate = param == null ? 1.0f : param.value1;
             // The bond part is truncated toward zero, for example card 300 and bonds 205 at rate
             // 0.5 give 300 + 102 = 402.
-            return cardResult + (int)((float)bondsResult * rate);
+            return cardResult + (int)(bondsResult * rate);
         }
 
         private IEnumerator OpenTreasures()
