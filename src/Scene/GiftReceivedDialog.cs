@@ -29,7 +29,7 @@ namespace Minerel.Scene
 
     private void Awake()
     {
-      this.middleLeftButton.OnOneClick((System.Action) (() =>
+      this.middleLeftButton.OnOneClick(() =>
       {
         // At the maximum capacity, extension is refused with a notice and the dialog stays open.
         if (Minerel.Manager.SharedConstants.I.user.characterCapacity.max == Minerel.Manager.Player.User.Get.user.characterCapacity)
@@ -41,21 +41,21 @@ namespace Minerel.Scene
           this.Close();
           DialogBase<CapacityExtensionConfirmDialog>.Open();
         }
-      }));
+      });
 
-      this.middleCenterButton.OnOneClick((System.Action) (() =>
+      this.middleCenterButton.OnOneClick(() =>
       {
         this.Close();
         CharacterListScene.ChangeScene(CharacterListScene.ViewMode.Levelup);
-      }));
+      });
 
-      this.middleRightButton.OnOneClick((System.Action) (() =>
+      this.middleRightButton.OnOneClick(() =>
       {
         this.Close();
         CharacterListScene.ChangeScene(CharacterListScene.ViewMode.Sell);
-      }));
+      });
 
-      this.okButton.OnOneClick((System.Action) (() => this.Close()));
+      this.okButton.OnOneClick(() => this.Close());
     }
 
     public override void Show()

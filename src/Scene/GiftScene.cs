@@ -29,10 +29,10 @@ namespace Minerel.Scene
         [SerializeField] private GUI.CommonHeader commonHeader;
         void Start()
         {
-            commonHeader.SortButton.GetComponent<OmniButton>().OnClickUp((Action)(() =>
+            commonHeader.SortButton.GetComponent<OmniButton>().OnClickUp(() =>
                 {
                     SwitchSortOrder();
-                }));
+                });
 
             // The unreceived view reports reward flags and a start position; the callback must be
             // invoked once the animation finishes so that view can continue.

@@ -52,7 +52,7 @@ namespace Minerel.Scene
         {
             // History starts in descending order, newest first.
             IsSortByDesc = true;
-            prevPageButton.OnClickUp((Action)(() =>
+            prevPageButton.OnClickUp(() =>
                 {
                     // Guard repeats the clamp below; page 0 is the lower bound.
                     if (CurrentPage <= 0)
@@ -63,8 +63,8 @@ namespace Minerel.Scene
                     AudioManager.I.PlaySe(AudioDefine.SeID.SE_CANCEL);
                     CurrentPage = Mathf.Max(CurrentPage - 1, 0);
                     TogglePageButons();                    
-                }));
-            nextPageButton.OnClickUp((Action)(() =>
+                });
+            nextPageButton.OnClickUp(() =>
                 {
                     // TotalPages is always at least 1, so the last valid page index is TotalPages
                     // - 1.
@@ -76,7 +76,7 @@ namespace Minerel.Scene
                     AudioManager.I.PlaySe(AudioDefine.SeID.SE_CANCEL);
                     CurrentPage = Mathf.Min(CurrentPage + 1, TotalPages);
                     TogglePageButons();
-                }));
+                });
 
             // Every page change re-renders the list through this stream; the page buttons only
             // change CurrentPage. DistinctUntilChanged skips rebuilds when the page stays the

@@ -436,7 +436,7 @@ namespace Minerel.Scene {
             } else {
                 // The captain is found by matching order entry ids against captainId; 0 is
                 // returned when none matches or any part of the order is missing.
-                EnemyCharacter eventMatchDetailCharactor = ((IEnumerable<EnemyCharacter>)detail.order.characters).FirstOrDefault((Func<EnemyCharacter, bool>)(chara => chara.id == detail.order.captainId));
+                EnemyCharacter eventMatchDetailCharactor = ((IEnumerable<EnemyCharacter>)detail.order.characters).FirstOrDefault(chara => chara.id == detail.order.captainId);
                 if (eventMatchDetailCharactor == null) {
                     Debug.LogError("character is null. キャプテンキャラクターが存在しない？ captainId: " + detail.order.captainId);
                 } else {

@@ -34,8 +34,8 @@ namespace Minerel.Scene
         {
             // The capacity label depends on two properties. Each subscription formats both values,
             // so the text stays right whichever one changes.
-            this.characterCount.SubscribeToText<int>(this.characterCapacityText, (Func<int, string>) (count => string.Format(NonMonoSingleton<Localize>.I.Get("CharacterCapacityFormat"), count.ToString(), this.characterCapacity.Value.ToString())));
-            this.characterCapacity.SubscribeToText<int>(this.characterCapacityText, (Func<int, string>) (capacity => string.Format(NonMonoSingleton<Localize>.I.Get("CharacterCapacityFormat"), this.characterCount.Value.ToString(), capacity.ToString())));
+            this.characterCount.SubscribeToText<int>(this.characterCapacityText, count => string.Format(NonMonoSingleton<Localize>.I.Get("CharacterCapacityFormat"), count.ToString(), this.characterCapacity.Value.ToString()));
+            this.characterCapacity.SubscribeToText<int>(this.characterCapacityText, capacity => string.Format(NonMonoSingleton<Localize>.I.Get("CharacterCapacityFormat"), this.characterCount.Value.ToString(), capacity.ToString()));
             this.UpdateAsObservable().Where<Unit>(_ => !Player.User.IsNull()).Select<Unit, User>(_ => Player.User.Get.user).DistinctUntilChanged<User>().Subscribe<User>(user => {
                 this.pocketMoneyText.text = user.PocketMoney.ToString();
                 this.clubBudgetText.text = user.ClubBudget.ToString();
