@@ -143,7 +143,7 @@ namespace Minerel.Scene
 
 		private GameObject LoadAnimation(string path, System.Action<string> OnEventAction)
 		{
-			var obj = Instantiate(ResourceManager.I.LoadObject<GameObject>(path), null, false) as GameObject;
+			var obj = Instantiate(ResourceManager.I.LoadObject<GameObject>(path), null, false);
 			var animationEvent = obj.GetComponentInChildren<AnimationEventOnAction>();
 			animationEvent.OnEvent = OnEventAction;
 			// Intro prefabs may hold no result component, so this field is reset on each load.

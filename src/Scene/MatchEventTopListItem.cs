@@ -211,7 +211,7 @@ namespace Minerel.Scene {
             // type, no display, no data.
             VictoryCondition.Common.Type type = VictoryCondition.Common.Type.OneWin;
             bool isShow = false;
-            VictoryCondition.Data data = (VictoryCondition.Data)null;
+            VictoryCondition.Data data = null;
 
             if (Minerel.Manager.Master.EventMatchWinCondition.ObjectList == null) {
                 Debug.LogError("Master.EventMatchWinCondition.ObjectList is null");
@@ -436,7 +436,7 @@ namespace Minerel.Scene {
             } else {
                 // The captain is found by matching order entry ids against captainId; 0 is
                 // returned when none matches or any part of the order is missing.
-                EnemyCharacter eventMatchDetailCharactor = ((IEnumerable<EnemyCharacter>)detail.order.characters).FirstOrDefault(chara => chara.id == detail.order.captainId);
+                EnemyCharacter eventMatchDetailCharactor = detail.order.characters.FirstOrDefault(chara => chara.id == detail.order.captainId);
                 if (eventMatchDetailCharactor == null) {
                     Debug.LogError("character is null. キャプテンキャラクターが存在しない？ captainId: " + detail.order.captainId);
                 } else {

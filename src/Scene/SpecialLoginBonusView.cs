@@ -191,7 +191,7 @@ namespace Minerel.Scene
             Vector3 offset = firstOffset;
             for (int i = 0; i < maxBonus; i++)
             {
-                GameObject itemObj = UnityEngine.GameObject.Instantiate(this.item, offset, rotation) as GameObject;
+                GameObject itemObj = UnityEngine.GameObject.Instantiate(this.item, offset, rotation);
                 itemObj.transform.SetParent(this.bonusList.transform, false);
                 itemObj.SetActive(true);
 

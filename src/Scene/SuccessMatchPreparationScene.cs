@@ -216,7 +216,7 @@ namespace Minerel.Scene
             var loadObj = PersistentSingleton<ResourceManager>.I.LoadObject<GameObject>("AnimationPrefabs/Success/Pre_SuccessMatchPlayBallButton");
             // The button goes under the scene canvas with worldPositionStays false, so it keeps
             // the layout from its prefab.
-            var playBallButtonObject = ((GameObject)Instantiate(loadObj, Canvas.transform, false)).GetComponent<SuccessMatchPlayBallButton>();
+            var playBallButtonObject = Instantiate(loadObj, Canvas.transform, false).GetComponent<SuccessMatchPlayBallButton>();
 
             if (playBallButtonObject == null)
             {

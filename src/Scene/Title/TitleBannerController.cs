@@ -95,7 +95,7 @@ namespace Minerel.Scene.Title
 
 			foreach (TitleBannerInfo banner in bannerInfo)
 			{
-				var obj = Instantiate(bannerPrefab) as GameObject;
+				var obj = Instantiate(bannerPrefab);
 				if (obj != null)
 				{
 					var item = obj.GetComponent<TitleBannerItem>();
