@@ -53,7 +53,7 @@ namespace Minerel.Scene
 		}
 
 		/// <summary>
-		/// GM-624 昇格仕様を変更する
+		/// 昇格仕様を変更する
 		/// </summary>
 		private void ShowPromotion()
 		{

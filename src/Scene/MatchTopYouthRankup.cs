@@ -70,7 +70,7 @@ namespace Minerel.Scene
 				// ユーザーが見たアニメーションを管理する
 				if (GetYouthRankuped() != 0)
 				{
-					// GM-640 ユーザーが最後に見たランクを削除
+					// ユーザーが最後に見たランクを削除
 					// （削除しても問題がないとの回答）
 					SetYouthRankuped(0);
 					up = true;
