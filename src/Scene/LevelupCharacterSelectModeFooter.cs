@@ -48,13 +48,13 @@ namespace Minerel.Scene
 			});
 
 			view.RegisterUpdateLockFlagAction(() => {
-				var temp = Manager.TempDataManager.CharacterDetailData.character;
-				if (temp == null) {
+				var changedCharacter = Manager.TempDataManager.CharacterDetailData.character;
+				if (changedCharacter == null) {
 					return;
 				}
 				// A character whose lock state changed in the detail view is taken out of the
 				// picks.
-				selectedItems.Remove(temp.id);
+				selectedItems.Remove(changedCharacter.id);
 				UpdateDeleteTargetsStatus();
 				UpdateSelectedCount();
 			});
@@ -128,9 +128,9 @@ namespace Minerel.Scene
 				} else {
 					// The new selection starts from the state of an active animator, so all
 					// markers play in step.
-					Animator temp = characterSelectedAnimators.Find(a => a != null && a.gameObject.activeSelf);
-					if (temp != null) {
-						charaItem.DeleteAnimatorPlayByStateInfo(temp.GetCurrentAnimatorStateInfo(0));
+					Animator activeAnimator = characterSelectedAnimators.Find(a => a != null && a.gameObject.activeSelf);
+					if (activeAnimator != null) {
+						charaItem.DeleteAnimatorPlayByStateInfo(activeAnimator.GetCurrentAnimatorStateInfo(0));
 					}
 					characterSelectedAnimators.Add(charaItem.GetDeleteTargetWithNumberAnimator());
 				}

@@ -155,9 +155,9 @@ namespace Minerel.Scene {
         }
 
         private static void SetRaycastTargetOff(GameObject icon) {
-            RaycastBlocker componentInChildren = icon.GetComponentInChildren<RaycastBlocker>();
-            if (componentInChildren != null) {
-                componentInChildren.enabled = false;
+            RaycastBlocker raycastBlocker = icon.GetComponentInChildren<RaycastBlocker>();
+            if (raycastBlocker != null) {
+                raycastBlocker.enabled = false;
             }
         }
 

@@ -1358,24 +1358,24 @@ namespace Minerel.Scene
             /// </summary>
             public void SelectCard(ChoiceSuccessCard card)
             {
-                var temp = new List<ChoiceSuccessCard>(_cardList) {card};
+                var candidate = new List<ChoiceSuccessCard>(_cardList) {card};
 
                 if (_cardList.Count == 0 || PersistentSingleton<SuccessCardManager>.I.HandCombinationConfirmation(
-                        temp.Select(a => a.Index).ToList(), true))
+                        candidate.Select(a => a.Index).ToList(), true))
                 {
                     _cardList.Add(card);
                     _cardInfo.ShowCutIn(card.Index);
                 }
                 else
                 {
-                    temp = new List<ChoiceSuccessCard> {card};
-                    temp.AddRange(_cardList);
+                    candidate = new List<ChoiceSuccessCard> {card};
+                    candidate.AddRange(_cardList);
                     if (PersistentSingleton<SuccessCardManager>.I.HandCombinationConfirmation(
-                            temp.Select(a => a.Index).ToList(), true))
+                            candidate.Select(a => a.Index).ToList(), true))
                     {
                         _cardList.Clear();
-                        _cardList.AddRange(temp);
-                        _cardInfo.RebuildCutinList(temp.Select(a => a.Index).ToList());
+                        _cardList.AddRange(candidate);
+                        _cardInfo.RebuildCutinList(candidate.Select(a => a.Index).ToList());
                     }
                     else
                     {
@@ -1438,18 +1438,18 @@ namespace Minerel.Scene
             {
                 foreach (var hand in hands)
                 {
-                    var check1 = new List<ChoiceSuccessCard>(_cardList) {hand};
-                    var check2 = new List<ChoiceSuccessCard> {hand};
-                    check2.AddRange(_cardList);
+                    var appended = new List<ChoiceSuccessCard>(_cardList) {hand};
+                    var prepended = new List<ChoiceSuccessCard> {hand};
+                    prepended.AddRange(_cardList);
 
                     // Matches the SelectCard rule: a card glows if adding it at either end would
                     // still form a valid combination, and only while at least one card is
                     // selected.
                     hand.SetSameFrame(!_cardList.Contains(hand) &&
                                       (PersistentSingleton<SuccessCardManager>.I.HandCombinationConfirmation(
-                                           check1.Select(a => a.Index).ToList(), true) ||
+                                           appended.Select(a => a.Index).ToList(), true) ||
                                        PersistentSingleton<SuccessCardManager>.I.HandCombinationConfirmation(
-                                           check2.Select(a => a.Index).ToList(), true)) && SelectedCardNumber > 0);
+                                           prepended.Select(a => a.Index).ToList(), true)) && SelectedCardNumber > 0);
                 }
             }
 

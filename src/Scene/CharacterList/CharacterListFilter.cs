@@ -39,9 +39,9 @@ namespace Minerel.Scene.CharacterList
 		{
 			return (Character character) =>
 			{
-				Minerel.Model.Master.Character character2 = character.CharacterMaster;
+				Minerel.Model.Master.Character characterMaster = character.CharacterMaster;
 				// A character without master data never matches any element.
-				return character2 != null && character2.Element == element;
+				return characterMaster != null && characterMaster.Element == element;
 			};
 		}
 
@@ -49,8 +49,8 @@ namespace Minerel.Scene.CharacterList
 		{
 			return (Character character) =>
 			{
-				Minerel.Model.Master.Character character2 = character.CharacterMaster;
-				return character2 != null && elementList.GetOr((int)character2.Element, false);
+				Minerel.Model.Master.Character characterMaster = character.CharacterMaster;
+				return characterMaster != null && elementList.GetOr((int)characterMaster.Element, false);
 			};
 		}
 

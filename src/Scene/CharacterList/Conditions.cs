@@ -73,25 +73,25 @@ namespace Minerel.Scene.CharacterList
 			ElementDict = new Dictionary<int, bool>();
 			PositionGroupDict = new Dictionary<int, bool>();
 
-			Array temp1 = Enum.GetValues(typeof(RarityEnum));
-			for (int i = 0; i < temp1.Length; i++) {
-				RarityDict.Add((int)temp1.GetValue(i), UnityEngine.PlayerPrefs.GetInt(string.Format(RARITY_FILTER, conditionTypeString, (int)temp1.GetValue(i)), 1) == 1);
+			Array rarities = Enum.GetValues(typeof(RarityEnum));
+			for (int i = 0; i < rarities.Length; i++) {
+				RarityDict.Add((int)rarities.GetValue(i), UnityEngine.PlayerPrefs.GetInt(string.Format(RARITY_FILTER, conditionTypeString, (int)rarities.GetValue(i)), 1) == 1);
 			}
 			// Built only after the dictionary is filled; a filter built earlier would not see the
 			// loaded values.
 			RarityFilter = CharacterListFilter.GetRarityPredicate(RarityDict);
 
-			Array temp2 = Enum.GetValues(typeof(Element));
-			for (int i = 0; i < temp2.Length; i++) {
-				ElementDict.Add((int)temp2.GetValue(i), UnityEngine.PlayerPrefs.GetInt(string.Format(ELEMENT_FILTER, conditionTypeString, (int)temp2.GetValue(i)), 1) == 1);
+			Array elements = Enum.GetValues(typeof(Element));
+			for (int i = 0; i < elements.Length; i++) {
+				ElementDict.Add((int)elements.GetValue(i), UnityEngine.PlayerPrefs.GetInt(string.Format(ELEMENT_FILTER, conditionTypeString, (int)elements.GetValue(i)), 1) == 1);
 			}
 			ElementFilter = CharacterListFilter.GetElementPredicate(ElementDict);
 
-			Array temp3 = Enum.GetValues(typeof(PositionGroup));
-			for (int i = 0; i < temp3.Length; i++)
+			Array positionGroups = Enum.GetValues(typeof(PositionGroup));
+			for (int i = 0; i < positionGroups.Length; i++)
 			{
-				int positionGroupIndex = (int) temp3.GetValue(i);
-				bool positionGroupSetting = UnityEngine.PlayerPrefs.GetInt(string.Format(POSITION_GROUP_FILTER, conditionTypeString, (int)temp3.GetValue(i)), 1) == 1;
+				int positionGroupIndex = (int) positionGroups.GetValue(i);
+				bool positionGroupSetting = UnityEngine.PlayerPrefs.GetInt(string.Format(POSITION_GROUP_FILTER, conditionTypeString, (int)positionGroups.GetValue(i)), 1) == 1;
 				PositionGroupDict.Add(positionGroupIndex, positionGroupSetting);
 			}
 			PositionGroupFilter = CharacterListFilter.GetPositionGroupPredicate(PositionGroupDict);
