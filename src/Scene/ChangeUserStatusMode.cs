@@ -50,7 +50,7 @@ namespace Minerel.Scene
 					if (response.error.code == 90004)
 					{
 						DialogUtil.showOkDialog(NonMonoSingleton<Localize>.I.Get("UserStatusChangeErrorTitle"), string.Format(string.Format(NonMonoSingleton<Localize>.I.Get("ContainsNgWordError"), "入力した内容"), new object[0]), null, null, true, false);
-						PersistentSingleton<AudioManager>.I.PlaySe(5);
+						PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_NG);
 					}
 				};
 				PersistentSingleton<NetworkManager>.I.Connect(taskListInfo);
@@ -63,7 +63,7 @@ namespace Minerel.Scene
 			{
 				if (!this.userName.isFocused)
 				{
-					PersistentSingleton<AudioManager>.I.PlaySe(6);
+					PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_OK);
 				}
 			});
 			this.userName.onValueChanged.AddListener(delegate(string msg)
@@ -76,7 +76,7 @@ namespace Minerel.Scene
 			{
 				if (!this.schoolName.isFocused)
 				{
-					PersistentSingleton<AudioManager>.I.PlaySe(6);
+					PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_OK);
 				}
 			});
 			this.schoolName.onValueChanged.AddListener(delegate(string msg)
@@ -135,7 +135,7 @@ namespace Minerel.Scene
 		private void ShowWarningDialog(string titleText, string descriptionText)
 		{
 			DialogUtil.showOkDialog(titleText, descriptionText, null, null, true, false);
-			PersistentSingleton<AudioManager>.I.PlaySe(5);
+			PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_NG);
 		}
 
 		private bool ValidateText(string str, string field, int limit)

@@ -53,13 +53,13 @@ namespace Minerel.Scene {
                 // panel is not re-entered.
                 if (viewMode != ViewMode.Input) {
                     SetViewMode(ViewMode.Input);
-                    PersistentSingleton<AudioManager>.I.PlaySe(1);
+                    PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_TAB);
                 }
             });
             manualTab.OnClickUp(() => {
                 if (viewMode != ViewMode.Manual) {
                     SetViewMode(ViewMode.Manual);
-                    PersistentSingleton<AudioManager>.I.PlaySe(1);
+                    PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_TAB);
                 }
             });
         }

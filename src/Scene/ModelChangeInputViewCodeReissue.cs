@@ -71,7 +71,7 @@ namespace Minerel.Scene {
                     taskInfo.OnError += (response) => {
                         var localize = NonMonoSingleton<Localize>.I;
                         DialogUtil.showOkDialog(localize.Get("CodeIssueConfirm"), localize.Get("MailSendFailure"));
-                        PersistentSingleton<AudioManager>.I.PlaySe(5);
+                        PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_NG);
                     };
 
                     PersistentSingleton<NetworkManager>.I.Connect(taskInfo);
@@ -79,7 +79,7 @@ namespace Minerel.Scene {
             });
             addressField.OnSelectAsObservable()
             .Subscribe(_ => {
-                PersistentSingleton<AudioManager>.I.PlaySe(6);
+                PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_OK);
             });
         }
         public void EndAddressFieldEdit() {
@@ -97,7 +97,7 @@ namespace Minerel.Scene {
             if (!this.address.IsEmailAddress()) {
                 var localize = NonMonoSingleton<Localize>.I;
                 DialogUtil.showOkDialog(localize.Get("Error"), localize.Get("EmailAddressInvalid"));
-                PersistentSingleton<AudioManager>.I.PlaySe(5);
+                PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_NG);
                 return false;
             }
             return true;

@@ -50,10 +50,10 @@ namespace Minerel.Scene
             submitButton.OnOneClick(Transfer);
 
             addressField.OnSelectAsObservable().Subscribe(_ => {
-                PersistentSingleton<AudioManager>.I.PlaySe(6);
+                PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_OK);
             });
             passwordField.OnSelectAsObservable().Subscribe(_ => {
-                PersistentSingleton<AudioManager>.I.PlaySe(6);
+                PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_OK);
             });
         }
 
@@ -135,14 +135,14 @@ namespace Minerel.Scene
                             Localize.I.Get("Error"), 
                             Localize.I.Get("EmailAddressInvalid"),
                             null, null, true );
-                        PersistentSingleton<AudioManager>.I.PlaySe(5);
+                        PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_NG);
                         break;
                     default:
                         DialogUtil.showOkDialog(
                             Localize.I.Get("Error"), 
                             response.errorMessage,
                             null, null, true );
-                        PersistentSingleton<AudioManager>.I.PlaySe(5);
+                        PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_NG);
                         break;
                 }
             };
@@ -250,7 +250,7 @@ namespace Minerel.Scene
                     Localize.I.Get("EmailAddressInvalid"),
                     null, null, true
                 );
-                PersistentSingleton<AudioManager>.I.PlaySe(5);
+                PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_NG);
                 return false;
             }
             // Password length must be from 4 to 12.
@@ -261,7 +261,7 @@ namespace Minerel.Scene
                     Localize.I.Get("PasswordInvalid"),
                     null, null, true
                 );
-                PersistentSingleton<AudioManager>.I.PlaySe(5);
+                PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_NG);
                 return false;
             }
             return true;

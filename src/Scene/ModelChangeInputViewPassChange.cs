@@ -65,20 +65,20 @@ namespace Minerel.Scene
                             Localize.I.Get("PassChangeConfirm"),
                             Localize.I.Get("PassChangeFailure"),
                             null, null, true);
-                        PersistentSingleton<AudioManager>.I.PlaySe(5);
+                        PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_NG);
                     };
                     NetworkManager.I.Connect(info);
                 }
             });
 
             codeField.OnSelectAsObservable().Subscribe(_ => {
-                PersistentSingleton<AudioManager>.I.PlaySe(6);
+                PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_OK);
             });
             newPasswordField.OnSelectAsObservable().Subscribe(_ => {
-                PersistentSingleton<AudioManager>.I.PlaySe(6);
+                PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_OK);
             });
             newPassConfirmField.OnSelectAsObservable().Subscribe(_ => {
-                PersistentSingleton<AudioManager>.I.PlaySe(6);
+                PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_OK);
             });
         }
 
@@ -122,7 +122,7 @@ namespace Minerel.Scene
                     Localize.I.Get("PasswordInvalid"),
                     null, null, true
                 );
-                PersistentSingleton<AudioManager>.I.PlaySe(5);
+                PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_NG);
                 return false;
             }
             // A blank or missing code is rejected locally without a request.
@@ -133,7 +133,7 @@ namespace Minerel.Scene
                     Localize.I.Get("AuthCodeInvalid"),
                     null, null, true
                 );
-                PersistentSingleton<AudioManager>.I.PlaySe(5);
+                PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_NG);
                 return false;
             }
             return true;

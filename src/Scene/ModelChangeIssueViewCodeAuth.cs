@@ -57,7 +57,7 @@ namespace Minerel.Scene
             });
 
             codeField.OnSelectAsObservable().Subscribe(_ => {
-                PersistentSingleton<AudioManager>.I.PlaySe(6);
+                PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_OK);
             });
         }
 
@@ -68,7 +68,7 @@ namespace Minerel.Scene
                 Localize.I.Get("AuthCodeInvalid"),
                 null, null, true
             );
-            PersistentSingleton<AudioManager>.I.PlaySe(5);
+            PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_NG);
         }
 
         /// <summary>

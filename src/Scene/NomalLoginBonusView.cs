@@ -144,7 +144,7 @@ namespace Minerel.Scene
 			// Every tap plays a sound effect and advances one step.
 			this.touchArea.OnOneClick(() => {
 					Debug.Log("[LoginBonus] TouchArea Touched");
-					PersistentSingleton<AudioManager>.I.PlaySe(6);
+					PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_OK);
 					this.SetNext();
 			});
 		}

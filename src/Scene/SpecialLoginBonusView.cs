@@ -118,7 +118,7 @@ namespace Minerel.Scene
             this.touchArea.OnOneClick(() =>
             {
                 Debug.Log("[LoginBonus] TouchArea Touched");
-                PersistentSingleton<AudioManager>.I.PlaySe(6);
+                PersistentSingleton<AudioManager>.I.PlaySe(AudioDefine.SeID.SE_BUTTON_OK);
                 // A tap during the transition jumps straight to the card and also advances to
                 // Stamp, so one tap both skips and stamps.
                 if (this.sequence == Sequence.Start)
