@@ -33,7 +33,7 @@ namespace Minerel.Scene
 			var characterList = view.GetCharacterList();
 			// Material characters and rarity values of 3 and above are removed and never shown for
 			// awakening.
-			characterList.RemoveAll(a => a.CharacterMaster.IsMaterial() || (int)a.Rarity >= 3);
+			characterList.RemoveAll(a => a.CharacterMaster.IsMaterial() || (int)a.Rarity >= (int)Model.RarityEnum.SSR);
 			view.UpdateCharacterNum();
 		}
 
