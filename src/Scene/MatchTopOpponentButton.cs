@@ -83,7 +83,7 @@ namespace Minerel.Scene
 
             // アイコンの画像については R 以上評価が 5 刻みで変わるようになっている。
             // RankNum の値が 5 刻みで変わるのはそのため。
-            int iconType = (int)Mathf.Floor(temp / (float)TeamRankBorderNum);
+            int iconType = (int)Mathf.Floor(temp / TeamRankBorderNum);
 
             return iconType;
         }
