@@ -65,28 +65,28 @@ namespace Minerel.Model
 		{
 			if (itemType == ItemType.AwakeningMaterial)
 			{
-				var item1 = Manager.Master.ItemAwakeningMaterial.Get(itemId);
-				if (item1 != null)
+				var awakeningMaterial = Manager.Master.ItemAwakeningMaterial.Get(itemId);
+				if (awakeningMaterial != null)
 				{
-					return new AwakeningMaterial(item1);
+					return new AwakeningMaterial(awakeningMaterial);
 				}
 			}
 
 			if (itemType == ItemType.GachaTicket)
 			{
-				var item2 = Manager.Master.ItemGachaTicket.Get(itemId);
-				if (item2 != null)
+				var gachaTicket = Manager.Master.ItemGachaTicket.Get(itemId);
+				if (gachaTicket != null)
 				{
-					return new GachaTicket(item2);
+					return new GachaTicket(gachaTicket);
 				}
 			}
 
 			if (itemType == ItemType.RecoverItem)
 			{
-				var item3 = Manager.Master.ItemRecoverItem.Get(itemId);
-				if (item3 != null)
+				var recoverItem = Manager.Master.ItemRecoverItem.Get(itemId);
+				if (recoverItem != null)
 				{
-					return new RecoverItem(item3);
+					return new RecoverItem(recoverItem);
 				}
 			}
 

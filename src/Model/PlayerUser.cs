@@ -121,8 +121,8 @@ namespace Minerel.Model
                 // Time left in the current recovery cycle. Example: recovery 300 s and 650 s
                 // elapsed leaves 300 - 50 = 250 s.
                 var deltaSec = TimeManager.ClientTimeStamp - this.actUpdatedAt;
-                var deltaSec2 = deltaSec % actRecoverTime;
-                return TimeSpan.FromSeconds(actRecoverTime - deltaSec2);
+                var deltaSecInCycle = deltaSec % actRecoverTime;
+                return TimeSpan.FromSeconds(actRecoverTime - deltaSecInCycle);
             }
         }
         public string SchoolSuffixString

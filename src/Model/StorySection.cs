@@ -44,10 +44,10 @@ namespace Minerel.Model
                 object cType;
                 GiftableTypeHelper.Parse(this.giftableType, out type, out cType);
                 if (type != GiftableType.PointResource) return false;
-                // Looked up by id with Unknown as the type, so ptr must exist for this id or the
+                // Looked up by id with Unknown as the type, so the resource must exist for this id or the
                 // next line throws.
-                var ptr = PointResource.GetMaster(PointResourceType.Unknown, (int)this.giftableId);
-                return ptr.type == PointResourceType.Star;
+                var pointResource = PointResource.GetMaster(PointResourceType.Unknown, (int)this.giftableId);
+                return pointResource.type == PointResourceType.Star;
             }
         }
 

@@ -145,8 +145,8 @@ namespace Minerel.Model
             if (condition == null)
                 return false;
 
-            Master.TeamSkillCondition condition2 = Manager.Master.TeamSkillCondition.Get(condition.conditionId);
-            if (condition2 == null)
+            Master.TeamSkillCondition teamSkillCondition = Manager.Master.TeamSkillCondition.Get(condition.conditionId);
+            if (teamSkillCondition == null)
                 return false;
 
             int continuationCount = 0;
@@ -154,25 +154,25 @@ namespace Minerel.Model
             List<int> currentAskList = new List<int>();
             // For a skill condition, all five condition values are read as skill tree ids; ids of
             // 0 are also in the list.
-            if (condition2.conditionType == hasSkill)
+            if (teamSkillCondition.conditionType == hasSkill)
             {
-                currentAskList.Add(condition2.conditionValue1);
-                currentAskList.Add(condition2.conditionValue2);
-                currentAskList.Add(condition2.conditionValue3);
-                currentAskList.Add(condition2.conditionValue4);
-                currentAskList.Add(condition2.conditionValue5);
+                currentAskList.Add(teamSkillCondition.conditionValue1);
+                currentAskList.Add(teamSkillCondition.conditionValue2);
+                currentAskList.Add(teamSkillCondition.conditionValue3);
+                currentAskList.Add(teamSkillCondition.conditionValue4);
+                currentAskList.Add(teamSkillCondition.conditionValue5);
             }
 
             foreach (var oneOrderMember in currentOrderList.Where(a => !a.IsBenchMember))
             {
-                int param1 = GetCharacterParamByAttributeType((SkillAttributeTypeEnum)condition2.conditionValue1,
+                int param1 = GetCharacterParamByAttributeType((SkillAttributeTypeEnum)teamSkillCondition.conditionValue1,
                     oneOrderMember.Character);
 
                 // A zero fourth value disables the second attribute test: param2 stays 0, and 0 >=
                 // 0 and 0 == 0 both pass.
-                int param2 = condition2.conditionValue4 == 0
+                int param2 = teamSkillCondition.conditionValue4 == 0
                     ? 0
-                    : GetCharacterParamByAttributeType((SkillAttributeTypeEnum)condition2.conditionValue3,
+                    : GetCharacterParamByAttributeType((SkillAttributeTypeEnum)teamSkillCondition.conditionValue3,
                         oneOrderMember.Character);
 
                 var hasSkillCurrent = false;
@@ -195,11 +195,11 @@ namespace Minerel.Model
                     continue;
                 }
 
-                if (condition2.conditionType == attributeGteq && param1 >= condition2.conditionValue2 &&
-                    param2 >= condition2.conditionValue4 ||
-                    condition2.conditionType == attributeEq && param1 == condition2.conditionValue2 &&
-                    param2 == condition2.conditionValue4 ||
-                    condition2.conditionType == hasSkill && hasSkillCurrent)
+                if (teamSkillCondition.conditionType == attributeGteq && param1 >= teamSkillCondition.conditionValue2 &&
+                    param2 >= teamSkillCondition.conditionValue4 ||
+                    teamSkillCondition.conditionType == attributeEq && param1 == teamSkillCondition.conditionValue2 &&
+                    param2 == teamSkillCondition.conditionValue4 ||
+                    teamSkillCondition.conditionType == hasSkill && hasSkillCurrent)
                 {
                     // skillList is cleared when the streak resets, so only members of the
                     // current run are reported.
@@ -220,7 +220,7 @@ namespace Minerel.Model
                 SkillListAddRangeUnique(skillList);
 
                 // For Debug **********
-                Debug.Log("[For Debug]Occur Skill ID : " + condition2.id);
+                Debug.Log("[For Debug]Occur Skill ID : " + teamSkillCondition.id);
                 Debug.Log("[For Debug]Occur Member Batting Order : " +
                           string.Join(" , ",
                               skillList
@@ -246,20 +246,20 @@ namespace Minerel.Model
             if (condition == null)
                 return false;
 
-            Master.TeamSkillCondition condition2 = Manager.Master.TeamSkillCondition.Get(condition.conditionId);
-            if (condition2 == null)
+            Master.TeamSkillCondition teamSkillCondition = Manager.Master.TeamSkillCondition.Get(condition.conditionId);
+            if (teamSkillCondition == null)
                 return false;
 
             int satisfyCount = 0;
             List<int> skillList = new List<int>();
             List<int> currentAskList = new List<int>();
-            if (condition2.conditionType == hasSkill)
+            if (teamSkillCondition.conditionType == hasSkill)
             {
-                currentAskList.Add(condition2.conditionValue1);
-                currentAskList.Add(condition2.conditionValue2);
-                currentAskList.Add(condition2.conditionValue3);
-                currentAskList.Add(condition2.conditionValue4);
-                currentAskList.Add(condition2.conditionValue5);
+                currentAskList.Add(teamSkillCondition.conditionValue1);
+                currentAskList.Add(teamSkillCondition.conditionValue2);
+                currentAskList.Add(teamSkillCondition.conditionValue3);
+                currentAskList.Add(teamSkillCondition.conditionValue4);
+                currentAskList.Add(teamSkillCondition.conditionValue5);
             }
 
             List<TeamCharacter> teamMembers = new List<TeamCharacter>();
@@ -287,11 +287,11 @@ namespace Minerel.Model
                 if (oneOrderMember.id == 0)
                     continue;
 
-                int param1 = GetCharacterParamByAttributeType((SkillAttributeTypeEnum)condition2.conditionValue1,
+                int param1 = GetCharacterParamByAttributeType((SkillAttributeTypeEnum)teamSkillCondition.conditionValue1,
                     oneOrderMember.Character);
-                int param2 = condition2.conditionValue4 == 0
+                int param2 = teamSkillCondition.conditionValue4 == 0
                     ? 0
-                    : GetCharacterParamByAttributeType((SkillAttributeTypeEnum)condition2.conditionValue3,
+                    : GetCharacterParamByAttributeType((SkillAttributeTypeEnum)teamSkillCondition.conditionValue3,
                         oneOrderMember.Character);
 
                 bool hasSkillCurrent = false;
@@ -313,11 +313,11 @@ namespace Minerel.Model
 
                 // Unlike the streak rule, the equality branch here compares the second attribute
                 // with >=.
-                if (condition2.conditionType == attributeGteq && param1 >= condition2.conditionValue2 &&
-                    param2 >= condition2.conditionValue4 ||
-                    condition2.conditionType == attributeEq && param1 == condition2.conditionValue2 &&
-                    param2 >= condition2.conditionValue4 ||
-                    condition2.conditionType == hasSkill && hasSkillCurrent)
+                if (teamSkillCondition.conditionType == attributeGteq && param1 >= teamSkillCondition.conditionValue2 &&
+                    param2 >= teamSkillCondition.conditionValue4 ||
+                    teamSkillCondition.conditionType == attributeEq && param1 == teamSkillCondition.conditionValue2 &&
+                    param2 >= teamSkillCondition.conditionValue4 ||
+                    teamSkillCondition.conditionType == hasSkill && hasSkillCurrent)
                 {
                     skillList.Add(oneOrderMember.battingOrder);
                     satisfyCount++;
@@ -330,7 +330,7 @@ namespace Minerel.Model
                 SkillListAddRangeUnique(skillList);
 
                 // For Debug **********
-                Debug.Log("[For Debug]Occur Skill ID : " + condition2.id);
+                Debug.Log("[For Debug]Occur Skill ID : " + teamSkillCondition.id);
                 Debug.Log("[For Debug]Occur Member Batting Order : " +
                           string.Join(" , ",
                               skillList
@@ -355,8 +355,8 @@ namespace Minerel.Model
             if (condition == null)
                 return false;
 
-            Master.TeamSkillCondition condition2 = Manager.Master.TeamSkillCondition.Get(condition.conditionId);
-            if (condition2 == null)
+            Master.TeamSkillCondition teamSkillCondition = Manager.Master.TeamSkillCondition.Get(condition.conditionId);
+            if (teamSkillCondition == null)
                 return false;
 
             List<int> skillList = new List<int>();
@@ -372,13 +372,13 @@ namespace Minerel.Model
             orders.Add(condition.order9);
 
             List<int> currentAskList = new List<int>();
-            if (condition2.conditionType == hasSkill)
+            if (teamSkillCondition.conditionType == hasSkill)
             {
-                currentAskList.Add(condition2.conditionValue1);
-                currentAskList.Add(condition2.conditionValue2);
-                currentAskList.Add(condition2.conditionValue3);
-                currentAskList.Add(condition2.conditionValue4);
-                currentAskList.Add(condition2.conditionValue5);
+                currentAskList.Add(teamSkillCondition.conditionValue1);
+                currentAskList.Add(teamSkillCondition.conditionValue2);
+                currentAskList.Add(teamSkillCondition.conditionValue3);
+                currentAskList.Add(teamSkillCondition.conditionValue4);
+                currentAskList.Add(teamSkillCondition.conditionValue5);
             }
 
             // actAs picks the member for slot i: 0 the i-th entry of the order, 1 the member whose
@@ -420,11 +420,11 @@ namespace Minerel.Model
                     if (currentTeamChara.id == 0)
                         return false;
 
-                    param1 = GetCharacterParamByAttributeType((SkillAttributeTypeEnum)condition2.conditionValue1,
+                    param1 = GetCharacterParamByAttributeType((SkillAttributeTypeEnum)teamSkillCondition.conditionValue1,
                         currentTeamChara.Character);
-                    param2 = condition2.conditionValue4 == 0
+                    param2 = teamSkillCondition.conditionValue4 == 0
                         ? 0
-                        : GetCharacterParamByAttributeType((SkillAttributeTypeEnum)condition2.conditionValue3,
+                        : GetCharacterParamByAttributeType((SkillAttributeTypeEnum)teamSkillCondition.conditionValue3,
                             currentTeamChara.Character);
                 }
                 else if (actAs == 1)
@@ -437,11 +437,11 @@ namespace Minerel.Model
                         if (currentTeamChara.id == 0)
                             return false;
 
-                        param1 = GetCharacterParamByAttributeType((SkillAttributeTypeEnum)condition2.conditionValue1,
+                        param1 = GetCharacterParamByAttributeType((SkillAttributeTypeEnum)teamSkillCondition.conditionValue1,
                             currentTeamChara.Character);
-                        param2 = condition2.conditionValue4 == 0
+                        param2 = teamSkillCondition.conditionValue4 == 0
                             ? 0
-                            : GetCharacterParamByAttributeType((SkillAttributeTypeEnum)condition2.conditionValue3,
+                            : GetCharacterParamByAttributeType((SkillAttributeTypeEnum)teamSkillCondition.conditionValue3,
                                 currentTeamChara.Character);
                     }
                 }
@@ -473,48 +473,48 @@ namespace Minerel.Model
                         if (currentTeamChara.id == 0)
                             return false;
 
-                        param1 = GetCharacterParamByAttributeType((SkillAttributeTypeEnum)condition2.conditionValue1,
+                        param1 = GetCharacterParamByAttributeType((SkillAttributeTypeEnum)teamSkillCondition.conditionValue1,
                             currentTeamChara.Character);
-                        param2 = condition2.conditionValue4 == 0
+                        param2 = teamSkillCondition.conditionValue4 == 0
                             ? 0
-                            : GetCharacterParamByAttributeType((SkillAttributeTypeEnum)condition2.conditionValue3,
+                            : GetCharacterParamByAttributeType((SkillAttributeTypeEnum)teamSkillCondition.conditionValue3,
                                 currentTeamChara.Character);
                     }
                     else
                         return false;
                 }
 
-                if (condition2.conditionType == attributeGteq && orders[i] == 1 && param1 < condition2.conditionValue2)
+                if (teamSkillCondition.conditionType == attributeGteq && orders[i] == 1 && param1 < teamSkillCondition.conditionValue2)
                 {
                     // A failed first attribute is forgiven when a non-zero second attribute still
                     // meets its bound.
-                    if (param2 == 0 || (param2 != 0 && param2 < condition2.conditionValue4))
+                    if (param2 == 0 || (param2 != 0 && param2 < teamSkillCondition.conditionValue4))
                     {
                         return false;
                     }
                 }
-                if (condition2.conditionType == attributeGteq && orders[i] == 2 && param1 >= condition2.conditionValue2)
+                if (teamSkillCondition.conditionType == attributeGteq && orders[i] == 2 && param1 >= teamSkillCondition.conditionValue2)
                 {
-                    if (param2 == 0 || (param2 != 0 && param2 >= condition2.conditionValue4))
+                    if (param2 == 0 || (param2 != 0 && param2 >= teamSkillCondition.conditionValue4))
                     {
                         return false;
                     }
                 }
-                if (condition2.conditionType == attributeEq && orders[i] == 1 && param1 != condition2.conditionValue2)
+                if (teamSkillCondition.conditionType == attributeEq && orders[i] == 1 && param1 != teamSkillCondition.conditionValue2)
                 {
-                    if (param2 == 0 || (param2 != 0 && param2 != condition2.conditionValue4))
+                    if (param2 == 0 || (param2 != 0 && param2 != teamSkillCondition.conditionValue4))
                     {
                         return false;
                     }
                 }
-                if (condition2.conditionType == attributeEq && orders[i] == 2 && param1 == condition2.conditionValue2)
+                if (teamSkillCondition.conditionType == attributeEq && orders[i] == 2 && param1 == teamSkillCondition.conditionValue2)
                 {
-                    if (param2 == 0 || (param2 != 0 && param2 == condition2.conditionValue4))
+                    if (param2 == 0 || (param2 != 0 && param2 == teamSkillCondition.conditionValue4))
                     {
                         return false;
                     }
                 }
-                if (condition2.conditionType == hasSkill && !hasSkillCurrent)
+                if (teamSkillCondition.conditionType == hasSkill && !hasSkillCurrent)
                 {
                     return false;
                 }
@@ -528,7 +528,7 @@ namespace Minerel.Model
             SkillListAddRangeUnique(skillList);
 
             // For Debug **********
-            Debug.Log("[For Debug]Occur Skill ID : " + condition2.id);
+            Debug.Log("[For Debug]Occur Skill ID : " + teamSkillCondition.id);
             Debug.Log("[For Debug]Occur Member Batting Order : " +
                       string.Join(" , ",
                           skillList
@@ -550,8 +550,8 @@ namespace Minerel.Model
             if (condition == null)
                 return false;
 
-            Master.TeamSkillCondition condition2 = Manager.Master.TeamSkillCondition.Get(condition.conditionId);
-            if (condition2 == null)
+            Master.TeamSkillCondition teamSkillCondition = Manager.Master.TeamSkillCondition.Get(condition.conditionId);
+            if (teamSkillCondition == null)
                 return false;
 
             int paramTotal = 0;
@@ -562,15 +562,15 @@ namespace Minerel.Model
                 if (oneOrderMember.id == 0)
                     continue;
 
-                int param = GetCharacterParamByAttributeType((SkillAttributeTypeEnum)condition2.conditionValue1,
+                int param = GetCharacterParamByAttributeType((SkillAttributeTypeEnum)teamSkillCondition.conditionValue1,
                     oneOrderMember.Character);
                 paramTotal = paramTotal + param;
             }
 
             // Only the first attribute is summed; skill-type conditions never fire as team totals.
-            if (condition2.conditionType == attributeGteq && paramTotal < condition2.conditionValue2 ||
-                condition2.conditionType == attributeEq && paramTotal != condition2.conditionValue2 ||
-                condition2.conditionType == hasSkill)
+            if (teamSkillCondition.conditionType == attributeGteq && paramTotal < teamSkillCondition.conditionValue2 ||
+                teamSkillCondition.conditionType == attributeEq && paramTotal != teamSkillCondition.conditionValue2 ||
+                teamSkillCondition.conditionType == hasSkill)
             {
                 return false;
             }
