@@ -94,13 +94,13 @@ namespace Minerel.GUI
 			}
 			// Exponents below 1 are raised to 1 (linear). For example, EaseIn with ease 2 at half
 			// time gives 0.25, and EaseOut gives 0.75.
-			float num = Mathf.Max(1f, fEase);
-			float num2 = Mathf.Min(fTimeNow, fTimeDuration);
+			float exponent = Mathf.Max(1f, fEase);
+			float clampedTime = Mathf.Min(fTimeNow, fTimeDuration);
 			if (eType == AnimDuration.EaseType.EaseIn)
 			{
-				return Mathf.Pow(num2 / fTimeDuration, num);
+				return Mathf.Pow(clampedTime / fTimeDuration, exponent);
 			}
-			return 1f - Mathf.Pow(1f - num2 / fTimeDuration, num);
+			return 1f - Mathf.Pow(1f - clampedTime / fTimeDuration, exponent);
 		}
 	}
 }

@@ -9,7 +9,7 @@ namespace Minerel.GUI
         [SerializeField] private List<OmniButton> stars;
         [SerializeField] private GameObject starAnimationPrefab;
     
-        private int num;
+        private int currentNum;
 
         /// <summary>
         /// Needs SetNum first with a current count of at least 1; a count of 0 indexes stars[-1]
@@ -19,13 +19,13 @@ namespace Minerel.GUI
         {
             if (starAnimationPrefab != null)
             {
-                GameObjectUtil.Instantiate(starAnimationPrefab, stars[num - 1].transform, null);
+                GameObjectUtil.Instantiate(starAnimationPrefab, stars[currentNum - 1].transform, null);
             }
         }
 
         public void SetNum(int limit, int currentNum, bool getStarAnimation)
         {
-            num = currentNum;
+            this.currentNum = currentNum;
             
             for (var i = 0; i < stars.Count; i++)
             {

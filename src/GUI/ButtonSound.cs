@@ -36,12 +36,12 @@ namespace Minerel.GUI
         /// </summary>
         public static void SetButtonSound(this GameObject obj, string seName)
         {
-            var component = obj.GetComponent<ButtonSound>();
-            if(component == null)
+            var buttonSound = obj.GetComponent<ButtonSound>();
+            if(buttonSound == null)
             {
-                component = obj.AddComponent<ButtonSound>();
+                buttonSound = obj.AddComponent<ButtonSound>();
             }
-            component.SetSe(seName);
+            buttonSound.SetSe(seName);
         }
     }
 }

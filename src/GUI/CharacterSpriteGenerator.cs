@@ -95,9 +95,9 @@ namespace Minerel.GUI
 		{
 			using (new Disposer(this))
 			{
-				bool flag = character.IsPitcher();
+				bool isPitcher = character.IsPitcher();
 				InactiveAll();
-				if (flag)
+				if (isPitcher)
 				{
 					pitcherStatusListLarge.gameObject.SetActive(true);
 					pitcherStatusListLarge.SetCharacter(character);

@@ -12,8 +12,8 @@ namespace Minerel.GUI
 			// The dialog is looked up once at startup, so the button must already sit under its
 			// dialog when it is created.
 			DialogBase dialog = GetComponentInParent<DialogBase>();
-			Button component = GetComponent<Button>();
-			component.OnOneClick(delegate
+			Button button = GetComponent<Button>();
+			button.OnOneClick(delegate
 			{
 				DialogManager.CloseDialog(dialog);
 			});

@@ -34,10 +34,10 @@ namespace Minerel.GUI
 
 		public void PlayOnce()
 		{
-			AnimBase component = GetComponent<AnimBase>();
-			if ((bool)component)
+			AnimBase animBase = GetComponent<AnimBase>();
+			if ((bool)animBase)
 			{
-				component.Play(false);
+				animBase.Play(false);
 			}
 		}
 

@@ -111,12 +111,12 @@ namespace Minerel.GUI
 			// Each new dialog sorts 100 above the front dialog, so it appears on top. The first
 			// dialog starts at 0.
 			canvas.sortingOrder = ((!(DialogManager.FrontDialog == null)) ? (DialogManager.FrontDialog.Canvas.sortingOrder + 100) : 0);
-			CanvasScaler component = GetComponent<CanvasScaler>();
-			component.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
+			CanvasScaler canvasScaler = GetComponent<CanvasScaler>();
+			canvasScaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
 			// Matches height only, keeping vertical layout fixed at 720 reference units on any
 			// aspect ratio.
-			component.matchWidthOrHeight = 1f;
-			component.referenceResolution = new Vector2(1280f, 720f);
+			canvasScaler.matchWidthOrHeight = 1f;
+			canvasScaler.referenceResolution = new Vector2(1280f, 720f);
 			if (!AnimationEnable)
 			{
 				return;

@@ -94,8 +94,8 @@ namespace Minerel.GUI
             ItemThumbnail item = itemObj.GetComponent<ItemThumbnail>();
             // This temporary Item exists only to look up its master data for the thumbnail.
             Model.Item master = new Model.Item() { itemId = id, itemType = type };
-            var item1 = master.MasterItem();
-            item1.SetThumbNail(item);
+            var masterItem = master.MasterItem();
+            masterItem.SetThumbNail(item);
         }
 
         public void SetPointResource(Model.PointResourceType type, int id)
