@@ -96,9 +96,9 @@ namespace Minerel.Manager
 
             // The argument goes to a second Show only when the dialog type accepts it; other
             // dialogs are returned without it.
-            var dialog2 = dialog as IArgumentedDialog<TArgument>;
-            if (dialog2 != null) {
-                dialog2.Show(argument);
+            var argumentedDialog = dialog as IArgumentedDialog<TArgument>;
+            if (argumentedDialog != null) {
+                argumentedDialog.Show(argument);
             }
 
             return dialog;

@@ -69,12 +69,12 @@ namespace Minerel.Manager
 			// Only the first selected card's PointUp effect scales the combined score, and only
 			// its first PointUp entry counts. The first card's effects also set the conditions
 			// checked when confirming a combination, so the order of the list matters.
-			var t = Hand[cards[0]].PositiveEffects.Where(a => a.Effect == SuccessCardEffectEnum.PointUp).Select(a => a.value).FirstOrDefault();
+			var pointUpValue = Hand[cards[0]].PositiveEffects.Where(a => a.Effect == SuccessCardEffectEnum.PointUp).Select(a => a.value).FirstOrDefault();
 
 			// A PointUp of 50 gives a factor of 1.5; with no PointUp the factor is 1.
-			var result = (100 + t) / 100f;
+			var pointUpFactor = (100 + pointUpValue) / 100f;
 
-			ret *= result;
+			ret *= pointUpFactor;
 
 			return ret;
 		}
