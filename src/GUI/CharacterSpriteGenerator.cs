@@ -130,7 +130,7 @@ namespace Minerel.GUI
 		{
 			// All empty cards look alike, so the first rendered empty card is reused instead of
 			// drawing a new texture each time.
-			if (card == null && (bool)emptyCardSprite)
+			if (card == null && emptyCardSprite)
 			{
 				return emptyCardSprite;
 			}

@@ -43,21 +43,21 @@ namespace Minerel.GUI
 			{
 				return;
 			}
-			if ((bool)backgroundImage)
+			if (backgroundImage)
 			{
 				backgroundImage.sprite = character.GetBackgroundSprite(thumbnailShapeType);
 			}
-			if ((bool)outerFrameImage)
+			if (outerFrameImage)
 			{
 				outerFrameImage.sprite = character.GetPerformanceSprite(thumbnailShapeType);
 			}
-			if ((bool)innerFrameImage)
+			if (innerFrameImage)
 			{
 				innerFrameImage.sprite = character.GetFrameSprite(thumbnailShapeType);
 				// The inner frame is hidden when the character has no frame sprite.
 				innerFrameImage.enabled = innerFrameImage.sprite;
 			}
-			if ((bool)evolutionImage)
+			if (evolutionImage)
 			{
 				evolutionImage.enabled = character.IsAwaked();
 			}
@@ -68,7 +68,7 @@ namespace Minerel.GUI
 			{
 				return;
 			}
-			if ((bool)characterImage)
+			if (characterImage)
 			{
 				switch (characterImageType)
 				{
@@ -83,17 +83,17 @@ namespace Minerel.GUI
 					break;
 				}
 			}
-			if ((bool)rarityImage)
+			if (rarityImage)
 			{
 				rarityImage.sprite = characterMaster.GetRaritySpriteText();
-				if ((bool)rarityImage.sprite)
+				if (rarityImage.sprite)
 				{
 					// Rarity sprites differ in size, so the image is resized to each sprite's own
 					// dimensions.
 					rarityImage.SetNativeSize();
 				}
 			}
-			if ((bool)elementImage)
+			if (elementImage)
 			{
 				elementImage.sprite = characterMaster.GetElementSmallSprite();
 			}
@@ -110,7 +110,7 @@ namespace Minerel.GUI
 		/// </summary>
 		public void SetEvolutionVisible(bool visible)
 		{
-			if ((bool)evolutionImage)
+			if (evolutionImage)
 			{
 				evolutionImage.gameObject.SetActive(visible);
 			}

@@ -35,7 +35,7 @@ namespace Minerel.GUI
 		public void PlayOnce()
 		{
 			AnimBase animBase = GetComponent<AnimBase>();
-			if ((bool)animBase)
+			if (animBase)
 			{
 				animBase.Play(false);
 			}
