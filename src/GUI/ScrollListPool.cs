@@ -116,7 +116,7 @@ namespace Minerel.GUI
 
             for (int i = items.Count; i < showCount; i++)
             {
-                var item = Instantiate(itemSource, content, false) as RectTransform;
+                var item = Instantiate(itemSource, content, false);
                 SetAnchorTo(item);
                 items.Add(item);
             }
@@ -158,7 +158,7 @@ namespace Minerel.GUI
 
             for (int i = items.Count; i < showCount; i++)
             {
-                var item = Instantiate(itemSource, content, false) as RectTransform;
+                var item = Instantiate(itemSource, content, false);
                 SetAnchorTo(item);
                 items.Add(item);
             }

@@ -248,7 +248,7 @@ namespace Minerel.Model
 
         public Sprite GetSprite()
         {
-            return RankIcon.GetSprite((int)this.Value);
+            return RankIcon.GetSprite(this.Value);
         }
 
         #region 継承メソッド
