@@ -84,8 +84,7 @@ namespace Minerel.GUI
                 return null;
             }
 
-            var animator = levelupBonusAnimator[suffix];
-            return animator;
+            return levelupBonusAnimator[suffix];
         }
 
         public Model.Character Model

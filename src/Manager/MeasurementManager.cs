@@ -140,8 +140,7 @@ namespace Minerel.Manager
 	                laps = string.Empty;
 	            }
 	            
-	            var result = string.Format("{0}{1} total: {2:0} msec{3}", name, comment, end - start, laps);
-	            return result;
+	            return string.Format("{0}{1} total: {2:0} msec{3}", name, comment, end - start, laps);
 	        }
 
 	        /// <summary>

@@ -101,8 +101,7 @@ namespace Minerel.Model
         {
             // Hashes the same four fields Equals compares, so equal members hash equal. The cast
             // keeps only the low 32 bits of id.
-            int hCode = (int)obj.id ^ obj.battingOrder ^ obj.position ^ obj.pitcherTurn;
-            return hCode;
+            return (int)obj.id ^ obj.battingOrder ^ obj.position ^ obj.pitcherTurn;
         }
     }
     /// <summary>
