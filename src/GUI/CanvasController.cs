@@ -88,7 +88,7 @@ namespace Minerel.GUI
             canvasScaler.uiScaleMode = CanvasScaler.ScaleMode.ScaleWithScreenSize;
             // With a match of 1 the scale follows height. A 1920x1080 screen scales by 1.5, so
             // 2400x1080 shows 1600 reference units across.
-            canvasScaler.referenceResolution = new Vector2(1280f, 720f);
+            canvasScaler.referenceResolution = new Vector2(GUIDefine.ReferenceWidth, GUIDefine.ReferenceHeight);
             canvasScaler.matchWidthOrHeight = matchWidthOrHeight;
             canvasScaler.dynamicPixelsPerUnit = 100;
 		}

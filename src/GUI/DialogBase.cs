@@ -116,7 +116,7 @@ namespace Minerel.GUI
 			// Matches height only, keeping vertical layout fixed at 720 reference units on any
 			// aspect ratio.
 			canvasScaler.matchWidthOrHeight = 1f;
-			canvasScaler.referenceResolution = new Vector2(1280f, 720f);
+			canvasScaler.referenceResolution = new Vector2(GUIDefine.ReferenceWidth, GUIDefine.ReferenceHeight);
 			if (!AnimationEnable)
 			{
 				return;
