@@ -193,20 +193,20 @@ namespace Minerel.Manager
 
 			foreach (var i in selectableStartList)
 			{
-				var ls = new List<int> { i };
+				var combination = new List<int> { i };
 				// Greedy growth: each index is kept if the selection with it still passes the
 				// selectable-only check. The start card itself is rejected here as a duplicate.
 				for (int j = 0; j < Hand.Count; j++)
 				{
-					var ls1 = new List<int>(ls) { j };
-					if (HandCombinationConfirmation(ls1, true))
+					var selectable = new List<int>(combination) { j };
+					if (HandCombinationConfirmation(selectable, true))
 					{
-						ls.Add(j);
+						combination.Add(j);
 					}
 				}
-				if (HandCombinationConfirmation(ls, false))
+				if (HandCombinationConfirmation(combination, false))
 				{
-					return ls;
+					return combination;
 				}
 			}
 			var bestChoice = new List<int>();
