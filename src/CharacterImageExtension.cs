@@ -110,26 +110,26 @@ namespace Minerel
 		{
 			// Landscape and Obl share the oblique art; any shape not listed throws rather than
 			// falling back.
-			string text;
+			string spriteName;
 			switch (type)
 			{
 			case ThumbnailShapeType.Rectangle:
-				text = "thum_rec_img_bg_";
+				spriteName = "thum_rec_img_bg_";
 				break;
 			case ThumbnailShapeType.Square:
-				text = "thum_squ_img_bg_";
+				spriteName = "thum_squ_img_bg_";
 				break;
 			case ThumbnailShapeType.Landscape:
 			case ThumbnailShapeType.Obl:
-				text = "thum_obl_img_bg_";
+				spriteName = "thum_obl_img_bg_";
 				break;
 			default:
 				throw new ArgumentOutOfRangeException("type", type, "Unknow ThumbnailShapeType");
 			}
 			// Rarity is shifted up by one to build the asset name, e.g. enum value 2 gives
 			// "thum_rec_img_bg_3".
-			text += (int)(character.Rarity + 1);
-			return PersistentSingleton<IconAtlasManager>.I.GetCardThumbnailParts(text);
+			spriteName += (int)(character.Rarity + 1);
+			return PersistentSingleton<IconAtlasManager>.I.GetCardThumbnailParts(spriteName);
 		}
 
 		/// <summary>
@@ -145,25 +145,25 @@ namespace Minerel
 			}
 			// Only two frame tiers exist: exactly Rare gives suffix 1, and anything above Rare
 			// gives suffix 2.
-			int num = (character.Rarity > RarityEnum.R) ? 2 : 1;
-			string text;
+			int frameTier = (character.Rarity > RarityEnum.R) ? 2 : 1;
+			string spriteName;
 			switch (type)
 			{
 			case ThumbnailShapeType.Rectangle:
-				text = "thum_rec_img_rarityflame_";
+				spriteName = "thum_rec_img_rarityflame_";
 				break;
 			case ThumbnailShapeType.Square:
-				text = "thum_squ_img_rarityflame_";
+				spriteName = "thum_squ_img_rarityflame_";
 				break;
 			case ThumbnailShapeType.Landscape:
 			case ThumbnailShapeType.Obl:
-				text = "thum_obl_img_rarityflame_";
+				spriteName = "thum_obl_img_rarityflame_";
 				break;
 			default:
 				throw new ArgumentOutOfRangeException("type", type, "Unknow ThumbnailShapeType");
 			}
-			text += num;
-			return PersistentSingleton<IconAtlasManager>.I.GetCardThumbnailParts(text);
+			spriteName += frameTier;
+			return PersistentSingleton<IconAtlasManager>.I.GetCardThumbnailParts(spriteName);
 		}
 
 		/// <summary>
@@ -171,18 +171,18 @@ namespace Minerel
 		/// </summary>
 		public static UnityEngine.Sprite GetPerformanceSprite(this Character character, ThumbnailShapeType type)
 		{
-			string text;
+			string spriteName;
 			switch (type)
 			{
 			case ThumbnailShapeType.Rectangle:
-				text = "thum_rec_img_frame";
+				spriteName = "thum_rec_img_frame";
 				break;
 			case ThumbnailShapeType.Square:
-				text = "thum_squ_img_frame";
+				spriteName = "thum_squ_img_frame";
 				break;
 			case ThumbnailShapeType.Landscape:
 			case ThumbnailShapeType.Obl:
-				text = "thum_obl_img_frame";
+				spriteName = "thum_obl_img_frame";
 				break;
 			default:
 				throw new ArgumentOutOfRangeException("type", type, "Unknow ThumbnailShapeType");
@@ -190,11 +190,11 @@ namespace Minerel
 			// Suffix priority: material comes first, then pitcher, then fielder suitabilities.
 			if (character.CharacterMaster.IsMaterial())
 			{
-				text += "_purple";
+				spriteName += "_purple";
 			}
 			else if (character.IsPitcher())
 			{
-				text = $"{text}_{GetSpriteName(Minerel.Model.Position.Group.Pitcher)}";
+				spriteName = $"{spriteName}_{GetSpriteName(Minerel.Model.Position.Group.Pitcher)}";
 			}
 			else
 			{
@@ -204,18 +204,18 @@ namespace Minerel
 				// combination that can occur.
 				if (character.FielderStatus.suitability.IsCatcherSuitability())
 				{
-					text = $"{text}_{GetSpriteName(Minerel.Model.Position.Group.Catcher)}";
+					spriteName = $"{spriteName}_{GetSpriteName(Minerel.Model.Position.Group.Catcher)}";
 				}
 				if (character.FielderStatus.suitability.IsInfielderSuitability())
 				{
-					text = $"{text}_{GetSpriteName(Minerel.Model.Position.Group.Infielder)}";
+					spriteName = $"{spriteName}_{GetSpriteName(Minerel.Model.Position.Group.Infielder)}";
 				}
 				if (character.FielderStatus.suitability.IsOutfielderSuitability())
 				{
-					text = $"{text}_{GetSpriteName(Minerel.Model.Position.Group.Outfielder)}";
+					spriteName = $"{spriteName}_{GetSpriteName(Minerel.Model.Position.Group.Outfielder)}";
 				}
 			}
-			return PersistentSingleton<IconAtlasManager>.I.GetCardThumbnailParts(text);
+			return PersistentSingleton<IconAtlasManager>.I.GetCardThumbnailParts(spriteName);
 		}
 
 		/// <summary>
