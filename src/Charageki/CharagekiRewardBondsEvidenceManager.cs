@@ -140,11 +140,11 @@ namespace Minerel.Charageki
 
 		public void OnFinishController()
 		{
-			int num = finishCounter + 1;
-			finishCounter = num;
+			int finishedCount = finishCounter + 1;
+			finishCounter = finishedCount;
 			// Needs one call from each of the three controllers, including those with a zero
 			// amount.
-			if (num >= ControllerMax)
+			if (finishedCount >= ControllerMax)
 			{
 				state = State.BeforeNext;
 				Finish();

@@ -94,12 +94,12 @@ namespace Minerel.Charageki
 
 		void SetMessageWindowAssetOffForcedly()
 		{
-			GameObject gameObject = CommonDef.GameObjectFind("MessageWindowAsset");
-			if (gameObject == null)
+			GameObject messageWindowAsset = CommonDef.GameObjectFind("MessageWindowAsset");
+			if (messageWindowAsset == null)
 			{
 				return;
 			}
-			gameObject.SetActive(false);
+			messageWindowAsset.SetActive(false);
 		}
 
 		void ShowPoint()

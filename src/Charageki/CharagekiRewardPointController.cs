@@ -158,9 +158,9 @@ namespace Minerel.Charageki
 				// "-".
 				text.text = "+" + rewardValue.ToString();
 			}
-			foreach (Text text2 in textAnimationsDown)
+			foreach (Text downText in textAnimationsDown)
 			{
-				text2.text = rewardValue.ToString();
+				downText.text = rewardValue.ToString();
 			}
 		}
 

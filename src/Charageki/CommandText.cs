@@ -197,7 +197,7 @@ namespace Minerel.Charageki
 
 
 			string textTmp = string.Empty;
-			bool flag = false;
+			bool hasText = false;
 			for ( int i = 0; i < args.Length - 1; ++i ) {
 				string[] splitArg = args[i].Split( '=' );
 				if ( splitArg.Length != 2 )
@@ -238,14 +238,14 @@ namespace Minerel.Charageki
 				if ( textSplitted != string.Empty ) {
 					textTmp = TextFormater.ExtractFromQuotation( lastArg, textSplitted, "text" );
 					text = TextFormater.FormatText( textTmp );
-					flag = true;
+					hasText = true;
 				}
 			}
 
 			// A csv code takes priority over "text" when its cell is found: the shown text becomes
 			// the cell value and the raw text becomes the code itself.
 			if ( csvPath != string.Empty ) {
-				flag = true;
+				hasText = true;
 				csvCell resCell = csvFunc.GetCellFromCode( csvPath );
 				if ( resCell != null ) {
 					textTmp = csvPath;
@@ -254,7 +254,7 @@ namespace Minerel.Charageki
 			}
 
 
-			if ( flag == true ) {
+			if ( hasText == true ) {
 				if ( CharagekiManager.I != null ) {
 					Backlog log = new Backlog();
 					log.text = textTmp;

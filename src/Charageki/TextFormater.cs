@@ -88,14 +88,14 @@ namespace Minerel.Charageki
                 // then y. Duplicate names are collected only once.
                 if (var1stColumnID < var2ndColumnID && var1stColumnID >= 0 && var2ndColumnID >= 0)
                 {
-                    string str = string.Empty;
+                    string symbolName = string.Empty;
                     for (int j = var1stColumnID + 1; j < var2ndColumnID; j++)
                     {
-                        str += originalText[j];
+                        symbolName += originalText[j];
                     }
-                    if (str != string.Empty && !symbols.Contains(str))
+                    if (symbolName != string.Empty && !symbols.Contains(symbolName))
                     {
-                        symbols.Add(str);
+                        symbols.Add(symbolName);
                     }
                     // 見つけた！足を止めていてもしょうがないので記録して次行くか！
                     var1stColumnID = -1;
