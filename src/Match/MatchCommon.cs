@@ -251,18 +251,18 @@ namespace Minerel.Match
         /// <param name="skipAnimation">スキップ設定（true:スキップ設定）</param>
         public static void SetMatchSkipAnimationSettings(MatchSkipAnimationType type, bool skipAnimation)
         {
-            int flag = PlayerPrefs.GetInt(MatchSkipAnimationKey, 0);
+            int skipFlags = PlayerPrefs.GetInt(MatchSkipAnimationKey, 0);
             if (skipAnimation)
             {
-                flag |= (int)type;
+                skipFlags |= (int)type;
             }
             else
             {
                 // Clears only this type's bit and keeps the other flags.
-                flag &= ~(int)type;
+                skipFlags &= ~(int)type;
             }
 
-            PlayerPrefs.SetInt(MatchSkipAnimationKey, flag);
+            PlayerPrefs.SetInt(MatchSkipAnimationKey, skipFlags);
         }
 
         /// <summary>

@@ -255,23 +255,23 @@ namespace Minerel.Match
 			{
 				foreach (Texture2D texture2D in texture2Ds)
 				{
-					GameObject obj = ResourceManager.I.LoadObject<GameObject>(ScrollItemPrefabPath);
-					if (obj == null)
+					GameObject prefab = ResourceManager.I.LoadObject<GameObject>(ScrollItemPrefabPath);
+					if (prefab == null)
 					{
 						Debug.LogError("[MatchRankingAnnouncementScrollRect.SetScrollItem] prefab loading failure.");
 						continue;
 					}
 
 					// コンテンツをスクロールビューにAdd
-					var gameObject = GameObjectUtil.Instantiate(obj, content.transform);
-					if (gameObject == null)
+					var scrollItem = GameObjectUtil.Instantiate(prefab, content.transform);
+					if (scrollItem == null)
 					{
 						Debug.LogError("[MatchRankingAnnouncementScrollRect.SetScrollItem] prefab instantiating failure.");
 						continue;
 					}
 
 					// コンテンツをTexture2Dで差し替え
-					var rawImage = gameObject.GetComponent<RawImage>();
+					var rawImage = scrollItem.GetComponent<RawImage>();
 					if (rawImage == null)
 					{
 						Debug.LogError("[MatchRankingAnnouncementScrollRect.SetScrollItem] raw image object not found.");

@@ -433,9 +433,9 @@ namespace Minerel.Match
                 if (prefab != null)
                 {
                     // Cuts are made children of this object, so its active state covers them.
-                    GameObject gameObject = GameObjectUtil.Instantiate(prefab, base.gameObject.transform);
+                    GameObject cutObject = GameObjectUtil.Instantiate(prefab, base.gameObject.transform);
 
-                    PickupAnimationCut animation = gameObject.GetComponent<PickupAnimationCut>();
+                    PickupAnimationCut animation = cutObject.GetComponent<PickupAnimationCut>();
                     // A prefab with no PickupAnimationCut is still instantiated but never queued,
                     // played or destroyed, so that object stays under this one.
                     if (animation != null)
