@@ -27,18 +27,18 @@ namespace Minerel.Dialog
 		/// <param name="textList">文字列リスト（0...ポイント、1...説明）</param>
 		public void SetText(string[] textList)
 		{
-			var num = 0;
+			var columnIndex = 0;
 			foreach (var item in textList)
 			{
 				// Extra strings beyond the number of columns are ignored, and columns without a
 				// matching string keep their old text.
-				if (column.Length <= num)
+				if (column.Length <= columnIndex)
 				{
 					break;
 				}
 
-				this.column [num].text = item;
-				num++;
+				this.column [columnIndex].text = item;
+				columnIndex++;
 			}
 		}
 		/// <summary>
