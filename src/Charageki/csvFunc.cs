@@ -44,21 +44,21 @@ namespace Minerel.Charageki
             bool result = false;
             // Empty entries are dropped, so "a@@b@c" reads as three parts; a fourth or later part
             // is ignored.
-            string[] tmpArray1 = code.Split(new string[] { "@" }, StringSplitOptions.RemoveEmptyEntries);
+            string[] codeParts = code.Split(new string[] { "@" }, StringSplitOptions.RemoveEmptyEntries);
 
-            if (tmpArray1.Length >= 3)
+            if (codeParts.Length >= 3)
             {
-                csvfilename = tmpArray1[0];
-                fieldnameToUse = tmpArray1[2];
+                csvfilename = codeParts[0];
+                fieldnameToUse = codeParts[2];
 
-                string[] tmpArray2 = tmpArray1[1].Split(new string[] { "::" }, StringSplitOptions.RemoveEmptyEntries);
+                string[] fieldParts = codeParts[1].Split(new string[] { "::" }, StringSplitOptions.RemoveEmptyEntries);
 
                 // Exactly one "::" separator is required; a value that itself contains "::" fails
                 // parsing.
-                if (tmpArray2.Length == 2)
+                if (fieldParts.Length == 2)
                 {
-                    fieldname = tmpArray2[0];
-                    fieldvalue = tmpArray2[1];
+                    fieldname = fieldParts[0];
+                    fieldvalue = fieldParts[1];
 
                     result = true;
                 }
