@@ -102,7 +102,7 @@ namespace Minerel.Charageki
 			}
 			SkipEpilogueToLastFrame();
 			state = State.BeforeNext;
-			Observable.Timer(TimeSpan.FromSeconds((double)AfterSkipWait)).Subscribe(delegate (long _)
+			Observable.Timer(TimeSpan.FromSeconds(AfterSkipWait)).Subscribe(delegate (long _)
 			{
 				Finish();
 			}).AddTo(this);

@@ -96,14 +96,14 @@ namespace Minerel.Charageki
 
 					// After 0.25 s the plain number is swapped for the result, so the new value
 					// appears partway through the animation.
-					UniRx.Observable.Timer(TimeSpan.FromSeconds((double)IntervalFromAnimationToPointChange)).Subscribe(_ => ToggleBasicPoint(status)).AddTo(this);
+					UniRx.Observable.Timer(TimeSpan.FromSeconds(IntervalFromAnimationToPointChange)).Subscribe(_ => ToggleBasicPoint(status)).AddTo(this);
 					break;
 				case PointStatus.Down:
 					eventComponentDown.OnFinish += onFinish;
 					eventComponentDown.OnFinish += ShowAfterFinished;
 					objectAnimationDown.SetActive(true);
 
-					UniRx.Observable.Timer(TimeSpan.FromSeconds((double)IntervalFromAnimationToPointChange)).Subscribe(_ => ToggleBasicPoint(status)).AddTo(this);
+					UniRx.Observable.Timer(TimeSpan.FromSeconds(IntervalFromAnimationToPointChange)).Subscribe(_ => ToggleBasicPoint(status)).AddTo(this);
 					break;
 				default:
 					// With no change and no callback, the grey styling is never applied.
