@@ -31,7 +31,7 @@ public class SuccessCardActionAnimator : MonoBehaviour
 
     public IEnumerator PlayActionSetUpAnimation(SuccessPlanningCard card)
     {
-        var setUpAnimation = (CardImageAnimationController)Instantiate(_setUpPrefab, transform, false);
+        var setUpAnimation = Instantiate(_setUpPrefab, transform, false);
         setUpAnimation.transform.localScale = Vector3.one;    //スケールが0則向けなので
         setUpAnimation.SetAllCardsToSameImage(card);
         setUpAnimation.gameObject.SetActive(true);
@@ -72,7 +72,7 @@ public class SuccessCardActionAnimator : MonoBehaviour
                         break;
                     }
 
-                    var shuffleAnimation = (SuccessCardAnimationController)Instantiate(_shufflePrefab, transform, false);
+                    var shuffleAnimation = Instantiate(_shufflePrefab, transform, false);
                     shuffleAnimation.transform.localScale = Vector3.one;    //スケールが0則向けなので
                     // Created hidden and only enabled in the play loop, so queued animations run
                     // one after another and do not start at once.
@@ -85,7 +85,7 @@ public class SuccessCardActionAnimator : MonoBehaviour
                     break;
 
                 case SuccessCardEffectEnum.Discard:
-                    var discardAnimation = (CardImageAnimationController)Instantiate(_disappearPrefab, transform, false);
+                    var discardAnimation = Instantiate(_disappearPrefab, transform, false);
                     discardAnimation.transform.localScale = Vector3.one;
                     discardAnimation.gameObject.SetActive(false);
                     animations.Add(discardAnimation);
@@ -95,7 +95,7 @@ public class SuccessCardActionAnimator : MonoBehaviour
                     {
                         case 0:
                             discardAnimation.SetAllCardsToSameImage(targetCardModel, NonMonoSingleton<Localize>.I.Get("SuccessDiscardByAction"));
-                            var discardOriginAnimation = (CardImageAnimationController)Instantiate(_disappearPrefab, transform, false);
+                            var discardOriginAnimation = Instantiate(_disappearPrefab, transform, false);
                             discardOriginAnimation.transform.localScale = Vector3.one;
                             discardOriginAnimation.gameObject.SetActive(false);
                             animations.Add(discardOriginAnimation);
@@ -163,7 +163,7 @@ public class SuccessCardActionAnimator : MonoBehaviour
     /// <returns></returns>
     public IEnumerator PlayAddCardAnimation(SuccessPlanningCard card)
     {
-        var addCardAnimation = ((GameObject)Instantiate(_addCardPrefab, transform, false)).GetComponent<CardImageAnimationController>();
+        var addCardAnimation = Instantiate(_addCardPrefab, transform, false).GetComponent<CardImageAnimationController>();
         // Enabled before the image is set, unlike the set-up animation which sets the image first.
         addCardAnimation.gameObject.SetActive(true);
         addCardAnimation.SetAllCardsToSameImage(card);
@@ -175,7 +175,7 @@ public class SuccessCardActionAnimator : MonoBehaviour
 
     public IEnumerator PlayDeckResetAnimation()
     {
-        var resetCardAnimation = ((GameObject)Instantiate(_deckResetCardPrefab, transform, false)).GetComponent<SuccessCardAnimationController>();
+        var resetCardAnimation = Instantiate(_deckResetCardPrefab, transform, false).GetComponent<SuccessCardAnimationController>();
         resetCardAnimation.gameObject.SetActive(true);
 
         yield return new WaitUntil(() => resetCardAnimation.IsNomalizedTimeOver(1f));
