@@ -25,7 +25,7 @@ namespace Minerel.Charageki
 		{
 			List<string> protectUIList = new List<string>();
 			// The first six base IDs map to layer canvases.
-			for (int index = 0; index < 6; index++)
+			for (int index = 0; index < (int)CommonDef.eBASEID.MAX; index++)
 			{
 				protectUIList.Add(CommonDef.GetCanvasName((CommonDef.eBASEID)index));
 			}
@@ -58,7 +58,7 @@ namespace Minerel.Charageki
 						}
 						// Layer canvases are kept but remembered so their contents can be emptied
 						// below.
-						for (int index2 = 0; index2 < 6; index2++)
+						for (int index2 = 0; index2 < (int)CommonDef.eBASEID.MAX; index2++)
 						{
 							if (rootChild.name == CommonDef.GetCanvasName((CommonDef.eBASEID)index2))
 							{
@@ -92,7 +92,7 @@ namespace Minerel.Charageki
 					for (int index2 = 0; index2 < deleteTarget[index].transform.childCount; index2++)
 					{
 						Transform canvasChild = deleteTarget[index].transform.GetChild(index2);
-						for (int index3 = 0; index3 < 6; index3++)
+						for (int index3 = 0; index3 < (int)CommonDef.eBASEID.MAX; index3++)
 						{
 							if (canvasChild.name == CommonDef.GetBaseObjectName((CommonDef.eBASEID)index3))
 							{
