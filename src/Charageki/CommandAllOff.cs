@@ -58,9 +58,9 @@ namespace Minerel.Charageki
 						}
 						// Layer canvases are kept but remembered so their contents can be emptied
 						// below.
-						for (int index2 = 0; index2 < (int)CommonDef.eBASEID.MAX; index2++)
+						for (int baseId = 0; baseId < (int)CommonDef.eBASEID.MAX; baseId++)
 						{
-							if (rootChild.name == CommonDef.GetCanvasName((CommonDef.eBASEID)index2))
+							if (rootChild.name == CommonDef.GetCanvasName((CommonDef.eBASEID)baseId))
 							{
 								deleteTarget.Add(rootChild.gameObject);
 							}
@@ -89,12 +89,12 @@ namespace Minerel.Charageki
 				{
 					// Within each layer canvas, only the matching base objects are emptied, not
 					// destroyed.
-					for (int index2 = 0; index2 < deleteTarget[index].transform.childCount; index2++)
+					for (int childIndex = 0; childIndex < deleteTarget[index].transform.childCount; childIndex++)
 					{
-						Transform canvasChild = deleteTarget[index].transform.GetChild(index2);
-						for (int index3 = 0; index3 < (int)CommonDef.eBASEID.MAX; index3++)
+						Transform canvasChild = deleteTarget[index].transform.GetChild(childIndex);
+						for (int baseId = 0; baseId < (int)CommonDef.eBASEID.MAX; baseId++)
 						{
-							if (canvasChild.name == CommonDef.GetBaseObjectName((CommonDef.eBASEID)index3))
+							if (canvasChild.name == CommonDef.GetBaseObjectName((CommonDef.eBASEID)baseId))
 							{
 								destroyTarget.Add(canvasChild.gameObject);
 							}
@@ -106,14 +106,14 @@ namespace Minerel.Charageki
 				{
 					List<GameObject> destroyList = new List<GameObject>();
 					// Children are copied first so destroying does not disturb the index loop.
-					for (int index2 = 0; index2 < destroyTarget[index].transform.childCount; index2++)
+					for (int childIndex = 0; childIndex < destroyTarget[index].transform.childCount; childIndex++)
 					{
-						Transform destroyChild = destroyTarget[index].transform.GetChild(index2);
+						Transform destroyChild = destroyTarget[index].transform.GetChild(childIndex);
 						destroyList.Add(destroyChild.gameObject);
 					}
-					for (int index2 = 0; index2 < destroyList.Count; index2++)
+					for (int childIndex = 0; childIndex < destroyList.Count; childIndex++)
 					{
-						Object.Destroy(destroyList[index2]);
+						Object.Destroy(destroyList[childIndex]);
 					}
 					destroyList.Clear();
 				}
