@@ -170,14 +170,7 @@ namespace Minerel.GUI
                 // 問題なし
                 if (content.prefab == prefab)
                 {
-                    if (delayCallbacks != null)
-                    {
-                        for (int i = 0, count = delayCallbacks.Count; i < count; i++)
-                        {
-                            delayCallbacks[i]();
-                        }
-                        delayCallbacks.Clear();
-                    }
+                    RunDelayCallbacks();
                     return;
                 }
                 // prefabが変更されたので破棄
@@ -242,6 +235,14 @@ namespace Minerel.GUI
 
             // Pending callbacks run after every attempt, but each checks the content itself and
             // skips if it is missing.
+            RunDelayCallbacks();
+
+            return;
+
+        }
+
+        void RunDelayCallbacks()
+        {
             if (delayCallbacks != null)
             {
                 for (int i = 0, count = delayCallbacks.Count; i < count; i++)
@@ -250,9 +251,6 @@ namespace Minerel.GUI
                 }
                 delayCallbacks.Clear();
             }
-
-            return;
-
         }
 
         RuntimeContent GetContentInFirstChildren(GameObject prefab)
