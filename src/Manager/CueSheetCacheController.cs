@@ -78,14 +78,15 @@ namespace Minerel.Manager
                 if (!string.IsNullOrEmpty(AudioManager.I.CurrentBgmName) && AudioManager.I.CurrentBgmName.Equals(cs.name))
                 {
                     // If the oldest sheet is the playing music, the second oldest is evicted
-                    // instead, so the music survives even as the oldest entry.
+                    // instead, so the music survives even as the oldest entry; a second name the
+                    // runtime no longer knows is only dropped from the list.
                     var csNew = CriAtom.GetCueSheet(cache[1]);
                     if (csNew != null)
                     {
                         CriAtom.RemoveCueSheet(cache[1]);
-                        cache.RemoveAt(1);
-                        return;
                     }
+                    cache.RemoveAt(1);
+                    return;
                 }
 
                 // cache削除
