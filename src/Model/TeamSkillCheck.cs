@@ -311,12 +311,10 @@ namespace Minerel.Model
                     }
                 }
 
-                // Unlike the streak rule, the equality branch here compares the second attribute
-                // with >=.
                 if (teamSkillCondition.conditionType == attributeGteq && param1 >= teamSkillCondition.conditionValue2 &&
                     param2 >= teamSkillCondition.conditionValue4 ||
                     teamSkillCondition.conditionType == attributeEq && param1 == teamSkillCondition.conditionValue2 &&
-                    param2 >= teamSkillCondition.conditionValue4 ||
+                    param2 == teamSkillCondition.conditionValue4 ||
                     teamSkillCondition.conditionType == hasSkill && hasSkillCurrent)
                 {
                     skillList.Add(oneOrderMember.battingOrder);
