@@ -29,10 +29,6 @@ public class LevelupField :MonoBehaviour {
     } else {
       SetStatusString(before.ToString(), string.Empty);
     }
-    // These lines run after SetStatusString and switch the arrow and the after label back on, even
-    // where SetStatusString has just hidden them.
-    arrow.gameObject.SetActive(true);
-    afterStatus.gameObject.SetActive(true);
   }
 
   /**
@@ -44,8 +40,6 @@ public class LevelupField :MonoBehaviour {
     }else {
       SetStatusString(before, string.Format(UpstringFormat, after));
     }
-    arrow.gameObject.SetActive(true);
-    afterStatus.gameObject.SetActive(true);
   }
 
   /**

@@ -153,6 +153,13 @@ namespace Minerel.Tests
             Run(1f);
             Assert.Null(Root("CharacterAwakening", "AwakeningConfirmDialog(Clone)"));
 
+            // A character with no further awakening shows its stats without an increase.
+            Click(Find(awakening, "characterButton"));
+            Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Any(i => i.Model.GetAwakening() == null));
+            Click(Items(Root("CharacterList", "CharacterListScene")).First(i => i.Model.GetAwakening() == null).gameObject);
+            Until(() => Root("CharacterAwakening", "CharacterAwakeningScene")?.transform.Find("skillSlotNum/afterStatus").gameObject.activeSelf == false);
+            awakening = Root("CharacterAwakening", "CharacterAwakeningScene");
+            Assert.False(Find(awakening, "fielderStatus/meet/arrow").activeSelf);
             Click(Find(awakening, "characterButton"));
             Until(() => Root("CharacterList", "CharacterListScene") != null && Items(Root("CharacterList", "CharacterListScene")).Any(i => i.Model.IsMaxLevel()));
             var ace = Items(Root("CharacterList", "CharacterListScene")).First(i => i.Model.IsMaxLevel()).Model;
