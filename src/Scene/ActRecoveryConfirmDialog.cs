@@ -105,7 +105,7 @@ namespace Minerel.Scene
                 var user = Player.User.Get.user;
                 if (Data.currentAct < user.CurrentAct && Data.possessionStar > user.Star)
                 {
-                    ActRecoveryResultDialog.Open();
+                    ActRecoveryResultDialog.Open(-1);
                     Close();
                 }else {
                     ActRecoveryCancelledDialog.Open();
