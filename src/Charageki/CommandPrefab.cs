@@ -195,7 +195,7 @@ namespace Minerel.Charageki
 
 					case 2:
 						this.x = float.Parse (items[1], CultureInfo.InvariantCulture);
-						// Any transform key makes Execute apply the full transform and name.
+						// Any transform key makes Execute apply the full transform.
 						// Omitted values keep their defaults, so sz stays 0 unless given.
 						this.withParameter = true; 
 						break;
@@ -307,12 +307,11 @@ namespace Minerel.Charageki
 							instance.transform.rotation = Quaternion.Euler (this.rx, this.ry, this.rz);
 							instance.transform.localScale = new Vector3 (this.sx, this.sy, this.sz);
 							// Without transform arguments the instance keeps the prefab's own
-							// transform and its default "(Clone)" name, so later name lookups only
-							// find it when a parameter was given.
+							// transform.
 							instance.transform.position = new Vector3 (this.x, this.y, this.z);
-						
-					    	instance.name = prefabName;
 						}
+						
+					    instance.name = prefabName;
 
 						// The instance starts inactive and is parented with worldPositionStays
 						// false, so the position set above becomes local to rootObject.
