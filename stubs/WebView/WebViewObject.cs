@@ -7,21 +7,25 @@ using UnityEngine;
 public class WebViewObject : MonoBehaviour
 {
     private Action<string> callback;
+    private Action<string> loaded;
     private bool transparent;
     private string url;
     private readonly List<string> evaluatedScripts = new List<string>();
     private int marginLeft, marginTop, marginRight, marginBottom;
     private bool visibility;
 
-    public void Init(Action<string> cb = null, bool transparent = false)
+    public void Init(Action<string> cb = null, bool transparent = false, Action<string> ld = null)
     {
         callback = cb;
         this.transparent = transparent;
+        loaded = ld;
     }
 
+    // The page counts as loaded as soon as it is asked for.
     public void LoadURL(string url)
     {
         this.url = url;
+        loaded?.Invoke(url);
     }
 
     public void EvaluateJS(string js)

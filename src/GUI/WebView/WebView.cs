@@ -61,7 +61,7 @@ namespace Minerel.GUI.WebView
 
         public void Init(Action<string> cb = null, bool transparent = true)        
         {
-            this._webViewObject.Init(cb: cb, transparent: transparent);            
+            this._webViewObject.Init(cb: cb, transparent: transparent, ld: (_) => this.EvaluateJs());
         }
 
         public void Load()
@@ -73,11 +73,10 @@ namespace Minerel.GUI.WebView
             }
 
             Debug.Log("[WebView LoadURL] " + this._url);
-            // Size and injected script are applied right after LoadURL, and the view is shown
-            // last.
+            // Size is applied right after LoadURL, the injected script once the page has
+            // loaded, and the view is shown last.
             this._webViewObject.LoadURL(this._url);
             this.ResetSize();
-            this.EvaluateJs();
             this._webViewObject.SetVisibility(true);
         }
 
