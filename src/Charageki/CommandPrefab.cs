@@ -310,8 +310,8 @@ namespace Minerel.Charageki
 							// transform.
 							instance.transform.position = new Vector3 (this.x, this.y, this.z);
 						}
-						
-					    instance.name = prefabName;
+
+						instance.name = prefabName;
 
 						// The instance starts inactive and is parented with worldPositionStays
 						// false, so the position set above becomes local to rootObject.
